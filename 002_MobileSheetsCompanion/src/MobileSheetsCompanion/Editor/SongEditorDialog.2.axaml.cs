@@ -1,0 +1,224 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using MobileSheetsPro;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using static MobileSheetsPro.Globals;
+
+namespace MobileSheetsCompanion.Editor;
+
+public partial class SongEditorDialog : Window, TrackSendListener, SongFileRequester
+{
+    private async void removeFile_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+    {
+        try
+        {
+            var control = sender as Control;
+            var file = control?.DataContext as FilesEntry;
+            // The row index is used against the song files, InputFiles and OutputFiles alike. All
+            // these lists are assumed to be kept in the same order as bvc.
+            var index = bvc.IndexOf(file);
+            if (index >= 0 && index < bvq.Song.Files.Count)
+            {
+                var songFile = bvq.Song.Files[index];
+
+                // Also remove associated input/output file props if they exist
+                bvq.Song.RemoveFile(index);
+                // The input and output lists can be shorter than the file list. RemoveAt is only
+                // done when the index exists there.
+                if (index < bvq.InputFiles.Count)
+                    bvq.InputFiles.RemoveAt(index);
+                if (index < bvq.OutputFiles.Count)
+                    bvq.OutputFiles.RemoveAt(index);
+
+                // Detach change notifications before the row leaves the collection, so the removed
+                // entry no longer raises updates.
+                bvc[index].ClearPropertyChanged();
+                bvc.RemoveAt(index);
+
+                await OnFileRemoved(songFile);
+                ag();
+            }
+        }
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
+    }
+    private async void reload_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+    {
+        try
+        {
+            await at();
+        }
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
+    }
+    private async void midiCommand_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+    {
+        MidiCommandDialog midiCommandDialog = new MidiCommandDialog(new System.Action<MidiCommand, MidiCommand>(ca), false, true, true);
+        await midiCommandDialog.ShowDialog(this);
+    }
+    private async void pageSize_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+    {
+        try
+        {
+            xr pageSizeState = new xr();
+            pageSizeState.b = this;
+            // Page size is read from the first file only. A song with no files throws here and
+            // lands in the handler below.
+            pageSizeState.caj = bvq.Song.Files[0];
+            PageSizeDialog pageSizeDialog = new PageSizeDialog(pageSizeState.caj.FixedWidth, pageSizeState.caj.FixedHeight, new System.Action<int, int>(pageSizeState.a), new System.Action<int, int, int>(dm));
+            await pageSizeDialog.ShowDialog(this);
+        }
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
+    }
+    private async void nextPage_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+    {
+        try
+        {
+            if (await this.bva.GotoNextPage(false))
+                this.bf(true);
+        }
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
+    }
+    private async void previousPage_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
+    {
+        try
+        {
+            if (await this.bva.GotoPreviousPage(false))
+                this.bf(true);
+        }
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
+    }
+    private async Task AddCachedFile(string fileName)
+    {
+        string stableName = StorageConfig.CacheDir + System.IO.Path.DirectorySeparatorChar.ToString() + System.IO.Path.GetFileName(fileName);
+        // OpenOrCreate creates an empty file under the cache name if none exists. The existing
+        // file is not truncated. The stream is disposed at once so the file is not held open while
+        // it is added.
+        using (System.IO.FileStream fileStream = new System.IO.FileStream(stableName, System.IO.FileMode.OpenOrCreate))
+        {
+        }
+        if (System.IO.File.Exists(stableName))
+        {
+            await bvq.AddFile(stableName, fileName);
+            await at();
+        }
+        else
+            await CommonUtils.ShowDialog(this, StringLoader.Get("S_ERROR_OPENING_FILE", fileName));
+    }
+    private async Task<bool> HasTextBasedFiles()
+    {
+        // Returns true if any of the files are text-based, false otherwise.
+        foreach (var file in bvq.Song.Files)
+        {
+            if (file.IsTextBased)
+            {
+                await CommonUtils.ShowDialog(this, StringLoader.Get("S_SING_ONLY_PDF_IMAGES"));
+                return true;
+            }
+        }
+        return false;
+    }
+    private async Task ApplyPageOrder(SongFile songFile, string pageOrder, int fileIndex, int addedPageCount)
+    {
+        try
+        {
+            if (songFile == null)
+                return;
+            bvq.SomethingChanged = true;
+            int numPages = songFile.NumPages;
+            int num2 = fileIndex;
+            var startingPage = bvq.Song.GetStartingPage(songFile);
+            var pageInfoList = new List<PageInfo>();
+            // Collect page infos, links and smart buttons using the file's page range before
+            // removal. startingPage and numPages describe the old layout. For example, a file
+            // starting at page 5 with 3 pages covers pages 5 to 7.
+            for (int j = startingPage; j < startingPage + numPages; j++)
+            {
+                var pageInfo2 = bvq.Song.GetPageInfo(j);
+                if (pageInfo2 != null)
+                    pageInfoList.Add(pageInfo2);
+            }
+            var linkList = new List<Link>();
+            foreach (var link in bvq.Song.Links)
+            {
+                int startPage = link.StartPage;
+                int num4 = link.EndPage;
+                // A link is kept if either end falls inside the file's old page range. A link
+                // spanning into another file is therefore still remapped.
+                if ((startPage >= startingPage && startPage < startingPage + numPages) || (num4 >= startingPage && num4 < startingPage + numPages))
+                    linkList.Add(link);
+            }
+            var buttonList = new List<SmartButton>();
+            foreach (var smartButton in bvq.Song.SmartButtons)
+            {
+                if (smartButton.Page >= startingPage && smartButton.Page < startingPage + numPages)
+                    buttonList.Add(smartButton);
+            }
+            // Snapshot the page order before the file is removed and re-added. The link,
+            // smart-button and page-info remapping below all translate old page positions through
+            // this copy. Taking it after SetPageOrder would map against the new order.
+            var pageOrderBeforeRemove = new CustomPageOrder(songFile.PageOrder);
+            bvq.Song.RemoveFile(num2);
+            songFile.SetPageOrder(pageOrder);
+            if (addedPageCount > 0)
+            {
+                var quantity = StringLoader.GetQuantity("S_ADD_PAGES_COUNT_PAGE_SINGLE_OTHER", addedPageCount, addedPageCount);
+                // When pages were added, the output name and the displayed row are replaced with a
+                // localized count label.
+                bvq.OutputFiles[fileIndex] = quantity;
+                bvc[fileIndex].Name = quantity;
+                bvc[fileIndex].Path = quantity;
+            }
+            bvq.Song.AddFile(songFile, num2, false);
+            dx.Text = pageOrder;
+            int numPages2 = songFile.NumPages;
+            bg(pageOrderBeforeRemove, linkList, songFile);
+            bh(pageOrderBeforeRemove, buttonList, songFile);
+            bj(pageOrderBeforeRemove, pageInfoList, songFile);
+            // Extra page info is only needed when the new order yields more pages than the old
+            // one. For example, going from 3 to 5 pages means 2 pages have no prior info.
+            if (numPages2 > pageOrderBeforeRemove.PageCount)
+                bi(pageOrderBeforeRemove, pageInfoList, songFile);
+            if (bvq.OriginalSong != null)
+                bk(songFile, bvq.OriginalSong);
+            else if (bvq.CopySong != null)
+                bk(songFile, bvq.CopySong);
+            bva.InitializeAnnotations();
+            // A change in page count needs the song's total pages recalculated before the viewer
+            // is told. The early return skips the plain refresh, because the page-count path
+            // already updates the view.
+            if (numPages != numPages2)
+            {
+                bvq.Song.RecalculateTotalPages();
+                await bva.OnNumberOfPagesChanged();
+                await bc();
+                eb.Text = numPages2.ToString();
+                return;
+            }
+            await bva.Refresh(false);
+        }
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.VisualTree;
+using MobileSheetsPro;
+using MobileSheetsCompanion;
+
+namespace MobileSheetsCompanion
+{
+    public partial class MainWindow : UserControl
+    {
+        /// <summary>
+        /// Shows dialog for include/exclude variables on specified filter
+        /// </summary>
+        /// <param name="filterPath">Path to fragment in filter collapsible manager</param>
+        /// <param name="filterTitle">Title of specified filter type</param>
+        public void ShowFilterVariablesDialog(string filterPath, string filterTitle)
+        {
+            hasIncludeExcludeVariableDialog = true;
+            // The first character of the path picks the filter kind. A kind with no data falls
+            // through to the prompt below. The "11" check is reached only for paths that start
+            // with none of the single digits tested before it.
+            if (filterPath.StartsWith("2") && bdd.GetTagCount() > 0)
+            {
+                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_TAGS_ID);
+            }
+            else if (filterPath.StartsWith("3") && bdd.GetArtistsCount() > 0)
+            {
+                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_ARTISTS_ID);
+            }
+            else if (filterPath.StartsWith("4") && bdd.GetGenresCount() > 0)
+            {
+                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HidePitch();
+                mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_GENRES_ID);
+            }
+            else if (filterPath.StartsWith("5") && bdd.GetTimeSignaturesCount() > 0)
+            {
+                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HidePitch();
+                mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_TIME_SIGS_ID);
+            }
+            else if (filterPath.StartsWith("7") && bdd.GetKeySignaturesCount() > 0)
+            {
+                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HidePitch(true);
+                mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_KEY_SIG_ID);
+            }
+            else if (filterPath.StartsWith("11") && bdd.GetLanguagesCount() > 0)
+            {
+                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HidePitch();
+                mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_LANGUAGE_ID);
+            }
+            else
+            {
+                dim = true;
+                // The dim flag takes effect only after the layout is measured again.
+                InvalidateMeasure();
+
+                var builder = MessageBoxEx.Create(StringLoader.Get(Strings.ATTENTION), StringLoader.Get(Strings.S_NO_INFO_PRESENT_PROMPT, filterTitle))
+                    .SetPositiveButton(StringLoader.Get(Strings.YES_PROMPT), (_, _) => ShowFilterSelector())
+                    .SetNegativeButton(StringLoader.Get(Strings.CANCEL), (_, _) => HideFilterSelector());
+                builder.ShowDialog(bll, false);
+            }
+        }
+
+        /// <summary>
+        /// Selects specified option and collapses extra options.
+        /// </summary>
+        /// <param name="filterType">Filter section, only used for special behaviors</param>
+        public void CollapseFilterToPath(int filterType, string path)
+        {
+            // Item callbacks are suppressed while fields are set, so they do not re-trigger filter
+            // updates.
+            bll.IgnoreItemSelectedCallback = true;
+            switch (filterType)
+            {
+                case FilterMenu.FilterType.DurationInterval:
+                    // The path's first character is a prefix, and the rest is the interval index,
+                    // for example "d3" gives 3.
+                    bjx.DurationInterval = int.Parse(path.Substring(1));
+                    bjx.FormatMinDuration();
+                    bjx.FormatMaxDuration();
+                    break;
+                case FilterMenu.FilterType.ModifiedInterval:
+                    bjx.DateModifiedInterval = int.Parse(path.Substring(1));
+                    bjx.FormatModifiedMinDate();
+                    bjx.FormatModifiedMaxDate();
+                    break;
+                case FilterMenu.FilterType.OrderBestMatch:
+                case FilterMenu.FilterType.SortOrder:
+                    bjx.SortOrderIndex = int.Parse(path.Substring(1));
+                    sortOrderCollapsible.IsExpanded = false;
+                    break;
+            }
+            bll.IgnoreItemSelectedCallback = false;
+        }
+    }
+}

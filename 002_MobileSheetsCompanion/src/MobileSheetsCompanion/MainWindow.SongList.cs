@@ -1,0 +1,365 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using MobileSheetsPro;
+using MobileSheetsPro.DatabaseManager.Models;
+using MobileSheetsCompanion.Dialogs;
+using MobileSheetsCompanion.Editor;
+
+namespace MobileSheetsCompanion
+{
+    public partial class MainWindow : UserControl
+    {
+        /// <summary>
+        /// Called when song data has been retrieved from the library database.
+        /// </summary>
+        public void OnSongDataLoaded(List<Song> songData, bool databaseModified)
+        {
+            viewPlaylistLabel.IsVisible = true;
+            // The label content is used as the format string, so after the first call the
+            // placeholder is gone and later counts are not inserted.
+            viewPlaylistLabel.Content = string.Format(viewPlaylistLabel.Content!.ToString()!, bjx.DisplaySongsCount);
+        }
+
+        public async void OnSongProcessingCompleted()
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+            {
+                return;
+            }
+
+            if (songHexagonalDataList != null)
+            {
+                songHexagonalDataList.Clear();
+            }
+
+            // Remove all song selection states
+            songList.Clear();
+            songList.ProgressMax = songDataList.Count;
+            selectedList.Clear();
+            SelectedCount = 0;
+            currentHex = 0;
+            alphabetList.Clear();
+            songTreeDataList.ChildrenList.Clear();
+
+            try
+            {
+                // An empty library opens the data dialog instead of building the list.
+                if (bjx.DisplaySongsCount == 0)
+                {
+                    var result = await bjx.GetDataDialog().ShowDialog<bool>(owner);
+
+                    if (result)
+                    {
+                        bjx.Update(bjg);
+                        nkg();
+                    }
+                }
+                else
+                {
+                    if (dividers)
+                    {
+                        using (var gen = bjj.ReverseSortedIterator())
+                        {
+                            songHexagonalDataList.LoadSortedSongsWithSections(gen);
+                        }
+                        
+                        songTreeDataList.Initialize(bll.GetChildrenList());
+                        
+                        // The alphabet jump bar is built only when there are fewer than 100
+                        // sections.
+                        if (songTreeDataList.Children.Count < 100)
+                        {
+                            alphabetList.Populate(this, bll);
+                        }
+                        else
+                        {
+                            alphabetList.Clear();
+                        }
+                    }
+                    else
+                    {
+                        using (var gen = bjj.ReverseSortedData())
+                        {
+                            songHexagonalDataList.LoadSortedSongs(gen);
+                        }
+                        
+                        songTreeDataList.Initialize(bll.GetChildrenFromSongDataGenerator(bjk.GetSortedIterator(), bjk.Count));
+                        alphabetList.Clear();
+                    }
+                }
+            }
+            catch (UnsupportedOperationException) { }
+        }
+
+        /// <summary>
+        /// Called to scroll the song list if a filter update has changed the scroll position.
+        /// </summary>
+        public void OnScrollSongListToTopRequested()
+        {
+            // A stored jump position wins over scrolling to the top, and is used only once.
+            if (defaultScrollPosition > -1)
+            {
+                songList.JumpToPosition(defaultScrollPosition);
+            }
+            else
+            {
+                previousFilterState = false;
+                songList.ScrollToTop();
+            }
+
+            defaultScrollPosition = -1;
+        }
+
+        /// <summary>
+        /// Attempts to open the hidden selected song's section properties
+        /// </summary>
+        private void OpenBookSectionProperties()
+        {
+            if (selectedSection != null)
+            {
+                OpenSectionProperties(selectedSection);
+                selectedSection = null;
+            }
+            else if (selectedList.Count == 0)
+            {
+                // Index 99 marks the book-details selector.
+                if (selectedMenuSelectorIndex == 99)
+                {
+                    selectingSongMenu = false;
+                }
+            }
+        }
+
+        public void OpenSongEditor(object clickedItem)
+        {
+            // Look for list item
+            SongItem? item = null;
+            if (clickedItem is SongItem listItem)
+                item = listItem;
+
+            // Look for opened song fragment
+            SongData? data = clickedItem as SongData;
+            
+            // Hidden selection, double tap will open editor
+            if (selectedList.Count == 0)
+            {
+                // In the book-details selector a double tap opens the book's details, online or
+                // local, instead of the song editor.
+                if (selectedMenuSelectorIndex == 99 && ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                {
+                    owner.MainMenuSelected(selectedBook.IsCrowdsourced ? PrimaryWindow.MENU_ONLINE_BOOK_DETAILS : PrimaryWindow.MENU_BOOK_DETAILS);
+                    selectedBook = null;
+                    selectedSection = null;
+                    return;
+                }
+                
+                // Try to open editor with existing song
+                if (songDataList.Count <= 300)
+                {
+                    Song? song;
+                    if (item == null)
+                    {
+                        song = bjy.FindFirst(s =>
+                           s.Index == data!.Index);
+                    }
+                    else
+                    {
+                        song = bjy.FindFirst(s =>
+                            s.Index == item.Song.Index);
+                    }
+                    _ = OpenEditor(song);
+                        
+                    return;
+                }
+
+                _ = Dispatcher.UIThread.InvokeAsync(async () =>
+                {
+                    if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                        return;
+
+                    // A second request while a box is open waits 400 ms, then gives up if the box
+                    // is still there.
+                    if (messageBoxHasFocus)
+                    {
+                        await Task.Delay(400);
+
+                        if (messageBoxHasFocus)
+                            return;
+                    }
+
+                    messageBoxHasFocus = true;
+                        
+                    var builder = MessageBoxEx.Create(StringLoader.Get(Strings.ATTENTION), StringLoader.Get(Strings.S_EDIT_MODE_PRECONDITION));
+                    builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), (_, _) =>
+                    {
+                        messageBoxHasFocus = false;
+                        Song? song;
+                        if (item == null)
+                        {
+                            song = bjy.FindFirst(s =>
+                                s.Index == data!.Index);
+                        }
+                        else
+                        {
+                            song = bjy.FindFirst(s =>
+                                s.Index == item.Song.Index);
+                        }
+                        _ = OpenEditor(song);
+                    });
+                    builder.SetNegativeButton(StringLoader.Get(Strings.CANCEL), (_, _) =>
+                    {
+                        messageBoxHasFocus = false;
+                    });
+                    await builder.ShowDialog(owner);
+                });
+            }
+            else
+            {
+                // Deselect all selected songs
+                deselectingAllByTouch = true;
+
+                SelectAll(false);
+            }
+        }
+
+        /// <summary>
+        /// Loads selected songs from selector section, opens an editor,
+        /// and clicks selection to unselect.
+        /// </summary>
+        private void LoadSelectionPropertiesEditor()
+        {
+            // See below OpenEditor for song property editor
+            Song? nextEditedSong = null;
+
+            // Check from all selected songs
+            bool properSelection = false;
+            int selectedSongIndex = -1;
+            // One selection is edited directly. With several, nextEdit cycles through them on each
+            // call, wrapping to 0 after the last.
+            if (selectedList.Count == 1)
+            {
+                properSelection = true;
+
+                // Opens the song in the song list that has the selected song index as a value
+                selectedSongIndex = selectedList.ElementAt(0);
+            }
+            else
+            {
+                int selected = nextEdit;
+                if (selected >= 0 && selected < selectedList.Count)
+                {
+                    properSelection = true;
+                    nextEdit = selected;
+
+                    // Get selection according to the number of clicks. If exceeds size, return to beginning.
+                    selectedSongIndex = selectedList.ElementAt(selected);
+                    if (++selected >= selectedList.Count)
+                        selected = 0;
+
+                    nextEdit = selected;
+                }
+            }
+
+            if (properSelection)
+            {
+                // Null when the song has no database entry.
+                nextEditedSong = bjy.FindFirst(s => s.Index == selectedSongIndex);
+            }
+
+            // Open editor. If song has not been saved to the database, this will return null.
+            if (nextEditedSong != null)
+            {
+                _ = OpenEditor(nextEditedSong);
+            }
+            // Song properties with no DB entry or an aggregated selection have no active editor
+            else if (songEditorDialog == null && ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+            {
+                var builder = MessageBoxEx.Create(StringLoader.Get(Strings.YES_EDIT_SONG_PROPERTIES), StringLoader.Get(Strings.NO_SELECTION_EDIT));
+                builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), OpenSongEditor);
+                builder.SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
+
+                _ = Dispatcher.UIThread.InvokeAsync(async () =>
+                {
+                    await builder.ShowDialog(owner);
+                });
+            }
+            // Song editor active with no valid selection, close the editor
+            else if (songEditorDialog != null)
+            {
+                songEditorDialog.Close();
+            }
+            else
+            {
+                // With nothing to open or close, the selection is left alone.
+                return;
+            }
+            
+            // Deselect all
+            SelectAll(false);
+        }
+
+        /// <summary>
+        /// Reparses the selected files to create a new song object to replace the old DB song.
+        /// </summary>
+        public void ReparseFile()
+        {
+            // Find the songs that contain the first instance of the file.
+            Song? selectedSong = selectedFile.Parent;
+
+            ReparseFileAsync(selectedSong, selectedFile);
+        }
+
+        private async void ReparseFileAsync(Song selectedSong, File selectedFile)
+        {
+
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                return;
+
+            // Shown if no duplicate files were found, allowing the user to search all file types
+            reparseEditFileSelect.ShowAllFileTypes = true;
+
+            int selectedFileIndex = 0;
+            // The file's position within its parent song is counted. When no file matches it
+            // equals the file count.
+            if (selectedSong != null)
+            {
+                // Find file from all duplicate files in the found song
+                for (int i = 0; i < selectedSong.Files.Count; i++)
+                {
+                    File file = selectedSong.Files[i];
+                    if (file == selectedFile)
+                        break;
+
+                    selectedFileIndex++;
+                }
+            }
+            else
+            {
+                // Match file with full path
+                selectedSong = bjn.FindSongUsingFilePath(selectedFile);
+
+                // Without a matching song, control goes to the file editor with type filtering on.
+                if (selectedSong == null)
+                {
+                    reparseEditFileSelect.ShowAllFileTypes = false;
+                    owner.MainMenuSelected(owner.MENU_EDIT_FILES);
+                    
+                    return;
+                }
+
+                // File selection not needed with only one file, default to 0
+            }
+            
+            // Pass the selected song and file in the dialog, defaulting
+            // to true if only one song was found.
+            reparseEditFileSelect.HasProperSelection = await reparseEditFileSelect.Populate(reparseFilter, selectedSong, selectedFileIndex, bjp, owner);
+            owner.MainMenuSelected(owner.FILE_SELECTOR_REPARSE_ID);
+        }
+    }
+}

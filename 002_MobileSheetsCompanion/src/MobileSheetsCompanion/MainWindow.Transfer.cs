@@ -1,0 +1,81 @@
+using System;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Interactivity;
+using MobileSheetsPro;
+using MobileSheetsCompanion.Dialogs;
+
+namespace MobileSheetsCompanion
+{
+    public partial class MainWindow : UserControl
+    {
+        /// <summary>
+        /// Export selected files using export dialog.
+        /// </summary>
+        public void ExportSelected()
+        {
+            // Started and not awaited; the export reports through its progress dialog.
+            ExportTaskAsync();
+        }
+
+        private async Task ExportTaskAsync()
+        {
+            if (ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+            {
+                // The cancel token from the progress dialog is passed to the export. The export
+                // covers the currently displayed songs, not only the selected ones.
+                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => bjt.TransferFilesExport(cancelToken, bjk.GetDisplayedData()));
+                await dialogProgress.ShowDialog(owner);
+            }
+        }
+
+        public async void OnExportTaskFinished(bool success)
+        {
+            if (ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+            {
+                // Results are shown only for a successful export that recorded entries.
+                if (success && dialogStatus.StatusBuffer.Length > 0)
+                {
+                    var resultsDialog = new ImportResultsDialog(dialogStatus.StatusBuffer.ToString());
+                    resultsDialog.SetTitle(StringLoader.Get(Strings.EXPORT));
+                    await resultsDialog.ShowDialog(owner);
+                    resultsDialog = null;
+                }
+            }
+        }
+
+        public async void OnZipTaskFinished(bool success)
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                return;
+
+            if (success)
+            {
+                if (dialogStatus.StatusBuffer.Length > 0)
+                {
+                    var resultsDialog = new ImportResultsDialog(dialogStatus.StatusBuffer.ToString());
+                    resultsDialog.SetTitle(StringLoader.Get(Strings.EXPORT));
+                    await resultsDialog.ShowDialog(owner);
+                    resultsDialog = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds a progress status message to be displayed when done exporting.
+        /// </summary>
+        /// <param name="sourceDisplayPath">Displayed source path</param>
+        /// <param name="destPath">Destination path of exported file</param>
+        public void OnExportStatusUpdate(string sourceDisplayPath, string destPath)
+        {
+            // The destination path is shortened for display, honoring right-to-left languages.
+            dialogStatus.AddEntry(StringLoader.Get(Strings.S_EXPORT_SUMMARY, sourceDisplayPath, PathDotDot(destPath, destPath.Length, StringLoader.supportsRtl)));
+        }
+
+        public void OnZipStatusUpdate(string sourceDisplayPath, string destPath)
+        {
+            dialogStatus.AddEntry(StringLoader.Get(Strings.S_ZIP_SUMMARY, PathDotDot(sourceDisplayPath, sourceDisplayPath.Length, StringLoader.supportsRtl), PathDotDot(destPath, destPath.Length, StringLoader.supportsRtl)));
+        }
+    }
+}

@@ -1,0 +1,330 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Layout;
+using Avalonia.Media;
+using Avalonia.Media.Imaging;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using MobileSheetsCompanion.Dialogs;
+using MobileSheetsPro;
+using MobileSheetsPro.DatabaseManager;
+using MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.TaskProgress;
+using MsBox.Avalonia;
+using MsBox.Avalonia.Enums;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace MobileSheetsCompanion
+{
+    public partial class MainWindow : UserControl, TaskManager, ProgressListener, FilterListener, FileImporter.FileImportListener, SongFileRequester
+    {
+
+        /// <summary>
+        /// Marks any running load as finished and closes its dialog before disconnecting, so no
+        /// progress UI is left open.
+        /// </summary>
+        private async Task DisconnectGracefully()
+        {
+            if (bjx != null && !bjx.IsFinished)
+            {
+                bjx.IsFinished = true;
+                bjx.UpdateOwner();
+            }
+            if (bjy != null)
+            {
+                bjy.Close();
+                // Cleared so StartImport's null check does not close this dialog a second time.
+                bjy = null;
+            }
+
+            if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
+            {
+                // Awaited, so Disconnect runs only after this notice returns.
+                await CommonUtils.ShowDialog(parentWin, "", StringLoader.Get("DISCONNECTING_FROM_SYNC_SERVER"));
+            }
+
+            await bjp.Disconnect();
+            return;
+        }
+
+
+
+        private async Task ConnectCallback()
+        {
+            try
+            {
+                Dispatcher.UIThread.Invoke(EnableDisconnect);
+                ResetProgress();
+
+                ck.IsVisible = true;
+                cz.IsVisible = true;
+                cj.IsEnabled = true;
+                ck.SelectedIndex = LibraryConfig.SongSortingMethod;
+                da.IsVisible = false;
+
+                if (bjw.Ldm == null)
+                {
+                    // The dialog and progress are created before LoadDatabase so UpdateProgress
+                    // has bjx to update when loading completes.
+                    bjy = new ProgressDialog("", StringLoader.Get("LOADING_DATABASE"));
+                    bjx = new TaskProgress(StringLoader.Get("LOADING_DATABASE"), 5, this, true);
+                    await bjw.LoadDatabase(this);
+
+                    // If the parent window is gone, the dialog is never shown, but the load has
+                    // already run.
+                    if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
+                    {
+                        // show the dialog, wait for it to exit
+                        await bjy.ShowDialog(parentWin);
+                    }
+                }
+                else
+                {
+                    bjy = null;
+                    await FinishInit();
+
+                    // The label follows the live connection state, not the fact that this callback
+                    // ran.
+                    if (bjp.IsConnected)
+                        ce.Content = StringLoader.Get("DISCONNECT_BUTTON");
+                    else
+                        ce.Content = StringLoader.Get("CONNECT_BUTTON");
+                }
+            }
+            catch (Exception ex)
+            {
+                if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
+                {
+                    await CommonUtils.ShowDialog(parentWin, StringLoader.Get("ERROR_SYNCING_DATA", ex.ToString()));
+                }
+            }
+        }
+
+        private async Task<bool> CheckForLargeLibraryIfDemoMode(Window parentWindow)
+        {
+            // The limit is reached at 8 songs, not above it: 7 returns false, 8 returns true. Paid
+            // installs are never blocked.
+            if (!CoreConfig.IsPaid && MobileSheetsCommonApp.Instance.Ldm.Songs.Count >= 8)
+            {
+                await CommonUtils.ShowDialog(parentWindow, 
+                    StringLoader.Get("DEMO_MODE_MAX_SONGS"), 
+                    StringLoader.Get("DEMO_NOT_ALLOWED_ON_SYSTEM"));
+                return true;
+            }
+            return false;
+        }
+
+        private async Task ShowBatchImport(string path)
+        {
+            if(ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
+            {
+                BatchImportDialog form;
+                if (path == null)
+                    form = new BatchImportDialog(bjp);
+                else
+                    form = new BatchImportDialog(bjp, path);
+                await form.ShowDialog(parentWin);
+                // ResetViews disables cg, so editors are not refreshed if a disconnect happened
+                // while the dialog was open.
+                if (cg.IsEnabled)
+                    RefreshEditors(null, -1, true);
+            }
+            
+            return;
+        }
+
+        private async Task RunProgram(string path)
+        {
+            try
+            {
+                Process pProcess = new Process();
+                string strCommand = path;
+                ProcessStartInfo pInfo = new ProcessStartInfo(strCommand);
+                // Shell execute lets the path be a document or link opened by its associated
+                // handler. .NET defaults this to false.
+                pInfo.UseShellExecute = true;
+                pInfo.Verb = "open";
+                pProcess.StartInfo = pInfo;
+                pProcess.Start();
+            }
+            catch (Exception ex)
+            {
+                if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
+                {
+                    await CommonUtils.ShowDialog(parentWin, ex.ToString());
+                }
+            }
+            return;
+        }
+
+        /// <summary>
+        /// Expects bjx to have been set, as ConnectCallback does before LoadDatabase.
+        /// </summary>
+        public async Task UpdateProgress() // taskmanager
+        {
+            bjx.DisplayedText = "";
+            bjx.Progress++;
+            bjx.IsFinished = true;
+            bjx.UpdateOwner();
+            await Dispatcher.UIThread.InvokeAsync(FinishInit);
+        }
+
+
+        /// <summary>
+        /// Being async void, exceptions here never reach the caller. The argument must be a
+        /// List&lt;string&gt; or the cast throws.
+        /// </summary>
+        private async void StartImport(object importList)
+        {
+            var toImport = (List<string>)importList;
+            bkl.Initialize();
+            bkl.StartImport();
+            var holder = new FileImporter.ImportDataHolder();
+            foreach (var curPath in toImport)
+            {
+                // Checked before each file, so a stop request skips the remaining files but keeps
+                // those already imported.
+                if (bkj)
+                    break;
+                var extension = CommonUtils.GetExtension(curPath);
+                if (extension.Equals(CoreConfig.MobileSheetsExtension, StringComparison.OrdinalIgnoreCase))
+                {
+                    await bkl.ImportMobileSheetsFile(curPath, bkk);
+                }
+                else if (extension.Equals(CoreConfig.MssExtension, StringComparison.OrdinalIgnoreCase))
+                {
+                    await bkl.ImportMssFile(curPath);
+                }
+                else
+                {
+                    // Plain files share one holder, which EndOfDirectory finalizes once after the
+                    // loop, even after a stop.
+                    await bkl.ImportFile(new MobileSheetsPro.File(curPath), holder, null);
+                }
+
+                bkm++;
+            }
+
+            await bkl.EndOfDirectory(holder);
+
+            // Finish importing
+            // Close dialog
+            if (bjy != null)
+            {
+                try
+                {
+                    // Errors from closing are ignored, and bjy is cleared either way.
+                    await Dispatcher.UIThread.InvokeAsync(() => bjy.Close());
+                }
+                catch (Exception)
+                {
+                }
+
+                bjy = null;
+            }
+
+            // End import
+            if (!bkj)
+                await bkl.EndImport();
+
+            // Show import results
+            await Dispatcher.UIThread.InvokeAsync(ShowImportResults);
+        }
+
+        ////////////////////////////////////////
+        // Reset views
+        private async void ResetViews()
+        {
+            try
+            {
+                // Each try block swallows errors, so a failure here does not stop the tab reset
+                // and USB handling below.
+                ch.Header = bkc;
+                bkr.Clear();
+                cl.ItemsSource = null;
+
+                // General changes
+                cg.IsEnabled = false;
+                bli.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
+                blh.IsEnabled = false;
+                blc.IsEnabled = false;
+                blb.IsEnabled = false;
+                bky.IsEnabled = false;
+                bkv.IsEnabled = false;
+                bkw.IsEnabled = false;
+                cj.IsEnabled = false;
+                ck.IsVisible = false;
+                cz.IsVisible = false;
+                da.IsVisible = true;
+                cf.Value = 0;
+                ce.Content = StringLoader.Get("CONNECT_BUTTON");
+
+                ViewUtils.Reset();
+
+                // Removes every item except the first.
+                while (cg.Items.Count > 1)
+                    cg.Items.RemoveAt(1);
+                cg.SelectedIndex = 0;
+
+                if (bjq != null)
+                    bjq.IgnoreRequests = false;
+
+                // Files dropped while disconnected are no longer handled.
+                RemoveHandler(DragDrop.DragEnterEvent, l);
+                RemoveHandler(DragDrop.DropEvent, m);
+
+                // Reset songs/artists/lists
+                bjw.Ldm?.CloseDB();
+
+                // The database is closed before the temp directory is deleted and before Ldm is
+                // cleared.
+                DeleteTempDirectory(true);
+
+                bjw.Ldm = null;
+            }
+            catch (Exception)
+            {
+            }
+
+            // Refresh tabs
+            try
+            {
+                if (bjz != null)
+                {
+                    var tabs = bjz.Tabs;
+                    for (int i = 0; i < tabs.Length; i++)
+                    {
+                        var curTab = tabs[i];
+                        if (curTab.Tab != null)
+                            curTab.Tab.OnDisconnect();
+                    }
+                }
+                // Repeated after the tabs handle the disconnect. This also covers a failure in the
+                // first block before its deletion.
+                DeleteTempDirectory(true);
+            }
+            catch (Exception)
+            {
+            }
+
+            if (Settings._syncMode == Settings.ConnectionType.USB)
+            {
+                // bkn stays false while ConnectUsbChecked is raised and is restored afterwards.
+                bkn = false;
+                bjo.ConnectUsbChecked = false;
+                bjo.onPropertyChanged("ConnectUsbChecked");
+                bkn = true;
+                // After a USB session ends, the sync mode falls back to Wifi.
+                Settings._syncMode = Settings.ConnectionType.Wifi;
+                await g();
+            }
+        }
+    }
+}

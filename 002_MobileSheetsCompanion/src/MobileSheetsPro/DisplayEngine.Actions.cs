@@ -1,0 +1,42 @@
+using System;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using BitMiracle.LibTiff.Classic;
+using MobileSheetsPro.Activation;
+using MobileSheetsPro.Background;
+using MobileSheetsPro.Controls;
+using MobileSheetsPro.Converters;
+using MobileSheetsPro.Database;
+using MobileSheetsPro.Helpers;
+using MobileSheetsPro.Import;
+using MobileSheetsPro.Importer;
+using MobileSheetsPro.Media;
+using MobileSheetsPro.Midi;
+using MobileSheetsPro.Models;
+using MobileSheetsPro.Popups;
+using MobileSheetsPro.Services;
+using MobileSheetsPro.Settings;
+using MobileSheetsPro.ViewModels;
+
+namespace MobileSheetsPro
+{
+	public partial class DisplayEngine
+	{
+		/// <summary>
+		/// Screen size must come first because text layout uses it. Caches are then cleared so
+		/// documents are rebuilt at that size.
+		/// </summary>
+		private async Task Initialize()
+		{
+			CalculateScreenSize();
+			
+			ClearAllCaches();
+			
+			await CheckForTextDocuments();
+		}
+	}
+}

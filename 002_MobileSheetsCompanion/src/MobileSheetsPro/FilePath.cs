@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+namespace MobileSheetsPro;
+
+public class FilePath {
+    public const int FILE_SOURCE_INVALID = -1;
+    public const int FILE_SOURCE_INTERNAL = 0;
+    public const int FILE_SOURCE_SD = 1;
+
+    public const int FILE_TYPE_INVALID = -1;
+    public const int FILE_TYPE_IMAGE = 0;
+    public const int FILE_TYPE_PDF = 1;
+    public const int FILE_TYPE_TEXT = 2;
+    public const int FILE_TYPE_CHORD_PRO = 3;
+    public const int FILE_TYPE_WORD = 4;
+    public const int FILE_TYPE_BLANK = 5;
+    public const int FILE_TYPE_AUDIO = 6;
+    public const int FILE_TYPE_FREEHAND = 7;
+    public const int FILE_TYPE_TIFF = 8;
+    public const int FILE_TYPE_OPENSONG = 10;
+    public const int FILE_TYPE_ABC = 11;
+
+    //There's only one path type currently, the loaded music files, so we can just store the path as a String.  
+    protected string _path;
+    protected int _source = FILE_SOURCE_INVALID;
+    protected int _type = FILE_TYPE_INVALID;
+    protected bool _flaggedForDeletion = false;
+
+    /// <summary>
+    /// Keys are matched ignoring case, so an upper-case extension maps to the same type. Two keys
+    /// that are equal ignoring case make initialisation throw the first time the class is used.
+    /// </summary>
+    private static readonly Dictionary<string, int> FILTER = new(StringComparer.OrdinalIgnoreCase) {
+        { StringLookup.a(35226), FILE_TYPE_PDF },
+        { StringLookup.a(35222), FILE_TYPE_IMAGE },
+        { StringLookup.a(35218), FILE_TYPE_IMAGE },
+        { StringLookup.a(35214), FILE_TYPE_IMAGE },
+        { StringLookup.a(35209), FILE_TYPE_IMAGE },
+        { StringLookup.a(35205), FILE_TYPE_IMAGE },
+        { StringLookup.a(35201), FILE_TYPE_TEXT },
+        { StringLookup.a(35261), FILE_TYPE_CHORD_PRO },
+        { StringLookup.a(35257), FILE_TYPE_CHORD_PRO },
+        { StringLookup.a(35253), FILE_TYPE_CHORD_PRO },
+        { StringLookup.a(35244), FILE_TYPE_CHORD_PRO },
+        { StringLookup.a(35237), FILE_TYPE_CHORD_PRO },
+        { StringLookup.a(35233), FILE_TYPE_AUDIO },
+        { StringLookup.a(35421), FILE_TYPE_AUDIO },
+        { StringLookup.a(35417), FILE_TYPE_AUDIO },
+        { StringLookup.a(35413), FILE_TYPE_AUDIO },
+        { StringLookup.a(35409), FILE_TYPE_AUDIO },
+        { StringLookup.a(35405), FILE_TYPE_AUDIO },
+        { StringLookup.a(35401), FILE_TYPE_AUDIO },
+        { StringLookup.a(35397), FILE_TYPE_AUDIO },
+        { StringLookup.a(35393), FILE_TYPE_AUDIO },
+        { StringLookup.a(35453), FILE_TYPE_AUDIO },
+        { StringLookup.a(35449), FILE_TYPE_AUDIO },
+        { StringLookup.a(35445), FILE_TYPE_AUDIO },
+        { StringLookup.a(35440), FILE_TYPE_FREEHAND },
+        { StringLookup.a(35437), FILE_TYPE_TIFF },
+        { StringLookup.a(35433), FILE_TYPE_TIFF },
+        { StringLookup.a(35428), FILE_TYPE_ABC },
+        { StringLookup.a(35424), FILE_TYPE_WORD }
+    };
+
+    /// <summary>
+    /// For subclasses. Source and type stay invalid and the path stays unset until SetPath or Path
+    /// assigns one.
+    /// </summary>
+    protected FilePath() { }
+
+    /// <summary>
+    /// Maps a path's extension to a FILE_TYPE constant. No extension, or one not in FILTER, gives
+    /// FILE_TYPE_INVALID.
+    /// </summary>
+    public static int DetermineFileType(string path) {
+        int DONT_KNOW = FILE_TYPE_INVALID;
+
+        string ext = CommonUtils.GetExtension(path);
+        if(ext.Length == 0) {
+            return DONT_KNOW;
+        }
+
+        if(FILTER.TryGetValue(ext, out int val)) {
+            return val;
+        }
+
+        return DONT_KNOW;
+    }
+
+    public FilePath(string path, int source, int fileType) {
+        _path = path;
+        _source = source;
+        _type = fileType;
+        // A null path is stored as an empty string, here and in SetPath. The Path setter stores
+        // its value unchanged.
+        if(_path == null) {
+            _path = "";
+        }
+    }
+
+    /// <summary>
+    /// Copies path, source and type only. The copy starts with FlaggedForDeletion false.
+    /// </summary>
+    public FilePath(FilePath path) {
+        _path = path._path;
+        _source = path._source;
+        _type = path._type;
+        if(_path == null) {
+            _path = "";
+        }
+    }
+
+    public int Source => _source;
+
+    public int FileType => _type;
+
+    public bool IsInternal => _source == FILE_SOURCE_INTERNAL;
+
+    public bool IsSd => _source == FILE_SOURCE_SD;
+
+    public bool IsInvalid => _source == FILE_SOURCE_INVALID;
+
+    public bool IsBlank => _type == FILE_TYPE_BLANK;
+
+    public bool IsPdf => _type == FILE_TYPE_PDF;
+
+    public bool IsImage => _type == FILE_TYPE_IMAGE;
+
+    public bool IsText => _type == FILE_TYPE_TEXT;
+
+    public bool IsChordPro => _type == FILE_TYPE_CHORD_PRO;
+
+    public bool IsAbc => _type == FILE_TYPE_ABC;
+
+    /// <summary>
+    /// Only plain text, ChordPro and ABC count as text-based. Word and OpenSong do not.
+    /// </summary>
+    public bool IsTextBased => IsText || IsChordPro || IsAbc;
+
+    public virtual string Path {
+        get { return _path; }
+        set { _path = value; }
+    }
+
+    public void SetPath(string path, int source, int fileType) {
+        _path = path;
+        _source = source;
+        _type = fileType;
+        if(_path == null) {
+            _path = "";
+        }
+    }
+
+    /// <summary>
+    /// Blank pages always report an empty name, whatever path they hold.
+    /// </summary>
+    public string Name => IsBlank ? "" : CommonUtils.GetFileName(_path);
+
+    public bool FlaggedForDeletion {
+        get => _flaggedForDeletion;
+        set => _flaggedForDeletion = value;
+    }
+}

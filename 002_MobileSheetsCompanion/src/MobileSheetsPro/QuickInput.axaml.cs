@@ -1,0 +1,28 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Controls.Primitives;
+using MobileSheetsPro.ViewModels;
+using MsBox.Avalonia.Enums;
+using MsBox.Avalonia.Models;
+using MobileSheetsPro.Audio;
+using MsBox.Avalonia;
+using System.Numerics;
+using Avalonia.Media;
+using MobileSheetsPro.Models;
+using Avalonia.Controls.ApplicationLifetimes;
+using MobileSheetsPro.Providers;
+using Avalonia.Layout;
+
+namespace MobileSheetsPro;
+
+public partial class QuickInput : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML layout; the panel has no code-behind logic.
+    /// </summary>
+    public QuickInput()
+    {
+        InitializeComponent();
+    }
+}
