@@ -1,0 +1,5 @@
+namespace MobileSheetsPro;
+
+public static class FileUtils
+{
+}
