@@ -1,4 +1,4 @@
-using MobileSheetsPro.Utility;
+using Utility;
 using System;
 using System.IO;
 
