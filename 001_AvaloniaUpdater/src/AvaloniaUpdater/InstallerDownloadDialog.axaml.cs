@@ -102,11 +102,12 @@ namespace AvaloniaUpdater
 
         private async Task DownloadInstaller()
         {
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://www.downloads.example/" + _instName);
+            var request = new HttpRequestMessage(HttpMethod.Get, (Environment.GetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST") ?? "https://www.downloads.example") + "/" + _instName);
 
             var httpClient = new HttpClient();
             var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
 
+            Directory.CreateDirectory(_dataFolder); // mended: the data folder was never created, so FileStream threw
             using (var outputFile = new FileStream(_dataFolder + Path.DirectorySeparatorChar + _instName, FileMode.Create))
             {
                 using (var responseStream = await response.Content.ReadAsStreamAsync())
@@ -159,7 +160,7 @@ namespace AvaloniaUpdater
             var currentAssemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             try
             {
-                Process.Start(_dataFolder + "\\" + _instName);
+                Process.Start(_dataFolder + Path.DirectorySeparatorChar + _instName); // mended: was "\\", a Windows-only separator
                 Environment.Exit(0);
             }
             catch (Exception e)

@@ -1,11 +1,30 @@
 using System.Globalization;
 using System.Text;
 using Avalonia.Platform.Storage;
+using Avalonia.Controls;
+using MobileSheetsCompanion.Dialogs;
 
 namespace MobileSheetsPro;
 
 public static class CommonUtils
 {
+    /// <summary>
+    /// Shows a modal message box over window with an OK button and waits until it is closed.
+    /// </summary>
+    public static async Task ShowDialog(Window window, string title, string message)
+    {
+        var messageBox = MessageBoxEx.Create(title, message);
+        messageBox.SetPositiveButton(StringLoader.Get("okText"), null);
+        messageBox.HideNegativeButton();
+        await messageBox.ShowDialog(window);
+    }
+
+    public static void HideMinimizeAndMaximizeButtons(Window window)
+    {
+        window.CanMinimize = false;
+        window.CanMaximize = false;
+    }
+
     public static bool CvTryParseInt(string value, out int result)
     {
         return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);

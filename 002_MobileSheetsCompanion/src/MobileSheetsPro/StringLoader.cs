@@ -83,7 +83,8 @@ public static class StringLoader
     public static string[] GetArray(string key)
     {
         var arrayKey = key + "_";
-        var sizeKey = arrayKey + "size";
+        // Mended: the resources hold an array's length under key_count (was read as key_size).
+        var sizeKey = arrayKey + "count";
 
         var size = Get(sizeKey);
         if (string.IsNullOrEmpty(size))
@@ -109,7 +110,8 @@ public static class StringLoader
     public static List<string> GetList(string key)
     {
         var arrayKey = key + "_";
-        var sizeKey = arrayKey + "size";
+        // Mended: the resources hold an array's length under key_count (was read as key_size).
+        var sizeKey = arrayKey + "count";
 
         var size = Get(sizeKey);
         if (string.IsNullOrEmpty(size))

@@ -123,7 +123,7 @@ namespace MobileSheetsCompanion.Dialogs
 
         private async Task DownloadFile()
         {
-            var requestMessage = new HttpRequestMessage(HttpMethod.Get, "https://downloads.example/v/" + fileName);
+            var requestMessage = new HttpRequestMessage(HttpMethod.Get, (Environment.GetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST") ?? "https://downloads.example") + "/v/" + fileName);
             var httpClient = new HttpClient();
 
             var sendTask = httpClient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);

@@ -117,7 +117,7 @@ public partial class UpdateDialog : Window
 
     private async Task Check()
     {
-        var update = "https://downloads.example/pro/update_mobilesheets.php";
+        var update = (Environment.GetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST") ?? "https://downloads.example") + "/pro/update_mobilesheets.php";
         // An empty lang means no language was mapped, so only the platform parameter is sent.
         if (lang.Length > 0)
             update += "?lang=" + lang + "&md=WINDOWS";
