@@ -26,6 +26,12 @@ public partial class MessageBoxEx : Window
     private Func<Task> _onNeutral;
     private bool _neutralVisible;
 
+    public MessageBoxEx()
+    {
+        InitializeComponent();
+        Loaded += OnLoaded;
+    }
+
     private void OnLayoutUpdated(object? sender, EventArgs e)
     {
         // Measuring at width 500 with unbounded height gives the natural wrapped size, then each
