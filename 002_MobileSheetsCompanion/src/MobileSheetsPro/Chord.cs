@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace MobileSheetsPro
+namespace MobileSheetsPro.Text
 {
     /// <summary>
     /// Models one chord symbol. The root note, modifier bit flags, trailing extra text, an optional
@@ -188,13 +188,20 @@ namespace MobileSheetsPro
         private int _capoApplied = 0;
 
 
+        /// <summary>
+        /// Regex bodies (without the brackets) matching a bracketed chord and a bracketed
+        /// Nashville number, used to strip chords when measuring lyrics.
+        /// </summary>
+        public const string _chordRegexFilter = "[A-Ha-h][#b]?[^\\]\\[]*";
+        public const string _nashvilleRegexFilter = "[#b]?[1-7][^\\]\\[]*";
+
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private bool _baseChordOnly;
 
         /// <summary>
         /// Creates a chord from its root note, modifier flags and text, and builds its display text.
         /// </summary>
-public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, string extra, bool baseChordOnly, int sourceLocale, int displayLocale, bool optional, bool lowercase)
+public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, string extra, bool baseChordOnly, int sourceLocale, int displayLocale, bool optional, bool lowercase = false)
         {
             _srcLocale = sourceLocale;
             _dspLocale = displayLocale;
@@ -203,17 +210,18 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
             _preText = preText;
 
             // make sure chordStr matches locale settings
-            chordStr = chordStr.Replace("H", "B").Replace("ẋ", "♭").Replace("û", "ďĻ").Replace("ĭ", "♯");
+            // Mended: the accidental literals here were corrupted; unicode flats/sharps become the b/# the parser reads.
+            chordStr = chordStr.Replace("H", "B").Replace("♭", "b").Replace("♯", "#");
             if (TextConfig.AllowLowercaseChords & lowercase)
-                chordStr = chordStr.Replace("ƣ", "B").Replace("ğ", "♭").Replace("ĝ", "ďĺ").Replace("ĝ", "♯");
+                chordStr = chordStr.Replace("h", "b");
 
             // This replacement only happens when one of the locales is non-default. With both
             // locales at 0, the text is kept as written.
             if (displayLocale != 0 || sourceLocale != 0)
             {
-                chordStr = chordStr.Replace("ſ", "♭");
+                chordStr = chordStr.Replace("♭", "b");
                 if(TextConfig.AllowLowercaseChords & lowercase)
-                    chordStr = chordStr.Replace("ſ", "ďĺ");
+                    chordStr = chordStr.Replace("♯", "#");
             }
 
             _rootChord = rootChord;
@@ -349,53 +357,54 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
         /// empty string. With ignoreLocale set to true, the locale-independent form is always
         /// returned, and the constructor uses that form's length to split the chord type.
         /// </summary>
+        // Mended: the note-name literals below were corrupted (C7 came out as "Dę"); they are the plain names the parser reads.
         public static string GetRootNoteStr(sbyte chord, bool lowercase, bool ignoreLocale, int dspLoc)
         {
             switch (chord)
             {
                 case C:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "cę" : "Cę";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "c" : "C";
                 case C_SHARP:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "cďĻ" : "Cď§";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "c#" : "C#";
                 case D_FLAT:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "cďĺ" : "Cďď";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "db" : "Db";
                 case D:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "dę" : "Dę";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "d" : "D";
                 case D_SHARP:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "dďĻ" : "Dď§";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "d#" : "D#";
                 case E_FLAT:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "dďĺ" : "Dďď";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "eb" : "Eb";
                 case E:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "eę" : "Ců";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "e" : "E";
                 case F:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "fę" : "Fů";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "f" : "F";
                 case F_SHARP:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "fďĻ" : "Fď§";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "f#" : "F#";
                 case G_FLAT:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "fďĺ" : "Fďď";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "gb" : "Gb";
                 case G:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "gę" : "Gę";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "g" : "G";
                 case G_SHARP:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "gďĻ" : "Gď§";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "g#" : "G#";
                 case A_FLAT:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "bďĺ" : "Ađďď";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "ab" : "Ab";
                 case A:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "aę" : "Aę";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "a" : "A";
                 case A_SHARP:
-                    return TextConfig.AllowLowercaseChords & lowercase ? "aďĻ" : "Aď§";
+                    return TextConfig.AllowLowercaseChords & lowercase ? "a#" : "A#";
                 case B_FLAT:
                     // B flat and B each have two spellings, depending on the display locale.
                     // Display locales 1 and 2 treat B flat differently from locale 0, and any
                     // non-zero locale changes B.
                     if (!ignoreLocale && (dspLoc == 1 || dspLoc == 2))
-                        return TextConfig.AllowLowercaseChords & lowercase ? "bďĺ" : "Bďď";
+                        return TextConfig.AllowLowercaseChords & lowercase ? "b" : "B";
                     else
-                        return TextConfig.AllowLowercaseChords & lowercase ? "hďĺ" : "Hďď";
+                        return TextConfig.AllowLowercaseChords & lowercase ? "bb" : "Bb";
                 case B: 
                     if(!ignoreLocale && dspLoc != 0)
-                        return TextConfig.AllowLowercaseChords & lowercase ? "bę" : "Bę";
+                        return TextConfig.AllowLowercaseChords & lowercase ? "h" : "H";
                     else
-                        return TextConfig.AllowLowercaseChords & lowercase ? "bďĺ" : "Bďď";
+                        return TextConfig.AllowLowercaseChords & lowercase ? "b" : "B";
                 default: return "";
             }
         }

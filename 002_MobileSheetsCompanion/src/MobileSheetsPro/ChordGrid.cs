@@ -1,4 +1,4 @@
-using IronSoftware.Drawing;
+using MobileSheetsPro.Text;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -92,10 +92,10 @@ public partial class ChordGrid : TextLine
               if (cellIdx + 1 < line.Cells.Count)
               {
                 ChordGridCell nextCell = line.Cells[cellIdx + 1];
-                if (nextCell.BarType != ChordGridCell.EMPTY_BAR || nextCell.Chord != null) return true;
+                if (nextCell.BarType != ChordGridCell.BAR_TYPE_NONE || nextCell.Chord != null) return true;
                 // If the empty next cell is also the last cell and carries a closing bar, the
                 // chord may span at most two cells.
-                if (nextCell.EndBarType != ChordGridCell.EMPTY_BAR && cellIdx + 2 == line.Cells.Count &&
+                if (nextCell.EndBarType != ChordGridCell.BAR_TYPE_NONE && cellIdx + 2 == line.Cells.Count &&
                     chordWidth + CHORD_PADDING > _cellWidth * 2) return true;
 
                 // Each further cell the chord still reaches must also be empty. The loop stops at
@@ -105,7 +105,7 @@ public partial class ChordGrid : TextLine
                   if (chordWidth + CHORD_PADDING > _cellWidth * (next - cellIdx))
                   {
                     ChordGridCell next2Cell = line.Cells[next];
-                    if (next2Cell.BarType != ChordGridCell.EMPTY_BAR || next2Cell.Chord != null) return true;
+                    if (next2Cell.BarType != ChordGridCell.BAR_TYPE_NONE || next2Cell.Chord != null) return true;
                   }
                   else break;
                 }
@@ -218,18 +218,18 @@ public partial class ChordGrid : TextLine
   
   // Records the x of the last real bar. SINGLE_REPEAT_BACK is placed relative to it rather than to
   // _x.
-  if (bar != ChordGridCell.SINGLE_REPEAT_BACK && bar != ChordGridCell.EMPTY_BAR)
+  if (bar != ChordGridCell.BAR_TYPE_DOUBLE_REPEAT && bar != ChordGridCell.BAR_TYPE_NONE)
   {
     _lastBarX = _x;
   }
   
   switch (bar)
   {
-    case ChordGridCell.SINGLE_BAR:
+    case ChordGridCell.BAR_TYPE_SINGLE:
       canvas.DrawLine(_x, _y, _x, _y + _rowHeight, _settings.ChordGridLinePaint);
       break;
 
-    case ChordGridCell.DOUBLE_BAR:
+    case ChordGridCell.BAR_TYPE_DOUBLE:
       // _cellIndex is advanced before an end bar is drawn, so an end bar on the last cell sees
       // _cellIndex == Cells.Count and takes the else branch. The first cell keeps both strokes
       // inside the cell, inner cells straddle the boundary, and the closing bar puts both strokes
@@ -244,7 +244,7 @@ public partial class ChordGrid : TextLine
       canvas.DrawLine(_x + _barOffset, _y, _x + _barOffset, _y + _rowHeight, _settings.ChordGridLinePaint);
       break;
 
-    case ChordGridCell.FINAL_BAR:
+    case ChordGridCell.BAR_TYPE_END:
       SKColor origColor = _settings.ChordGridLinePaint.Color;
       // The final bar is drawn at double width in black. Width is reset to lineWidth and the
       // colour restored, because the paint is shared by every other stroke.
@@ -257,7 +257,7 @@ public partial class ChordGrid : TextLine
       _settings.ChordGridLinePaint.Color = origColor;
       break;
 
-    case ChordGridCell.REPEAT_FRONT:
+    case ChordGridCell.BAR_TYPE_START_REPEAT:
       if (_cellIndex == 0)                _barOffset = 0;
       else if (_cellIndex <= line.Cells.Count - 1) _barOffset = -lineWidth * 1.5;
       else _barOffset = -lineWidth * 0.75;
@@ -275,7 +275,7 @@ public partial class ChordGrid : TextLine
       _settings.ChordGridLinePaint.Style = SKPaintStyle.Stroke;
       break;
 
-    case ChordGridCell.REPEAT_BACK:
+    case ChordGridCell.BAR_TYPE_STOP_REPEAT:
       if (_cellIndex == 0) _barOffset = lineWidth * 1.75;
       else        _barOffset = 0;
       canvas.DrawLine(_x + _barOffset, _y, _x + _barOffset, _y + _rowHeight, _settings.ChordGridLinePaint);
@@ -290,7 +290,7 @@ public partial class ChordGrid : TextLine
       _settings.ChordGridLinePaint.Style = SKPaintStyle.Stroke;
       break;
 
-    case ChordGridCell.REPEAT_BACK_FRONT:
+    case ChordGridCell.BAR_TYPE_STOP_START_REPEAT:
       if (_cellIndex <= line.Cells.Count - 1) _barOffset = 0;
       else                          _barOffset = -lineWidth * 1.5;
       canvas.DrawLine(_x + _barOffset, _y, _x + _barOffset, _y + _rowHeight, _settings.ChordGridLinePaint);
@@ -311,14 +311,14 @@ public partial class ChordGrid : TextLine
       _settings.ChordGridLinePaint.Style = SKPaintStyle.Stroke;
       break;
 
-    case ChordGridCell.SINGLE_VOLTA:
-    case ChordGridCell.DOUBLE_VOLTA:
+    case ChordGridCell.BAR_TYPE_VOLTA:
+    case ChordGridCell.BAR_TYPE_VOLTA2:
       // When a DOUBLE_VOLTA sits left of where the previous volta started, _x jumps forward to
       // that start so the second ending lines up under the first. _previousVoltaX still holds the
       // previous line's value until the first cell of a line has rendered. The moved _x carries
       // over into every later cell of the row.
       if (_voltaStartX < 0) _voltaStartX = _x;
-      if (_previousVoltaX > _x && bar == ChordGridCell.DOUBLE_VOLTA)
+      if (_previousVoltaX > _x && bar == ChordGridCell.BAR_TYPE_VOLTA2)
       {
         _x = _previousVoltaX;
         _previousVoltaX = -1;
@@ -346,13 +346,13 @@ public partial class ChordGrid : TextLine
       _settings.ChordGridTextPaint.Color = origTextColor;
       break;
 
-    case ChordGridCell.SINGLE_REPEAT_BACK:
+    case ChordGridCell.BAR_TYPE_DOUBLE_REPEAT:
       // Centres the sign over the first line's volta width, measured from the last real bar.
       double x = (voltaWidth / 2) - (textWidth * 0.55f);
       canvas.DrawText(SIGN_REPEAT, _lastBarX + x, (_y + _rowHeight) - (textHeight / 2), _settings.ChordGridRepeatPaint);
       break;
 
-    case ChordGridCell.SINGLE_REPEAT_FRONT:
+    case ChordGridCell.BAR_TYPE_REPEAT:
       canvas.DrawText(SIGN_REPEAT, _x - (0.55 * textWidth), (_y + _rowHeight) - (textHeight / 2), _settings.ChordGridRepeatPaint);
       break;
   }
@@ -370,9 +370,9 @@ public partial class ChordGrid : TextLine
   for (int idx = 0; idx < line.Cells.Count; idx++)
   {
     ChordGridCell cell = line.Cells[idx];
-    if (cell.BarType != ChordGridCell.EMPTY_BAR &&
-        cell.BarType != ChordGridCell.SINGLE_REPEAT_BACK &&
-        cell.BarType != ChordGridCell.SINGLE_REPEAT_FRONT)
+    if (cell.BarType != ChordGridCell.BAR_TYPE_NONE &&
+        cell.BarType != ChordGridCell.BAR_TYPE_DOUBLE_REPEAT &&
+        cell.BarType != ChordGridCell.BAR_TYPE_REPEAT)
     {
       if (voltaStart == -1)
       {
@@ -452,7 +452,7 @@ public partial class ChordGrid : TextLine
         // Advancing before the end bar makes the end bar draw at the cell's right edge.
         _cellIndex++;
         _x += _cellWidth;
-        if (cell.EndBarType != ChordGridCell.EMPTY_BAR)
+        if (cell.EndBarType != ChordGridCell.BAR_TYPE_NONE)
         {
           RenderBar(canvas, cell, cell.EndBarType, line, lineStroke, _cellWidth, repeatWidth, repeatHeight, voltaWidthForFirstLine);
         }
@@ -635,15 +635,15 @@ public partial class ChordGrid : TextLine
           }
 
           // A single bar right after a final-bar token is drawn as a repeat-front sign instead.
-          if (thisBar == ChordGridCell.SINGLE_BAR && hadFinalBar)
+          if (thisBar == ChordGridCell.BAR_TYPE_SINGLE && hadFinalBar)
           {
-            currentBar = ChordGridCell.SINGLE_REPEAT_FRONT;
+            currentBar = ChordGridCell.BAR_TYPE_REPEAT;
             hadFinalBar = false;
           }
           else
           {
             currentBar = thisBar;
-            if (thisBar == ChordGridCell.SINGLE_VOLTA || thisBar == ChordGridCell.DOUBLE_VOLTA)
+            if (thisBar == ChordGridCell.BAR_TYPE_VOLTA || thisBar == ChordGridCell.BAR_TYPE_VOLTA2)
             {
               voltaNumber = currentWord.Replace(SIGN_FIRST_ENDING, "").Replace(SIGN_SECOND_ENDING, "");
             }
@@ -653,7 +653,7 @@ public partial class ChordGrid : TextLine
         {
           // Words before the first bar are skipped here; they are picked up as left margin text
           // once a bar appears.
-          if (cells.Count == 0 && currentBar == ChordGridCell.EMPTY_BAR)
+          if (cells.Count == 0 && currentBar == ChordGridCell.BAR_TYPE_NONE)
           {
             startOfNextWord = endOfWord;
             continue;
@@ -684,9 +684,9 @@ public partial class ChordGrid : TextLine
             ChordGridCell newCell =
                 new ChordGridCell(currentBar, null, null);
             cells.Add(newCell);
-            currentBar = ChordGridCell.SINGLE_REPEAT_BACK;
+            currentBar = ChordGridCell.BAR_TYPE_DOUBLE_REPEAT;
             startOfNextWord = endOfWord;
-            if (newCell.BarType == ChordGridCell.SINGLE_VOLTA || newCell.BarType == ChordGridCell.DOUBLE_VOLTA)
+            if (newCell.BarType == ChordGridCell.BAR_TYPE_VOLTA || newCell.BarType == ChordGridCell.BAR_TYPE_VOLTA2)
             {
               newCell.VoltaNumber = voltaNumber;
               voltaNumber = "";
@@ -700,7 +700,7 @@ public partial class ChordGrid : TextLine
             hadFinalBar = true;
             startOfNextWord = endOfWord;
             currentBar = 0;
-            if (newCell.BarType == ChordGridCell.SINGLE_VOLTA || newCell.BarType == ChordGridCell.DOUBLE_VOLTA)
+            if (newCell.BarType == ChordGridCell.BAR_TYPE_VOLTA || newCell.BarType == ChordGridCell.BAR_TYPE_VOLTA2)
             {
               newCell.VoltaNumber = voltaNumber;
               voltaNumber = "";
@@ -719,7 +719,7 @@ public partial class ChordGrid : TextLine
           }
 
           ChordGridCell cell = new ChordGridCell(currentBar, firstChord, secondChord);
-          if (cell.BarType == ChordGridCell.SINGLE_VOLTA || cell.BarType == ChordGridCell.DOUBLE_VOLTA)
+          if (cell.BarType == ChordGridCell.BAR_TYPE_VOLTA || cell.BarType == ChordGridCell.BAR_TYPE_VOLTA2)
           {
             cell.VoltaNumber = voltaNumber;
             voltaNumber = "";

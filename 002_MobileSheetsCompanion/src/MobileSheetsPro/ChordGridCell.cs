@@ -1,3 +1,5 @@
+using MobileSheetsPro.Text;
+
 namespace MobileSheetsPro
 {
     using System.Diagnostics;

@@ -219,4 +219,22 @@ public static class CommonExtensions
             return false;
         }
     }
+
+    /// <summary>
+    /// Android-style map access: the value for the key, or the type's default when absent.
+    /// </summary>
+    public static TValue Get<TKey, TValue>(this Dictionary<TKey, TValue> map, TKey key) where TKey : notnull
+    {
+        return map.TryGetValue(key, out TValue value) ? value : default;
+    }
+
+    public static void Put<TKey, TValue>(this Dictionary<TKey, TValue> map, TKey key, TValue value) where TKey : notnull
+    {
+        map[key] = value;
+    }
+
+    public static TValue Get<TKey, TValue>(this Dictionary<TKey, TValue> map, TKey key, TValue defaultValue) where TKey : notnull
+    {
+        return map.TryGetValue(key, out TValue value) ? value : defaultValue;
+    }
 }

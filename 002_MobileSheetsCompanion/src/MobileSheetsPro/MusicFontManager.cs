@@ -1,10 +1,8 @@
-using Microsoft.Data.Sqlite;
 using System.Text;
 using System.Text.Json;
 using Avalonia.Platform;
 using Avalonia.Threading;
 using SkiaSharp;
-using OpenSong_Converter;
 
 namespace MobileSheetsPro;
 

@@ -1,3 +1,4 @@
+using MobileSheets.Services.Navigation;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;

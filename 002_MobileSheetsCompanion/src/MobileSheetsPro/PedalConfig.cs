@@ -2,9 +2,6 @@ using Avalonia.Animation;
 using Avalonia.Controls;
 using DialogHostAvalonia;
 using Material.Icons;
-using MobileSheetsPro.DTO;
-using MobileSheetsPro.Utility;
-using MobileSheetsPro.Views;
 using System;
 using System.Collections.Concurrent;
 

@@ -1,5 +1,3 @@
-using MobileSheetsPro.DTO;
-using MobileSheetsPro.Utility;
 
 namespace MobileSheetsPro {
     /// <summary>

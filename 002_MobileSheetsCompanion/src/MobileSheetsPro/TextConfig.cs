@@ -14,6 +14,16 @@ namespace MobileSheetsPro {
         * Detect KEY by first chord in song
         */
         public const int DETECT_KEY_BY_FIRST_CHORD   = 0;
+
+        // Chord markers read by Chord.ParseChord: a kept-tempo prefix, an optional chord in
+        // parentheses and a bass-only chord; and the chorus tags the key scan folds together.
+        public const string TEMPO_PRESERVE_MARK = "~";
+        public const string OPTIONAL_CHORD_START = "(";
+        public const string OPTIONAL_CHORD_END = ")";
+        public const string BASE_CHORD = "/";
+        public const string TAG_CHORUS = "{chorus}";
+        public const string TAG_CHORUS_BEGIN = "{soc}";
+        public const string TAG_CHORUS_END = "{eoc}";
         /**
          * Detect KEY by last chord in song.
          */

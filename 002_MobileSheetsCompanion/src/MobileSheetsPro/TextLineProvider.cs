@@ -3,6 +3,9 @@ using System.Collections.Generic;
 namespace MobileSheetsPro;
 
 public interface TextLineProvider {
+    // A file line ending with this is joined with the next line.
+    public const string LINE_OPTIMIZE = "\\";
+
     PangoLine GetNextLine();
     /// <summary>
     /// Lets the caller hand back a line that was taken but did not fit.

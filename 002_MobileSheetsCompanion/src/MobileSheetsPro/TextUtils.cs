@@ -5,6 +5,9 @@ using System.Text.RegularExpressions;
 namespace MobileSheetsPro;
 
 public class TextUtils {
+	// ChordPro comment lines start with this.
+	public const string CHOPRO_COMMENT = "#";
+
 	/// <summary>
 	/// Linear scan of a StringBuilder for c from startIndex; returns -1 when startIndex is at or
 	/// past the end.

@@ -1,3 +1,4 @@
+using MobileSheetsPro;
 using SkiaSharp;
 
 namespace MobileSheets.Services.Navigation;
