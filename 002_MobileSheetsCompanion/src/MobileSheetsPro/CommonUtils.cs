@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Text;
+using Avalonia.Platform.Storage;
 
 namespace MobileSheetsPro;
 
@@ -39,18 +40,59 @@ public static class CommonUtils
     public static double SafeParseDouble(string str, double defaultValue) =>
         double.TryParse(str?.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : defaultValue;
 
-    public static string GetFileName(string path) => Path.GetFileName(path);
-
     /// <summary>
     /// The file extension without its dot, or "" when there is none.
     /// </summary>
     public static string GetExtension(string path) => Path.GetExtension(path ?? "").TrimStart('.');
 
-    public static bool CvTryParseInt(string str, out int value) =>
-        int.TryParse(str?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
-
     /// <summary>
     /// An unsigned colour literal as the signed int the colour helpers take.
     /// </summary>
     public static int ui(uint value) => unchecked((int)value);
+
+    public static bool CvTryParseInt(string value, out int result)
+    {
+        return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
+    }
+
+    /// <summary>
+    /// Prepares text for sorting and matching: trimmed, and with accents removed when normalize is set.
+    /// </summary>
+    public static string FixString(string str, bool normalize)
+    {
+        str = str.Trim();
+        if (!normalize)
+            return str;
+        var sb = new StringBuilder(str.Length);
+        foreach (char c in SafeNormalize(str, NormalizationForm.FormD))
+        {
+            if (CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark)
+                sb.Append(c);
+        }
+        return SafeNormalize(sb.ToString(), NormalizationForm.FormC);
+    }
+
+    /// <summary>Normalizes, leaving text that holds invalid code points as it is.</summary>
+    public static string SafeNormalize(string str, NormalizationForm form)
+    {
+        try
+        {
+            return str.Normalize(form);
+        }
+        catch (ArgumentException)
+        {
+            return str;
+        }
+    }
+
+    /// <summary>The item's path on the local disk, or "" when it has none.</summary>
+    public static string LocalPath(IStorageItem item)
+    {
+        return item?.TryGetLocalPath() ?? "";
+    }
+
+    public static string GetFileName(string path)
+    {
+        return Path.GetFileName(path);
+    }
 }
