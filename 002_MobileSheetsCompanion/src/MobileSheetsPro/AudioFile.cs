@@ -2,6 +2,8 @@ namespace MobileSheetsPro;
 
 public class AudioFile : FilePath, Sortable
 {
+    public const string SEPARATOR_ARTIST_TITLE = " - ";
+
     protected int _id = -1;
     protected string _title;
     protected long _fileSize = 0;
@@ -297,6 +299,6 @@ public class AudioFile : FilePath, Sortable
     {
         // A file from the tablet counts only once its transfer has finished. In every case the
         // local path must also exist on disk.
-        get => (!IsFromTablet || TransferComplete) && File.Exists(_localPath);
+        get => (!IsFromTablet || TransferComplete) && System.IO.File.Exists(_localPath); // System.IO: File here is the model class
     }
 }

@@ -1,8 +1,6 @@
-using MobileSheetsPro.Helpers;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using static MobileSheetsPro.Helpers.DB;
 
 namespace MobileSheetsPro {
     /// <summary>

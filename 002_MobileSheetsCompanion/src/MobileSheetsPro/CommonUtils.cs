@@ -6,7 +6,7 @@ using MobileSheetsCompanion.Dialogs;
 
 namespace MobileSheetsPro;
 
-public static class CommonUtils
+public static partial class CommonUtils
 {
     /// <summary>
     /// Shows a modal message box over window with an OK button and waits until it is closed.
@@ -113,5 +113,31 @@ public static class CommonUtils
     public static string GetFileName(string path)
     {
         return Path.GetFileName(path);
+    }
+
+    /// <summary>Puts the list in random order.</summary>
+    public static void Shuffle<T>(List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = Random.Shared.Next(i + 1);
+            (list[i], list[j]) = (list[j], list[i]);
+        }
+    }
+
+    public static bool AreEqual<T>(IList<T> a, IList<T> b)
+    {
+        if (a == null || b == null)
+            return a == b;
+        return a.SequenceEqual(b);
+    }
+
+    public static bool IsEqualTo(byte[] a, byte[] b) => AreEqual(a, b);
+
+    public static int HashCode(byte[] bytes)
+    {
+        var hash = new HashCode();
+        hash.AddBytes(bytes);
+        return hash.ToHashCode();
     }
 }

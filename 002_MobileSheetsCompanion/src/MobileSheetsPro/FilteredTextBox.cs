@@ -25,39 +25,39 @@ namespace MobileSheetsPro
             // are rejected even though the modifier keys themselves are listed. Those keys are
             // allowed only when pressed with nothing else held.
             AllowedKeys.AddRange(new[] {
-                new FilterKey(Key.D0, KeyModifiers.None),
-                new FilterKey(Key.D1, KeyModifiers.None),
-                new FilterKey(Key.D2, KeyModifiers.None),
-                new FilterKey(Key.D3, KeyModifiers.None),
-                new FilterKey(Key.D4, KeyModifiers.None),
-                new FilterKey(Key.D5, KeyModifiers.None),
-                new FilterKey(Key.D6, KeyModifiers.None),
-                new FilterKey(Key.D7, KeyModifiers.None),
-                new FilterKey(Key.D8, KeyModifiers.None),
-                new FilterKey(Key.D9, KeyModifiers.None),      
-                new FilterKey(Key.NumPad0, KeyModifiers.None),
-                new FilterKey(Key.NumPad1, KeyModifiers.None),
-                new FilterKey(Key.NumPad2, KeyModifiers.None),
-                new FilterKey(Key.NumPad3, KeyModifiers.None),
-                new FilterKey(Key.NumPad4, KeyModifiers.None),
-                new FilterKey(Key.NumPad5, KeyModifiers.None),
-                new FilterKey(Key.NumPad6, KeyModifiers.None),
-                new FilterKey(Key.NumPad7, KeyModifiers.None),
-                new FilterKey(Key.NumPad8, KeyModifiers.None),
-                new FilterKey(Key.NumPad9, KeyModifiers.None),
-                new FilterKey(Key.Back, KeyModifiers.None),
-                new FilterKey(Key.Tab, KeyModifiers.None),
-                new FilterKey(Key.Escape, KeyModifiers.None),
-                new FilterKey(Key.Enter, KeyModifiers.None),
-                new FilterKey(Key.LeftShift, KeyModifiers.None),
-                new FilterKey(Key.RightShift, KeyModifiers.None),
-                new FilterKey(Key.LeftCtrl, KeyModifiers.None),
-                new FilterKey(Key.RightCtrl, KeyModifiers.None),
-                new FilterKey(Key.LeftAlt, KeyModifiers.None),
-                new FilterKey(Key.RightAlt, KeyModifiers.None),
-                new FilterKey(Key.Left, KeyModifiers.None),
-                new FilterKey(Key.Right, KeyModifiers.None),
-                new FilterKey(Key.Delete, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D0, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D1, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D2, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D3, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D4, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D5, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D6, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D7, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D8, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.D9, KeyModifiers.None),      
+                new FilterKey(Avalonia.Input.Key.NumPad0, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad1, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad2, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad3, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad4, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad5, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad6, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad7, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad8, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.NumPad9, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Back, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Tab, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Escape, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Enter, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.LeftShift, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.RightShift, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.LeftCtrl, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.RightCtrl, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.LeftAlt, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.RightAlt, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Left, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Right, KeyModifiers.None),
+                new FilterKey(Avalonia.Input.Key.Delete, KeyModifiers.None),
             });
         }
 
@@ -85,12 +85,12 @@ namespace MobileSheetsPro
 
         public class FilterKey
         {
-            public Key Key { get; set; }
+            public Avalonia.Input.Key Key { get; set; }
             public KeyModifiers Modifiers { get; set; }
 
             public FilterKey() { }
 
-            public FilterKey(Key key, KeyModifiers modifiers)
+            public FilterKey(Avalonia.Input.Key key, KeyModifiers modifiers)
             {
                 this.Key = key;
                 this.Modifiers = modifiers;

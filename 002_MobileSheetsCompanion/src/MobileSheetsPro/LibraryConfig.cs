@@ -8,6 +8,9 @@ namespace MobileSheetsPro
     // Library Configuration
     public class LibraryConfig
     {
+        // Column names Genre's DbColumnList takes from here, spelled like their names.
+        public const string KEY_NAV_BUTTONS = "KEY_NAV_BUTTONS", KEY_CREATION_DATE = "KEY_CREATION_DATE", KEY_LAST_MODIFIED = "KEY_LAST_MODIFIED";
+
         /// <summary>
         /// LibraryConfig holds the library's display and sorting settings as static state that
         /// HandleChanges fills from saved preferences. The defaults set on the fields apply only

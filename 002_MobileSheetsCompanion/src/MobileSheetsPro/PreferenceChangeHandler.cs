@@ -1,10 +1,8 @@
-using OpenSong_Converter;
 using System.Collections.Concurrent;
 using System.ComponentModel.Design;
 using System.Globalization;
 using System.Reflection.Metadata;
-using MobileSheetsPro.Utility;
-using MobileSheetsPro.Steps;
+using Utility;
 
 namespace MobileSheetsPro
 {

@@ -1,5 +1,3 @@
-using MobileSheets.Data;
-using MobileSheetsIntents.Connection;
 using System;
 using System.Collections.Generic;
 

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using MobileSheetsPro.Common;
-using MobileSheetsPro.Converters;
-using MobileSheetsPro.Database;
 
 namespace MobileSheetsPro;
 
 /// <summary>
 /// Groups or categorizes a list of Songs by an attribute.
 /// </summary>
-public abstract class SongGroup : Sortable
+public abstract partial class SongGroup : Sortable
 {
     // The following constants refer to the database representation of each type of group except for custom groups.
     // The values are used in an enum, so don't change existing values. Any group types added must remain in this order.
@@ -390,7 +387,7 @@ public abstract class SongGroup : Sortable
             _shuffledList.Clear();
 
         _shuffledList.AddRange(_songs);
-        MobileSheetsPro.Common.CommonUtils.Shuffle(_shuffledList);
+        CommonUtils.Shuffle(_shuffledList);
     }
 
     private ListItemContainer SetupListItemContainer(SongFormatter formatter, bool genSortable)

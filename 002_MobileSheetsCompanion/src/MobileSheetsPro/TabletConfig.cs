@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Skia.Helpers;
 using Avalonia.Threading;
 
 namespace MobileSheetsPro {

@@ -137,7 +137,7 @@ namespace MobileSheetsPro
         /// Every Year returns this same static column list.
         /// </summary>
         public override DbColumnList DbList { get { return _dbList; } }
-        public override int GroupId { get => (int)GroupType.Year; }
+        public override int GroupId { get => GROUP_ID_YEAR; }
 
         /// <summary>
         /// Year is not sortable.
