@@ -1,9 +1,7 @@
 namespace MobileSheetsPro;
 
 using System;
-using LibraryShared;
 using Utility;
-using Utility.Log;
 
 /*
  * This class holds all of the user configurable variables that control the main (canvas) view.

@@ -245,6 +245,50 @@ namespace MobileSheetsPro
 
 		private static double _fontScaleStep = 0.8f;
 
+		// Markup element and attribute names read by PangoParser (Pango's markup names).
+		public const string ELEM_STRIKETHROUGH = "strikethrough";
+		public const string ATTR_FONT = "font";
+		public const string ATTR_FONTFAMILY = "font_family";
+		public const string ATTR_SIZE = "size";
+		public const string ATTR_FONTSIZE = "font_size";
+		public const string ATTR_FONTSTYLE = "font_style";
+		public const string ATTR_FONTWEIGHT = "font_weight";
+		public const string ATTR_WEIGHT = "weight";
+		public const string ATTR_FONTVARIANT = "font_variant";
+		public const string ATTR_FONTSTRETCH = "font_stretch";
+		public const string ATTR_STRETCH = "stretch";
+		public const string ATTR_FONTFEATURES = "font_features";
+		public const string ATTR_FONTCOLOR = "foreground";
+		public const string ATTR_FGCOLOR = "fgcolor";
+		public const string ATTR_COLOR = "color";
+		public const string ATTR_BGCOLOR = "bgcolor";
+		public const string ATTR_BACKGROUND = "background";
+		public const string ATTR_ALPHA = "alpha";
+		public const string ATTR_FGALPHA = "fgalpha";
+		public const string ATTR_BGALPHA = "bgalpha";
+		public const string ATTR_BACKGROUND_ALPHA = "background_alpha";
+		public const string ATTR_UNDERLINE = "underline";
+		public const string ATTR_UNDERLINE_COLOR = "underline_color";
+		public const string ATTR_OVERLINE = "overline";
+		public const string ATTR_OVERLINE_COLOR = "overline_color";
+		public const string ATTR_RISE = "rise";
+		public const string ATTR_RISE_MOD = "baseline_shift";
+		public const string ATTR_SCALE = "font_scale";
+		public const string ATTR_STRIKETHROUGH_COLOR = "strikethrough_color";
+		public const string ATTR_LETTER_SPACING = "letter_spacing";
+		public const string ATTR_NOT_BREAKABLE = "not_breakable";
+		public const string ATTR_TRANSFORM = "text_transform";
+		public const string ATTR_URL = "url";
+		public const string TRUE = "true";
+		public const string TRUE_NUM = "1";
+		public const string FALSE_NUM = "0";
+		public const string MonospaceDefaultFont = "monospace";
+		// One size step up and down in GetFontSizeMultiplier's table, and the rise of a scaled span.
+		public static readonly string BigFactor = j.a(41516);
+		public static readonly string SmallFactor = j.a(41480);
+		public const string LargeFactor = "30%";
+		public const string NormalFactor = "0%";
+
 		private static Dictionary<string, object> _attributeValues = new Dictionary<string, object>() {
 																{ j.a(41509), Style.Normal },
 																{ j.a(41692), Style.Normal },

@@ -1,3 +1,4 @@
+using Utility;
 using Avalonia.Animation;
 using Avalonia.Controls;
 using DialogHostAvalonia;

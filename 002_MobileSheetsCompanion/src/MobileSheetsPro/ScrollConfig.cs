@@ -1,3 +1,4 @@
+using Utility;
 
 namespace MobileSheetsPro {
     /// <summary>

@@ -32,9 +32,38 @@ public static class SkiaExtensions
         return bounds;
     }
 
-    public static void DrawText(SKCanvas canvas, string text, double x, double y, SKPaint paint)
+    // Android-style drawing calls with double coordinates; rectangles are left, top, right, bottom.
+    public static void DrawText(this SKCanvas canvas, string text, double x, double y, SKPaint paint)
     {
         canvas.DrawText(text, (float)x, (float)y, paint);
+    }
+
+    public static void DrawLine(this SKCanvas canvas, double x0, double y0, double x1, double y1, SKPaint paint)
+    {
+        canvas.DrawLine((float)x0, (float)y0, (float)x1, (float)y1, paint);
+    }
+
+    public static void DrawRect(this SKCanvas canvas, double left, double top, double right, double bottom, SKPaint paint)
+    {
+        canvas.DrawRect(SKRect.Create((float)left, (float)top, (float)(right - left), (float)(bottom - top)), paint);
+    }
+
+    public static void DrawRoundRect(this SKCanvas canvas, double left, double top, double right, double bottom, double rx, double ry, SKPaint paint)
+    {
+        canvas.DrawRoundRect(new SKRect((float)left, (float)top, (float)right, (float)bottom), (float)rx, (float)ry, paint);
+    }
+
+    public static void DrawBitmap(this SKCanvas canvas, SKBitmap bitmap, double x, double y, SKPaint paint)
+    {
+        canvas.DrawBitmap(bitmap, (float)x, (float)y, paint);
+    }
+
+    /// <summary>
+    /// The recommended line spacing of the paint's font.
+    /// </summary>
+    public static float GetFontMetrics(this SKPaint paint)
+    {
+        return paint.FontSpacing;
     }
 
     public static void Scale(SKCanvas canvas, double x, double y)

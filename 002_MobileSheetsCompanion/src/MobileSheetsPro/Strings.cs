@@ -86,4 +86,19 @@ public static class Strings
     public const string prefs_textAlignment_center = "prefs_textAlignment_center";
     public const string prefs_textAlignment_left = "prefs_textAlignment_left";
     public const string prefs_textAlignment_right = "prefs_textAlignment_right";
+
+    // Read by TextUtils: the pattern of escaped characters in a text line, of emoji, and the
+    // names of the bundled font families.
+    public const string EscapeAndPipeRegex = @"\\[tnr|\\]";
+    public const string EmojiRegex = @"\p{Cs}";
+    public const string PhonetsAlt = "PhonetsAlt";
+    public const string Hindi = "Hindi";
+    public const string Bengali = "Bengali";
+    public const string Regular_NoSpace = "Regular";
+    public const string SourceHan_Simplified = "SourceHan_Simplified";
+    public const string SourceHan_Japanese = "SourceHan_Japanese";
+    public const string SourceHan_Korean_KR = "SourceHan_Korean_KR";
+    public const string SourceHan_Korean = "SourceHan_Korean";
+    public const string SourceHan_TW = "SourceHan_TW";
+    public const string SourceHan_Mixed = "SourceHan_Mixed";
 }

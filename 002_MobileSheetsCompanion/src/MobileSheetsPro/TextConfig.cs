@@ -1,6 +1,5 @@
 using System.Text;
 using Utility;
-using Constants;
 using System;
 
 namespace MobileSheetsPro {
@@ -219,6 +218,11 @@ namespace MobileSheetsPro {
         /// The total number of chords displayed in a chord chart.
         /// </summary>
         public static int NumberOfChords { get; set; } = 6;
+
+        /// <summary>
+        /// Song structure new text settings start with (none).
+        /// </summary>
+        public static string DefaultStructure { get; set; } = "";
 
         /// <summary>
         /// Show chord charts at the end of the song.
