@@ -7,11 +7,11 @@ namespace MobileSheetsPro;
 /// </summary>
 public abstract class PdfLink
 {
-	public RectF Rect { get; private set; }
+	public NRectF Rect { get; private set; }
 
 	public PdfLink(float left, float top, float right, float bottom)
 	{
-		this.Rect = new RectF(left, top, right, bottom);
+		this.Rect = new NRectF(left, top, right, bottom);
 	}
 
 	/// <summary>

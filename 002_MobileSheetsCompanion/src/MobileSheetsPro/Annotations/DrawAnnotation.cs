@@ -382,7 +382,7 @@ public abstract class DrawAnnotation : Annotation
     /// Normalize the given rectangle to ensure it has right > left and bottom > top.
     /// </summary>
     /// <param name="rect"></param>
-    public static void NormalizeRect(RectD rect)
+    public static void NormalizeRect(NRectF rect)
     {
         var left = Math.Min(rect.Left, rect.Right);
         var top = Math.Min(rect.Top, rect.Bottom);

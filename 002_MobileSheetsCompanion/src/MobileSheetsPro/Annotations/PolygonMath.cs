@@ -44,7 +44,7 @@ namespace MobileSheetsPro.Annotations
             return x >= rectx1 && x <= rectx2 && y >= recty1 && y <= recty2;
         }
         
-        public static bool PointIsInsideRect(double x, double y, RectD rect)
+        public static bool PointIsInsideRect(double x, double y, NRectF rect)
         {
             return x >= rect.Left && x <= rect.Right && y >= rect.Top && y <= rect.Bottom;
         }
