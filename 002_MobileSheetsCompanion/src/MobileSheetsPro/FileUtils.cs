@@ -7,4 +7,47 @@ public static class FileUtils
     {
         return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), name);
     }
+
+    /// <summary>
+    /// Writes the image (a bitmap the library can't keep as is) as a TIFF of the same name beside
+    /// it and returns that path, or null when it can't be read or written.
+    /// </summary>
+    public static string? ConvertToTiff(string path)
+    {
+        try
+        {
+            using var bitmap = SkiaSharp.SKBitmap.Decode(path);
+            if (bitmap == null)
+                return null;
+            string tiffPath = Path.Combine(Path.GetDirectoryName(path) ?? "", Path.GetFileNameWithoutExtension(path) + ".tiff");
+            using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(tiffPath, "w");
+            if (tiff == null)
+                return null;
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, bitmap.Width);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, bitmap.Height);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 4);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 8);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.EXTRASAMPLES, 1, new short[] { (short)BitMiracle.LibTiff.Classic.ExtraSample.UNASSALPHA });
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.RGB);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PLANARCONFIG, BitMiracle.LibTiff.Classic.PlanarConfig.CONTIG);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ORIENTATION, BitMiracle.LibTiff.Classic.Orientation.TOPLEFT);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, bitmap.Height);
+            tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.COMPRESSION, BitMiracle.LibTiff.Classic.Compression.LZW);
+            byte[] row = new byte[bitmap.Width * 4];
+            for (int y = 0; y < bitmap.Height; y++)
+            {
+                for (int x = 0; x < bitmap.Width; x++)
+                {
+                    var c = bitmap.GetPixel(x, y);
+                    row[x * 4] = c.Red; row[x * 4 + 1] = c.Green; row[x * 4 + 2] = c.Blue; row[x * 4 + 3] = c.Alpha;
+                }
+                tiff.WriteScanline(row, y);
+            }
+            return tiffPath;
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
 }
