@@ -68,6 +68,33 @@ public static class CommonUtils
     /// </summary>
     public static int ui(uint value) => unchecked((int)value);
 
+    /// <summary>
+    /// The size in pixels of the screen the main window is on (1920 x 1080 while no window is
+    /// open). isPortrait tells whether it is taller than wide; with portraitOrder the shorter side
+    /// is X. workingArea leaves out task bars. rawSize, when given, gets the size as reported.
+    /// </summary>
+    public static NPoint GetScreenSize(bool portraitOrder, ref bool isPortrait, bool workingArea, NSize rawSize = null)
+    {
+        int width = 1920, height = 1080;
+        var window = (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow;
+        var screen = window?.Screens?.ScreenFromWindow(window) ?? window?.Screens?.Primary;
+        if (screen != null)
+        {
+            var bounds = workingArea ? screen.WorkingArea : screen.Bounds;
+            width = bounds.Width;
+            height = bounds.Height;
+        }
+        if (rawSize != null)
+        {
+            rawSize.Width = width;
+            rawSize.Height = height;
+        }
+        isPortrait = height > width;
+        if (portraitOrder && width > height)
+            return new NPoint(height, width);
+        return new NPoint(width, height);
+    }
+
     public static bool CvTryParseInt(string value, out int result)
     {
         return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
