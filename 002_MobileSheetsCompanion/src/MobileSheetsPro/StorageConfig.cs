@@ -33,7 +33,7 @@ namespace MobileSheetsPro {
         private static string _appDir;
         private static string _nonLocalAppDir;
         private static string _nonLocalCynonix;
-        public static string ResUri = "res:///res/";
+        public static string ResUri = "avares://MobileSheetsCore/res/";
         private static string _storageDir = "";
         private static string _fallbackPath;
 
