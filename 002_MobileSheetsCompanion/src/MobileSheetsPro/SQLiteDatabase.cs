@@ -93,7 +93,7 @@ namespace MobileSheetsPro
             // Existence is checked before opening because opening creates the file. Afterwards a
             // new database can no longer be told from an existing one.
             Boolean dbExists = false;
-            if (File.Exists(path))
+            if (System.IO.File.Exists(path)) // System.IO: File here is the model class
             {
                 dbExists = true;
             }
