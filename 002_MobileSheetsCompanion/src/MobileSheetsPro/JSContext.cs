@@ -28,8 +28,8 @@ public class JSContext : IDisposable
     public JSContext(JSRuntime runtime)
     {
         _engine = new Engine(options => options.TimeoutInterval(TimeSpan.FromMinutes(2)));
-        _engine.SetValue("load", new Action<string>(path => _engine.Execute(File.ReadAllText(path), path)));
-        _engine.SetValue("readFile", new Func<string, string>(path => File.ReadAllText(path)));
+        _engine.SetValue("load", new Action<string>(path => _engine.Execute(System.IO.File.ReadAllText(path), path)));
+        _engine.SetValue("readFile", new Func<string, string>(path => System.IO.File.ReadAllText(path)));
         _engine.SetValue("log", new Action<string>(Log));
     }
 
@@ -46,7 +46,7 @@ public class JSContext : IDisposable
     private void Log(string text)
     {
         if (_logPath != null)
-            File.AppendAllText(_logPath, text + "\n");
+            System.IO.File.AppendAllText(_logPath, text + "\n");
     }
 
     public void Dispose()
