@@ -101,4 +101,19 @@ public static class Strings
     public const string SourceHan_Korean = "SourceHan_Korean";
     public const string SourceHan_TW = "SourceHan_TW";
     public const string SourceHan_Mixed = "SourceHan_Mixed";
+
+    /// <summary>
+    /// The display preference keys as getters (Strings.INSTANCE.getPLAY_..._KEY()); each returns
+    /// the key spelled like its name without "get".
+    /// </summary>
+    public static readonly dynamic INSTANCE = new KeyGetters();
+
+    private sealed class KeyGetters : System.Dynamic.DynamicObject
+    {
+        public override bool TryInvokeMember(System.Dynamic.InvokeMemberBinder binder, object[] args, out object result)
+        {
+            result = binder.Name.StartsWith("get") ? binder.Name.Substring(3) : binder.Name;
+            return true;
+        }
+    }
 }

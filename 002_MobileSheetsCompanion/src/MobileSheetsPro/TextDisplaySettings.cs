@@ -46,11 +46,11 @@ namespace MobileSheetsPro
         /// KeyValue -1 marks a key that is not set. GenerateTransposeKey's range check relies on a
         /// negative value falling outside the sharps table.
         /// </summary>
-        private Key _docKey = new Key(-1, false);
+        private Text.Key _docKey = new Text.Key(-1, false);
         /// <summary>
         /// Starts unset, with KeyValue -1, like DocKey.
         /// </summary>
-        private Key _importKeyToAdd = new Key(-1, false);
+        private Text.Key _importKeyToAdd = new Text.Key(-1, false);
         private bool _rtl = TextConfig.Rtl;
 
         /// <summary>
@@ -185,8 +185,8 @@ namespace MobileSheetsPro
             settings.Structure = Structure;
             // New Key instances are made so the clone and the source never share a Key object.
             // Changing one key later does not affect the other.
-            settings.DocKey = new Key(DocKey.KeyValue, DocKey.IsMinor);
-            settings.ImportKeyToAdd = new Key(ImportKeyToAdd.KeyValue, ImportKeyToAdd.IsMinor);
+            settings.DocKey = new Text.Key(DocKey.KeyValue, DocKey.IsMinor);
+            settings.ImportKeyToAdd = new Text.Key(ImportKeyToAdd.KeyValue, ImportKeyToAdd.IsMinor);
             settings.UseSharps = UseSharps;
             settings.Version = Version;
 
@@ -242,13 +242,13 @@ namespace MobileSheetsPro
             // The key is copied into a new object rather than shared.
             if (settings.DocKey != null)
             {
-                DocKey = new Key(settings.DocKey.KeyValue, settings.DocKey.IsMinor);
+                DocKey = new Text.Key(settings.DocKey.KeyValue, settings.DocKey.IsMinor);
             }
             // Same as DocKey: a null source keeps the current value, and a non-null one is copied
             // so no Key object is shared.
             if (settings.ImportKeyToAdd != null)
             {
-                ImportKeyToAdd = new Key(settings.ImportKeyToAdd.KeyValue, settings.ImportKeyToAdd.IsMinor);
+                ImportKeyToAdd = new Text.Key(settings.ImportKeyToAdd.KeyValue, settings.ImportKeyToAdd.IsMinor);
             }
 
             UseSharps = settings.UseSharps;
@@ -540,7 +540,7 @@ namespace MobileSheetsPro
         /// <summary>
         /// Set/gets the song/file's key.
         /// </summary>
-        public Key DocKey
+        public Text.Key DocKey
         {
             get { return _docKey; }
             // The Key reference is stored as given, so the caller and these settings share it.
@@ -551,7 +551,7 @@ namespace MobileSheetsPro
         /// <summary>
         /// Set/gets the import key to add, if set.
         /// </summary>
-        public Key ImportKeyToAdd
+        public Text.Key ImportKeyToAdd
         {
             get { return _importKeyToAdd; }
             // Stored by reference, like DocKey.
