@@ -1,6 +1,7 @@
 using MobileSheetsPro;
 using SkiaSharp;
 using Xunit;
+using File = System.IO.File;
 
 namespace MobileSheetsCore.Tests;
 
