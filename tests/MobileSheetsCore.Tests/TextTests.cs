@@ -1,5 +1,4 @@
 using MobileSheetsPro;
-using File = System.IO.File; // MobileSheetsPro.File is the model class
 using SkiaSharp;
 using Xunit;
 using File = System.IO.File;
