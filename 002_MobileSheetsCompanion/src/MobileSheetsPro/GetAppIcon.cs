@@ -1,10 +1,7 @@
 using Avalonia;
 using Avalonia.Platform;
-using MobileSheets.Core;
 using System;
-using MobileSheetsPro.Models;
 using System.Linq;
-using MobileSheetsPro.Providers;
 
 namespace MobileSheetsPro;
 
@@ -28,7 +25,7 @@ public static class GetAppIcon
         }
         catch (Exception ex)
         {
-            MainModel.ShowError($"Error loading icon: {assetPath}", ex);
+            ExceptionHandler.HandleException(ex, "Error loading icon: {0}", assetPath);
             // On failure the error is reported and null is returned, so callers must handle a
             // missing bitmap.
             return null!;
