@@ -11,7 +11,8 @@ namespace MobileSheetsPro
             if (values.Count != 2)
                 throw new ArgumentException("ListSmallerOrEqualConverter: should have two values!");
 
-            int? value1 = values[0] as Nullable<int>;
+            // Mended: the stars are strings ("1"…), which "as int?" always made null.
+            int? value1 = values[0] as Nullable<int> ?? (int.TryParse(values[0] as string, out var star) ? star : null);
             int? value2 = values[1] as Nullable<int>;
 
             // Values that are not boxed ints become null, and the result is false unless both are
