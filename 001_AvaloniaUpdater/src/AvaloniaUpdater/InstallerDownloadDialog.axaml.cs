@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Avalonia.Threading;
 using MobileSheetsPro;
+using Colors = Avalonia.Media.Colors;
 
 
 namespace AvaloniaUpdater

@@ -24,6 +24,76 @@ public static class CommonUtils
         window.CanMinimize = false;
         window.CanMaximize = false;
     }
+    /// <summary>
+    /// Java-style substring from begin up to (not including) end, clamped to the string.
+    /// </summary>
+    public static string SubstringEx(string str, int begin, int end)
+    {
+        if (str == null)
+            return null;
+        begin = Math.Max(0, Math.Min(begin, str.Length));
+        end = Math.Max(begin, Math.Min(end, str.Length));
+        return str.Substring(begin, end - begin);
+    }
+
+    public static string Substring(StringBuilder sb, int begin, int end) => sb.ToString(begin, end - begin);
+
+    public static void Delete(StringBuilder sb, int begin, int end) => sb.Remove(begin, end - begin);
+
+    public static bool AreEqual(double a, double b) => Math.Abs(a - b) < 1e-6;
+
+    /// <summary>
+    /// Equal when the two values match to the given number of decimal places.
+    /// </summary>
+    public static bool AreEqual(double a, double b, int places) => Math.Abs(a - b) < Math.Pow(10, -places);
+
+    public static int Limit(int value, int min, int max) => Math.Max(min, Math.Min(max, value));
+
+    public static int SafeParseInt(string str, int defaultValue) =>
+        int.TryParse(str?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
+
+    public static float SafeParseFloat(string str, float defaultValue) =>
+        float.TryParse(str?.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
+
+    public static double SafeParseDouble(string str, double defaultValue) =>
+        double.TryParse(str?.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : defaultValue;
+
+    /// <summary>
+    /// The file extension without its dot, or "" when there is none.
+    /// </summary>
+    public static string GetExtension(string path) => Path.GetExtension(path ?? "").TrimStart('.');
+
+    /// <summary>
+    /// An unsigned colour literal as the signed int the colour helpers take.
+    /// </summary>
+    public static int ui(uint value) => unchecked((int)value);
+
+    /// <summary>
+    /// The size in pixels of the screen the main window is on (1920 x 1080 while no window is
+    /// open). isPortrait tells whether it is taller than wide; with portraitOrder the shorter side
+    /// is X. workingArea leaves out task bars. rawSize, when given, gets the size as reported.
+    /// </summary>
+    public static NPoint GetScreenSize(bool portraitOrder, ref bool isPortrait, bool workingArea, NSize rawSize = null)
+    {
+        int width = 1920, height = 1080;
+        var window = (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow;
+        var screen = window?.Screens?.ScreenFromWindow(window) ?? window?.Screens?.Primary;
+        if (screen != null)
+        {
+            var bounds = workingArea ? screen.WorkingArea : screen.Bounds;
+            width = bounds.Width;
+            height = bounds.Height;
+        }
+        if (rawSize != null)
+        {
+            rawSize.Width = width;
+            rawSize.Height = height;
+        }
+        isPortrait = height > width;
+        if (portraitOrder && width > height)
+            return new NPoint(height, width);
+        return new NPoint(width, height);
+    }
 
     public static bool CvTryParseInt(string value, out int result)
     {

@@ -1,5 +1,4 @@
-using MobileSheetsPro.DTO;
-using MobileSheetsPro.Utility;
+using Utility;
 
 namespace MobileSheetsPro {
     /// <summary>
