@@ -39,6 +39,37 @@ public partial class AutoCompleteRemovableItem : UserControl
 
         deleteMenu.Header = StringLoader.Get("STR_MENU_DELETE");
         permaDeleteMenu.Header = StringLoader.Get("STR_MENU_PERMANENT_DELETE");
+        KeyDown += KeyDownEvent;
+        LostFocus += OnDeselect;
+    }
+
+    /// <summary>
+    /// Highlights the tag and gives it the focus, so Back/Delete/Enter and the arrows act on it.
+    /// </summary>
+    public void Select(RemovableItemListener listener)
+    {
+        this.listener = listener;
+        selected = true;
+        itemButton.Background = selectedStackBrush;
+        itemButton.BorderBrush = selectedBrush;
+        Focus();
+    }
+
+    public void Deselect()
+    {
+        selected = false;
+        itemButton.Background = unselectedStackBrush;
+        itemButton.BorderBrush = selectedBrush;
+    }
+
+    /// <summary>
+    /// Detaches the handlers and the listener; the tag is not used again afterwards.
+    /// </summary>
+    public void Cleanup()
+    {
+        KeyDown -= KeyDownEvent;
+        LostFocus -= OnDeselect;
+        listener = null;
     }
 
     private void DeleteIconTapped(object sender, TappedEventArgs e)

@@ -140,4 +140,30 @@ public static class CommonUtils
     {
         return Path.GetFileName(path);
     }
+
+    /// <summary>Runs action on the UI thread once, after delayMs milliseconds.</summary>
+    public static void RunOnUiAfterDelay(int delayMs, Action action)
+    {
+        Avalonia.Threading.DispatcherTimer.RunOnce(action, TimeSpan.FromMilliseconds(delayMs));
+    }
+
+    /// <summary>Shows text in a toast centred over owner (or on its own without one) for duration ms.</summary>
+    public static void ShowCenteredToast(Window? owner, string text, int duration)
+    {
+        var toast = new ToastWindow(text, duration, Avalonia.Layout.HorizontalAlignment.Center, Avalonia.Layout.VerticalAlignment.Center);
+        if (owner != null)
+            toast.Show(owner);
+        else
+            toast.Show();
+    }
+
+    /// <summary>Adds every named control under rootView (and rootView itself) to map by its name.</summary>
+    public static void FillControlMap(Control rootView, ControlMap map)
+    {
+        foreach (var control in new[] { rootView }.Concat(Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(rootView).OfType<Control>()))
+        {
+            if (!string.IsNullOrEmpty(control.Name))
+                map[control.Name] = control;
+        }
+    }
 }
