@@ -29,7 +29,11 @@ namespace MobileSheetsPro
         {
             if (OnPointerPressedCb != null && OnPointerPressedCb(e))
             {
+                // The taken suggestion is not kept as the box's selection or text, so closing the
+                // list does not put it back into the box.
                 e.Handled = true;
+                SelectedItem = null;
+                Text = "";
                 IsDropDownOpen = false;
             }
         }
