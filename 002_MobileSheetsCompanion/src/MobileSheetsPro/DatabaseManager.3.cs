@@ -1,10 +1,8 @@
-using OpenSong_Converter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Avalonia;
 using MobileSheetsPro.Annotations;
-using MobileSheetsPro.Kits;
 
 namespace MobileSheetsPro;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Reactive.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using Avalonia.Platform.Storage;
-using OpenSong_Converter;
 
 namespace MobileSheetsPro
 {

@@ -25,7 +25,7 @@ namespace MobileSheetsPro
             Task LoadingFinished();
         }
 
-        public async Task Upgrade(SQLiteDatabase db, int oldVersion, int newVersion)
+        public async Task OnUpgrade(SQLiteDatabase db, int oldVersion, int newVersion)
         {
             if (_listener != null)
             {
@@ -111,7 +111,7 @@ namespace MobileSheetsPro
         /// <summary>
         /// Same sequence as Open(), but any exception returns false without showing a message.
         /// </summary>
-        public async Task<bool> Open(string folder)
+        public async Task<bool> OpenOrCreateDatabase(string folder)
         {
             try
             {

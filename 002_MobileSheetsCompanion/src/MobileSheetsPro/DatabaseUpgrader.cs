@@ -1,10 +1,3 @@
-using MobileSheetsCore.Core;
-using MobileSheetsCore.Resources;
-using MobileSheetsCore.SourceConnectors.Local;
-using MobileSheetsCore.SourceConnectors.School;
-using MobileSheetsCore.SourceConnectors.URL;
-using MobileSheetsCore.ViewerView;
-using sourceconnectors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

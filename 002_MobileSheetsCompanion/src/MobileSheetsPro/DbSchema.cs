@@ -32,7 +32,7 @@ public static class AnnotationLayerTable
 {
     public const string Index = "Index";
     public const string Name = "Name";
-    public const string PageNum = "PageNum";
+    public const string PageNum = "pageNum";
     public const string SongId = "song_id";
     public const string Table = "AnnotationLayer";
     public const string Visible = "Visible";
@@ -64,7 +64,7 @@ public static class AnnotationTable
     public const string Id = "_id";
     public const string Layer = "Layer";
     public const string Opacity = "Opacity";
-    public const string PageNum = "PageNum";
+    public const string PageNum = "pageNum";
     public const string SongId = "song_id";
     public const string SourcePageHeight = "SourcePageHeight";
     public const string SourcePageWidth = "SourcePageWidth";
@@ -104,9 +104,24 @@ public static class AutoScrollTable
     public const string Table = "AutoScroll";
 }
 
+public static class BookmarkMidiActionIDMap
+{
+    public const string Table = "BookmarkMidiActionIDMap";
+}
+
+public static class BookmarkMidiCommandIDMap
+{
+    public const string Table = "BookmarkMidiCommandIDMap";
+}
+
 public static class BookmarkTable
 {
     public const string Table = "Bookmark";
+}
+
+public static class BookmarkTags
+{
+    public const string Table = "BookmarkTags";
 }
 
 public static class ChannelTable
@@ -310,7 +325,15 @@ public static class SbButtonTable
 
 public static class ScrollSettingsTable
 {
+    public const string Behavior = "Behavior";
+    public const string FixedDuration = "FixedDuration";
+    public const string PagePercent = "PagePercent";
+    public const string PauseDuration = "PauseDuration";
+    public const string ScrollOnLoad = "ScrollOnLoad";
+    public const string SongId = "song_id";
+    public const string Speed = "Speed";
     public const string Table = "ScrollSettings";
+    public const string TimeBeforeScroll = "TimeBeforeScroll";
 }
 
 public static class SetlistSongNotesTable
@@ -355,7 +378,14 @@ public static class SignatureTable
 
 public static class SmartButtonTable
 {
+    public const string Action = "Action";
+    public const string Label = "Label";
+    public const string Page = "Page";
+    public const string SongId = "song_id";
     public const string Table = "SmartButton";
+    public const string Value = "Value";
+    public const string X = "X";
+    public const string Y = "Y";
 }
 
 public static class SongAudioFileTable
@@ -453,7 +483,6 @@ public static class YearTable
     public const string SongId = "song_id";
     public const string Table = "Year";
 }
-
 public static class TableNames
 {
     public const string Albums = "Albums";

@@ -490,27 +490,27 @@ namespace MobileSheetsPro
 
         public SongGroup AddNewGroup(string name, int groupType)
         {
-            if (groupType == GroupType.ALBUM)
+            if (groupType == SongGroup.GROUP_ID_ALBUM)
                 return AddNewAlbum(name);
-            if (groupType == GroupType.ARTIST)
+            if (groupType == SongGroup.GROUP_ID_ARTIST)
                 return AddNewArtist(name);
-            if (groupType == GroupType.COMPOSER)
+            if (groupType == SongGroup.GROUP_ID_COMPOSER)
                 return AddNewComposer(name);
-            if (groupType == GroupType.CUSTOM)
+            if (groupType == SongGroup.GROUP_ID_CUSTOM_GROUP)
                 return AddNewCustomGroup(name);
-            if (groupType == GroupType.GENRE)
+            if (groupType == SongGroup.GROUP_ID_GENRE)
                 return AddNewGenre(name);
-            if (groupType == GroupType.KEY)
+            if (groupType == SongGroup.GROUP_ID_KEY)
                 return AddNewKey(name);
-            if (groupType == GroupType.SIGNATURE)
+            if (groupType == SongGroup.GROUP_ID_SIGNATURE)
                 return AddNewSignature(name);
-            if (groupType == GroupType.SOURCE)
+            if (groupType == SongGroup.GROUP_ID_SRC_TYPE)
                 return AddNewSourceType(name);
-            if (groupType == GroupType.SETLIST)
+            if (groupType == SongGroup.GROUP_ID_SETLIST)
                 return AddSetlist(name);
-            if (groupType == GroupType.COLLECTION)
+            if (groupType == SongGroup.GROUP_ID_COLLECTION)
                 return AddCollection(name);
-            if (groupType == GroupType.YEAR)
+            if (groupType == SongGroup.GROUP_ID_YEAR)
                 return AddNewYear(name);
             return null;
         }
@@ -519,27 +519,27 @@ namespace MobileSheetsPro
         {
             try
             {
-                if (groupType == GroupType.ALBUM)
+                if (groupType == SongGroup.GROUP_ID_ALBUM)
                     return AlbumMapping.Get(id);
-                if (groupType == GroupType.ARTIST)
+                if (groupType == SongGroup.GROUP_ID_ARTIST)
                     return ArtistMapping.Get(id);
-                if (groupType == GroupType.COMPOSER)
+                if (groupType == SongGroup.GROUP_ID_COMPOSER)
                     return ComposerMapping.Get(id);
-                if (groupType == GroupType.CUSTOM)
+                if (groupType == SongGroup.GROUP_ID_CUSTOM_GROUP)
                     return CustomMapping.Get(id);
-                if (groupType == GroupType.GENRE)
+                if (groupType == SongGroup.GROUP_ID_GENRE)
                     return GenreMapping.Get(id);
-                if (groupType == GroupType.KEY)
+                if (groupType == SongGroup.GROUP_ID_KEY)
                     return KeyMapping.Get(id);
-                if (groupType == GroupType.SIGNATURE)
+                if (groupType == SongGroup.GROUP_ID_SIGNATURE)
                     return SignatureMapping.Get(id);
-                if (groupType == GroupType.SOURCE)
+                if (groupType == SongGroup.GROUP_ID_SRC_TYPE)
                     return SourceMapping.Get(id);
-                if (groupType == GroupType.SETLIST)
+                if (groupType == SongGroup.GROUP_ID_SETLIST)
                     return SetlistMapping.Get(id);
-                if (groupType == GroupType.COLLECTION)
+                if (groupType == SongGroup.GROUP_ID_COLLECTION)
                     return CollectionMapping.Get(id);
-                if (groupType == GroupType.YEAR)
+                if (groupType == SongGroup.GROUP_ID_YEAR)
                     return YearMapping.Get(id);
             }
             catch (Exception)
@@ -560,7 +560,7 @@ namespace MobileSheetsPro
             newGroup.Ascending = group.Ascending;
             newGroup.CreationDate = group.CreationDate;
             newGroup.LastModified = group.LastModified;
-            if (newGroup.GroupId == GroupType.SETLIST)
+            if (newGroup.GroupId == SongGroup.GROUP_ID_SETLIST)
             {
                 Setlist newSet = (Setlist)newGroup;
                 Setlist other = (Setlist)group;
@@ -1938,34 +1938,34 @@ namespace MobileSheetsPro
         {
             switch (group.GroupId)
             {
-                case GroupType.ALBUM:
+                case SongGroup.GROUP_ID_ALBUM:
                     song.RemoveAlbum((Album)group);
                     break;
-                case GroupType.ARTIST:
+                case SongGroup.GROUP_ID_ARTIST:
                     song.RemoveArtist((Artist)group);
                     break;
-                case GroupType.COMPOSER:
+                case SongGroup.GROUP_ID_COMPOSER:
                     song.RemoveComposer((Composer)group);
                     break;
-                case GroupType.CUSTOM:
+                case SongGroup.GROUP_ID_CUSTOM_GROUP:
                     song.RemoveCustomGroup((CustomGroup)group);
                     break;
-                case GroupType.GENRE:
+                case SongGroup.GROUP_ID_GENRE:
                     song.RemoveGenre((Genre)group);
                     break;
-                case GroupType.KEY:
+                case SongGroup.GROUP_ID_KEY:
                     song.RemoveKey((Key)group);
                     break;
-                case GroupType.SIGNATURE:
+                case SongGroup.GROUP_ID_SIGNATURE:
                     song.RemoveSignature((Signature)group);
                     break;
-                case GroupType.SOURCE:
+                case SongGroup.GROUP_ID_SRC_TYPE:
                     song.RemoveSourceType((SourceType)group);
                     break;
-                case GroupType.YEAR:
+                case SongGroup.GROUP_ID_YEAR:
                     song.RemoveYear((Year)group);
                     break;
-                case GroupType.COLLECTION:
+                case SongGroup.GROUP_ID_COLLECTION:
                     song.RemoveCollection((Collection)group);
                     break;
             }
@@ -2042,7 +2042,7 @@ namespace MobileSheetsPro
                 if (_db.Delete(dbList.GROUP_SONGS_TABLE, dbList.GROUP_SONGS_GROUP_ID + "=? AND " +
                     dbList.GROUP_SONGS_SONG_ID + "=?", new object[] { group.Id, song.Id }) > 0)
                 {
-                    if (group.GroupId == GroupType.SETLIST)
+                    if (group.GroupId == SongGroup.GROUP_ID_SETLIST)
                     {
                         RemoveSetlistSongNotes((Setlist)group, song);
                     }
@@ -2082,7 +2082,7 @@ namespace MobileSheetsPro
                     // in the setlist.
                     if (!songs.Contains(song))
                     {
-                        if (group.GroupId == GroupType.SETLIST)
+                        if (group.GroupId == SongGroup.GROUP_ID_SETLIST)
                         {
                             RemoveSetlistSongNotes((Setlist)group, song);
                         }
@@ -2148,7 +2148,7 @@ namespace MobileSheetsPro
             var groupId = new object[] { group.Id };
             DbColumnList dbList = group.DbList;
             _db.Delete(dbList.GROUP_SONGS_TABLE, dbList.GROUP_SONGS_GROUP_ID + "=?", groupId);
-            if (group.GroupId != GroupType.SETLIST)
+            if (group.GroupId != SongGroup.GROUP_ID_SETLIST)
             {
                 try
                 {
@@ -3000,7 +3000,7 @@ namespace MobileSheetsPro
                         continue;
                     AddSongToGroup(dstGroup, song, true, false);
                     // move notes if both are setlists
-                    if (srcGroup.GroupId == GroupType.SETLIST && dstGroup.GroupId == GroupType.SETLIST)
+                    if (srcGroup.GroupId == SongGroup.GROUP_ID_SETLIST && dstGroup.GroupId == SongGroup.GROUP_ID_SETLIST)
                     {
                         var src = (Setlist)srcGroup;
                         var dst = (Setlist)dstGroup;
@@ -3029,7 +3029,7 @@ namespace MobileSheetsPro
                         }
                     }
                 }
-                if (srcGroup.GroupId == GroupType.SETLIST)
+                if (srcGroup.GroupId == SongGroup.GROUP_ID_SETLIST)
                 {
                     // clear notes without affecting db
                     ((Setlist)srcGroup).SongNotesMap.Clear();
@@ -3104,27 +3104,27 @@ namespace MobileSheetsPro
         {
             switch (groupType)
             {
-                case GroupType.ALBUM:
+                case SongGroup.GROUP_ID_ALBUM:
                     return FindSongGroup(Album._dbList, value, groupType);
-                case GroupType.ARTIST:
+                case SongGroup.GROUP_ID_ARTIST:
                     return FindSongGroup(Artist._dbList, value, groupType);
-                case GroupType.COLLECTION:
+                case SongGroup.GROUP_ID_COLLECTION:
                     return FindSongGroup(Collection._dbList, value, groupType);
-                case GroupType.COMPOSER:
+                case SongGroup.GROUP_ID_COMPOSER:
                     return FindSongGroup(Composer._dbList, value, groupType);
-                case GroupType.CUSTOM:
+                case SongGroup.GROUP_ID_CUSTOM_GROUP:
                     return FindSongGroup(CustomGroup._dbList, value, groupType);
-                case GroupType.GENRE:
+                case SongGroup.GROUP_ID_GENRE:
                     return FindSongGroup(Genre._dbList, value, groupType);
-                case GroupType.KEY:
+                case SongGroup.GROUP_ID_KEY:
                     return FindSongGroup(Key._dbList, value, groupType);
-                case GroupType.SETLIST:
+                case SongGroup.GROUP_ID_SETLIST:
                     return FindSongGroup(Setlist._dbList, value, groupType);
-                case GroupType.SIGNATURE:
+                case SongGroup.GROUP_ID_SIGNATURE:
                     return FindSongGroup(Signature._dbList, value, groupType);
-                case GroupType.SOURCE:
+                case SongGroup.GROUP_ID_SRC_TYPE:
                     return FindSongGroup(SourceType._dbList, value, groupType);
-                case GroupType.YEAR:
+                case SongGroup.GROUP_ID_YEAR:
                     return FindSongGroup(Year._dbList, value, groupType);
             }
             return null;
@@ -3150,37 +3150,37 @@ namespace MobileSheetsPro
                         SongGroup group = null;
                         switch (groupId)
                         {
-                            case GroupType.ALBUM:
+                            case SongGroup.GROUP_ID_ALBUM:
                                 group = AddNewAlbum(value);
                                 break;
-                            case GroupType.ARTIST:
+                            case SongGroup.GROUP_ID_ARTIST:
                                 group = AddNewArtist(value);
                                 break;
-                            case GroupType.COLLECTION:
+                            case SongGroup.GROUP_ID_COLLECTION:
                                 group = AddCollection(value);
                                 break;
-                            case GroupType.COMPOSER:
+                            case SongGroup.GROUP_ID_COMPOSER:
                                 group = AddNewComposer(value);
                                 break;
-                            case GroupType.CUSTOM:
+                            case SongGroup.GROUP_ID_CUSTOM_GROUP:
                                 group = AddNewCustomGroup(value);
                                 break;
-                            case GroupType.GENRE:
+                            case SongGroup.GROUP_ID_GENRE:
                                 group = AddNewGenre(value);
                                 break;
-                            case GroupType.KEY:
+                            case SongGroup.GROUP_ID_KEY:
                                 group = AddNewKey(value);
                                 break;
-                            case GroupType.SETLIST:
+                            case SongGroup.GROUP_ID_SETLIST:
                                 group = AddSetlist(value);
                                 break;
-                            case GroupType.SIGNATURE:
+                            case SongGroup.GROUP_ID_SIGNATURE:
                                 group = AddNewSignature(value);
                                 break;
-                            case GroupType.SOURCE:
+                            case SongGroup.GROUP_ID_SRC_TYPE:
                                 group = AddNewSourceType(value);
                                 break;
-                            case GroupType.YEAR:
+                            case SongGroup.GROUP_ID_YEAR:
                                 group = AddNewYear(value);
                                 break;
                         }
@@ -3198,27 +3198,27 @@ namespace MobileSheetsPro
             {
                 switch (group.GroupId)
                 {
-                    case GroupType.ALBUM:
+                    case SongGroup.GROUP_ID_ALBUM:
                         return DeleteAlbum((Album)group);
-                    case GroupType.ARTIST:
+                    case SongGroup.GROUP_ID_ARTIST:
                         return DeleteArtist((Artist)group);
-                    case GroupType.COLLECTION:
+                    case SongGroup.GROUP_ID_COLLECTION:
                         return DeleteCollection((Collection)group);
-                    case GroupType.COMPOSER:
+                    case SongGroup.GROUP_ID_COMPOSER:
                         return DeleteComposer((Composer)group);
-                    case GroupType.CUSTOM:
+                    case SongGroup.GROUP_ID_CUSTOM_GROUP:
                         return DeleteCustomGroup((CustomGroup)group);
-                    case GroupType.GENRE:
+                    case SongGroup.GROUP_ID_GENRE:
                         return DeleteGenre((Genre)group);
-                    case GroupType.KEY:
+                    case SongGroup.GROUP_ID_KEY:
                         return DeleteKey((Key)group);
-                    case GroupType.SETLIST:
+                    case SongGroup.GROUP_ID_SETLIST:
                         return DeleteSetlist((Setlist)group);
-                    case GroupType.SIGNATURE:
+                    case SongGroup.GROUP_ID_SIGNATURE:
                         return DeleteSignature((Signature)group);
-                    case GroupType.SOURCE:
+                    case SongGroup.GROUP_ID_SRC_TYPE:
                         return DeleteSourceType((SourceType)group);
-                    case GroupType.YEAR:
+                    case SongGroup.GROUP_ID_YEAR:
                         return DeleteYear((Year)group);
                 }
             }
@@ -3249,27 +3249,27 @@ namespace MobileSheetsPro
                     {
                         try
                         {
-                            if (groupType == GroupType.ALBUM)
+                            if (groupType == SongGroup.GROUP_ID_ALBUM)
                                 group = AlbumMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.ARTIST)
+                            else if (groupType == SongGroup.GROUP_ID_ARTIST)
                                 group = ArtistMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.COMPOSER)
+                            else if (groupType == SongGroup.GROUP_ID_COMPOSER)
                                 group = ComposerMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.CUSTOM)
+                            else if (groupType == SongGroup.GROUP_ID_CUSTOM_GROUP)
                                 group = CustomMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.GENRE)
+                            else if (groupType == SongGroup.GROUP_ID_GENRE)
                                 group = GenreMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.KEY)
+                            else if (groupType == SongGroup.GROUP_ID_KEY)
                                 group = KeyMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.SIGNATURE)
+                            else if (groupType == SongGroup.GROUP_ID_SIGNATURE)
                                 group = SignatureMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.SOURCE)
+                            else if (groupType == SongGroup.GROUP_ID_SRC_TYPE)
                                 group = SourceMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.SETLIST)
+                            else if (groupType == SongGroup.GROUP_ID_SETLIST)
                                 group = SetlistMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.COLLECTION)
+                            else if (groupType == SongGroup.GROUP_ID_COLLECTION)
                                 group = CollectionMapping.Get(cursor.GetInt(0));
-                            else if (groupType == GroupType.YEAR)
+                            else if (groupType == SongGroup.GROUP_ID_YEAR)
                                 group = YearMapping.Get(cursor.GetInt(0));
                             else
                                 return null;

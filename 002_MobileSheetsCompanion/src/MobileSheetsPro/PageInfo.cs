@@ -1,5 +1,4 @@
 using Avalonia;
-using MobileSheets.Data;
 using MobileSheetsPro;
 using SkiaSharp;
 using System;

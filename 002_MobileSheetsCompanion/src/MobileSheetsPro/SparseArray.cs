@@ -16,6 +16,8 @@ public class SparseArray<T> : Dictionary<int, T>
     public T Get(int key) => TryGetValue(key, out T value) ? value : default;
 
     public void Put(int key, T value) => this[key] = value;
+
+    public void Append(int key, T value) => this[key] = value;
 }
 
 public class SparseBooleanArray : Dictionary<int, bool>
