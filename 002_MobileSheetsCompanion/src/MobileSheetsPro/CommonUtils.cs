@@ -193,4 +193,16 @@ public static partial class CommonUtils
                 map[control.Name] = control;
         }
     }
+
+    /// <summary>Sorts in place by the items' natural order, keeping equal items in order.</summary>
+    public static void SafeSort<T>(this List<T> list) where T : IComparable<T>
+    {
+        list.TimSort();
+    }
+
+    public static bool IsPathRooted(string path) => Path.IsPathRooted(path);
+
+    public static bool PathIsRooted(string path) => Path.IsPathRooted(path);
+
+    public static string GetFileNameWithoutExtension(string path) => Path.GetFileNameWithoutExtension(path);
 }

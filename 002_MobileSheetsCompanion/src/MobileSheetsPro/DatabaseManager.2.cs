@@ -30,7 +30,7 @@ namespace MobileSheetsPro
 			values.Put(nameof(settings.AutoTurn), settings.AutoTurn ? 1 : 0);
 
 
-			return _db.Update(TableNames.Metronome, values, WhereIdEquals, settings.Id) > 0;
+			return _db.Update(TableNames.Metronome, values, WhereIdEquals, new object[] { settings.Id }) > 0; // args are an array
 		}
 
 	    public void ReadMidiCommands(Song song, object[] strId)
@@ -39,20 +39,20 @@ namespace MobileSheetsPro
 			{
 				nameof(MidiCommand.Id),
 				nameof(MidiCommand.Type),
-				nameof(MidiCommand.Value1),
-				nameof(MidiCommand.Value2),
-				nameof(MidiCommand.CC1SelectedOption),
-				nameof(MidiCommand.CC2SelectedOption),
-				nameof(MidiCommand.CC3SelectedOption),
-				nameof(MidiCommand.CC4SelectedOption),
-				nameof(MidiCommand.CC5Type),
-				nameof(MidiCommand.Selected),
-				nameof(MidiCommand.ScrollData),
-				nameof(MidiCommand.UseSmartMidi),
-				nameof(MidiCommand.MidiSongName),
-				nameof(MidiCommand.MidiSortType),
-				nameof(MidiCommand.Delay),
-				nameof(MidiCommand.Repeat)
+				"Value1",
+				"Value2",
+				"CC1SelectedOption",
+				"CC2SelectedOption",
+				"CC3SelectedOption",
+				"CC4SelectedOption",
+				"CC5Type",
+				"Selected",
+				"ScrollData",
+				"UseSmartMidi",
+				"MidiSongName",
+				"MidiSortType",
+				"Delay",
+				"Repeat"
 			}, WhereSongIdEquals, strId, null, null, null);
 
 			if (cursor == null)
@@ -99,16 +99,16 @@ namespace MobileSheetsPro
 			{
 				nameof(MidiCommand.Id),
 				"Type",
-				nameof(MidiCommand.Value1),
-				nameof(MidiCommand.Value2),
-				nameof(MidiCommand.CC1SelectedOption),
-				nameof(MidiCommand.CC2SelectedOption),
-				nameof(MidiCommand.CC3SelectedOption),
-				nameof(MidiCommand.CC4SelectedOption),
-				nameof(MidiCommand.ScrollData),
-				nameof(MidiCommand.UseSmartMidi),
-				nameof(MidiCommand.MidiSongName),
-				nameof(MidiCommand.MidiSortType)
+				"Value1",
+				"Value2",
+				"CC1SelectedOption",
+				"CC2SelectedOption",
+				"CC3SelectedOption",
+				"CC4SelectedOption",
+				"ScrollData",
+				"UseSmartMidi",
+				"MidiSongName",
+				"MidiSortType"
 			}, WhereCommandParentIdEquals, new object[] { parentId }, null, null, nameof(MidiCommand.Id));
 			if (cursor.MoveToFirst())
 			{
@@ -152,7 +152,7 @@ namespace MobileSheetsPro
 		public byte[] GetMidiSysex(int midiId)
 		{
 			// get Sysex
-			using var cursor = _db.Query(TableNames.MidiSysex, new[] { nameof(MidiCommand.Data) }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
+			using var cursor = _db.Query(TableNames.MidiSysex, new[] { "Data" }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
 			if (cursor.MoveToFirst())
 			{
 				var sysex = cursor.GetBlob(0);
@@ -165,7 +165,7 @@ namespace MobileSheetsPro
 		public byte[] GetBatchMidiSysex(int midiId)
 		{
 			// get Sysex
-			var cursor = _db.Query(TableNames.BatchMidiSysex, new[] { nameof(MidiCommand.Data) }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
+			var cursor = _db.Query(TableNames.BatchMidiSysex, new[] { "Data" }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
 			if (cursor.MoveToFirst())
 			{
 				var sysex = cursor.GetBlob(0);
@@ -181,7 +181,7 @@ namespace MobileSheetsPro
 		public byte[] GetSmartMidiSysex(int midiId)
 		{
 			// get Sysex
-			var cursor = _db.Query(TableNames.JmSmartMidiSysex, new[] { nameof(MidiCommand.Data) }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
+			var cursor = _db.Query(TableNames.JmSmartMidiSysex, new[] { "Data" }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
 			if (cursor.MoveToFirst())
 			{
 				var sysex = cursor.GetBlob(0);
@@ -197,7 +197,7 @@ namespace MobileSheetsPro
 		public byte[] GetMidiActionSysex(int midiId)
 		{
 			// get Sysex
-			var cursor = _db.Query(TableNames.JmSmartMidiActionSysex, new[] { nameof(MidiCommand.Data) }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
+			var cursor = _db.Query(TableNames.JmSmartMidiActionSysex, new[] { "Data" }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
 			if (cursor.MoveToFirst())
 			{
 				var sysex = cursor.GetBlob(0);
@@ -642,7 +642,7 @@ namespace MobileSheetsPro
 	    protected bool ReadAlbums(List<Album> albums)
 		{
 			List<int> badGroups = null;
-			using (Cursor cursor = _db.Query(TableNames.Albums, null, null, null, null, null, nameof(Album.Name)))
+			using (Cursor cursor = _db.Query(TableNames.Albums, null, null, null, null, null, nameof(Album.Title)))
 			{
 				if (cursor.MoveToFirst())
 				{
@@ -755,7 +755,7 @@ namespace MobileSheetsPro
 			using (Cursor cursor = _db.Query(TableNames.Genres, new[]
 				{
 					nameof(Genre.Id),
-					nameof(Genre.Name),
+					nameof(Genre.Type),
 					nameof(Genre.SortBy),
 					nameof(Genre.Ascending),
 					nameof(Genre.CreationDate),
@@ -945,12 +945,12 @@ namespace MobileSheetsPro
 			using (Cursor cursor = _db.Query(TableNames.SourceType, new[]
 		       {
 			       nameof(SourceType.Id),
-			       nameof(SourceType.Name),
+			       nameof(SourceType.Type),
 			       nameof(SourceType.SortBy),
 			       nameof(SourceType.Ascending),
 			       nameof(SourceType.CreationDate),
 			       nameof(SourceType.LastModified)
-		       }, null, null, null, null, nameof(SourceType.Name))) 
+		       }, null, null, null, null, nameof(SourceType.Type))) 
 			{
 				if (cursor.MoveToFirst())
 				{
@@ -1006,7 +1006,7 @@ namespace MobileSheetsPro
 		{
 			lock (recent)
 			{
-				using (Cursor cursor = _db.Query(TableNames.RecentSongs, null, null, null, null, null, $"{nameof(RecentEntry.Entry)} DESC")) 
+				using (Cursor cursor = _db.Query(TableNames.RecentSongs, null, null, null, null, null, $"{nameof(RecentEntry.Id)} DESC" /* RecentEntry has no Entry; its id orders the list */)) 
 				{
 					if (cursor.MoveToFirst())
 					{

@@ -776,7 +776,7 @@ public abstract partial class DatabaseManager
     /// Adds the song back to each group's list unless it is already there, so it never appears
     /// twice.
     /// </summary>
-    private void UpdateMap<T>(T[] songGroups, Song song) where T : SongGroup
+    private void UpdateMap<T>(List<T> songGroups, Song song) where T : SongGroup
     {
         if (songGroups != null)
         {

@@ -363,7 +363,7 @@ namespace MobileSheetsPro
 
             await db.SafeDeleteAsync();
             // Success is judged by whether the main file is still on disk, not by the delete call.
-            bool deleted = !File.Exists(CommonUtils.LocalPath(db));
+            bool deleted = !System.IO.File.Exists(CommonUtils.LocalPath(db));
 
             var folder = await db.GetParentAsync();
             if (folder is null) return deleted;

@@ -48,6 +48,15 @@ namespace MobileSheetsPro
             NoteTextSizeColumnName = "NoteTextSize", NoteTextAlignmentColumnName = "NoteTextAlignment", NoteSongIdColumnName = "song_id";
         protected const string PageNumColumnName = "pageNum", PagePathColumnName = "PagePath";
 
+        // WHERE fragments and names DatabaseManager.2 and .4 use.
+        protected const string WhereIdEquals = "_id=?", WhereSongIdEquals = "song_id=?", WhereCommandParentIdEquals = "CommandParentId=?",
+            WherePenIdEquals = "PenId=?", WhereShapeIdEquals = "ShapeId=?", WhereTextIdEquals = "TextId=?";
+        protected const string NotesShowOnLoad = "NotesShowOnLoad";
+        /// <summary>Marks a stamp image path stored in full rather than relative to the stamps folder.</summary>
+        protected const string DATABASE_FILEPATH = "DATABASE_FILEPATH";
+        /// <summary>The name of the layer made for a page that has none.</summary>
+        protected const string LayerStr = "Layer";
+
         /// <summary>Matches a stored path against a pattern argument.</summary>
         protected const string RegexLike = " LIKE ?";
 

@@ -274,7 +274,7 @@ namespace MobileSheetsPro
             return false;
         }
 
-        private bool ContainsGroup<T>(T[] groups, SongGroup group) where T : SongGroup
+        private bool ContainsGroup<T>(List<T> groups, SongGroup group) where T : SongGroup
         {
             if (groups == null)
                 return false;

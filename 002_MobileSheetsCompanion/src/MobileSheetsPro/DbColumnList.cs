@@ -11,6 +11,8 @@ public class DbColumnList
     public string GROUP_SONGS_TABLE;
     public string GROUP_SONGS_GROUP_ID;
     public string GROUP_SONGS_SONG_ID;
+    /// <summary>The group table's sort column, which LibraryDataManager.UpdateGroupSort writes.</summary>
+    public string SORT_BY = "SortBy";
 
     /// <summary>
     /// Arguments follow field order: group table, value and id columns, then the group-songs table

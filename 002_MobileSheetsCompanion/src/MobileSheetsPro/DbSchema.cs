@@ -163,13 +163,14 @@ public static class ComposerTable
 
 public static class ControlTable
 {
-    public const string CONTROL_CHANGE = "CONTROL_CHANGE";
-    public const string KORG_COMMAND = "KORG_COMMAND";
-    public const string NOTE_OFF = "NOTE_OFF";
-    public const string NOTE_ON = "NOTE_ON";
-    public const string PATCH_SELECT = "PATCH_SELECT";
-    public const string PROGRAM_CHANGE = "PROGRAM_CHANGE";
-    public const string SPECIAL = "SPECIAL";
+    // MIDI command types, as MidiCommand numbers them; Table is the table's name.
+    public const int CONTROL_CHANGE = MidiCommand.COMMAND_TYPE_CONTROL_CHANGE;
+    public const int KORG_COMMAND = MidiCommand.COMMAND_TYPE_KORG;
+    public const int NOTE_OFF = MidiCommand.COMMAND_TYPE_NOTE_OFF;
+    public const int NOTE_ON = MidiCommand.COMMAND_TYPE_NOTE_ON;
+    public const int PATCH_SELECT = MidiCommand.COMMAND_TYPE_PATCH_SELECT;
+    public const int PROGRAM_CHANGE = MidiCommand.COMMAND_TYPE_PROGRAM_CHANGE;
+    public const int SPECIAL = MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE;
     public const string Table = "Control";
 }
 
@@ -483,6 +484,11 @@ public static class YearTable
     public const string SongId = "song_id";
     public const string Table = "Year";
 }
+public static class MidiStringTable
+{
+    public const string Table = "StringTable";
+}
+
 public static class TableNames
 {
     public const string Albums = "Albums";

@@ -8,6 +8,10 @@ public class Key : NamedSongGroup, IComparable<Key>
     public static DbColumnList _dbList = new DbColumnList(KeyTable.Table, KeyTable.Name, KeyTable.Id,
         KeySongsTable.Table, KeySongsTable.GroupId, KeySongsTable.SongId);
 
+    /// <summary>The keys a new library starts with: every root the musical key names, major then minor.</summary>
+    public static string[] DEFAULT_KEYS => Enumerable.Range(0, 34).Select(k => new Text.Key(k).ToString())
+        .Where(s => s.Length > 0).Distinct().ToArray();
+
     public Key(int id, string name) : base(id, name)
     {
     }

@@ -610,7 +610,7 @@ namespace MobileSheetsPro
                 var songIdArgs = new object[] { song.Id };
                 _db.Delete(ChannelTable.Table, "song_id=?", songIdArgs);
                 _db.Delete(ControlTable.Table, "song_id=?", songIdArgs);
-                _db.Delete(StringTable.Table, "song_id=?", songIdArgs);
+                _db.Delete(MidiStringTable.Table, "song_id=?", songIdArgs); // StringTable is the hidden-string class
                 _db.Delete(CustomTable.Table, "song_id=?", songIdArgs);
                 lock (this)
                     RemoveMidiListenCommands(song);
@@ -1978,12 +1978,12 @@ namespace MobileSheetsPro
         /// not in list are removed from the song. Groups that are in list but not in originalList
         /// are added. Removals use Contains (equality), while additions check by reference.
         /// </summary>
-        public void ResolveDelta<T>(List<T> list, T[] originalList, Song newSong, Song originalSong, bool inTransaction) where T : SongGroup
+        public void ResolveDelta<T>(List<T> list, List<T> originalList, Song newSong, Song originalSong, bool inTransaction) where T : SongGroup
         {
             if (!inTransaction)
                 _db.BeginTransaction();
             // remove elements from the original list
-            if (originalList != null && originalList.Length > 0)
+            if (originalList != null && originalList.Count > 0)
             {
                 foreach (T group in originalList)
                 {
@@ -3546,8 +3546,8 @@ namespace MobileSheetsPro
             try
             {
                 var path = GetDatabasePath();
-                if (File.Exists(path))
-                    File.Delete(path);
+                if (System.IO.File.Exists(path)) // System.IO: File here is the model class
+                    System.IO.File.Delete(path);
             }
             catch (Exception)
             {

@@ -86,4 +86,14 @@ public partial class Song
         foreach (var page in Pages)
             page.Annotations = null;
     }
+
+    /// <summary>Puts the bookmark on the page it names; false when the song has no such page.</summary>
+    public bool AddBookmark(Bookmark bookmark)
+    {
+        var page = GetPageInfo(bookmark.PageNum);
+        if (page == null)
+            return false;
+        page.Bookmark = bookmark;
+        return true;
+    }
 }
