@@ -98,3 +98,31 @@ public class DatabaseTests : IDisposable
         Assert.Empty(Titles());
     }
 }
+
+// D1 (as far as it runs here): a new library file is created at DB_VERSION and the schema
+// script runs; its statements are hidden, so the first one fails. OnCreate reports that
+// failure to the listener as CreateFinished(false).
+public class DatabaseCreateTests
+{
+    [Fact]
+    public void NewDatabase_CreateStopsAtTheHiddenSchema()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "mscreate-" + Guid.NewGuid().ToString("N") + ".db");
+        var db = new SQLiteDatabase();
+        try
+        {
+            Assert.True(db.OpenOrCreateDatabase(path, 61));
+            Assert.Equal(61, db.GetVersion());
+            var error = Assert.Throws<Microsoft.Data.Sqlite.SqliteException>(() => DatabaseCreator.Create(db));
+            Assert.Contains("syntax error", error.Message);
+            Assert.True(db.InTransaction);
+            db.EndTransaction();
+        }
+        finally
+        {
+            db.Close();
+            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            System.IO.File.Delete(path);
+        }
+    }
+}
