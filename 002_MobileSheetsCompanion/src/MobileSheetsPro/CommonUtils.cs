@@ -205,4 +205,18 @@ public static partial class CommonUtils
     public static bool PathIsRooted(string path) => Path.IsPathRooted(path);
 
     public static string GetFileNameWithoutExtension(string path) => Path.GetFileNameWithoutExtension(path);
+
+    /// <summary>
+    /// Shows message in a message box over the main window, from any thread; without a main
+    /// window (no desktop lifetime) nothing is shown.
+    /// </summary>
+    public static Task PostMessageBox(Avalonia.Threading.Dispatcher dispatcher, string message)
+    {
+        return dispatcher.InvokeAsync(async () =>
+        {
+            var window = (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow;
+            if (window != null)
+                await ShowDialog(window, "", message);
+        });
+    }
 }
