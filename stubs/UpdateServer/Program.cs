@@ -25,21 +25,27 @@ public static class Program
             while (listener.IsListening)
             {
                 var context = await listener.GetContextAsync();
-                var file = Path.Combine(folder, Uri.UnescapeDataString(context.Request.Url!.AbsolutePath.TrimStart('/')));
-                Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery}");
-                if (File.Exists(file))
-                {
-                    var bytes = File.ReadAllBytes(file);
-                    context.Response.ContentLength64 = bytes.Length;
-                    await context.Response.OutputStream.WriteAsync(bytes);
-                }
-                else
-                {
-                    context.Response.StatusCode = 404;
-                }
-                context.Response.Close();
+                _ = Task.Run(() => Serve(context, folder));
             }
         });
         return listener;
+    }
+
+    private static async Task Serve(HttpListenerContext context, string folder)
+    {
+        var file = Path.Combine(folder, Uri.UnescapeDataString(context.Request.Url!.AbsolutePath.TrimStart('/')));
+        Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.PathAndQuery}");
+        if (File.Exists(file))
+        {
+            var bytes = File.ReadAllBytes(file);
+            context.Response.ContentLength64 = bytes.Length;
+            if (context.Request.HttpMethod != "HEAD")
+                await context.Response.OutputStream.WriteAsync(bytes);
+        }
+        else
+        {
+            context.Response.StatusCode = 404;
+        }
+        context.Response.Close();
     }
 }
