@@ -1,4 +1,5 @@
 using MobileSheetsPro;
+using MobileSheetsPro.Text;
 using SkiaSharp;
 using Xunit;
 using File = System.IO.File;
@@ -7,32 +8,44 @@ namespace MobileSheetsCore.Tests;
 
 public class TextTests
 {
-    [Fact]
-    public void Scratch_Abc()
+    private static string Up(string chord, int steps, int key, bool minor = false, int useSharp = 0)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "abcscratch");
-        Directory.CreateDirectory(dir);
-        string res = Path.GetFullPath("../../../../../002_MobileSheetsCompanion/src/res/");
-        string input = Path.Combine(dir, "t.abc");
-        File.WriteAllText(input, "%%pagewidth 8.5in\nX:1\nT:Test\nM:4/4\nL:1/8\nK:C\nCDEF GABc|c2B2 A2G2|\n");
-        string script = File.ReadAllText(res + "abc/icpopscript.js").Replace("{input_file}", input).Replace("{res_url}", res);
-        string log = Path.Combine(dir, "t.log");
-        File.Delete(log);
-        using (var rt = new JSRuntime())
-        using (var ctx = new JSContext(rt))
-        {
-            ctx.SetLogPathA(log);
-            ctx.Evaluate(script, "x.js");
-        }
-        string[] lines = File.ReadAllLines(log);
-        Assert.True(lines.Length > 4, string.Join("\n", lines));
-        File.WriteAllText(Path.Combine(dir, "page.svg"), string.Join("\n", lines[0], lines[2], lines[3], " </svg>", "</svg>"));
-        var svg = new MsSvg();
-        svg.Load(Path.Combine(dir, "page.svg"));
-        Assert.True(svg.GetDocumentWidth() > 100, svg.GetDocumentWidth().ToString());
-        using var bmp = new SKBitmap((int)svg.GetDocumentWidth(), (int)svg.GetDocumentHeight());
-        using (var c = new SKCanvas(bmp)) { c.Clear(SKColors.White); c.DrawPicture(svg.Picture); }
-        using var f = File.OpenWrite(Path.Combine(dir, "page.png"));
-        bmp.Encode(f, SKEncodedImageFormat.Png, 90);
+        Chord c = Chord.ParseChord(chord, true, 0, 0);
+        c.Transform(0, steps, 0, key, minor, useSharp);
+        return c.FullText;
+    }
+
+    // X2: chords move up two semitones in the key they land in (D major).
+    [Fact]
+    public void X2_TransposeUpTwo()
+    {
+        Assert.Equal("D7", Up("C7", 2, Chord.D));
+        Assert.Equal("D", Up("C", 2, Chord.D));
+        Assert.Equal("Bm", Up("Am", 2, Chord.D));
+        Assert.Equal("A/C#", Up("G/B", 2, Chord.D));
+        Assert.Equal("Esus4", Up("Dsus4", 2, Chord.D));
+    }
+
+    // The spelling of a black key follows the sharps/flats preference, else the key signature.
+    [Fact]
+    public void Transpose_SharpsOrFlats()
+    {
+        Assert.Equal("C#", Up("C", 1, Chord.C, false, 1));
+        Assert.Equal("Db", Up("C", 1, Chord.C, false, 2));
+        Assert.Equal("Bb", Up("A", 1, Chord.F));
+    }
+
+    // Minor keys: the key of an A minor song is found, and a minor key transposes by pitch.
+    [Fact]
+    public void Key_FindKeyAndMinor()
+    {
+        var chords = new[] { "Am", "F", "C", "G", "Am" }.Select(s => Chord.ParseChord(s, false, 0, 0)).ToList();
+        Key key = Key.FindKey(chords);
+        Assert.Equal("Am", key.ToString());
+        Assert.Equal(Chord.B, key.Transpose(2, true));
+
+        var major = new[] { "G", "C", "D7", "Em", "G" }.Select(s => Chord.ParseChord(s, false, 0, 0)).ToList();
+        Assert.Equal("G", Key.FindKey(major).ToString());
+        Assert.Equal(Chord.E_FLAT, new Key(Chord.C, false).Transpose(3, false));
     }
 }

@@ -70,6 +70,11 @@ public static partial class CommonUtils
     public static int ui(uint value) => unchecked((int)value);
 
     /// <summary>
+    /// Android-style list access.
+    /// </summary>
+    public static T Get<T>(List<T> list, int index) => list[index];
+
+    /// <summary>
     /// The size in pixels of the screen the main window is on (1920 x 1080 while no window is
     /// open). isPortrait tells whether it is taller than wide; with portraitOrder the shorter side
     /// is X. workingArea leaves out task bars. rawSize, when given, gets the size as reported.

@@ -48,7 +48,7 @@ namespace MobileSheetsPro
 		public string Format(MidiCommand cmd)
 		{
 			StringBuilder sb = new ();
-			if (cmd.Type == MidiCommand.TYPE_SNIPPET)
+			if (cmd.Type == MidiCommand.COMMAND_TYPE_BATCH_COMMAND)
 			{
 				// For snippets, the flag text replaces the value and is joined with a dash. For
 				// other types it is added straight after the value.
@@ -101,7 +101,7 @@ namespace MobileSheetsPro
 		/// <returns></returns>
 		public string FormatTypeAndValue(MidiCommand cmd)
         {
-            if (cmd.Type == MidiCommand.TYPE_SNIPPET)
+            if (cmd.Type == MidiCommand.COMMAND_TYPE_BATCH_COMMAND)
             {
                 if (MidiConfig.SupportMultipleMidiChannels)
                 {
@@ -149,26 +149,26 @@ namespace MobileSheetsPro
 		public string GetValueString(MidiCommand cmd)
 		{
             int type = cmd.Type;
-            if (type == MidiCommand.TYPE_PROGRAM_CHANGE_MSB_LSB)
+            if (type == MidiCommand.COMMAND_TYPE_PATCH_SELECT)
             {
                 // Parts that are not sent show as a dash. For example MSB 0 unsent, LSB 3 and
                 // value 12 give " (-,3,12)".
                 return " (" + (cmd.SendMsb ? cmd.MSB.ToString() : "-") + "," + (cmd.SendLsb ? cmd.LSB.ToString() : "-") + "," + (cmd.SendValue ? cmd.Value.ToString() : "-") + ")";
             }
-            else if (type == MidiCommand.TYPE_CONTROL_CHANGE)
+            else if (type == MidiCommand.COMMAND_TYPE_CONTROL_CHANGE)
             {
                 return cmd.MSB.ToString() + ", " + _numberStr + ": " + cmd.Value.ToString() + ", " + _valueStr + ")";
             }
-            else if (type == MidiCommand.TYPE_PROGRAM_CHANGE || type == MidiCommand.TYPE_NOTE_ON || type == MidiCommand.TYPE_NOTE_OFF)
+            else if (type == MidiCommand.COMMAND_TYPE_PROGRAM_CHANGE || type == MidiCommand.COMMAND_TYPE_NOTE_ON || type == MidiCommand.COMMAND_TYPE_NOTE_OFF)
             {
                 return cmd.Value.ToString() + ", " + _valueStr + ")";
             }
-            else if (type == MidiCommand.TYPE_PAGE_TURN)
+            else if (type == MidiCommand.COMMAND_TYPE_PAUSE)
             {
                 // CustomField is in thousandths, so 2500 is shown as 2.5.
                 return ((float)cmd.CustomField / 1000f) + " " + _siStr;
             }
-            else if (type == MidiCommand.TYPE_SEND_BYTES)
+            else if (type == MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE)
             {
                 byte[] bytes = cmd.SysBytes;
                 if (bytes == null)
@@ -204,7 +204,7 @@ namespace MobileSheetsPro
                     }
                 }
             }
-            else if (type == MidiCommand.TYPE_BPM)
+            else if (type == MidiCommand.COMMAND_TYPE_TIMING_CLOCK_ON)
             {
                 return cmd.CustomField.ToString();
             }

@@ -75,6 +75,8 @@ public class MusicFontManager
 				mFonts.Put(fontSlot, typeface);
 			}
 		} catch(Exception) {
+			// The bundled symbol fonts are not shipped: the system's default font takes the slot.
+			mFonts.Put(fontSlot, TypefaceUtils.GetFontFamily(0, 0, false));
 		}	
 	}
 
