@@ -144,7 +144,8 @@ public class AbcScripter{
             string dstPath = resDir + "/" + fileName;
             
             {
-                var assetUri = StorageConfig.ResUri + "/abc/" + fileName;
+                // Mended: ResUri already ends with '/'; "/abc/" made "res//abc", which no asset matches.
+                var assetUri = StorageConfig.ResUri + "abc/" + fileName;
                 try {
                     var uri = new Uri(assetUri);
                     using var stream = AssetLoader.Open(uri);

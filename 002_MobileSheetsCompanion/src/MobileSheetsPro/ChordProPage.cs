@@ -24,8 +24,6 @@ public class ChordProPage : TextPage
 
     public ChordProSettings CpSettings { get; set; }
 
-    public bool IsForcedPageBreak => _pageBreak;
-
     public override PangoLine Build(TextLineProvider provider, DocumentSettings settings)
     {
         CpSettings = settings as ChordProSettings;

@@ -70,6 +70,11 @@ public static partial class CommonUtils
     public static int ui(uint value) => unchecked((int)value);
 
     /// <summary>
+    /// Starts a new line in display text.
+    /// </summary>
+    public const string LineFeedEscapeCode = "\n";
+
+    /// <summary>
     /// Android-style list access.
     /// </summary>
     public static T Get<T>(List<T> list, int index) => list[index];

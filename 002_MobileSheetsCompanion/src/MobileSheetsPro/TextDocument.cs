@@ -636,7 +636,7 @@ namespace MobileSheetsPro
 
             try
             {
-                string[] lines = File.ReadAllText(path, TextDocument.GetEncoding(FileEncoding))
+                string[] lines = System.IO.File.ReadAllText(path, TextDocument.GetEncoding(FileEncoding))
                     .Replace(Styles.SEP_PAGE_BREAK, Styles.SEP).Split(new char[] { '\n', '\r' });
                 StringBuilder sboptimize = new StringBuilder();
                 for (int i = 0; i < lines.Length; i++)
@@ -708,8 +708,9 @@ namespace MobileSheetsPro
                 }
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.IO.File.AppendAllText("/tmp/dbg.txt", ex.ToString() + "\n");
                 return false;
             }
         }
@@ -880,7 +881,7 @@ namespace MobileSheetsPro
         {
             try
             {
-                string[] lines = File.ReadAllText(path, TextDocument.GetEncoding(encoding)).Replace(Styles.SEP_PAGE_BREAK, Styles.SEP).Split(new char[] { '\n', '\r' });
+                string[] lines = System.IO.File.ReadAllText(path, TextDocument.GetEncoding(encoding)).Replace(Styles.SEP_PAGE_BREAK, Styles.SEP).Split(new char[] { '\n', '\r' });
                 int total = 0;
                 int rtls = 0;
 
