@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Reactive.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using Avalonia.Platform.Storage;
-using OpenSong_Converter;
 
 namespace MobileSheetsPro
 {
@@ -365,7 +363,7 @@ namespace MobileSheetsPro
 
             await db.SafeDeleteAsync();
             // Success is judged by whether the main file is still on disk, not by the delete call.
-            bool deleted = !File.Exists(CommonUtils.LocalPath(db));
+            bool deleted = !System.IO.File.Exists(CommonUtils.LocalPath(db));
 
             var folder = await db.GetParentAsync();
             if (folder is null) return deleted;
