@@ -1,38 +1,107 @@
+using Avalonia.Headless.XUnit;
 using MobileSheetsPro;
+using MobileSheetsPro.Text;
 using SkiaSharp;
 using Xunit;
 using File = System.IO.File;
+using Key = MobileSheetsPro.Text.Key;
 
 namespace MobileSheetsCore.Tests;
 
 public class TextTests
 {
-    [Fact]
-    public void Scratch_Abc()
+    private static string Write(string name, string text)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "abcscratch");
+        string dir = Path.Combine(Path.GetTempPath(), "i5text");
         Directory.CreateDirectory(dir);
-        string res = Path.GetFullPath("../../../../../002_MobileSheetsCompanion/src/res/");
-        string input = Path.Combine(dir, "t.abc");
-        File.WriteAllText(input, "%%pagewidth 8.5in\nX:1\nT:Test\nM:4/4\nL:1/8\nK:C\nCDEF GABc|c2B2 A2G2|\n");
-        string script = File.ReadAllText(res + "abc/icpopscript.js").Replace("{input_file}", input).Replace("{res_url}", res);
-        string log = Path.Combine(dir, "t.log");
-        File.Delete(log);
-        using (var rt = new JSRuntime())
-        using (var ctx = new JSContext(rt))
-        {
-            ctx.SetLogPathA(log);
-            ctx.Evaluate(script, "x.js");
-        }
-        string[] lines = File.ReadAllLines(log);
-        Assert.True(lines.Length > 4, string.Join("\n", lines));
-        File.WriteAllText(Path.Combine(dir, "page.svg"), string.Join("\n", lines[0], lines[2], lines[3], " </svg>", "</svg>"));
+        string path = Path.Combine(dir, name);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
+    private static string Up(string chord, int steps, int key, bool minor = false, int useSharp = 0)
+    {
+        Chord c = Chord.ParseChord(chord, true, 0, 0);
+        c.Transform(0, steps, 0, key, minor, useSharp);
+        return c.FullText;
+    }
+
+    // Rows of the bitmap between top and bottom holding dark pixels in the x range.
+    private static bool HasInk(SKBitmap bmp, double left, double right, double top, double bottom)
+    {
+        for (int y = (int)Math.Max(0, top); y < (int)Math.Min(bmp.Height, bottom); y++)
+            for (int x = (int)Math.Max(0, left); x < (int)Math.Min(bmp.Width, right); x++)
+                if (bmp.GetPixel(x, y).Red < 128)
+                    return true;
+        return false;
+    }
+
+    // X1 (ChordPro): [chords] in the lyrics go above the word they precede; the title comes from
+    // X2: chords move up two semitones in the key they land in (D major).
+    [Fact]
+    public void X2_TransposeUpTwo()
+    {
+        Assert.Equal("D7", Up("C7", 2, Chord.D));
+        Assert.Equal("D", Up("C", 2, Chord.D));
+        Assert.Equal("Bm", Up("Am", 2, Chord.D));
+        Assert.Equal("A/C#", Up("G/B", 2, Chord.D));
+        Assert.Equal("Esus4", Up("Dsus4", 2, Chord.D));
+    }
+
+    // The spelling of a black key follows the sharps/flats preference, else the key signature.
+    [Fact]
+    public void Transpose_SharpsOrFlats()
+    {
+        Assert.Equal("C#", Up("C", 1, Chord.C, false, 1));
+        Assert.Equal("Db", Up("C", 1, Chord.C, false, 2));
+        Assert.Equal("Bb", Up("A", 1, Chord.F));
+    }
+
+    // Minor keys: the key of an A minor song is found, and a minor key transposes by pitch.
+    [Fact]
+    public void Key_FindKeyAndMinor()
+    {
+        var chords = new[] { "Am", "F", "C", "G", "Am" }.Select(s => Chord.ParseChord(s, false, 0, 0)).ToList();
+        Key key = Key.FindKey(chords);
+        Assert.Equal("Am", key.ToString());
+        Assert.Equal(Chord.B, key.Transpose(2, true));
+
+        var major = new[] { "G", "C", "D7", "Em", "G" }.Select(s => Chord.ParseChord(s, false, 0, 0)).ToList();
+        Assert.Equal("G", Key.FindKey(major).ToString());
+        Assert.Equal(Chord.E_FLAT, new Key(Chord.C, false).Transpose(3, false));
+    }
+
+    // X4: an ABC tune is turned into SVG pages by abcjs and drawn to a bitmap with notes on it.
+    [AvaloniaFact]
+    public void X4_AbcToSvgToBitmap()
+    {
+        string path = Write("x4.abc", "X:1\nT:Scale\nM:4/4\nL:1/8\nK:C\nCDEF GABc|c2B2 A2G2|\n");
+        string cache = Path.Combine(Path.GetTempPath(), "i5text", "cache");
+        Directory.CreateDirectory(cache);
+        AbcReader.AbcFile abc = AbcScripter.Instance.LoadFile(cache, path, "x4.abc", 800, 1000, 0, 1, false);
+        Assert.NotNull(abc);
+        string svgText = File.ReadAllText(abc.OutputFiles[0]);
+        Assert.Contains("abcjs-note", svgText);
         var svg = new MsSvg();
-        svg.Load(Path.Combine(dir, "page.svg"));
-        Assert.True(svg.GetDocumentWidth() > 100, svg.GetDocumentWidth().ToString());
+        svg.Load(abc.OutputFiles[0]);
         using var bmp = new SKBitmap((int)svg.GetDocumentWidth(), (int)svg.GetDocumentHeight());
-        using (var c = new SKCanvas(bmp)) { c.Clear(SKColors.White); c.DrawPicture(svg.Picture); }
-        using var f = File.OpenWrite(Path.Combine(dir, "page.png"));
-        bmp.Encode(f, SKEncodedImageFormat.Png, 90);
+        using (var canvas = new SKCanvas(bmp))
+        {
+            canvas.Clear(SKColors.White);
+            canvas.DrawPicture(svg.Picture);
+        }
+        Assert.True(HasInk(bmp, 0, bmp.Width, 0, bmp.Height));
+    }
+
+    // X5: a SysEx command is shown as its hex bytes, and that text parses back to the bytes.
+    [Fact]
+    public void X5_MidiHexRoundTrip()
+    {
+        byte[] bytes = MidiFormatter.ParseHexBinary("F0 7E 7F09 01 F7");
+        Assert.Equal(new byte[] { 0xF0, 0x7E, 0x7F, 0x09, 0x01, 0xF7 }, bytes);
+        var cmd = new MidiCommand("Reset", 1, 0, 0, bytes, false, false, "", "");
+        string text = new MidiFormatter(false).Format(cmd);
+        Assert.StartsWith("Reset - F0 7E 7F 09 01 F7", text);
+        Assert.Equal(bytes, MidiFormatter.ParseHexBinary(MidiFormatter.BytesToHex(bytes)));
     }
 }

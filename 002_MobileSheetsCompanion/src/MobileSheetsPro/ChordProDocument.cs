@@ -436,25 +436,33 @@ public class ChordProDocument : TextDocument
         var t = line.Text.IndexOf("{title:"); //title from metadata
         if (t >= 0)
         {
-            _settings.Titles.Add(line.Substring(t + 6).Trim());
+            // Mended: the offsets were one short of each directive and kept the closing brace, so a
+            // title read ": Pro Song}"; the value now runs from after the colon to the brace.
+            _settings.Titles.Add(line.Substring(t + 7, DirectiveEnd(line, t)).Trim());
         }
         else
         {
             t = line.Text.IndexOf("{subtitle:"); //subtitle from metadata
             if (t >= 0)
             {
-                _cpSettings.Subtitles.Add(line.Substring(t + 7));
+                _cpSettings.Subtitles.Add(line.Substring(t + 10, DirectiveEnd(line, t)).Trim());
             }
             else
             {
                 t = line.Text.IndexOf("{artist:"); //artist from metadata
                 if (t >= 0)
                 {
-                    _settings.Artists.Add(line.Substring(t + 7).Text.Trim());
+                    _settings.Artists.Add(line.Substring(t + 8, DirectiveEnd(line, t)).Text.Trim());
                 }
                 else base.ProcessLine(line);
             }
         }
+    }
+
+    private static int DirectiveEnd(PangoLine line, int start)
+    {
+        int end = line.Text.IndexOf('}', start);
+        return end < 0 ? line.Length : end;
     }
 
     protected bool ProcessKeyword(ChordProKeyword keyword)
@@ -705,7 +713,7 @@ public class ChordProDocument : TextDocument
         }
         // The key detected during parsing is only used when the song has no keys and the document
         // contained chords.
-        if ((song.Keys == null || song.Keys.Length == 0) && settings.TotalNumberOfChords > 0)
+        if ((song.Keys == null || song.Keys.Count == 0) && settings.TotalNumberOfChords > 0)
         {
             var keyStr = file.TextDisplaySettings.ImportKeyToAdd.ToString();
             if (keyStr != null && keyStr.Length > 0)
