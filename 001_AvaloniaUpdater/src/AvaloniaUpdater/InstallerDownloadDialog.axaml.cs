@@ -28,11 +28,11 @@ namespace AvaloniaUpdater
 
             if (ActualThemeVariant == ThemeVariant.Light)
             {
-                Background = new SolidColorBrush(Colors.White);
+                Background = new SolidColorBrush(Avalonia.Media.Colors.White);
             }
             else
             {
-                Background = new SolidColorBrush(Colors.Black);
+                Background = new SolidColorBrush(Avalonia.Media.Colors.Black);
             }
 
             if (RuntimeInformation.ProcessArchitecture == Architecture.X86)
