@@ -147,7 +147,8 @@ public class BitmapData
             int newWidth = oldHeight;
             int newHeight = oldWidth;
             
-            int rowSize = newHeight * 4;
+            // Mended: a destination row holds newWidth pixels; newHeight overran the array.
+            int rowSize = newWidth * 4;
             byte[] npixels = new byte[newWidth * newHeight * 4]; // for dest
             
             // Each source column x becomes destination row x, read bottom to top, which turns the
@@ -200,7 +201,8 @@ public class BitmapData
             int newWidth = oldHeight;
             int newHeight = oldWidth;
             
-            int rowSize = newHeight * 4;
+            // Mended: a destination row holds newWidth pixels; newHeight overran the array.
+            int rowSize = newWidth * 4;
             byte[] npixels = new byte[newWidth * newHeight * 4];
             int rows = 0;
             // Source columns are read from the right, top to bottom, which gives a quarter turn
