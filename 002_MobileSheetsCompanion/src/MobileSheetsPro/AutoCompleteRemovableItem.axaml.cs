@@ -39,6 +39,37 @@ public partial class AutoCompleteRemovableItem : UserControl
 
         deleteMenu.Header = StringLoader.Get("STR_MENU_DELETE");
         permaDeleteMenu.Header = StringLoader.Get("STR_MENU_PERMANENT_DELETE");
+        KeyDown += KeyDownEvent;
+        LostFocus += OnDeselect;
+    }
+
+    /// <summary>
+    /// Highlights the tag and gives it the focus, so Back/Delete/Enter and the arrows act on it.
+    /// </summary>
+    public void Select(RemovableItemListener listener)
+    {
+        this.listener = listener;
+        selected = true;
+        itemButton.Background = selectedStackBrush;
+        itemButton.BorderBrush = selectedBrush;
+        Focus();
+    }
+
+    public void Deselect()
+    {
+        selected = false;
+        itemButton.Background = unselectedStackBrush;
+        itemButton.BorderBrush = selectedBrush;
+    }
+
+    /// <summary>
+    /// Detaches the handlers and the listener; the tag is not used again afterwards.
+    /// </summary>
+    public void Cleanup()
+    {
+        KeyDown -= KeyDownEvent;
+        LostFocus -= OnDeselect;
+        listener = null;
     }
 
     private void DeleteIconTapped(object sender, TappedEventArgs e)
@@ -55,7 +86,7 @@ public partial class AutoCompleteRemovableItem : UserControl
     {
         if (selected && listener != null)
         {
-            if (e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Enter)
+            if (e.Key == Avalonia.Input.Key.Back || e.Key == Avalonia.Input.Key.Delete || e.Key == Avalonia.Input.Key.Enter)
             {
                 // Keyboard deletion passes true so the listener can move the selection to the
                 // previous tag, unlike the tap and menu paths, which pass false.
@@ -64,12 +95,12 @@ public partial class AutoCompleteRemovableItem : UserControl
                 // entry field's own text handling.
                 e.Handled = true;
             }
-            else if (e.Key == Key.Left)
+            else if (e.Key == Avalonia.Input.Key.Left)
             {
                 listener.OnSelectPrevious(this);
                 e.Handled = true;
             }
-            else if (e.Key == Key.Right)
+            else if (e.Key == Avalonia.Input.Key.Right)
             {
                 listener.OnSelectNext(this);
                 e.Handled = true;

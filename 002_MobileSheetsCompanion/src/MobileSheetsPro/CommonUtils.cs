@@ -69,6 +69,33 @@ public static partial class CommonUtils
     /// </summary>
     public static int ui(uint value) => unchecked((int)value);
 
+    /// <summary>
+    /// The size in pixels of the screen the main window is on (1920 x 1080 while no window is
+    /// open). isPortrait tells whether it is taller than wide; with portraitOrder the shorter side
+    /// is X. workingArea leaves out task bars. rawSize, when given, gets the size as reported.
+    /// </summary>
+    public static NPoint GetScreenSize(bool portraitOrder, ref bool isPortrait, bool workingArea, NSize rawSize = null)
+    {
+        int width = 1920, height = 1080;
+        var window = (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow;
+        var screen = window?.Screens?.ScreenFromWindow(window) ?? window?.Screens?.Primary;
+        if (screen != null)
+        {
+            var bounds = workingArea ? screen.WorkingArea : screen.Bounds;
+            width = bounds.Width;
+            height = bounds.Height;
+        }
+        if (rawSize != null)
+        {
+            rawSize.Width = width;
+            rawSize.Height = height;
+        }
+        isPortrait = height > width;
+        if (portraitOrder && width > height)
+            return new NPoint(height, width);
+        return new NPoint(width, height);
+    }
+
     public static bool CvTryParseInt(string value, out int result)
     {
         return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
@@ -139,5 +166,31 @@ public static partial class CommonUtils
         var hash = new HashCode();
         hash.AddBytes(bytes);
         return hash.ToHashCode();
+    }
+
+    /// <summary>Runs action on the UI thread once, after delayMs milliseconds.</summary>
+    public static void RunOnUiAfterDelay(int delayMs, Action action)
+    {
+        Avalonia.Threading.DispatcherTimer.RunOnce(action, TimeSpan.FromMilliseconds(delayMs));
+    }
+
+    /// <summary>Shows text in a toast centred over owner (or on its own without one) for duration ms.</summary>
+    public static void ShowCenteredToast(Window? owner, string text, int duration)
+    {
+        var toast = new ToastWindow(text, duration, Avalonia.Layout.HorizontalAlignment.Center, Avalonia.Layout.VerticalAlignment.Center);
+        if (owner != null)
+            toast.Show(owner);
+        else
+            toast.Show();
+    }
+
+    /// <summary>Adds every named control under rootView (and rootView itself) to map by its name.</summary>
+    public static void FillControlMap(Control rootView, ControlMap map)
+    {
+        foreach (var control in new[] { rootView }.Concat(Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(rootView).OfType<Control>()))
+        {
+            if (!string.IsNullOrEmpty(control.Name))
+                map[control.Name] = control;
+        }
     }
 }
