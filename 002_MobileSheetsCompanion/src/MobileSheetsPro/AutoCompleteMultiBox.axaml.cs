@@ -77,7 +77,7 @@ namespace MobileSheetsPro
             get { return _sourceList; }
         }
         private List<string> _delimitChars = new List<string>();
-        private List<Key> _delimitKeys = new List<Key>();
+        private List<Avalonia.Input.Key> _delimitKeys = new List<Avalonia.Input.Key>();
         private List<AutoCompleteRemovableItem> _currentItems = new List<AutoCompleteRemovableItem>();
         private List<string> _entries = new List<string>();
         private List<string> _sourceList = null;
@@ -90,7 +90,7 @@ namespace MobileSheetsPro
         public AutoCompleteMultiInputBox()
         {
             InitializeComponent(true);
-            _delimitKeys.Add(Key.Enter);
+            _delimitKeys.Add(Avalonia.Input.Key.Enter);
             Initialize();
             TextBox.OnPointerPressedCb = OnPointerPressedCb;
         }
@@ -232,7 +232,7 @@ namespace MobileSheetsPro
             CalculateLayout();
         }
 
-        public void setDelimiters(List<string> chars, List<Key> keys)
+        public void setDelimiters(List<string> chars, List<Avalonia.Input.Key> keys)
         {
             _delimitChars.Clear();
             _delimitChars.AddRange(chars);
@@ -255,7 +255,7 @@ namespace MobileSheetsPro
 
         private void TextBoxInput_KeyUp(object? sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Back && _isBackSpacePressed == true)
+            if (e.Key == Avalonia.Input.Key.Back && _isBackSpacePressed == true)
             {
                 if (_currentItems.Count > 0)
                 {
@@ -269,7 +269,7 @@ namespace MobileSheetsPro
                 // An empty key list falls back to Enter, so at least one key always commits text.
                 if (_delimitKeys.Count == 0)
                 {
-                    _delimitKeys.Add(Key.Enter);
+                    _delimitKeys.Add(Avalonia.Input.Key.Enter);
                     e.Handled = true;
                 }
                 if (_delimitKeys.Contains(e.Key))
@@ -277,7 +277,7 @@ namespace MobileSheetsPro
                     string text = TextBox.Text.Trim();
                     // An empty Enter is ignored. Other delimiter keys go on with empty text, which
                     // AddValue drops.
-                    if (e.Key != Key.Enter || text.Length > 0)
+                    if (e.Key != Avalonia.Input.Key.Enter || text.Length > 0)
                     {
                         if (CheckForDuplicate(text) == false)
                         {
@@ -306,7 +306,7 @@ namespace MobileSheetsPro
             {
                 // Left with an empty box moves selection to the last chip; in any other case the
                 // caret moves as usual.
-                if (e.Key == Key.Left && TextBox.Text.Length == 0)
+                if (e.Key == Avalonia.Input.Key.Left && TextBox.Text.Length == 0)
                 {
                     if (_currentItems.Count > 0)
                     {
@@ -315,7 +315,7 @@ namespace MobileSheetsPro
 
                     e.Handled = true;
                 }
-                else if (e.Key == Key.Back)
+                else if (e.Key == Avalonia.Input.Key.Back)
                 {
                     // The flag is set only if the box was already empty before this key. A
                     // backspace that deletes the last typed character therefore does not select a
@@ -525,7 +525,7 @@ namespace MobileSheetsPro
             get => _delimitChars;
         }
 
-        public List<Key> DelimitKeys
+        public List<Avalonia.Input.Key> DelimitKeys
         {
             get => _delimitKeys;
         }

@@ -86,7 +86,7 @@ public partial class AutoCompleteRemovableItem : UserControl
     {
         if (selected && listener != null)
         {
-            if (e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Enter)
+            if (e.Key == Avalonia.Input.Key.Back || e.Key == Avalonia.Input.Key.Delete || e.Key == Avalonia.Input.Key.Enter)
             {
                 // Keyboard deletion passes true so the listener can move the selection to the
                 // previous tag, unlike the tap and menu paths, which pass false.
@@ -95,12 +95,12 @@ public partial class AutoCompleteRemovableItem : UserControl
                 // entry field's own text handling.
                 e.Handled = true;
             }
-            else if (e.Key == Key.Left)
+            else if (e.Key == Avalonia.Input.Key.Left)
             {
                 listener.OnSelectPrevious(this);
                 e.Handled = true;
             }
-            else if (e.Key == Key.Right)
+            else if (e.Key == Avalonia.Input.Key.Right)
             {
                 listener.OnSelectNext(this);
                 e.Handled = true;
