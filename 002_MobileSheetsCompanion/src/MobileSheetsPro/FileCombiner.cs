@@ -8,7 +8,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Avalonia.Threading;
 using Avalonia.Controls;
-using MobileSheetsPro.Data;
 
 namespace MobileSheetsPro
 {

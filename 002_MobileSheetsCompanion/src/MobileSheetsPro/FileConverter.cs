@@ -8,7 +8,6 @@ using Avalonia.Controls;
 using IronPdf;
 using IronPdf.Imaging;
 using IronSoftware.Drawing;
-using MobileSheets.Data.Models;
 
 namespace MobileSheetsPro
 {

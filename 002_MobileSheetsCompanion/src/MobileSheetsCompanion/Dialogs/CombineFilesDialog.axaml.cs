@@ -19,14 +19,12 @@ namespace MobileSheetsCompanion.Dialogs
     /// Lists the song's files as checkboxes so several can be picked for merging; the chosen
     /// positions go to the callback.
     /// </summary>
-    public class CombineFilesDialog : Window
+    public partial class CombineFilesDialog : Window
     {
         private MobileSheetsPro.Song song;
         private Action<List<int>> onFilesSelected;
-        internal StackPanel filesPanel;
-        internal TextBlock instructionsLabel;
-        internal Button okButton;
-        internal Button cancelButton;
+        // filesPanel, instructionsLabel, okButton, cancelButton and InitializeComponent come from
+        // the view's generated part (the hand copy of that generated code is dropped).
         private List<CheckBox> checkBoxes = new List<CheckBox>();
 
         public CombineFilesDialog()
@@ -127,21 +125,6 @@ namespace MobileSheetsCompanion.Dialogs
         private void CancelBtn_Click(object? sender, Avalonia.Interactivity.RoutedEventArgs? e)
         {
             Close(false);
-        }
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.2.3.0")]
-        [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-            {
-                AvaloniaXamlLoader.Load(this);
-            }
-            var __resScope = this.FindNameScope();
-            this.filesPanel = __resScope?.Find<global::Avalonia.Controls.StackPanel>("FilesPanel");
-            this.instructionsLabel = __resScope?.Find<global::Avalonia.Controls.TextBlock>("InstructionsLabel");
-            this.okButton = __resScope?.Find<global::Avalonia.Controls.Button>("OkButton");
-            this.cancelButton = __resScope?.Find<global::Avalonia.Controls.Button>("CancelButton");
         }
 
         /// <summary>
