@@ -3,7 +3,7 @@ using SkiaSharp;
 namespace MobileSheetsPro;
 
 /// <summary>
-/// Renders one page of a song (PDF page, image file or blank page) into a BitmapData taken from
+/// Renders one page of a song (PDF page, image file, blank page, text or ChordPro page) into a BitmapData taken from
 /// BMM, turned by the page's rotation and cut to its crop bounds when asked. The scale is the
 /// caller's (SetScale), the one that gives a page as wide as the default 210 mm PDF page
 /// (SetPdfPageScale), the display density (ScaleToScreen) or 1; RenderPage hands it back, so crop
@@ -19,6 +19,9 @@ public class BitmapRenderer
     private bool _pdfPageScale;
     // PDFs this renderer opened itself, closed again by Clear.
     private readonly List<SongFile> _loadedFiles = new();
+
+    /// <summary>The laid-out text and ChordPro documents, one per file, kept until Clear.</summary>
+    public Dictionary<SongFile, TextDocument> TextDocMap { get; } = new();
 
     public void SetScale(double scaleX, double scaleY)
     {
@@ -99,6 +102,27 @@ public class BitmapRenderer
                 if (rotation != 0)
                     data = BitmapData.Rotate(data, rotation);
             }
+            else if (file.IsText || file.IsChordPro)
+            {
+                if (!TextDocMap.TryGetValue(file, out TextDocument doc) || doc == null)
+                {
+                    doc = file.IsChordPro ? new ChordProDocument(DisplayConfig.Density) : new TextDocument(DisplayConfig.Density);
+                    doc.DocFile = file;
+                    if (!TextDocument.InitializeTextDocument(doc, file, true))
+                        return null;
+                    TextDocMap[file] = doc;
+                }
+                using var bitmap = new SKBitmap(new SKImageInfo(width, height, SKColorType.Bgra8888, SKAlphaType.Premul));
+                using (var canvas = new SKCanvas(bitmap))
+                {
+                    canvas.Clear(SKColors.White);
+                    canvas.Scale((float)scale.X, (float)scale.Y);
+                    doc.Render(canvas, file.GetPage(info.RelativePage));
+                }
+                data = BMM.Instance.AddBitmapData(bitmap.Bytes, width, height);
+                if (rotation != 0)
+                    data = BitmapData.Rotate(data, rotation);
+            }
             else
             {
                 return null;
@@ -124,6 +148,9 @@ public class BitmapRenderer
         foreach (var file in _loadedFiles)
             PdfLibrary.ClearDocument(file);
         _loadedFiles.Clear();
+        foreach (var doc in TextDocMap.Values)
+            doc?.Cleanup();
+        TextDocMap.Clear();
     }
 }
 
