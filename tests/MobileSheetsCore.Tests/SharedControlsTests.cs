@@ -47,4 +47,23 @@ public class SharedControlsTests
         Assert.Empty(box.GetValues());
         Assert.Empty(box.GetVisualDescendants().OfType<AutoCompleteRemovableItem>());
     }
+
+    // S3 (rating): a click on the fourth of the seven stars gives 4 and fills four stars; clicking it again clears it.
+    [AvaloniaFact]
+    public void RatingControl_TakesValueFromClick()
+    {
+        var rating = new RatingControl();
+        var window = new Window { Width = 400, Height = 100, Content = rating };
+        window.Show();
+        var stars = rating.GetVisualDescendants().OfType<Avalonia.Controls.Shapes.Path>().ToList();
+        Assert.Equal(7, stars.Count);
+
+        Click(stars[3]);
+        Assert.Equal(4, rating.Progress);
+        Assert.Equal(4, stars.Count(star => star.Classes.Contains("Filled")));
+
+        Click(stars[3]);
+        Assert.Equal(0, rating.Progress);
+        Assert.DoesNotContain(stars, star => star.Classes.Contains("Filled"));
+    }
 }
