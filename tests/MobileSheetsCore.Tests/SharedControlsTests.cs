@@ -66,4 +66,25 @@ public class SharedControlsTests
         Assert.Equal(0, rating.Progress);
         Assert.DoesNotContain(stars, star => star.Classes.Contains("Filled"));
     }
+
+    // S4: an item dropped on another item of the list takes its place.
+    [AvaloniaFact]
+    public void ListDragAndDrop_ReordersItems()
+    {
+        var items = new System.Collections.ObjectModel.ObservableCollection<string> { "a", "b", "c", "d" };
+        var list = new ListBox { ItemsSource = items };
+        Avalonia.Xaml.Interactivity.Interaction.GetBehaviors(list).Add(new Avalonia.Xaml.Interactions.DragAndDrop.ContextDropBehavior { Handler = new ItemsListBoxDropHandler() });
+        var window = new Window { Width = 200, Height = 300, Content = list };
+        window.Show();
+
+        var target = list.ContainerFromIndex(2)!;
+        var point = target.TranslatePoint(new Point(target.Bounds.Width / 2, target.Bounds.Height / 2), window)!.Value;
+        var data = new DataObject();
+        data.Set(Avalonia.Xaml.Interactions.DragAndDrop.ContextDropBehavior.DataFormat, "a");
+        window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.DragEnter, data, DragDropEffects.Move);
+        window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.DragOver, data, DragDropEffects.Move);
+        window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.Drop, data, DragDropEffects.Move);
+
+        Assert.Equal(new[] { "b", "c", "a", "d" }, items);
+    }
 }
