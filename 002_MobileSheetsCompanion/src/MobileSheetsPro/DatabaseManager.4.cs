@@ -17,7 +17,8 @@ namespace MobileSheetsPro
 
             // Any positive count clears the cached page bookmark, but the method reports success
             // only when exactly one row was removed.
-            var removed = _db.Delete(BookmarkTableName, BookmarkIdColumnName, [bookmark.Id]);
+            // Mended here and below: a bare column as the WHERE matched every row; "=?" is added as DeleteGroupById does.
+            var removed = _db.Delete(BookmarkTableName, BookmarkIdColumnName + _SINGLE_IS_FILTER, [bookmark.Id]);
             if (removed > 0 && song != null)
             {
                 var songFromDb = SongMapping.Get(song.Id);
@@ -59,7 +60,7 @@ namespace MobileSheetsPro
             values.Put(BookmarkShowInLibraryColumnName, bookmark.ShowInLibrary ? 1 : 0);
             values.Put(DatabaseManager.LastModified, bookmark.LastModified);
 
-            var updated = _db.Update(BookmarkTableName, values, BookmarkIdColumnName, [bookmark.Id]);
+            var updated = _db.Update(BookmarkTableName, values, BookmarkIdColumnName + _SINGLE_IS_FILTER, [bookmark.Id]);
             return updated == 1;
         }
 
@@ -91,7 +92,7 @@ namespace MobileSheetsPro
         public bool RemoveLink(Link link)
         {
             if (link is null || link.Id < 0) return false;
-            var removed = _db.Delete(LinkTableName, LinkIdColumnName, [link.Id]);
+            var removed = _db.Delete(LinkTableName, LinkIdColumnName + _SINGLE_IS_FILTER, [link.Id]);
             return removed == 1;
         }
 
@@ -104,7 +105,7 @@ namespace MobileSheetsPro
                 // All stored links of the song are dropped and every current link is inserted
                 // again, so the table ends up matching song.Links exactly. The transaction keeps
                 // the song from being left with only part of its links if a step throws.
-                _db.Delete(LinkTableName, LinkSongIdColumnName, [song.Id]);
+                _db.Delete(LinkTableName, LinkSongIdColumnName + _SINGLE_IS_FILTER, [song.Id]);
 
                 foreach (var link in song.Links)
                 {
@@ -136,7 +137,7 @@ namespace MobileSheetsPro
             ContentValues values = new ContentValues();
             values.Put(LinkRadiusColumnName, link.Radius);
 
-            bool result = _db.Update(LinkTableName, values, LinkIdColumnName, [link.Id]) > 0;
+            bool result = _db.Update(LinkTableName, values, LinkIdColumnName + _SINGLE_IS_FILTER, [link.Id]) > 0;
 
             // Update last modified of the owning song
             if (result && link.Owner is not null)
@@ -183,7 +184,7 @@ namespace MobileSheetsPro
                 // delete. The in-memory notes are cleared either way.
                 if (song.Notes.Id >= 0)
                 {
-                    int count = _db.Delete(SongNotesTableName, NotesId, [song.Notes.Id]);
+                    int count = _db.Delete(SongNotesTableName, NotesId + _SINGLE_IS_FILTER, [song.Notes.Id]);
                 }
                 song.Notes = null;
                 return true;
@@ -202,7 +203,7 @@ namespace MobileSheetsPro
             try
             {
                 // Update if it exists
-                if (song.Notes.Id >= 0 && _db.Update(SongNotesTableName, values, NotesId, [song.Notes.Id]) > 0)
+                if (song.Notes.Id >= 0 && _db.Update(SongNotesTableName, values, NotesId + _SINGLE_IS_FILTER, [song.Notes.Id]) > 0)
                 {
                     return true;
                 }
@@ -282,7 +283,7 @@ namespace MobileSheetsPro
                 // The in-memory song gets the new time even when the database update then fails.
                 song.LastModified = currentTime;
                 values.Put(DatabaseManager.LastModified, song.LastModified);
-                return _db.Update(SongsTableName, values, Id, [song.Id]) > 0;
+                return _db.Update(SongsTableName, values, Id + _SINGLE_IS_FILTER, [song.Id]) > 0;
             }
             catch (Exception)
             {
