@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using MobileSheetsCore.Utility;
-using MobileSheetsCore.ViewModels;
 
 namespace MobileSheetsCore.Models;
 

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using MobileSheetsCore.Models;
 using MobileSheetsCore.Utility;
-using MobileSheetsCore.ViewModels;
 
 namespace MobileSheetsCore.Utility;
 
