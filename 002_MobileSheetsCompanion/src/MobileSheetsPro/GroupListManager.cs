@@ -461,31 +461,31 @@ namespace MobileSheetsPro
             // them apart from other groups.
             Action OnCreatedCollection = () => onCollectionsChanged?.Invoke();
             LibraryDataManager ldm = MobileSheetsCommonApp.Instance.Ldm;
-            InputBoxArtists.NewButtonHandler = new NewGroupHandler<Artist>(Artist._dbList, (int)Types.GroupType.Artist, ldm, OnCreated);
-            InputBoxComposers.NewButtonHandler = new NewGroupHandler<Composer>(Composer._dbList, (int)Types.GroupType.Composer, ldm, OnCreated);
-            InputBoxAlbums.NewButtonHandler = new NewGroupHandler<Album>(Album._dbList, (int)Types.GroupType.Album, ldm, OnCreated);
-            InputBoxGenres.NewButtonHandler = new NewGroupHandler<Genre>(Genre._dbList, (int)Types.GroupType.Genre, ldm, OnCreated);
-            InputBoxSourceTypes.NewButtonHandler = new NewGroupHandler<SourceType>(SourceType._dbList, (int)Types.GroupType.Source, ldm, OnCreated);
-            InputBoxKeys.NewButtonHandler = new NewGroupHandler<Key>(Key._dbList, (int)Types.GroupType.Key, ldm, OnCreated);
-            InputBoxSignatures.NewButtonHandler = new NewGroupHandler<Signature>(Signature._dbList, (int)Types.GroupType.Signature, ldm, OnCreated);
-            InputBoxCustomGroups.NewButtonHandler = new NewGroupHandler<CustomGroup>(CustomGroup._dbList, (int)Types.GroupType.CustomGroup, ldm, OnCreated);
-            InputBoxYears.NewButtonHandler = new NewGroupHandler<Year>(Year._dbList, (int)Types.GroupType.Year, ldm, OnCreated);
-            InputBoxSetlists.NewButtonHandler = new NewGroupHandler<Setlist>(Setlist._dbList, (int)Types.GroupType.Setlist, ldm, OnCreated);
-            InputBoxCollections.NewButtonHandler = new NewGroupHandler<Collection>(Collection._dbList, (int)Types.GroupType.Collection, ldm, OnCreatedCollection);
+            InputBoxArtists.NewButtonHandler = new NewGroupHandler<Artist>(Artist._dbList, SongGroup.GROUP_ID_ARTIST, ldm, OnCreated);
+            InputBoxComposers.NewButtonHandler = new NewGroupHandler<Composer>(Composer._dbList, SongGroup.GROUP_ID_COMPOSER, ldm, OnCreated);
+            InputBoxAlbums.NewButtonHandler = new NewGroupHandler<Album>(Album._dbList, SongGroup.GROUP_ID_ALBUM, ldm, OnCreated);
+            InputBoxGenres.NewButtonHandler = new NewGroupHandler<Genre>(Genre._dbList, SongGroup.GROUP_ID_GENRE, ldm, OnCreated);
+            InputBoxSourceTypes.NewButtonHandler = new NewGroupHandler<SourceType>(SourceType._dbList, SongGroup.GROUP_ID_SRC_TYPE, ldm, OnCreated);
+            InputBoxKeys.NewButtonHandler = new NewGroupHandler<Key>(Key._dbList, SongGroup.GROUP_ID_KEY, ldm, OnCreated);
+            InputBoxSignatures.NewButtonHandler = new NewGroupHandler<Signature>(Signature._dbList, SongGroup.GROUP_ID_SIGNATURE, ldm, OnCreated);
+            InputBoxCustomGroups.NewButtonHandler = new NewGroupHandler<CustomGroup>(CustomGroup._dbList, SongGroup.GROUP_ID_CUSTOM_GROUP, ldm, OnCreated);
+            InputBoxYears.NewButtonHandler = new NewGroupHandler<Year>(Year._dbList, SongGroup.GROUP_ID_YEAR, ldm, OnCreated);
+            InputBoxSetlists.NewButtonHandler = new NewGroupHandler<Setlist>(Setlist._dbList, SongGroup.GROUP_ID_SETLIST, ldm, OnCreated);
+            InputBoxCollections.NewButtonHandler = new NewGroupHandler<Collection>(Collection._dbList, SongGroup.GROUP_ID_COLLECTION, ldm, OnCreatedCollection);
 
             // Deletion from a filter dialog passes the item's text and the dialog itself, so the
             // dialog can be updated and shown again once the deletion finishes.
-            InputBoxSourceTypes.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Source, dlg.GetItem(index), dlg);
-            InputBoxKeys.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Key, dlg.GetItem(index), dlg);
-            InputBoxArtists.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Artist, dlg.GetItem(index), dlg);
-            InputBoxAlbums.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Album, dlg.GetItem(index), dlg);
-            InputBoxGenres.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Genre, dlg.GetItem(index), dlg);
-            InputBoxComposers.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Composer, dlg.GetItem(index), dlg);
-            InputBoxSignatures.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Signature, dlg.GetItem(index), dlg);
-            InputBoxSetlists.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Setlist, dlg.GetItem(index), dlg);
-            InputBoxCollections.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Collection, dlg.GetItem(index), dlg);
-            InputBoxCustomGroups.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.CustomGroup, dlg.GetItem(index), dlg);
-            InputBoxYears.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup((int)Types.GroupType.Year, dlg.GetItem(index), dlg);
+            InputBoxSourceTypes.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_SRC_TYPE, dlg.GetItem(index), dlg);
+            InputBoxKeys.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_KEY, dlg.GetItem(index), dlg);
+            InputBoxArtists.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_ARTIST, dlg.GetItem(index), dlg);
+            InputBoxAlbums.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_ALBUM, dlg.GetItem(index), dlg);
+            InputBoxGenres.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_GENRE, dlg.GetItem(index), dlg);
+            InputBoxComposers.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_COMPOSER, dlg.GetItem(index), dlg);
+            InputBoxSignatures.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_SIGNATURE, dlg.GetItem(index), dlg);
+            InputBoxSetlists.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_SETLIST, dlg.GetItem(index), dlg);
+            InputBoxCollections.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_COLLECTION, dlg.GetItem(index), dlg);
+            InputBoxCustomGroups.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_CUSTOM_GROUP, dlg.GetItem(index), dlg);
+            InputBoxYears.DeleteItemHandler = async (box, dlg, index) => await OnDeleteGroup(SongGroup.GROUP_ID_YEAR, dlg.GetItem(index), dlg);
         }
 
         /// <summary>
@@ -567,49 +567,49 @@ namespace MobileSheetsPro
             deleteRemovableItem = null;
             try
             {
-                if (groupType == (int)Types.GroupType.Album)
+                if (groupType == SongGroup.GROUP_ID_ALBUM)
                 {
-                    await HandleGroupDelete(Albums, item, (int)Types.GroupType.Album, InputBoxAlbums, app.Ldm.Albums);
+                    await HandleGroupDelete(Albums, item, SongGroup.GROUP_ID_ALBUM, InputBoxAlbums, app.Ldm.Albums);
                 }
-                else if (groupType == (int)Types.GroupType.Artist)
+                else if (groupType == SongGroup.GROUP_ID_ARTIST)
                 {
-                    await HandleGroupDelete(Artists, item, (int)Types.GroupType.Artist, InputBoxArtists, app.Ldm.Artists);
+                    await HandleGroupDelete(Artists, item, SongGroup.GROUP_ID_ARTIST, InputBoxArtists, app.Ldm.Artists);
                 }
-                else if (groupType == (int)Types.GroupType.Genre)
+                else if (groupType == SongGroup.GROUP_ID_GENRE)
                 {
-                    await HandleGroupDelete(Genres, item, (int)Types.GroupType.Genre, InputBoxGenres, app.Ldm.Genres);
+                    await HandleGroupDelete(Genres, item, SongGroup.GROUP_ID_GENRE, InputBoxGenres, app.Ldm.Genres);
                 }
-                else if (groupType == (int)Types.GroupType.Source)
+                else if (groupType == SongGroup.GROUP_ID_SRC_TYPE)
                 {
-                    await HandleGroupDelete(SourceTypes, item, (int)Types.GroupType.Source, InputBoxSourceTypes, app.Ldm.SourceTypes);
+                    await HandleGroupDelete(SourceTypes, item, SongGroup.GROUP_ID_SRC_TYPE, InputBoxSourceTypes, app.Ldm.SourceTypes);
                 }
-                else if (groupType == (int)Types.GroupType.Key)
+                else if (groupType == SongGroup.GROUP_ID_KEY)
                 {
-                    await HandleGroupDelete(Keys, item, (int)Types.GroupType.Key, InputBoxKeys, app.Ldm.Keys);
+                    await HandleGroupDelete(Keys, item, SongGroup.GROUP_ID_KEY, InputBoxKeys, app.Ldm.Keys);
                 }
-                else if (groupType == (int)Types.GroupType.Composer)
+                else if (groupType == SongGroup.GROUP_ID_COMPOSER)
                 {
-                    await HandleGroupDelete(Composers, item, (int)Types.GroupType.Composer, InputBoxComposers, app.Ldm.Composers);
+                    await HandleGroupDelete(Composers, item, SongGroup.GROUP_ID_COMPOSER, InputBoxComposers, app.Ldm.Composers);
                 }
-                else if (groupType == (int)Types.GroupType.Signature)
+                else if (groupType == SongGroup.GROUP_ID_SIGNATURE)
                 {
-                    await HandleGroupDelete(Signatures, item, (int)Types.GroupType.Signature, InputBoxSignatures, app.Ldm.Signatures);
+                    await HandleGroupDelete(Signatures, item, SongGroup.GROUP_ID_SIGNATURE, InputBoxSignatures, app.Ldm.Signatures);
                 }
-                else if (groupType == (int)Types.GroupType.Setlist)
+                else if (groupType == SongGroup.GROUP_ID_SETLIST)
                 {
-                    await HandleGroupDelete(Setlists, item, (int)Types.GroupType.Setlist, InputBoxSetlists, app.Ldm.Setlists);
+                    await HandleGroupDelete(Setlists, item, SongGroup.GROUP_ID_SETLIST, InputBoxSetlists, app.Ldm.Setlists);
                 }
-                else if (groupType == (int)Types.GroupType.Collection)
+                else if (groupType == SongGroup.GROUP_ID_COLLECTION)
                 {
-                    await HandleGroupDelete(Collections, item, (int)Types.GroupType.Collection, InputBoxCollections, app.Ldm.Collections);
+                    await HandleGroupDelete(Collections, item, SongGroup.GROUP_ID_COLLECTION, InputBoxCollections, app.Ldm.Collections);
                 }
-                else if (groupType == (int)Types.GroupType.CustomGroup)
+                else if (groupType == SongGroup.GROUP_ID_CUSTOM_GROUP)
                 {
-                    await HandleGroupDelete(CustomGroups, item, (int)Types.GroupType.CustomGroup, InputBoxCustomGroups, app.Ldm.CustomGroups);
+                    await HandleGroupDelete(CustomGroups, item, SongGroup.GROUP_ID_CUSTOM_GROUP, InputBoxCustomGroups, app.Ldm.CustomGroups);
                 }
-                else if (groupType == (int)Types.GroupType.Year)
+                else if (groupType == SongGroup.GROUP_ID_YEAR)
                 {
-                    await HandleGroupDelete(Years, item, (int)Types.GroupType.Year, InputBoxYears, app.Ldm.Years);
+                    await HandleGroupDelete(Years, item, SongGroup.GROUP_ID_YEAR, InputBoxYears, app.Ldm.Years);
                 }
 
             }
@@ -626,49 +626,49 @@ namespace MobileSheetsPro
         {
             try
             {
-                if (groupType == (int)Types.GroupType.Album)
+                if (groupType == SongGroup.GROUP_ID_ALBUM)
                 {
-                    await HandleGroupDelete(Albums, item, (int)Types.GroupType.Album, InputBoxAlbums, app.Ldm.Albums, dlg);
+                    await HandleGroupDelete(Albums, item, SongGroup.GROUP_ID_ALBUM, InputBoxAlbums, app.Ldm.Albums, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Artist)
+                else if (groupType == SongGroup.GROUP_ID_ARTIST)
                 {
-                    await HandleGroupDelete(Artists, item, (int)Types.GroupType.Artist, InputBoxArtists, app.Ldm.Artists, dlg);
+                    await HandleGroupDelete(Artists, item, SongGroup.GROUP_ID_ARTIST, InputBoxArtists, app.Ldm.Artists, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Genre)
+                else if (groupType == SongGroup.GROUP_ID_GENRE)
                 {
-                    await HandleGroupDelete(Genres, item, (int)Types.GroupType.Genre, InputBoxGenres, app.Ldm.Genres, dlg);
+                    await HandleGroupDelete(Genres, item, SongGroup.GROUP_ID_GENRE, InputBoxGenres, app.Ldm.Genres, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Source)
+                else if (groupType == SongGroup.GROUP_ID_SRC_TYPE)
                 {
-                    await HandleGroupDelete(SourceTypes, item, (int)Types.GroupType.Source, InputBoxSourceTypes, app.Ldm.SourceTypes, dlg);
+                    await HandleGroupDelete(SourceTypes, item, SongGroup.GROUP_ID_SRC_TYPE, InputBoxSourceTypes, app.Ldm.SourceTypes, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Key)
+                else if (groupType == SongGroup.GROUP_ID_KEY)
                 {
-                    await HandleGroupDelete(Keys, item, (int)Types.GroupType.Key, InputBoxKeys, app.Ldm.Keys, dlg);
+                    await HandleGroupDelete(Keys, item, SongGroup.GROUP_ID_KEY, InputBoxKeys, app.Ldm.Keys, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Composer)
+                else if (groupType == SongGroup.GROUP_ID_COMPOSER)
                 {
-                    await HandleGroupDelete(Composers, item, (int)Types.GroupType.Composer, InputBoxComposers, app.Ldm.Composers, dlg);
+                    await HandleGroupDelete(Composers, item, SongGroup.GROUP_ID_COMPOSER, InputBoxComposers, app.Ldm.Composers, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Signature)
+                else if (groupType == SongGroup.GROUP_ID_SIGNATURE)
                 {
-                    await HandleGroupDelete(Signatures, item, (int)Types.GroupType.Signature, InputBoxSignatures, app.Ldm.Signatures, dlg);
+                    await HandleGroupDelete(Signatures, item, SongGroup.GROUP_ID_SIGNATURE, InputBoxSignatures, app.Ldm.Signatures, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Setlist)
+                else if (groupType == SongGroup.GROUP_ID_SETLIST)
                 {
-                    await HandleGroupDelete(Setlists, item, (int)Types.GroupType.Setlist, InputBoxSetlists, app.Ldm.Setlists, dlg);
+                    await HandleGroupDelete(Setlists, item, SongGroup.GROUP_ID_SETLIST, InputBoxSetlists, app.Ldm.Setlists, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Collection)
+                else if (groupType == SongGroup.GROUP_ID_COLLECTION)
                 {
-                    await HandleGroupDelete(Collections, item, (int)Types.GroupType.Collection, InputBoxCollections, app.Ldm.Collections, dlg);
+                    await HandleGroupDelete(Collections, item, SongGroup.GROUP_ID_COLLECTION, InputBoxCollections, app.Ldm.Collections, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.CustomGroup)
+                else if (groupType == SongGroup.GROUP_ID_CUSTOM_GROUP)
                 {
-                    await HandleGroupDelete(CustomGroups, item, (int)Types.GroupType.CustomGroup, InputBoxCustomGroups, app.Ldm.CustomGroups, dlg);
+                    await HandleGroupDelete(CustomGroups, item, SongGroup.GROUP_ID_CUSTOM_GROUP, InputBoxCustomGroups, app.Ldm.CustomGroups, dlg);
                 }
-                else if (groupType == (int)Types.GroupType.Year)
+                else if (groupType == SongGroup.GROUP_ID_YEAR)
                 {
-                    await HandleGroupDelete(Years, item, (int)Types.GroupType.Year, InputBoxYears, app.Ldm.Years, dlg);
+                    await HandleGroupDelete(Years, item, SongGroup.GROUP_ID_YEAR, InputBoxYears, app.Ldm.Years, dlg);
                 }
 
             }
@@ -970,19 +970,19 @@ namespace MobileSheetsPro
         public void GenerateItems()
         {
             // Gets the selected items and converts them into a list of SongGroup database objects 
-            SourceTypes = app.Ldm.FindOrCreateGroups<SourceType>(InputBoxSourceTypes.GetValues(), (int)Types.GroupType.Source, true);
-            Artists = app.Ldm.FindOrCreateGroups<Artist>(InputBoxArtists.GetValues(), (int)Types.GroupType.Artist, true);
-            Albums = app.Ldm.FindOrCreateGroups<Album>(InputBoxAlbums.GetValues(), (int)Types.GroupType.Album, true);
-            Genres = app.Ldm.FindOrCreateGroups<Genre>(InputBoxGenres.GetValues(), (int)Types.GroupType.Genre, true);
-            Composers = app.Ldm.FindOrCreateGroups<Composer>(InputBoxComposers.GetValues(), (int)Types.GroupType.Composer, true);
+            SourceTypes = app.Ldm.FindOrCreateGroups<SourceType>(InputBoxSourceTypes.GetValues(), SongGroup.GROUP_ID_SRC_TYPE, true);
+            Artists = app.Ldm.FindOrCreateGroups<Artist>(InputBoxArtists.GetValues(), SongGroup.GROUP_ID_ARTIST, true);
+            Albums = app.Ldm.FindOrCreateGroups<Album>(InputBoxAlbums.GetValues(), SongGroup.GROUP_ID_ALBUM, true);
+            Genres = app.Ldm.FindOrCreateGroups<Genre>(InputBoxGenres.GetValues(), SongGroup.GROUP_ID_GENRE, true);
+            Composers = app.Ldm.FindOrCreateGroups<Composer>(InputBoxComposers.GetValues(), SongGroup.GROUP_ID_COMPOSER, true);
 
 
-            Keys = app.Ldm.FindOrCreateGroups<Key>(InputBoxKeys.GetValues(), (int)Types.GroupType.Key, true);
-            Signatures = app.Ldm.FindOrCreateGroups<Signature>(InputBoxSignatures.GetValues(), (int)Types.GroupType.Signature, true);
-            Setlists = app.Ldm.FindOrCreateGroups<Setlist>(InputBoxSetlists.GetValues(), (int)Types.GroupType.Setlist, true);
-            Collections = app.Ldm.FindOrCreateGroups<Collection>(InputBoxCollections.GetValues(), (int)Types.GroupType.Collection, true);
-            CustomGroups = app.Ldm.FindOrCreateGroups<CustomGroup>(InputBoxCustomGroups.GetValues(), (int)Types.GroupType.CustomGroup, true);
-            Years = app.Ldm.FindOrCreateGroups<Year>(InputBoxYears.GetValues(), (int)Types.GroupType.Year, true);
+            Keys = app.Ldm.FindOrCreateGroups<Key>(InputBoxKeys.GetValues(), SongGroup.GROUP_ID_KEY, true);
+            Signatures = app.Ldm.FindOrCreateGroups<Signature>(InputBoxSignatures.GetValues(), SongGroup.GROUP_ID_SIGNATURE, true);
+            Setlists = app.Ldm.FindOrCreateGroups<Setlist>(InputBoxSetlists.GetValues(), SongGroup.GROUP_ID_SETLIST, true);
+            Collections = app.Ldm.FindOrCreateGroups<Collection>(InputBoxCollections.GetValues(), SongGroup.GROUP_ID_COLLECTION, true);
+            CustomGroups = app.Ldm.FindOrCreateGroups<CustomGroup>(InputBoxCustomGroups.GetValues(), SongGroup.GROUP_ID_CUSTOM_GROUP, true);
+            Years = app.Ldm.FindOrCreateGroups<Year>(InputBoxYears.GetValues(), SongGroup.GROUP_ID_YEAR, true);
         }
     }
 }
