@@ -22,10 +22,6 @@ public class TextDocumentTests
     private static SongFile TextFile(string path, int type, int width = 400, int height = 600) =>
         new SongFile(path, 0, type, "", 1, 0, width, height) { TextDisplaySettings = new TextDisplaySettings(-1), LocalPath = path };
 
-        c.Transform(0, steps, 0, key, minor, useSharp);
-        return c.FullText;
-    }
-
     // Rows of the bitmap between top and bottom holding dark pixels in the x range.
     private static bool HasInk(SKBitmap bmp, double left, double right, double top, double bottom)
     {
