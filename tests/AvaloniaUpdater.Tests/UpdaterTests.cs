@@ -101,8 +101,9 @@ public class UpdaterTests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task Install_WhenTheHostHasNoInstaller_ShowsItCannotRunIt()
+    public async Task Install_WhenTheHostCannotBeReached_ShowsItCannotRunIt()
     {
+        _server.Stop();
         var (dialog, message) = await Install();
 
         Assert.Equal("0%", dialog.FindControl<TextBlock>("progressText")!.Text);

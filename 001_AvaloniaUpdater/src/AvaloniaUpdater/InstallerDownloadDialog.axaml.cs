@@ -28,11 +28,11 @@ namespace AvaloniaUpdater
 
             if (ActualThemeVariant == ThemeVariant.Light)
             {
-                Background = new SolidColorBrush(Avalonia.Media.Colors.White);
+                Background = new SolidColorBrush(Colors.White);
             }
             else
             {
-                Background = new SolidColorBrush(Avalonia.Media.Colors.Black);
+                Background = new SolidColorBrush(Colors.Black);
             }
 
             if (RuntimeInformation.ProcessArchitecture == Architecture.X86)
@@ -103,64 +103,64 @@ namespace AvaloniaUpdater
 
         private async Task DownloadInstaller()
         {
-            var request = new HttpRequestMessage(HttpMethod.Get, (Environment.GetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST") ?? "https://www.downloads.example") + "/" + _instName);
-
-            var httpClient = new HttpClient();
-            var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
-
-            Directory.CreateDirectory(_dataFolder); // mended: the data folder was never created, so FileStream threw
-            using (var outputFile = new FileStream(_dataFolder + Path.DirectorySeparatorChar + _instName, FileMode.Create))
-            {
-                using (var responseStream = await response.Content.ReadAsStreamAsync())
-                {
-                    ulong fileLength = 0;
-
-                    if (response.Content.Headers.TryGetValues("Content-Length", out var values))
-                    {
-                        foreach (var value in values)
-                        {
-                            if (ulong.TryParse(value, out fileLength))
-                            {
-                                break;
-                            }
-                        }
-                    }
-
-                    int read;
-                    byte[] responseBytes = new byte[4096];
-                    long total = 0;
-
-                    do
-                    {
-                        read = await responseStream.ReadAsync(responseBytes, 0, responseBytes.Length);
-
-                        if (_canceled)
-                        {
-                            return;
-                        }
-
-                        if (read > 0)
-                        {
-                            total += read;
-                            outputFile.Write(responseBytes, 0, read);
-
-                            var percentage = (int)(Math.Min(100, ((double)total / (double)fileLength) * 100.0));
-
-                            await Dispatcher.UIThread.InvokeAsync(() => {
-                                progressBar.Value = percentage;
-                                progressText.Text = percentage + "%";
-                            });
-                        }
-                    }
-                    while (read != 0);
-                }
-            }
-
-            KillAdb();
-
-            var currentAssemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             try
             {
+                var request = new HttpRequestMessage(HttpMethod.Get, (Environment.GetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST") ?? "https://www.downloads.example") + "/" + _instName);
+
+                var httpClient = new HttpClient();
+                var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+
+                Directory.CreateDirectory(_dataFolder); // mended: the data folder was never created, so FileStream threw
+                using (var outputFile = new FileStream(_dataFolder + Path.DirectorySeparatorChar + _instName, FileMode.Create))
+                {
+                    using (var responseStream = await response.Content.ReadAsStreamAsync())
+                    {
+                        ulong fileLength = 0;
+
+                        if (response.Content.Headers.TryGetValues("Content-Length", out var values))
+                        {
+                            foreach (var value in values)
+                            {
+                                if (ulong.TryParse(value, out fileLength))
+                                {
+                                    break;
+                                }
+                            }
+                        }
+
+                        int read;
+                        byte[] responseBytes = new byte[4096];
+                        long total = 0;
+
+                        do
+                        {
+                            read = await responseStream.ReadAsync(responseBytes, 0, responseBytes.Length);
+
+                            if (_canceled)
+                            {
+                                return;
+                            }
+
+                            if (read > 0)
+                            {
+                                total += read;
+                                outputFile.Write(responseBytes, 0, read);
+
+                                var percentage = (int)(Math.Min(100, ((double)total / (double)fileLength) * 100.0));
+
+                                await Dispatcher.UIThread.InvokeAsync(() => {
+                                    progressBar.Value = percentage;
+                                    progressText.Text = percentage + "%";
+                                });
+                            }
+                        }
+                        while (read != 0);
+                    }
+                }
+
+                KillAdb();
+
+                var currentAssemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 Process.Start(_dataFolder + Path.DirectorySeparatorChar + _instName); // mended: was "\\", a Windows-only separator
                 Environment.Exit(0);
             }
