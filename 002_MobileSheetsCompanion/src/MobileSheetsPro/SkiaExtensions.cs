@@ -23,6 +23,14 @@ public static class SkiaExtensions
     }
 
     /// <summary>
+    /// A bitmap of the pixel data's size holding its pixels.
+    /// </summary>
+    public static SKBitmap CreateFromBytes(this BitmapData data)
+    {
+        return CreateBitmap(data.RawData, data.Width, data.Height, false);
+    }
+
+    /// <summary>
     /// The bounds of the text as drawn at the origin (top is negative, above the baseline).
     /// </summary>
     public static SKRect MeasureSize(this SKPaint paint, string text)
