@@ -9,7 +9,7 @@ namespace MobileSheetsPro;
 /// Small Skia helpers the renderers share: bitmaps from raw pixel bytes, text measuring and
 /// drawing, and the size of a loaded SVG page.
 /// </summary>
-public static class SkiaExtensions
+public static partial class SkiaExtensions
 {
     /// <summary>
     /// Builds a bitmap from 32-bit pixels in the platform's colour order (as SKBitmap.Bytes gives).
@@ -20,14 +20,6 @@ public static class SkiaExtensions
         Marshal.Copy(bytes, 0, bitmap.GetPixels(), Math.Min(bytes.Length, bitmap.ByteCount));
         bitmap.NotifyPixelsChanged();
         return bitmap;
-    }
-
-    /// <summary>
-    /// A bitmap of the pixel data's size holding its pixels.
-    /// </summary>
-    public static SKBitmap CreateFromBytes(this BitmapData data)
-    {
-        return CreateBitmap(data.RawData, data.Width, data.Height, false);
     }
 
     /// <summary>
