@@ -95,6 +95,20 @@ public class TextDocumentTests
         Assert.True(doc.Pages[0].Lines.OfType<TextPageLine>().Last().GetYOffset() < 300);
     }
 
+    // Short lines that overflow the page height continue in a second column on the same page.
+    [Fact]
+    public void Columns_ShortLinesFillSecondColumn()
+    {
+        string text = string.Join("\n", Enumerable.Range(1, 30).Select(i => "Line " + i));
+        TextDocument doc = new TextDocument(1);
+        Assert.True(TextDocument.InitializeTextDocument(doc, TextFile(Write("col.txt", text), FilePath.FILE_TYPE_TEXT, 600, 300), true));
+        TextPage page = doc.Pages[0];
+        Assert.True(page.Columns.Count > 1);
+        TextWord first = ((TextPageLine)page.Columns[0][0]).Words[0], second = ((TextPageLine)page.Columns[1][0]).Words[0];
+        Assert.True(second.X > first.X + doc.Settings.LyricsPaint.MeasureText(first.Span.Text));
+        Assert.Equal(first.Y, second.Y, 1);
+    }
+
     // X2: the document's first and last chord, and the key found from all its chords.
     [Fact]
     public void X2_DocumentChordsAndKey()

@@ -36,21 +36,19 @@ public class ChordProPage : TextPage
     public void PreBuild()
     {
         CpSettings ??= Settings as ChordProSettings;
+    }
+
+    /// <summary>
+    /// Called once a page is complete: its width covers every line it ended up with, including
+    /// lines a break moved onto it.
+    /// </summary>
+    public void OnEndOfPage()
+    {
         foreach (TextLine line in Lines)
         {
             if (line is TextPageLine tl && tl.Width > LongestLineWidth)
                 LongestLineWidth = tl.Width;
         }
-    }
-
-    /// <summary>
-    /// A chorus or tab still open at the page end carries on into the next page; nothing else
-    /// is kept.
-    /// </summary>
-    public void OnEndOfPage()
-    {
-        if (CpSettings != null && CpSettings.InGrid && CpSettings.GridLines.Count > 0 && Lines.Count == 0)
-            CpSettings.GridLines.Clear();
     }
 
     protected override double BuildHeader(double y, double usable)
