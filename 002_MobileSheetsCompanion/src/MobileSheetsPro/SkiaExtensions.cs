@@ -9,7 +9,7 @@ namespace MobileSheetsPro;
 /// Small Skia helpers the renderers share: bitmaps from raw pixel bytes, text measuring and
 /// drawing, and the size of a loaded SVG page.
 /// </summary>
-public static class SkiaExtensions
+public static partial class SkiaExtensions
 {
     /// <summary>
     /// Builds a bitmap from 32-bit pixels in the platform's colour order (as SKBitmap.Bytes gives).
