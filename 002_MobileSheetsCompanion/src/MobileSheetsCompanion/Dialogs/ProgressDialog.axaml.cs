@@ -37,6 +37,28 @@ public partial class ProgressDialog : Window, IProgressDialog
     {
     }
 
+    /// <summary>
+    /// postCancel is asked before a user cancel or close goes ahead; false keeps the dialog open.
+    /// </summary>
+    public ProgressDialog(string title, string message, bool isCancelable, Func<ProgressDialog, Task<bool>> postCancel)
+    {
+        InitializeComponent();
+
+        this.title = title;
+        this.message = message;
+        this.isCancelable = isCancelable;
+        this.postCancel = postCancel;
+
+        TitleText.Text = title;
+        MessageText.Text = message;
+        CancelButton.IsVisible = isCancelable;
+
+        KeyUp += WindowHandleKeyPress;
+        Closing += Window_Closing;
+        Closed += Window_Closed;
+        Opened += (_, _) => DynamicResize();
+    }
+
     public Window Dialog {
         get { return this; }
     }
