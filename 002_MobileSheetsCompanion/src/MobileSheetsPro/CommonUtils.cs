@@ -6,7 +6,7 @@ using MobileSheetsCompanion.Dialogs;
 
 namespace MobileSheetsPro;
 
-public static class CommonUtils
+public static partial class CommonUtils
 {
     /// <summary>
     /// Shows a modal message box over window with an OK button and waits until it is closed.
@@ -24,6 +24,50 @@ public static class CommonUtils
         window.CanMinimize = false;
         window.CanMaximize = false;
     }
+
+    /// <summary>
+    /// Java-style substring from begin up to (not including) end, clamped to the string.
+    /// </summary>
+    public static string SubstringEx(string str, int begin, int end)
+    {
+        if (str == null)
+            return null;
+        begin = Math.Max(0, Math.Min(begin, str.Length));
+        end = Math.Max(begin, Math.Min(end, str.Length));
+        return str.Substring(begin, end - begin);
+    }
+
+    public static string Substring(StringBuilder sb, int begin, int end) => sb.ToString(begin, end - begin);
+
+    public static void Delete(StringBuilder sb, int begin, int end) => sb.Remove(begin, end - begin);
+
+    public static bool AreEqual(double a, double b) => Math.Abs(a - b) < 1e-6;
+
+    /// <summary>
+    /// Equal when the two values match to the given number of decimal places.
+    /// </summary>
+    public static bool AreEqual(double a, double b, int places) => Math.Abs(a - b) < Math.Pow(10, -places);
+
+    public static int Limit(int value, int min, int max) => Math.Max(min, Math.Min(max, value));
+
+    public static int SafeParseInt(string str, int defaultValue) =>
+        int.TryParse(str?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
+
+    public static float SafeParseFloat(string str, float defaultValue) =>
+        float.TryParse(str?.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
+
+    public static double SafeParseDouble(string str, double defaultValue) =>
+        double.TryParse(str?.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : defaultValue;
+
+    /// <summary>
+    /// The file extension without its dot, or "" when there is none.
+    /// </summary>
+    public static string GetExtension(string path) => Path.GetExtension(path ?? "").TrimStart('.');
+
+    /// <summary>
+    /// An unsigned colour literal as the signed int the colour helpers take.
+    /// </summary>
+    public static int ui(uint value) => unchecked((int)value);
 
     public static bool CvTryParseInt(string value, out int result)
     {
@@ -69,5 +113,31 @@ public static class CommonUtils
     public static string GetFileName(string path)
     {
         return Path.GetFileName(path);
+    }
+
+    /// <summary>Puts the list in random order.</summary>
+    public static void Shuffle<T>(List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = Random.Shared.Next(i + 1);
+            (list[i], list[j]) = (list[j], list[i]);
+        }
+    }
+
+    public static bool AreEqual<T>(IList<T> a, IList<T> b)
+    {
+        if (a == null || b == null)
+            return a == b;
+        return a.SequenceEqual(b);
+    }
+
+    public static bool IsEqualTo(byte[] a, byte[] b) => AreEqual(a, b);
+
+    public static int HashCode(byte[] bytes)
+    {
+        var hash = new HashCode();
+        hash.AddBytes(bytes);
+        return hash.ToHashCode();
     }
 }
