@@ -1,15 +1,12 @@
 using Avalonia;
 using Avalonia.Headless;
-using Avalonia.Themes.Fluent;
 
 [assembly: AvaloniaTestApplication(typeof(MobileSheetsCore.Tests.HeadlessApp))]
 
 namespace MobileSheetsCore.Tests;
 
-// The headless test application: Fluent theme only (the project's App comes later).
-public class HeadlessApp : Application
+// The headless test application: the project's own App (its themes and shared resources).
+public static class HeadlessApp
 {
-    public override void Initialize() => Styles.Add(new FluentTheme());
-
-    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<HeadlessApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<MobileSheetsCompanion.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
 }
