@@ -5,8 +5,8 @@ using Avalonia.Headless;
 
 namespace MobileSheetsCore.Tests;
 
-// The headless test application: the project's own App (its themes and shared resources).
+// The headless test application: the project's own App (its themes and shared resources), drawn with Skia.
 public static class HeadlessApp
 {
-    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<MobileSheetsCompanion.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<MobileSheetsCompanion.App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
 }
