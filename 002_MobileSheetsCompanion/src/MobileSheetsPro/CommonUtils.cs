@@ -142,6 +142,32 @@ public static partial class CommonUtils
         return Path.GetFileName(path);
     }
 
+    /// <summary>Puts the list in random order.</summary>
+    public static void Shuffle<T>(List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = Random.Shared.Next(i + 1);
+            (list[i], list[j]) = (list[j], list[i]);
+        }
+    }
+
+    public static bool AreEqual<T>(IList<T> a, IList<T> b)
+    {
+        if (a == null || b == null)
+            return a == b;
+        return a.SequenceEqual(b);
+    }
+
+    public static bool IsEqualTo(byte[] a, byte[] b) => AreEqual(a, b);
+
+    public static int HashCode(byte[] bytes)
+    {
+        var hash = new HashCode();
+        hash.AddBytes(bytes);
+        return hash.ToHashCode();
+    }
+
     /// <summary>Runs action on the UI thread once, after delayMs milliseconds.</summary>
     public static void RunOnUiAfterDelay(int delayMs, Action action)
     {
@@ -168,29 +194,15 @@ public static partial class CommonUtils
         }
     }
 
-    /// <summary>Puts the list in random order.</summary>
-    public static void Shuffle<T>(List<T> list)
+    /// <summary>Sorts in place by the items' natural order, keeping equal items in order.</summary>
+    public static void SafeSort<T>(this List<T> list) where T : IComparable<T>
     {
-        for (int i = list.Count - 1; i > 0; i--)
-        {
-            int j = Random.Shared.Next(i + 1);
-            (list[i], list[j]) = (list[j], list[i]);
-        }
+        list.TimSort();
     }
 
-    public static bool AreEqual<T>(IList<T> a, IList<T> b)
-    {
-        if (a == null || b == null)
-            return a == b;
-        return a.SequenceEqual(b);
-    }
+    public static bool IsPathRooted(string path) => Path.IsPathRooted(path);
 
-    public static bool IsEqualTo(byte[] a, byte[] b) => AreEqual(a, b);
+    public static bool PathIsRooted(string path) => Path.IsPathRooted(path);
 
-    public static int HashCode(byte[] bytes)
-    {
-        var hash = new HashCode();
-        hash.AddBytes(bytes);
-        return hash.ToHashCode();
-    }
+    public static string GetFileNameWithoutExtension(string path) => Path.GetFileNameWithoutExtension(path);
 }
