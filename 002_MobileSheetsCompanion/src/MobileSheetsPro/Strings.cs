@@ -110,7 +110,7 @@ public static class Strings
 
     private sealed class KeyGetters : System.Dynamic.DynamicObject
     {
-        public override bool TryInvokeMember(System.Dynamic.InvokeMemberBinder binder, object[] args, out object result)
+        public override bool TryInvokeMember(System.Dynamic.InvokeMemberBinder binder, object?[]? args, out object? result)
         {
             result = binder.Name.StartsWith("get") ? binder.Name.Substring(3) : binder.Name;
             return true;
