@@ -283,9 +283,10 @@ namespace MobileSheetsPro
 		public const string TRUE_NUM = "1";
 		public const string FALSE_NUM = "0";
 		public const string MonospaceDefaultFont = "monospace";
-		// One size step up and down in GetFontSizeMultiplier's table, and the rise of a scaled span.
-		public static readonly string BigFactor = j.a(41516);
-		public static readonly string SmallFactor = j.a(41480);
+		// Pango's relative size names and the rise of a scaled span. GetFontSizeMultiplier's names
+		// are hidden strings, so these give the multiplier 1 there.
+		public const string BigFactor = "larger";
+		public const string SmallFactor = "smaller";
 		public const string LargeFactor = "30%";
 		public const string NormalFactor = "0%";
 

@@ -20,9 +20,9 @@ namespace MobileSheetsPro {
         public const string OPTIONAL_CHORD_START = "(";
         public const string OPTIONAL_CHORD_END = ")";
         public const string BASE_CHORD = "/";
-        public const string TAG_CHORUS = "{chorus}";
-        public const string TAG_CHORUS_BEGIN = "{soc}";
-        public const string TAG_CHORUS_END = "{eoc}";
+        public const string TAG_CHORUS = "Chorus";
+        public const string TAG_CHORUS_BEGIN = "[Chorus]";
+        public const string TAG_CHORUS_END = "[/Chorus]";
         /**
          * Detect KEY by last chord in song.
          */
