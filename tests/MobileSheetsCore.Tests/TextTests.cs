@@ -55,6 +55,7 @@ public class TextTests
         Assert.Equal("C#", Up("C", 1, Chord.C, false, 1));
         Assert.Equal("Db", Up("C", 1, Chord.C, false, 2));
         Assert.Equal("Bb", Up("A", 1, Chord.F));
+        Assert.Equal("F#m", Up("Em", 2, Chord.E, true));
     }
 
     // Minor keys: the key of an A minor song is found, and a minor key transposes by pitch.

@@ -60,7 +60,7 @@ namespace MobileSheetsPro.Text
 
         /// <summary>
         /// Indexed by key constant and read by Transform to pick sharp or flat spelling when no
-        /// direction is given. The first 17 entries follow the root constants. Transform adds 16 to
+        /// direction is given. The first 17 entries follow the root constants. Transform adds 17 to
         /// the index for minor keys, and any index past the end falls back to flats.
         /// </summary>
         public static bool[] USES_SHARPS = new bool[] {
@@ -219,6 +219,7 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
             // locales at 0, the text is kept as written.
             if (displayLocale != 0 || sourceLocale != 0)
             {
+                // Mended like the line above: the corrupted literals become the b/# the parser reads.
                 chordStr = chordStr.Replace("♭", "b");
                 if(TextConfig.AllowLowercaseChords & lowercase)
                     chordStr = chordStr.Replace("♯", "#");
@@ -1055,7 +1056,9 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
                 lookup += SHARP_LOOKUP.Length;
             while (lookup >= SHARP_LOOKUP.Length)
                 lookup -= SHARP_LOOKUP.Length;
-            int useChordSigLookup = transposeKey + (isMinor ? 16 : 0);
+            // Mended: the minor entries of USES_SHARPS start after the 17 majors, at 17 (16 read the
+            // minor key a semitone low, so E minor was spelled with flats).
+            int useChordSigLookup = transposeKey + (isMinor ? 17 : 0);
             // A positive offset spells with sharps and a negative one with flats. Only a zero
             // offset looks at useSharp, where 1 means sharps and any other non-zero value means
             // flats, and then at the key signature.
