@@ -48,6 +48,9 @@ public static partial class CommonUtils
     /// </summary>
     public static bool AreEqual(double a, double b, int places) => Math.Abs(a - b) < Math.Pow(10, -places);
 
+    public static bool AreEqual(double[] a, double[] b, int places) =>
+        a.Length == b.Length && a.Zip(b).All(p => AreEqual(p.First, p.Second, places));
+
     public static int Limit(int value, int min, int max) => Math.Max(min, Math.Min(max, value));
 
     public static int SafeParseInt(string str, int defaultValue) =>

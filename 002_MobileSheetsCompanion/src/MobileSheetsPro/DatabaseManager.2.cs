@@ -246,8 +246,8 @@ namespace MobileSheetsPro
 				"Color",
 				nameof(Annotation.ZoomX),
 				nameof(Annotation.ZoomY),
-				nameof(Annotation.BaseWidth),
-				nameof(Annotation.BaseHeight),
+				"BaseWidth",
+				"BaseHeight",
 				"DataId",
 				nameof(Annotation.Version)
 			}, WhereSongIdEquals, strId, null, null, nameof(Id)))
@@ -346,10 +346,10 @@ namespace MobileSheetsPro
 		       {
 			       nameof(AnnotationLayer.Id),
 			       nameof(AnnotationLayer.Page),
-                   nameof(AnnotationLayer.AnnotationType),
-			       nameof(AnnotationLayer.Path),
-			       nameof(AnnotationLayer.Visible)
-		       }, WhereSongIdEquals, strId, null, null, nameof(AnnotationLayer.AnnotationType)))
+                   "AnnotationType",
+			       "Path",
+			       "Visible"
+		       }, WhereSongIdEquals, strId, null, null, "AnnotationType"))
 			{
 				foreach(var page in song.Pages)
 				{
@@ -396,7 +396,7 @@ namespace MobileSheetsPro
 			double zoomX, double zoomY, PageInfo info, double srcPageWidth, double srcPageHeight, int version)
 		{
 			using var cursor = _db.Query(TableNames.DrawData, null, WherePenIdEquals, new object[] { baseId },
-				null, null, $"{nameof(Annotation.Order)}", $"1");
+				null, null, "Order", $"1");
 			Annotation a = null;
 			if (cursor.MoveToFirst())
 			{
@@ -457,7 +457,7 @@ namespace MobileSheetsPro
             double zoomX, double zoomY, PageInfo info, double srcPageWidth, double srcPageHeight, int version)
         {
             using var cursor = _db.Query(TableNames.JmShapeData, null, WhereShapeIdEquals, new object[] { baseId },
-                null, null, $"{nameof(Annotation.Order)}", $"1");
+                null, null, "Order", $"1");
             Annotation a = null;
             if (cursor.MoveToFirst())
             {
@@ -523,7 +523,7 @@ namespace MobileSheetsPro
 			MusicFontManager fontManager, int version)
 		{
 			using var cursor = _db.Query(TableNames.Stamps, null, WhereStampIdEquals, new object[] { baseId },
-				null, null, $"{nameof(Annotation.Order)}", $"1");
+				null, null, "Order", $"1");
 			Annotation a = null;
 			if (cursor.MoveToFirst())
 			{
@@ -565,7 +565,7 @@ namespace MobileSheetsPro
 			double zoomX, double zoomY, PageInfo info, double srcPageWidth, double srcPageHeight, int version)
 		{
 			using var cursor = _db.Query(TableNames.TextBox, null, WhereTextIdEquals, new object[] { baseId },
-				null, null, $"{nameof(Annotation.Order)}", $"1");
+				null, null, "Order", $"1");
 			Annotation a = null;
 			if (cursor.MoveToFirst())
 			{
@@ -582,8 +582,8 @@ namespace MobileSheetsPro
 		protected int GetAnnotationPath(int id)
 		{
 			// get the path
-			using var cursor = _db.Query(TableNames.AnottData, new[] { nameof(Annotation.Data) },
-				WhereAnnotationIdEquals, new object[] { id }, null, null, nameof(Annotation.Order));
+			using var cursor = _db.Query(TableNames.AnottData, new[] { "Data" },
+				WhereAnnotationIdEquals, new object[] { id }, null, null, "Order");
 			var index = 0;
 			if (cursor.MoveToFirst())
 			{

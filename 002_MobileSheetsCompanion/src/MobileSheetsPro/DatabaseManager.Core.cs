@@ -50,7 +50,8 @@ namespace MobileSheetsPro
 
         // WHERE fragments and names DatabaseManager.2 and .4 use.
         protected const string WhereIdEquals = "_id=?", WhereSongIdEquals = "song_id=?", WhereCommandParentIdEquals = "CommandParentId=?",
-            WherePenIdEquals = "PenId=?", WhereShapeIdEquals = "ShapeId=?", WhereTextIdEquals = "TextId=?";
+            WherePenIdEquals = "PenId=?", WhereShapeIdEquals = "ShapeId=?", WhereTextIdEquals = "TextId=?",
+            WhereStampIdEquals = "StampId=?", WhereAnnotationIdEquals = "AnnotationId=?";
         protected const string NotesShowOnLoad = "NotesShowOnLoad";
         /// <summary>Marks a stamp image path stored in full rather than relative to the stamps folder.</summary>
         protected const string DATABASE_FILEPATH = "DATABASE_FILEPATH";
@@ -146,6 +147,13 @@ namespace MobileSheetsPro
             _db?.Close();
         }
 
+        /// <summary>
+        /// The main window's storage provider: the window MobileSheetsCommonApp.Instance.MainWindow
+        /// holds is the desktop lifetime's main window (PrimaryWindow), reached here without it.
+        /// </summary>
+        protected static IStorageProvider StorageProvider =>
+            (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow?.StorageProvider;
+
         /// <summary>The database's backup copies next to it (name + DB_BACKUPS + n).</summary>
         protected static async Task<List<IStorageItem>> GetBackupFiles(string dbName)
         {
@@ -153,7 +161,7 @@ namespace MobileSheetsPro
             var folder = Path.GetDirectoryName(GetDatabasePath());
             if (folder == null || !Directory.Exists(folder))
                 return result;
-            var provider = MobileSheetsCommonApp.Instance.StorageProvider;
+            var provider = StorageProvider;
             foreach (var path in Directory.GetFiles(folder, Path.GetFileName(dbName) + DB_BACKUPS + "*"))
             {
                 var file = await provider.TryGetFileFromPathAsync(path);

@@ -26,6 +26,7 @@ public class NPointF
     public NPointF(NPointF p) : this(p.X, p.Y) { }
 
     public void Set(double x, double y) { X = x; Y = y; }
+    public void Offset(double dx, double dy) { X += dx; Y += dy; }
 }
 
 public class NSize
@@ -74,5 +75,6 @@ public class NRectF
 
     public void Set(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
     public void Set(NRectF r) => Set(r.Left, r.Top, r.Right, r.Bottom);
+    public void Offset(double dx, double dy) => Set(Left + dx, Top + dy, Right + dx, Bottom + dy);
     public void SetEmpty() => Set(0, 0, 0, 0);
 }

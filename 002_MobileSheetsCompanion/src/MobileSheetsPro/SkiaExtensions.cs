@@ -66,7 +66,7 @@ public static partial class SkiaExtensions
         return paint.FontSpacing;
     }
 
-    public static void Scale(SKCanvas canvas, double x, double y)
+    public static void Scale(this SKCanvas canvas, double x, double y)
     {
         canvas.Scale((float)x, (float)y);
     }

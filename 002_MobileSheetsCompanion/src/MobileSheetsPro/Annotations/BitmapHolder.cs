@@ -119,7 +119,7 @@ public class BitmapHolder
                     var outPath = System.IO.Path.Combine(destPath, rel);
                     // The bundled asset is copied out only once; after that the copy in the cache
                     // folder is read directly.
-                    if (!File.Exists(outPath))
+                    if (!System.IO.File.Exists(outPath))
                     {
                         using var resStream = AssetLoader.Open(new Uri(StorageConfig.ResUri + OLib.a(91425) + rel));
 

@@ -1,7 +1,6 @@
 using MobileSheetsPro.Annotations;
 using MobileSheetsCore.Models;
 using MobileSheetsCore.Services;
-using MobileSheetsCore.Utils;
 using SkiaSharp;
 
 namespace MobileSheetsPro.Annotations;

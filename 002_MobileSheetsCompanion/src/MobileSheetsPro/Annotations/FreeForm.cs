@@ -1,4 +1,3 @@
-using MobileSheetsPro.Helpers;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
 using Avalonia;
 using Avalonia.Media;
-using MobileSheetsCore.ViewModels;
-using MobileSheetsPro.Models;
-using MobileSheetsPro.Viewmodels;
 using System;
 
 namespace MobileSheetsPro.Annotations
