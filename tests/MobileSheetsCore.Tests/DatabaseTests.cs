@@ -99,30 +99,47 @@ public class DatabaseTests : IDisposable
     }
 }
 
-// D1 (as far as it runs here): a new library file is created at DB_VERSION and the schema
-// script runs; its statements are hidden, so the first one fails. OnCreate reports that
-// failure to the listener as CreateFinished(false).
-public class DatabaseCreateTests
+// D1: opening the library as MobileSheetsCommonApp.LoadDatabase does. The new file is created at
+// DB_VERSION and OnCreate runs the schema script, whose statements are hidden (DatabaseCreator.cs:24),
+// so the listener hears CreateStarted and then the code's own failure report, CreateFinished(false);
+// populating then finds no song table and reports false (LoadDatabase's "library_load_failed" message).
+public class DatabaseOpenTests
 {
-    [Fact]
-    public void NewDatabase_CreateStopsAtTheHiddenSchema()
+    private class RecordingListener : DatabaseManager.ProgressListener
     {
-        string path = Path.Combine(Path.GetTempPath(), "mscreate-" + Guid.NewGuid().ToString("N") + ".db");
-        var db = new SQLiteDatabase();
+        public readonly List<string> Calls = new();
+        public Task CreateStarted() { Calls.Add("CreateStarted"); return Task.CompletedTask; }
+        public Task CreateFinished(bool successful) { Calls.Add("CreateFinished:" + successful); return Task.CompletedTask; }
+        public Task UpgradeStarted() { Calls.Add("UpgradeStarted"); return Task.CompletedTask; }
+        public Task UpgradeFinished(bool successful) { Calls.Add("UpgradeFinished:" + successful); return Task.CompletedTask; }
+        public Task LoadingSongs() { Calls.Add("LoadingSongs"); return Task.CompletedTask; }
+        public Task LoadingFinished() { Calls.Add("LoadingFinished"); return Task.CompletedTask; }
+    }
+
+    [Fact]
+    public async Task OpenLibrary_ListenerHearsTheCreateFailure()
+    {
+        string path = DatabaseManager.GetDatabasePath();
+        bool existed = System.IO.File.Exists(path);
+        var listener = new RecordingListener();
+        var ldm = new LibraryDataManager(TabletConfig.TabletVersion, listener);
         try
         {
-            Assert.True(db.OpenOrCreateDatabase(path, 61));
-            Assert.Equal(61, db.GetVersion());
-            var error = Assert.Throws<Microsoft.Data.Sqlite.SqliteException>(() => DatabaseCreator.Create(db));
-            Assert.Contains("syntax error", error.Message);
-            Assert.True(db.InTransaction);
-            db.EndTransaction();
+            ldm.DbProgressListener = listener;
+            Assert.True(await ldm.OpenOrCreateDatabase(path));
+            Assert.Equal(new[] { "CreateStarted", "CreateFinished:False" }, listener.Calls);
+            Assert.Equal(DatabaseManager.DB_VERSION, ldm.GetDatabase().GetVersion());
+            Assert.False(ldm.GetDatabase().InTransaction);
+            Assert.False(ldm.PopulateLibraryObjects(false));
+            Assert.Equal("LoadingSongs", listener.Calls[^1]);
+            Assert.False(ldm.GetDatabase().InTransaction);
         }
         finally
         {
-            db.Close();
+            ldm.CloseDB();
             Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
-            System.IO.File.Delete(path);
+            if (!existed)
+                System.IO.File.Delete(path);
         }
     }
 }

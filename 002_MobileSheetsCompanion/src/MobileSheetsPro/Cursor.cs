@@ -21,16 +21,11 @@ public class Cursor : IDisposable
     {
         if (_command == null)
             return false;
-        try
-        {
-            _reader?.Dispose();
-            _reader = _command.ExecuteReader();
-            return _reader.Read();
-        }
-        catch (SqliteException)
-        {
-            return false;
-        }
+        // A failing query (no such table...) throws here, as Android's query does, for the
+        // callers' catch blocks: ReadSongs failing is what makes PopulateLibraryObjects report false.
+        _reader?.Dispose();
+        _reader = _command.ExecuteReader();
+        return _reader.Read();
     }
 
     public bool MoveToNext() => _reader != null && _reader.Read();
