@@ -48,6 +48,18 @@ public static partial class CommonUtils
     /// </summary>
     public static bool AreEqual(double a, double b, int places) => Math.Abs(a - b) < Math.Pow(10, -places);
 
+    /// <summary>
+    /// Removes the item at index and returns it.
+    /// </summary>
+    public static T RemoveEx<T>(List<T> list, int index)
+    {
+        var item = list[index];
+        list.RemoveAt(index);
+        return item;
+    }
+
+    public static T Last<T>(List<T> list) => list[list.Count - 1];
+
     public static bool AreEqual(double[] a, double[] b, int places) =>
         a.Length == b.Length && a.Zip(b).All(p => AreEqual(p.First, p.Second, places));
 
