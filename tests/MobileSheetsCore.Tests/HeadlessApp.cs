@@ -22,6 +22,7 @@ public class HeadlessApp : Application
         this.TryGetResource(typeof(Button), null, out var buttonTheme);
         Resources["MyAutoCompleteBoxTheme"] = new ControlTheme(typeof(AutoCompleteBox)) { BasedOn = autoCompleteTheme as ControlTheme };
         Resources["DropdownButtonTheme"] = new ControlTheme(typeof(Button)) { BasedOn = buttonTheme as ControlTheme };
+        Resources["SoundFlowButton"] = new ControlTheme(typeof(Button)) { BasedOn = buttonTheme as ControlTheme };
     }
 
     public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<HeadlessApp>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });

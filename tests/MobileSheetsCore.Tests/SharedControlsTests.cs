@@ -5,7 +5,11 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using MobileSheetsCompanion.Core.UI;
 using MobileSheetsPro;
+using MsBox.Avalonia.Dto;
+using MsBox.Avalonia.Enums;
+using MsBox.Avalonia.ViewModels;
 using Xunit;
 
 namespace MobileSheetsCore.Tests;
@@ -86,5 +90,31 @@ public class SharedControlsTests
         window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.Drop, data, DragDropEffects.Move);
 
         Assert.Equal(new[] { "b", "c", "a", "d" }, items);
+    }
+
+    // S1: the project's message box view (as ViewUtils.GetMessageBoxStandard builds it) shows the text and the
+    // buttons asked for in a modal window and returns the one pressed.
+    [AvaloniaFact]
+    public async Task MessageBox_ShowsTextAndButtonsAndReturnsPressed()
+    {
+        var owner = new Window();
+        owner.Show();
+        var vm = new MsBoxStandardViewModel(new MessageBoxStandardParams { ContentTitle = "Delete", ContentMessage = "Delete the song?", ButtonDefinitions = ButtonEnum.OkCancel });
+        var box = new MyMsBox<MsBoxMsView, MsBoxStandardViewModel, ButtonResult>(new MsBoxMsView(true) { DataContext = vm }, vm);
+
+        var shown = box.ShowWindowDialogAsync(owner);
+        var dialog = owner.OwnedWindows.Single();
+        dialog.UpdateLayout();
+        Assert.Equal("Delete", dialog.Title);
+        var message = dialog.GetVisualDescendants().OfType<TextBox>().Single(t => t.Name == "PART_Message");
+        Assert.Equal("Delete the song?", message.Text);
+        Assert.True(message.IsReadOnly);
+        var buttons = dialog.GetVisualDescendants().OfType<Button>().ToList();
+        Assert.Equal(new[] { "Ok", "Cancel" }, buttons.Select(b => b.Content as string));
+
+        Click(buttons[1]);
+        Assert.True(shown.IsCompleted);
+        Assert.Equal(ButtonResult.Cancel, await shown);
+        Assert.False(dialog.IsVisible);
     }
 }

@@ -193,4 +193,14 @@ public static partial class CommonUtils
         hash.AddBytes(bytes);
         return hash.ToHashCode();
     }
+
+    /// <summary>Makes the combo box list one TextBlock per string (none for a null array).</summary>
+    public static void SetTextBlockList(ComboBox comboBox, string[]? texts)
+    {
+        comboBox.Items.Clear();
+        foreach (var text in texts ?? [])
+        {
+            comboBox.Items.Add(new TextBlock { Text = text });
+        }
+    }
 }

@@ -51,6 +51,28 @@ public partial class MultiChoiceDialog : Window, AlphabetList<CheckedListItem>.O
     public MultiChoiceDialog() {
     }
 
+    /// <summary>
+    /// Lists items with their check states; OK reports the checked positions to
+    /// selectionListener, Cancel calls cancelListener, and a right click offers delete when
+    /// deleteListener is given.
+    /// </summary>
+    public MultiChoiceDialog(string[] items, bool[] checkedItems, OnSelectionCompleteListener selectionListener,
+        OnCancelListener cancelListener, OnDeleteItemListener? deleteListener) {
+        InitializeComponent();
+        selectionCompleteListener = selectionListener;
+        this.cancelListener = cancelListener;
+        deleteItemListener = deleteListener;
+        itemListBox.ItemsSource = visibleItems;
+        alphabetList = new AlphabetList<CheckedListItem>(alphabetListBox, visibleItems, this, false);
+        textWatcher = new DelayedTextWatcher(filterBox, 250, FilterList);
+        addItemButton.Click += newButton_Click;
+        selectNoneButton.Click += selectNone_Click;
+        selectAllButton.Click += selectAll_Click;
+        Loaded += window_Loaded;
+        Closed += window_Closed;
+        UpdateArrays(items, checkedItems);
+    }
+
     private void ShowDeleteMenu(int index, Point position) {
         QuickAction qa = new QuickAction(false);
         qa.AddItem(new QuickItem(StringLoader.Get("delete")));
@@ -133,7 +155,8 @@ public partial class MultiChoiceDialog : Window, AlphabetList<CheckedListItem>.O
         modeListener = listener;
         modeGrid.IsVisible = true;
 
-        string[]? modes = StringLoader.GetArray(Lang.Resources.displayModeLabel_uid);
+        // Mended: the array is read by its key name; Resources has no displayModeLabel_uid property.
+        string[]? modes = StringLoader.GetArray("displayModeLabel_uid");
         CommonUtils.SetTextBlockList(modeComboBox, modes);
         // SelectedIndex is set before the handler is attached, so the initial mode is not reported
         // back to the listener.
