@@ -48,6 +48,9 @@ public static partial class CommonUtils
     /// </summary>
     public static bool AreEqual(double a, double b, int places) => Math.Abs(a - b) < Math.Pow(10, -places);
 
+    public static bool AreEqual(double[] a, double[] b, int places) =>
+        a.Length == b.Length && a.Zip(b).All(p => AreEqual(p.First, p.Second, places));
+
     public static int Limit(int value, int min, int max) => Math.Max(min, Math.Min(max, value));
 
     public static int SafeParseInt(string str, int defaultValue) =>
@@ -68,6 +71,16 @@ public static partial class CommonUtils
     /// An unsigned colour literal as the signed int the colour helpers take.
     /// </summary>
     public static int ui(uint value) => unchecked((int)value);
+
+    /// <summary>
+    /// Starts a new line in display text.
+    /// </summary>
+    public const string LineFeedEscapeCode = "\n";
+
+    /// <summary>
+    /// Android-style list access.
+    /// </summary>
+    public static T Get<T>(List<T> list, int index) => list[index];
 
     /// <summary>
     /// The size in pixels of the screen the main window is on (1920 x 1080 while no window is
@@ -142,6 +155,32 @@ public static partial class CommonUtils
         return Path.GetFileName(path);
     }
 
+    /// <summary>Puts the list in random order.</summary>
+    public static void Shuffle<T>(List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = Random.Shared.Next(i + 1);
+            (list[i], list[j]) = (list[j], list[i]);
+        }
+    }
+
+    public static bool AreEqual<T>(IList<T> a, IList<T> b)
+    {
+        if (a == null || b == null)
+            return a == b;
+        return a.SequenceEqual(b);
+    }
+
+    public static bool IsEqualTo(byte[] a, byte[] b) => AreEqual(a, b);
+
+    public static int HashCode(byte[] bytes)
+    {
+        var hash = new HashCode();
+        hash.AddBytes(bytes);
+        return hash.ToHashCode();
+    }
+
     /// <summary>Runs action on the UI thread once, after delayMs milliseconds.</summary>
     public static void RunOnUiAfterDelay(int delayMs, Action action)
     {
@@ -168,30 +207,30 @@ public static partial class CommonUtils
         }
     }
 
-    /// <summary>Puts the list in random order.</summary>
-    public static void Shuffle<T>(List<T> list)
+    /// <summary>Sorts in place by the items' natural order, keeping equal items in order.</summary>
+    public static void SafeSort<T>(this List<T> list) where T : IComparable<T>
     {
-        for (int i = list.Count - 1; i > 0; i--)
+        list.TimSort();
+    }
+
+    public static bool IsPathRooted(string path) => Path.IsPathRooted(path);
+
+    public static bool PathIsRooted(string path) => Path.IsPathRooted(path);
+
+    public static string GetFileNameWithoutExtension(string path) => Path.GetFileNameWithoutExtension(path);
+
+    /// <summary>
+    /// Shows message in a message box over the main window, from any thread; without a main
+    /// window (no desktop lifetime) nothing is shown.
+    /// </summary>
+    public static Task PostMessageBox(Avalonia.Threading.Dispatcher dispatcher, string message)
+    {
+        return dispatcher.InvokeAsync(async () =>
         {
-            int j = Random.Shared.Next(i + 1);
-            (list[i], list[j]) = (list[j], list[i]);
-        }
-    }
-
-    public static bool AreEqual<T>(IList<T> a, IList<T> b)
-    {
-        if (a == null || b == null)
-            return a == b;
-        return a.SequenceEqual(b);
-    }
-
-    public static bool IsEqualTo(byte[] a, byte[] b) => AreEqual(a, b);
-
-    public static int HashCode(byte[] bytes)
-    {
-        var hash = new HashCode();
-        hash.AddBytes(bytes);
-        return hash.ToHashCode();
+            var window = (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow;
+            if (window != null)
+                await ShowDialog(window, "", message);
+        });
     }
 
     /// <summary>Makes the combo box list one TextBlock per string (none for a null array).</summary>

@@ -9,7 +9,7 @@ namespace MobileSheetsPro;
 /// Small Skia helpers the renderers share: bitmaps from raw pixel bytes, text measuring and
 /// drawing, and the size of a loaded SVG page.
 /// </summary>
-public static class SkiaExtensions
+public static partial class SkiaExtensions
 {
     /// <summary>
     /// Builds a bitmap from 32-bit pixels in the platform's colour order (as SKBitmap.Bytes gives).
@@ -66,7 +66,7 @@ public static class SkiaExtensions
         return paint.FontSpacing;
     }
 
-    public static void Scale(SKCanvas canvas, double x, double y)
+    public static void Scale(this SKCanvas canvas, double x, double y)
     {
         canvas.Scale((float)x, (float)y);
     }

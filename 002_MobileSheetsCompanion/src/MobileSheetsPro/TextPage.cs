@@ -148,6 +148,8 @@ public class TextPage
     /// <summary>
     /// True when Build stopped at a forced page break rather than at the page bottom.
     /// </summary>
+    public bool IsForcedPageBreak => _pageBreak;
+
     public bool NeedsPageBreak()
     {
         return _pageBreak;

@@ -66,8 +66,10 @@ var window = this; var self = this;
 var navigator = { userAgent: 'script' };
 function setTimeout(f) { return 0; } function clearTimeout() {} function requestAnimationFrame() { return 0; }
 
-var __input = String.raw`{input_file}`.replace(/\\/g, '/');
-var __res = String.raw`{res_url}`.replace(/\\/g, '/');
+// AbcScripter writes both paths with backslashes; the space keeps a final backslash from
+// escaping the closing quote.
+var __input = String.raw`{input_file} `.trim().replace(/\\/g, '/');
+var __res = String.raw`{res_url} `.trim().replace(/\\/g, '/');
 load(__res + 'abc/abcjs_basic-6.2.4.js');
 
 (function () {
@@ -87,6 +89,11 @@ load(__res + 'abc/abcjs_basic-6.2.4.js');
   var header = /^X:/.test(parts[0]) ? '' : parts.shift() + '\n';
   var pages = [];
   parts.forEach(function (tune) {
+    // A blank line ends a tune in ABC, so the blank lines AbcScripter leaves among the header
+    // directives (before K:) are dropped.
+    var lines = tune.split('\n'), k = 0;
+    while (k < lines.length && !/^K:/.test(lines[k])) k++;
+    tune = lines.filter(function (l, i) { return i >= k || l.trim().length > 0; }).join('\n');
     var div = document.createElement('div');
     ABCJS.renderAbc(div, header + tune, { staffwidth: staffwidth, scale: scale, paddingleft: 0, paddingright: 0 });
     div.childNodes.forEach(function (svg) {

@@ -1,0 +1,126 @@
+using Avalonia.Headless.XUnit;
+using MobileSheetsPro;
+using MobileSheetsPro.Text;
+using SkiaSharp;
+using Xunit;
+using File = System.IO.File;
+using Key = MobileSheetsPro.Text.Key;
+
+namespace MobileSheetsCore.Tests;
+
+public class TextDocumentTests
+{
+    private static string Write(string name, string text)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "i5text");
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, name);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
+    private static SongFile TextFile(string path, int type, int width = 400, int height = 600) =>
+        new SongFile(path, 0, type, "", 1, 0, width, height) { TextDisplaySettings = new TextDisplaySettings(-1), LocalPath = path };
+
+    // Rows of the bitmap between top and bottom holding dark pixels in the x range.
+    private static bool HasInk(SKBitmap bmp, double left, double right, double top, double bottom)
+    {
+        for (int y = (int)Math.Max(0, top); y < (int)Math.Min(bmp.Height, bottom); y++)
+            for (int x = (int)Math.Max(0, left); x < (int)Math.Min(bmp.Width, right); x++)
+                if (bmp.GetPixel(x, y).Red < 128)
+                    return true;
+        return false;
+    }
+
+    // X1: a chord line over its lyrics is laid out and drawn with each chord above its word.
+    [Fact]
+    public void X1_TextSongChordsOverWords()
+    {
+        SongFile file = TextFile(Write("x1.txt", "Title: Test Song\nC        G\nHello my darling\n"), FilePath.FILE_TYPE_TEXT);
+        TextDocument doc = new TextDocument(1);
+        Assert.True(TextDocument.InitializeTextDocument(doc, file, true));
+        TextPageLine line = doc.Pages[0].Lines.OfType<TextPageLine>().Single(l => l.Chords.Count > 0);
+        Assert.Equal(new[] { "C", "G" }, line.Chords.Select(c => c.Chord.FullText));
+        TextWord lyrics = line.Words.Single();
+        Assert.Equal("Hello my darling", lyrics.Span.Text);
+        ChordWord g = line.Chords[1];
+        double darlingX = lyrics.X + doc.Settings.LyricsPaint.MeasureText("Hello my ");
+        Assert.Equal(darlingX, g.X, 1);
+        Assert.True(g.Y < lyrics.Y);
+
+        using var bmp = new SKBitmap(400, 600);
+        using (var canvas = new SKCanvas(bmp))
+        {
+            canvas.Clear(SKColors.White);
+            doc.Render(canvas, 0);
+        }
+        double chordTop = g.Y - g.GetHeight(), lyricTop = lyrics.Y - lyrics.GetHeight();
+        Assert.True(HasInk(bmp, g.X, g.X + g.GetWidth(), chordTop, g.Y + 1));
+        Assert.False(HasInk(bmp, g.X + g.GetWidth() + 2, 400, chordTop, g.Y + 1));
+        Assert.True(HasInk(bmp, darlingX, darlingX + 20, lyricTop, lyrics.Y + 1));
+        doc.Cleanup();
+    }
+
+    // its directive; other directives are looked up in the hidden keyword map and not drawn.
+    [AvaloniaFact]
+    public async Task X1_ChordProChordsOverWords()
+    {
+        await MusicFontManager.InitializeSingleton();
+        // Three lines with two chords each mark the file as ChordPro (directive names are hidden).
+        string path = Write("x1.cho", "{title: Pro Song}\n{soc}\n[C]Hello [G]world\n[Am]Sing [F]along\n[C]Sing [G]again\n{eoc}\n");
+        TextDocument doc = ChordProDocument.ChooseDocumentType(path, 0, 1);
+        Assert.IsType<ChordProDocument>(doc);
+        Assert.True(TextDocument.InitializeTextDocument(doc, TextFile(path, FilePath.FILE_TYPE_CHORD_PRO), true));
+        Assert.Equal("Pro Song", doc.Settings.Titles[0].Text);
+        var lines = doc.Pages[0].Lines.OfType<TextPageLine>().Where(l => l.Chords.Count > 0).ToList();
+        Assert.Equal(3, lines.Count);
+        TextWord lyrics = lines[0].Words.Single();
+        Assert.Equal("Hello world", lyrics.Span.Text);
+        Assert.Equal(lyrics.X + doc.Settings.LyricsPaint.MeasureText("Hello "), lines[0].Chords[1].X, 1);
+        Assert.DoesNotContain(doc.Pages[0].Lines.OfType<TextPageLine>(), l => l.Words.Any(w => w.Span.Text.Contains('{')));
+    }
+
+    // Lines that do not fit the page go on to the next page, in order.
+    [Fact]
+    public void PageBreak_LinesContinueOnNextPage()
+    {
+        TextConfig.UseMultipleColumns = false;
+        string text = string.Join("\n", Enumerable.Range(1, 40).Select(i => "Line " + i));
+        TextDocument doc = new TextDocument(1);
+        Assert.True(TextDocument.InitializeTextDocument(doc, TextFile(Write("pb.txt", text), FilePath.FILE_TYPE_TEXT, 400, 300), true));
+        TextConfig.UseMultipleColumns = true;
+        Assert.True(doc.NumPages > 1);
+        var all = doc.Pages.SelectMany(p => p.Lines.OfType<TextPageLine>()).Select(l => l.Words.Single().Span.Text).ToList();
+        Assert.Equal(Enumerable.Range(1, 40).Select(i => "Line " + i), all);
+        Assert.True(doc.Pages[0].Lines.OfType<TextPageLine>().Last().GetYOffset() < 300);
+    }
+
+    // X2: the document's first and last chord, and the key found from all its chords.
+    [Fact]
+    public void X2_DocumentChordsAndKey()
+    {
+        SongFile file = TextFile(Write("x2.txt", "Am       F\nWhen the night\nC        G   Am\nhas come and gone\n"), FilePath.FILE_TYPE_TEXT);
+        TextDocument doc = new TextDocument(1);
+        TextConfig.KeyDetection = TextConfig.DETECT_KEY_BY_CHORD_PROGRESSION;
+        Assert.True(TextDocument.InitializeTextDocument(doc, file, true));
+        TextConfig.KeyDetection = TextConfig.DETECT_KEY_BY_FIRST_CHORD;
+        Assert.Equal("Am", doc.GetFirstChord().FullText);
+        Assert.Equal("Am", doc.GetLastChord().FullText);
+        Assert.Equal("Am", file.TextDisplaySettings.ImportKeyToAdd.ToString());
+    }
+
+    // X3: a line too long for the page makes the font smaller until it fits on one line.
+    [Fact]
+    public void X3_AutoFontSizeFitsLongLine()
+    {
+        string longLine = string.Join(" ", Enumerable.Repeat("wonderful", 12));
+        SongFile file = TextFile(Write("x3.txt", "C\n" + longLine + "\n"), FilePath.FILE_TYPE_TEXT);
+        int before = file.TextDisplaySettings.LyricsSize;
+        TextDocument.CalculateMaxFontSize(file, 1);
+        int after = file.TextDisplaySettings.LyricsSize;
+        Assert.True(after < before, $"{before} -> {after}");
+        using var paint = new SKPaint { TextSize = after, Typeface = TypefaceUtils.GetFontFamily(0, 0).SkTypeFace };
+        Assert.True(paint.MeasureText(longLine) <= 400 - TextConfig.LeftMargin - TextConfig.RightMargin);
+    }
+
+}
