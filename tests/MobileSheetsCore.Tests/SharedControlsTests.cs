@@ -5,11 +5,8 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
-using MobileSheetsCompanion.Core.UI;
 using MobileSheetsPro;
-using MsBox.Avalonia.Dto;
 using MsBox.Avalonia.Enums;
-using MsBox.Avalonia.ViewModels;
 using Xunit;
 
 namespace MobileSheetsCore.Tests;
@@ -92,15 +89,13 @@ public class SharedControlsTests
         Assert.Equal(new[] { "b", "c", "a", "d" }, items);
     }
 
-    // S1: the project's message box view (as ViewUtils.GetMessageBoxStandard builds it) shows the text and the
-    // buttons asked for in a modal window and returns the one pressed.
+    // S1: ViewUtils' message box shows the text and the buttons asked for in a modal window and returns the one pressed.
     [AvaloniaFact]
     public async Task MessageBox_ShowsTextAndButtonsAndReturnsPressed()
     {
         var owner = new Window();
         owner.Show();
-        var vm = new MsBoxStandardViewModel(new MessageBoxStandardParams { ContentTitle = "Delete", ContentMessage = "Delete the song?", ButtonDefinitions = ButtonEnum.OkCancel });
-        var box = new MyMsBox<MsBoxMsView, MsBoxStandardViewModel, ButtonResult>(new MsBoxMsView(true) { DataContext = vm }, vm);
+        var box = MobileSheetsCompanion.ViewUtils.GetMessageBoxStandard("Delete", "Delete the song?", ButtonEnum.OkCancel);
 
         var shown = box.ShowWindowDialogAsync(owner);
         var dialog = owner.OwnedWindows.Single();
