@@ -232,4 +232,13 @@ public static partial class CommonUtils
                 await ShowDialog(window, "", message);
         });
     }
+
+    /// <summary>
+    /// The folder that holds path; with noTrailingSeparator false the folder ends with a separator.
+    /// </summary>
+    public static string GetDirectoryName(string path, bool noTrailingSeparator)
+    {
+        string dir = Path.GetDirectoryName(path) ?? "";
+        return noTrailingSeparator ? dir : dir + Path.DirectorySeparatorChar;
+    }
 }

@@ -257,7 +257,7 @@ namespace MobileSheetsPro
                 {
                     if(!tempDocPath.Equals(destDocPath))
                     {
-                        File.Delete(tempDocPath);
+                        System.IO.File.Delete(tempDocPath);
                         try
                         {
                             // Deleting the folder fails if something else is still inside it, so
@@ -775,7 +775,8 @@ namespace MobileSheetsPro
                                 //Update the page indexes
                                 file.SetPageOrder("1-" + textDoc.NumPages);
                                 file.NumOfSourceFilePages = textDoc.NumPages;
-                                Song.TotalPages = textDoc.NumPages;
+                                // Song.TotalPages is the count of Song.Pages, which the loop above has
+                                // already brought to textDoc.NumPages (it has no setter).
 								foreach (var page in Song.Pages)
 								{
 									if (page?.Annotations != null)
@@ -823,7 +824,8 @@ namespace MobileSheetsPro
                                 //Update the page indexes
                                 file.SetPageOrder("1-" + abcFile.NumPages);
                                 file.NumOfSourceFilePages = abcFile.NumPages;
-                                Song.TotalPages = abcFile.NumPages;
+                                // Song.TotalPages is the count of Song.Pages, which the loop above has
+                                // already brought to abcFile.NumPages (it has no setter).
                                 foreach (var page in Song.Pages)
                                 {
 									if (page == null || page.Annotations == null)

@@ -422,12 +422,12 @@ namespace MobileSheetsPro
             string tempPath = Path.Combine(nonLocalDir, actualFileName);
             // Any file already at that name is reused, so two different sources with the same file
             // name resolve to the same local copy.
-            if (!File.Exists(tempPath))
+            if (!System.IO.File.Exists(tempPath))
             {
                 //copy the file into the local directory
                 try
                 {
-                    File.Copy(fileName, tempPath);
+                    System.IO.File.Copy(fileName, tempPath);
                 }
                 catch (Exception)
                 {

@@ -74,6 +74,13 @@ public abstract class Annotation : IEquatable<Annotation>
     public int Version { get; set; }
     public double ZoomX { get; set; }
     public double ZoomY { get; set; }
+
+    /// <summary>Sets the zoom the annotation's points are drawn at.</summary>
+    public void SetZoom(double zoomX, double zoomY)
+    {
+        ZoomX = zoomX;
+        ZoomY = zoomY;
+    }
     public PageInfo PageInfo { get; set; }
     public double SourcePageWidth { get; set; }
     public double SourcePageHeight { get; set; }
