@@ -35,9 +35,12 @@ namespace IronPdf
                 string pw = string.IsNullOrEmpty(password) ? ownerPassword : password;
                 return new PdfDocument(PdfReader.Open(path, pw ?? "", PdfDocumentOpenMode.Import), true);
             }
-            catch (PdfReaderException e) when (e.Message.Contains("password", StringComparison.OrdinalIgnoreCase))
+            catch (Exception e) when (e is PdfReaderException or InvalidOperationException)
             {
-                throw new IronSoftwareNativeException("The document needs a valid password: " + e.Message);
+                // A file that can't be read is the library's native error; "password" is in the
+                // message when one is needed or wrong.
+                throw new IronSoftwareNativeException(e.Message.Contains("password", StringComparison.OrdinalIgnoreCase)
+                    ? "The document needs a valid password: " + e.Message : e.Message);
             }
         }
 
