@@ -245,6 +245,15 @@ public static partial class CommonUtils
         });
     }
 
+    /// <summary>
+    /// The folder that holds path; with noTrailingSeparator false the folder ends with a separator.
+    /// </summary>
+    public static string GetDirectoryName(string path, bool noTrailingSeparator)
+    {
+        string dir = Path.GetDirectoryName(path) ?? "";
+        return noTrailingSeparator ? dir : dir + Path.DirectorySeparatorChar;
+    }
+
     /// <summary>Makes the combo box list one TextBlock per string (none for a null array).</summary>
     public static void SetTextBlockList(ComboBox comboBox, string[]? texts)
     {
