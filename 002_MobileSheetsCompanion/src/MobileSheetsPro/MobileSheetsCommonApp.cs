@@ -210,7 +210,7 @@ namespace MobileSheetsPro
                 try
                 {
                     string path = DatabaseManager.GetDatabasePath();
-                    File.Copy(path + "-Backup0", path, true);
+                    System.IO.File.Copy(path + "-Backup0", path, true);
                 }
                 catch(Exception e)
                 {
