@@ -422,8 +422,7 @@ namespace MobileSheetsCompanion
             }
 
             // Create and add DataGridTextColumn instances based on the preference
-            // The main window (MobileSheetsCommonApp.Instance.MainWindow) takes its theme variant from the application.
-            Application.Current.TryGetResource("PaddedHeaderCellTheme", Application.Current.ActualThemeVariant, out object cellTheme);
+            Application.Current.TryGetResource("PaddedHeaderCellTheme", MobileSheetsCommonApp.Instance.MainWindow.ActualThemeVariant, out object cellTheme);
             int insertIndex = 0;
             foreach (var columnPref in Columns)
             {

@@ -370,7 +370,7 @@ namespace MobileSheetsPro
             if (folder is null) return deleted;
 
             // Extra db files
-            var provider = StorageProvider;
+            var provider = MobileSheetsCommonApp.Instance.StorageProvider;
             // Without a local folder path, the side-file paths start at the directory separator.
             string folderPath = folder.TryGetLocalPath() ?? "";
             // The side files share the database name plus a fixed extension. Each one is deleted
@@ -443,7 +443,7 @@ namespace MobileSheetsPro
                     dbPath = FileUtils.GetAppFolder(_APP_NAME);
                 }
 
-                var provider = StorageProvider;  
+                var provider = MobileSheetsCommonApp.Instance.StorageProvider;  
                 var dbFolder = await provider.TryGetFolderFromPathAsync(dbPath);
 
                 var items = dbFolder?.GetItemsAsync();

@@ -147,13 +147,6 @@ namespace MobileSheetsPro
             _db?.Close();
         }
 
-        /// <summary>
-        /// The main window's storage provider: the window MobileSheetsCommonApp.Instance.MainWindow
-        /// holds is the desktop lifetime's main window (PrimaryWindow), reached here without it.
-        /// </summary>
-        protected static IStorageProvider StorageProvider =>
-            (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow?.StorageProvider;
-
         /// <summary>The database's backup copies next to it (name + DB_BACKUPS + n).</summary>
         protected static async Task<List<IStorageItem>> GetBackupFiles(string dbName)
         {
@@ -161,7 +154,7 @@ namespace MobileSheetsPro
             var folder = Path.GetDirectoryName(GetDatabasePath());
             if (folder == null || !Directory.Exists(folder))
                 return result;
-            var provider = StorageProvider;
+            var provider = MobileSheetsCommonApp.Instance.StorageProvider;
             foreach (var path in Directory.GetFiles(folder, Path.GetFileName(dbName) + DB_BACKUPS + "*"))
             {
                 var file = await provider.TryGetFileFromPathAsync(path);
