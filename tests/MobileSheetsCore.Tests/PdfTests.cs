@@ -1,4 +1,9 @@
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using BitMiracle.LibTiff.Classic;
+using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCore.Services;
 using SkiaSharp;
 using Xunit;
@@ -54,5 +59,24 @@ public class PdfTests
 
         Assert.False(File.Exists(Path.ChangeExtension(path, ".png")));
         Assert.DoesNotContain(".png", result);
+    }
+
+    // P1's prompt: what is typed into the password dialog comes back with OK (true) for the next open.
+    [AvaloniaFact]
+    public void PasswordDialogHandsBackTypedPassword()
+    {
+        var owner = new Window();
+        owner.Show();
+        var dialog = new PasswordDialog("/music/locked.pdf", "", true);
+        Task<bool> shown = dialog.ShowDialog<bool>(owner);
+        Dispatcher.UIThread.RunJobs();
+
+        dialog.FindControl<TextBox>("password_box")!.Focus();
+        dialog.KeyTextInput("secret");
+        dialog.FindControl<Button>("ok_button")!.RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.True(shown.IsCompleted && shown.Result);
+        Assert.Equal("secret", dialog.Password);
     }
 }
