@@ -1,3 +1,4 @@
+using Avalonia.Headless.XUnit;
 using MobileSheetsPro;
 using Xunit;
 
@@ -113,30 +114,31 @@ public class DatabaseOpenTests
         public Task UpgradeStarted() { Calls.Add("UpgradeStarted"); return Task.CompletedTask; }
         public Task UpgradeFinished(bool successful) { Calls.Add("UpgradeFinished:" + successful); return Task.CompletedTask; }
         public Task LoadingSongs() { Calls.Add("LoadingSongs"); return Task.CompletedTask; }
-        public Task LoadingFinished() { Calls.Add("LoadingFinished"); return Task.CompletedTask; }
+        public readonly TaskCompletionSource Finished = new();
+        public Task LoadingFinished() { Calls.Add("LoadingFinished"); Finished.SetResult(); return Task.CompletedTask; }
     }
 
-    [Fact]
-    public async Task OpenLibrary_ListenerHearsTheCreateFailure()
+    // D1 as the program starts it: LoadDatabase returns at once and the listener hears
+    // LoadingFinished on a pool thread. The DDL is hidden, so creation reports failure.
+    [AvaloniaFact]
+    public async Task LoadDatabase_ListenerHearsTheCreateFailureThenLoadingFinished()
     {
         string path = DatabaseManager.GetDatabasePath();
         bool existed = System.IO.File.Exists(path);
         var listener = new RecordingListener();
-        var ldm = new LibraryDataManager(TabletConfig.TabletVersion, listener);
+        var app = MobileSheetsCommonApp.Instance;
         try
         {
-            ldm.DbProgressListener = listener;
-            Assert.True(await ldm.OpenOrCreateDatabase(path));
-            Assert.Equal(new[] { "CreateStarted", "CreateFinished:False" }, listener.Calls);
-            Assert.Equal(DatabaseManager.DB_VERSION, ldm.GetDatabase().GetVersion());
-            Assert.False(ldm.GetDatabase().InTransaction);
-            Assert.False(ldm.PopulateLibraryObjects(false));
-            Assert.Equal("LoadingSongs", listener.Calls[^1]);
-            Assert.False(ldm.GetDatabase().InTransaction);
+            await app.LoadDatabase(listener);
+            await listener.Finished.Task.WaitAsync(TimeSpan.FromSeconds(30));
+            Assert.Equal(new[] { "CreateStarted", "CreateFinished:False", "LoadingSongs", "LoadingFinished" }, listener.Calls);
+            Assert.Equal(DatabaseManager.DB_VERSION, app.Ldm.GetDatabase().GetVersion());
+            Assert.False(app.Ldm.GetDatabase().InTransaction);
+            Assert.NotNull(app.FilterManager);
         }
         finally
         {
-            ldm.CloseDB();
+            app.Ldm?.CloseDB();
             Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
             if (!existed)
                 System.IO.File.Delete(path);

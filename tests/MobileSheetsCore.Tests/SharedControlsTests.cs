@@ -112,4 +112,38 @@ public class SharedControlsTests
         Assert.Equal(ButtonResult.Cancel, await shown);
         Assert.False(dialog.IsVisible);
     }
+
+    private class ComboListener : MultiComboListener
+    {
+        public int Calls;
+        public void OnItemsSelected(object c) => Calls++;
+    }
+
+    // S3 (multi combo): opening the combo brings up the multi-choice list with the chosen items checked;
+    // OK shows the new choice in the combo and tells the listener once.
+    [AvaloniaFact]
+    public void MultiComboBox_OpensChoiceListAndShowsChosenItems()
+    {
+        var combo = new MobileSheetsCompanion.NonDropdownCombo { Width = 200 };
+        var window = new Window { Width = 400, Height = 300, Content = combo };
+        window.Show();
+        var listener = new ComboListener();
+        var multi = new MultiComboBox<string>(window, combo);
+        var list = new SelectableList<string> { new("Rock", false), new("Jazz", true), new("Pop", false) };
+        multi.SetItems(list, listener, "none", -1, false);
+        Assert.Equal("Jazz", combo.SelectedItem);
+        combo.IsDropDownOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        var dlg = window.OwnedWindows.OfType<MobileSheetsCompanion.Dialogs.MultiChoiceDialog>().Single();
+        var boxes = dlg.GetVisualDescendants().OfType<CheckBox>().ToList();
+        Assert.Equal(new[] { "Rock", "Jazz", "Pop" }, boxes.Select(b => b.Content as string));
+        Assert.Equal(new bool?[] { false, true, false }, boxes.Select(b => b.IsChecked));
+        boxes[2].IsChecked = true;
+        dlg.GetVisualDescendants().OfType<Button>().Single(b => b.Name == "okButton").RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal("Jazz, Pop", combo.SelectedItem);
+        Assert.Equal(new List<string> { "Jazz", "Pop" }, multi.GetSelectedItems());
+        Assert.Equal(1, listener.Calls);
+        Assert.False(dlg.IsVisible);
+    }
 }
