@@ -9,8 +9,7 @@ using File = System.IO.File;
 
 namespace MobileSheetsCore.Tests;
 
-/// <summary>PDF jobs P1, P2, P5 (issue 6) on PDFs and images the tests make. Out of the build until
-/// MobileSheetsCommonApp (BMM) is in; run green against the code with only that class stood in.</summary>
+/// <summary>PDF jobs P1, P2, P5 (issue 6) on PDFs and images the tests make.</summary>
 public class PdfJobTests
 {
     private static string TempPath(string name)
