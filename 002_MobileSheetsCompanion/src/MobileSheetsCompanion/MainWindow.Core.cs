@@ -20,6 +20,7 @@ namespace MobileSheetsCompanion
             InitializeComponent();
         }
 
+        /// <summary>PrimaryWindow's key presses; no shortcut of the pieces in the build handles one yet.</summary>
         public void OnKeyPressed(object? sender, KeyEventArgs e)
         {
         }
