@@ -210,7 +210,7 @@ namespace MobileSheetsPro
                 try
                 {
                     string path = DatabaseManager.GetDatabasePath();
-                    System.IO.File.Copy(path + "-Backup0", path, true);
+                    System.IO.File.Copy(path + "-Backup0", path, true); // mended: File named the model class
                 }
                 catch(Exception e)
                 {
