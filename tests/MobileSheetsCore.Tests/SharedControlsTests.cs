@@ -146,4 +146,19 @@ public class SharedControlsTests
         Assert.Equal(1, listener.Calls);
         Assert.False(dlg.IsVisible);
     }
+
+    // Library grid sort as GroupControl.SortAllItems applies it: column.Sort() sorts the comparer
+    // ascending, so a descending ListSorter must reverse the rows itself (case-insensitive order).
+    [AvaloniaFact]
+    public void ListSorter_DescendingColumnSortReversesRows()
+    {
+        var rows = new[] { "bravo", "Alpha", "charlie" }.Select(t => new ListItemObject(t, "", null, false, false)).ToList();
+        var column = new DataGridTextColumn { Header = "StrTitle", Binding = new Avalonia.Data.Binding("Title") };
+        var grid = new DataGrid { ItemsSource = new Avalonia.Collections.DataGridCollectionView(rows), Columns = { column } };
+        new Window { Content = grid }.Show();
+        column.CustomSortComparer = new MobileSheetsCompanion.ListSorter("StrTitle", System.ComponentModel.ListSortDirection.Descending);
+        column.Sort();
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { "charlie", "bravo", "Alpha" }, grid.CollectionView.Cast<ListItemObject>().Select(r => r.Title));
+    }
 }

@@ -11,6 +11,9 @@ public class AlphabetHeader : BindableObject {
 		set => _letters = value?.ToUpper() ?? "";
 	}
 
+	/// <summary>The row a library list scrolls to when this letter is picked.</summary>
+	public ListItemObject? Item { get; set; }
+
 	/// <summary>
 	/// Not raised through property change, so config changes show only on rebinding.
 	/// </summary>

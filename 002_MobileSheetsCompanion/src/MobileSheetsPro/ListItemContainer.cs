@@ -29,4 +29,33 @@ public class ListItemContainer
         for (int i = 0; i < Objects.Count; i++)
             Objects[i].RelativeIndex = i;
     }
+
+    /// <summary>
+    /// Splits the rows, in their current order, into runs sharing one index letter: the first
+    /// letter of the sortable value (or of the shown title), "#" for any other first character.
+    /// The rows are not reordered; ascending records the direction they are in.
+    /// </summary>
+    public List<ListItemSection> CreateSections(bool ascending, bool useSortableTitles)
+    {
+        Ascending = ascending;
+        var sections = new List<ListItemSection>();
+        foreach (var item in Objects)
+        {
+            string text = useSortableTitles ? item.SortableValue : item.Title ?? "";
+            string letter = text.Length > 0 && char.IsLetter(text[0]) ? char.ToUpper(text[0]).ToString() : "#";
+            if (sections.Count == 0 || sections[^1].Title != letter)
+                sections.Add(new ListItemSection { Title = letter });
+            sections[^1].Items.Add(item);
+        }
+        return sections;
+    }
+
+    /// <summary>One index header per section, pointing at the section's first row.</summary>
+    public static List<AlphabetHeader> ConvertSectionsToHeaders(List<ListItemSection> sections)
+    {
+        var headers = new List<AlphabetHeader>();
+        foreach (var section in sections)
+            headers.Add(new AlphabetHeader { Letters = section.Title, Item = section.Items[0] });
+        return headers;
+    }
 }
