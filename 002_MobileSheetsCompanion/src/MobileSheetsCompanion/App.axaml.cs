@@ -1,4 +1,5 @@
 using Avalonia;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml;
 
 namespace MobileSheetsCompanion;
@@ -11,4 +12,14 @@ public partial class App : Application
     public IServiceProvider? Services { get; set; }
 
     public override void Initialize() => AvaloniaXamlLoader.Load(this);
+
+    public override void OnFrameworkInitializationCompleted()
+    {
+        if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
+        {
+            desktop.MainWindow = new PrimaryWindow();
+        }
+
+        base.OnFrameworkInitializationCompleted();
+    }
 }
