@@ -19,6 +19,8 @@ public static partial class CommonUtils
         await messageBox.ShowDialog(window);
     }
 
+    public static Task ShowDialog(Window window, string message) => ShowDialog(window, "", message);
+
     public static void HideMinimizeAndMaximizeButtons(Window window)
     {
         window.CanMinimize = false;

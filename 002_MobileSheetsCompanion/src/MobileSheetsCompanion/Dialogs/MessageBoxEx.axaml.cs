@@ -191,7 +191,7 @@ public partial class MessageBoxEx : Window
         }
     }
     
-    public static async Task ShowDialog(Window window, string? title, string? message, string okText, string? cancelText, Func<Task> onOk, Func<Task>? onCancel)
+    public static async Task ShowDialog(Window window, string? title, string? message, string okText, string? cancelText, Func<Task> onOk, Func<Task>? onCancel = null)
     {
         MessageBoxEx messageBox = Create(title, message);
         messageBox.SetPositiveButton(okText, onOk);
