@@ -3,13 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Threading;
-using MobileSheetsPro.Background;
-using MobileSheetsPro.Database;
-using MobileSheetsPro.Import;
-using MobileSheetsPro.Media;
-using MobileSheetsPro.Models;
-using MobileSheetsPro.Services;
-using MobileSheetsPro.Settings;
 
 namespace MobileSheetsPro
 {

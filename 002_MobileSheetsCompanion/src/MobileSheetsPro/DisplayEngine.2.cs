@@ -8,9 +8,6 @@ using Avalonia.Threading;
 using HarfBuzzSharp;
 using MobileSheetsCore;
 using MobileSheetsCore.Models;
-using MobileSheetsCore.Views;
-using MobileSheetsPro.Managers;
-using MobileSheetsPro.Services;
 using SkiaSharp;
 
 namespace MobileSheetsPro

@@ -13,13 +13,10 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform.Storage;
 using Avalonia.Input;
-using OpenSong_Converter;
 
 
-using MobileSheetsPro.Interfaces;
 using Avalonia.Controls.Primitives;
 using Avalonia.Layout;
-using OpenSongPro.Libraries;
 
 namespace MobileSheetsPro
 {

@@ -4,15 +4,6 @@ using Avalonia.Controls;
 using Avalonia.Media;
 using Avalonia.Platform.Storage;
 using IronPdf;
-using MobileSheetsPro.Database;
-using MobileSheetsPro.Importer;
-using MobileSheetsPro.Media;
-using MobileSheetsPro.Models;
-using MobileSheetsPro.Popups;
-using MobileSheetsPro.Services;
-using MobileSheetsPro.Settings;
-using MobileSheetsPro.Tagging;
-using MobileSheetsPro.ViewModels;
 using SkiaSharp;
 
 namespace MobileSheetsPro

@@ -6,21 +6,6 @@ using Avalonia;
 using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using BitMiracle.LibTiff.Classic;
-using MobileSheetsPro.Activation;
-using MobileSheetsPro.Background;
-using MobileSheetsPro.Controls;
-using MobileSheetsPro.Converters;
-using MobileSheetsPro.Database;
-using MobileSheetsPro.Helpers;
-using MobileSheetsPro.Import;
-using MobileSheetsPro.Importer;
-using MobileSheetsPro.Media;
-using MobileSheetsPro.Midi;
-using MobileSheetsPro.Models;
-using MobileSheetsPro.Popups;
-using MobileSheetsPro.Services;
-using MobileSheetsPro.Settings;
-using MobileSheetsPro.ViewModels;
 
 namespace MobileSheetsPro
 {

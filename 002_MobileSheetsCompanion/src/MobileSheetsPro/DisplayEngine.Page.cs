@@ -1,8 +1,5 @@
 using System.Threading.Tasks;
 using Avalonia.Threading;
-using MobileSheetsPro.Background;
-using MobileSheetsPro.Media;
-using MobileSheetsPro.Models;
 
 namespace MobileSheetsPro
 {

@@ -1,11 +1,4 @@
-using MobileSheets.Adapters;
-using MobileSheets.Annotations;
-using MobileSheets.Display;
-using MobileSheets.Performance;
-using MobileSheets.Renderer;
-using MobileSheets.Util;
 using MobileSheetsPro.Annotations;
-using OpenSong_Converter;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

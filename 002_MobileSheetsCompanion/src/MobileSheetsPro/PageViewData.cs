@@ -1,5 +1,4 @@
 using MobileSheetsPro;
-using OpenSong_Converter;
 using Avalonia;
 using SkiaSharp;
 using Avalonia.Media.Imaging;

@@ -50,8 +50,8 @@ public partial class Song : SortableBase
     public bool Sharpen { get; set; }
     public int SharpenLevel { get; set; }
     public bool AutoStartAudio { get; set; }
-    public float VerticalScrollZoom { get; set; } = 1;
-    public float TempVerticalScrollZoom { get; set; } = 1;
+    public double VerticalScrollZoom { get; set; } = 1;
+    public double TempVerticalScrollZoom { get; set; } = 1;
     public int CustomTextSheetMusicSetting { get; set; } = -1;
     public bool TableValuesInitialized { get; set; }
     public bool Loaded { get; set; }
