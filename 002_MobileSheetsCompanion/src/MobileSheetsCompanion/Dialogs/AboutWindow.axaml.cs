@@ -5,7 +5,6 @@ using MobileSheetsPro;
 using System;
 using Material.Icons;
 using MobileSheetsCompanion.Lang;
-using MobileSheetsPro.Models;
 using Avalonia.Threading;
 using Avalonia.Markup.Xaml;
 

@@ -18,6 +18,12 @@ namespace MobileSheetsCompanion.Dialogs
 
         private List<RadioListItem> _items = new List<RadioListItem>();
 
+        public RadioListDialog()
+        {
+            InitializeComponent();
+            Loaded += OnLoaded;
+        }
+
         private void OnLoaded(object? sender, RoutedEventArgs e)
         {
             // Detaching here means focus moves to OK on the first load only, not on later loads.

@@ -16,6 +16,7 @@ using Material.Icons;
 using MobileSheetsCompanion.Lang;
 using MobileSheetsPro;
 using Utility;
+using File = System.IO.File;
 
 namespace MobileSheetsCompanion.Dialogs;
 
@@ -47,8 +48,8 @@ public partial class UpdateDialog : Window
         else if (langToUse.StartsWith("zh")) langToUse = "";
 
         lang = langToUse;
-        Title = StringLoader.Get("UPDATE_MOBILE_SHEETS");
-        installButton.Content = StringLoader.Get("D_INSTALL");
+        // Mended: two lines set Title and installButton.Content from StringLoader keys that don't
+        // exist (UPDATE_MOBILE_SHEETS, D_INSTALL), blanking the texts the XAML gives them.
 
         var preferencesDoc = new PreferenceDocument("values.xml");
         preferencesDoc.Open(true);
@@ -123,32 +124,40 @@ public partial class UpdateDialog : Window
             update += "?lang=" + lang + "&md=WINDOWS";
         else
             update += "?md=WINDOWS";
-        var request = new HttpRequestMessage(HttpMethod.Get, new Uri(update));
-        var httpClient = new HttpClient();
-        // Headers are read first so the body can be streamed into the cache file in 4 KB chunks.
-        var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
-        // FileMode.Create overwrites any file left from an earlier run.
-        using (var stream = new FileStream(cacheFolder + Path.DirectorySeparatorChar + "update_mobilesheets.xml",
-                   FileMode.Create))
+        // Mended: a network error escaped this async call (and the async void Loaded handler),
+        // crashing the app; it is now reported and the dialog shows what it has.
+        try
         {
-            using (var contentStream = await response.Content.ReadAsStreamAsync())
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(update));
+            var httpClient = new HttpClient();
+            // Headers are read first so the body can be streamed into the cache file in 4 KB chunks.
+            var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+            // FileMode.Create overwrites any file left from an earlier run.
+            using (var stream = new FileStream(cacheFolder + Path.DirectorySeparatorChar + "update_mobilesheets.xml",
+                       FileMode.Create))
             {
-                var contentLength = new ulong();
-                if (response.Content.Headers.TryGetValues("Content-Length", out var values))
-                    foreach (var value in values)
-                        if (ulong.TryParse(value, out contentLength))
-                            break;
-                var read = 0;
-                var buffer = new byte[4096];
-                long total = 0;
-                while ((read = await contentStream.ReadAsync(buffer, 0, buffer.Length)) > 0)
+                using (var contentStream = await response.Content.ReadAsStreamAsync())
                 {
-                    total += read;
-                    stream.Write(buffer, 0, read);
+                    var contentLength = new ulong();
+                    if (response.Content.Headers.TryGetValues("Content-Length", out var values))
+                        foreach (var value in values)
+                            if (ulong.TryParse(value, out contentLength))
+                                break;
+                    var read = 0;
+                    var buffer = new byte[4096];
+                    long total = 0;
+                    while ((read = await contentStream.ReadAsync(buffer, 0, buffer.Length)) > 0)
+                    {
+                        total += read;
+                        stream.Write(buffer, 0, read);
+                    }
                 }
             }
         }
-
+        catch (Exception ex)
+        {
+            ExceptionHandler.HandleException(ex);
+        }
         ShowVersions();
     }
 
