@@ -19,6 +19,11 @@ public static partial class CommonUtils
         await messageBox.ShowDialog(window);
     }
 
+    /// <summary>
+    /// The same message box with no title.
+    /// </summary>
+    public static Task ShowDialog(Window window, string message) => ShowDialog(window, "", message);
+
     public static void HideMinimizeAndMaximizeButtons(Window window)
     {
         window.CanMinimize = false;

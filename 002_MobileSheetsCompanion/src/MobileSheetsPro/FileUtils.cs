@@ -50,4 +50,14 @@ public static class FileUtils
             return null;
         }
     }
+
+    /// <summary>
+    /// Makes a name usable as a file or folder name: characters no file name may hold become '_'.
+    /// </summary>
+    public static string PrepareFilename(string name)
+    {
+        foreach (char c in Path.GetInvalidFileNameChars().Concat(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }))
+            name = name.Replace(c, '_');
+        return name;
+    }
 }
