@@ -8,6 +8,7 @@ using MobileSheetsPro;
 using System;
 using MobileSheetsCompanion.Lang;
 using Avalonia.Media;
+using Key = Avalonia.Input.Key;
 
 namespace MobileSheetsCompanion.Dialogs;
 
@@ -30,6 +31,38 @@ public partial class InputNumberDlg : Window
     public InputNumberDlg()
     {
         InitializeComponent();
+    }
+
+    public InputNumberDlg(string title, int value, int minValue, int maxValue)
+        : this(title, value, minValue, maxValue, false, 1, "")
+    {
+    }
+
+    /// <summary>
+    /// Asks for a whole number from minValue to maxValue, starting at value; the slider spans the
+    /// range from zero, a mulFactor other than 1 shows value * mulFactor, and label hints the input.
+    /// </summary>
+    public InputNumberDlg(string title, int value, int minValue, int maxValue, bool showSlider, double mulFactor, string label)
+    {
+        InitializeComponent();
+        Title = title;
+        iMinValue = minValue;
+        iMaxValue = maxValue;
+        iInitialValue = iValue = value;
+        bShowSlider = showSlider;
+        dfMulFactor = mulFactor;
+
+        slValue.IsVisible = showSlider;
+        slValue.Minimum = 0;
+        slValue.Maximum = maxValue - minValue;
+        slValue.Value = value - minValue;
+        bSettingValue = true;
+        txtValue.Text = dfMulFactor != 1f ? string.Format(sFormat, value * dfMulFactor) : value.ToString();
+        bSettingValue = false;
+        txtValue.Watermark = label;
+
+        timer = new DelayedTask(300, SendValue);
+        Loaded += InputDlg_OnOpened;
     }
 
     private void InputDlg_OnOpened(object? sender, RoutedEventArgs e)

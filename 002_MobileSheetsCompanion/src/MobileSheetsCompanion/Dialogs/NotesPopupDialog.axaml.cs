@@ -18,6 +18,28 @@ public partial class NotesPopupDialog : Window
     {
     }
 
+    /// <summary>
+    /// Shows text at textSize with alignment 1 (left), 2 (right) or otherwise centred, over the
+    /// whole main window; a duration above 0 hides it after that many seconds.
+    /// </summary>
+    public NotesPopupDialog(string text, int duration, int textSize, int textAlignment)
+    {
+        InitializeComponent();
+        this.duration = duration;
+        fontSize = textSize;
+        messageText.Text = text;
+        messageText.FontSize = textSize;
+        messageText.TextAlignment = textAlignment == 1 ? Avalonia.Media.TextAlignment.Left
+            : textAlignment == 2 ? Avalonia.Media.TextAlignment.Right : Avalonia.Media.TextAlignment.Center;
+
+        Loaded += Window_Loaded;
+        KeyDown += NotesPopupDialog_KeyDown;
+        KeyUp += NotesPopupDialog_KeyUp;
+        Closed += NotesPopupDialog_Closed;
+        Closed += CloseDialog;
+        MobileSheetsCommonApp.Instance.MainWindow.SizeChanged += OnMainWindowSizeChanged;
+    }
+
     private void NotesPopupDialog_Closed(object sender, EventArgs e)
     {
         OnDialogClose?.Invoke();
