@@ -47,6 +47,39 @@ namespace MobileSheetsCompanion.Dialogs
         }
 
         /// <summary>
+        /// Picks a text size from minValue to maxValue, starting at value, and an alignment; Apply
+        /// reports both through onApply, the file button a choice of where to apply them through
+        /// onOpenFile (choice, size, alignment), the folder button onOpenFolder (size, alignment).
+        /// </summary>
+        public NotesTextSizeDialog(string title, int value, int minValue, int maxValue, int alignment,
+            Action<int, int, int> onOpenFile, Action<int, int> onOpenFolder, Action<int, int> onApply, Action onCancel)
+        {
+            InitializeComponent();
+            Title = title;
+            this.minValue = minValue;
+            this.maxValue = maxValue;
+            this.startValue = this.value = this.selectedValue = value;
+            this.selectedAlignment = alignment;
+            this.onOpenFile = onOpenFile;
+            this.onOpenFolder = onOpenFolder;
+            this.onApply = onApply;
+            this.onCancel = onCancel;
+            this.resetBrush = this.resetButton.Foreground;
+
+            this.bar.Minimum = 0;
+            this.bar.Maximum = maxValue - minValue;
+            this.bar.ValueChanged += this.BarValueChanged;
+            this.value_Box.TextChanged += this.TextValueChanged;
+            this.bar.Value = value - minValue;
+            this.cardPreview_textSizeText.FontSize = value;
+            this.value_Box.Text = value.ToString();
+
+            this.addButtonWatcher = new ButtonPressWatcher(this.add_Button, OnButtonPressed, OnButtonRepeated);
+            this.removeButtonWatcher = new ButtonPressWatcher(this.remove_Button, OnOtherButtonPressed, OnOtherButtonRepeated);
+            this.Loaded += Event_WindowLoaded;
+        }
+
+        /// <summary>
         /// Detaches the control handlers, the button watchers and the callbacks so nothing keeps
         /// this dialog alive after it closes. Call it once, after the dialog is done.
         /// </summary>
