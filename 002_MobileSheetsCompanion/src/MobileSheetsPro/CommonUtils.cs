@@ -214,6 +214,22 @@ public static partial class CommonUtils
             toast.Show();
     }
 
+    /// <summary>Shows msgTxt in a toast at the bottom of owner, aligned by halign, for duration ms.</summary>
+    public static void ShowToast(Window? owner, string msgTxt, int duration = 3000, Avalonia.Layout.HorizontalAlignment halign = Avalonia.Layout.HorizontalAlignment.Center)
+    {
+        var toast = new ToastWindow(msgTxt, duration, halign, Avalonia.Layout.VerticalAlignment.Bottom);
+        if (owner != null)
+            toast.Show(owner);
+        else
+            toast.Show();
+    }
+
+    /// <summary>Whether the pointer event started on control or on something inside it.</summary>
+    public static bool IsFromControl(Control control, Avalonia.Input.PointerEventArgs e)
+    {
+        return e.Source is Avalonia.Visual source && (source == control || Avalonia.VisualTree.VisualExtensions.IsVisualAncestorOf(control, source));
+    }
+
     /// <summary>Adds every named control under rootView (and rootView itself) to map by its name.</summary>
     public static void FillControlMap(Control rootView, ControlMap map)
     {

@@ -7,6 +7,10 @@ public class SetlistSongNotes : SongNotes
 {
     public int SetlistId { get; set; }
 
+    public SetlistSongNotes()
+    {
+    }
+
     public SetlistSongNotes(int id, int songId, int setlistId, string notes, bool showOnLoad, int displayTime,
         int textSize, int textAlignment) : base(id, songId, notes, showOnLoad, displayTime, textSize, textAlignment)
     {
