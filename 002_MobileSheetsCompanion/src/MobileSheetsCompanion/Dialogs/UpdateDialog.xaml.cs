@@ -48,8 +48,8 @@ public partial class UpdateDialog : Window
         else if (langToUse.StartsWith("zh")) langToUse = "";
 
         lang = langToUse;
-        // Mended: two lines set Title and installButton.Content from StringLoader keys that don't
-        // exist (UPDATE_MOBILE_SHEETS, D_INSTALL), blanking the texts the XAML gives them.
+        Title = StringLoader.Get("UPDATE_MOBILE_SHEETS");
+        installButton.Content = StringLoader.Get("D_INSTALL");
 
         var preferencesDoc = new PreferenceDocument("values.xml");
         preferencesDoc.Open(true);
