@@ -55,45 +55,6 @@ namespace MobileSheetsPro
         {
             await FinishInitCommon(pageInSong);
         }
-
-        /// <summary>
-        /// Shared tail of both init paths; pageInSetlist is an absolute page in the active setlist.
-        /// Nothing happens after disposal or without an active setlist.
-        /// </summary>
-        async Task FinishInitCommon(int pageInSetlist)
-        {
-            if (_disposed || ActiveSetlist == null)
-                return;
-
-            _initializingSetlist = false;
-            _renderer.StartRendering();
-
-            // The page must be set before the song and page change handlers run, since they read
-            // the controller's current position.
-            _setlistController.SetPage(pageInSetlist);
-
-            await OnSongChange(true);
-            await OnPageChanged();
-
-            PreferredLayerIndex = OptimalLayerLoadingIndex();
-
-            // we need to defer this until after page change because the page change will
-            // end up resetting the post load action
-            if (_postLoadAction != null)
-            {
-                _postLoadAction?.Invoke();
-            }
-
-            // Opening away from page 0 resets the page adapter, forcing layout recalculation; at
-            // page 0 only a rearrange is requested.
-            if (_setlistController != null && _setlistController.AbsolutePageNum != 0) {
-                // causes layout recalcs
-                _pageAdapter?.Reset();
-            }
-            else {
-                _pageAdapter?.InvalidateArrange();
-            }
-        }
         /// <summary>
         /// Get the size of the given page in the given song.
         /// </summary>
@@ -258,20 +219,6 @@ namespace MobileSheetsPro
             return false;
         }
 
-        /// <summary>
-        /// goto next page if possible, otherwise goto next song depending on setlist settings.
-        /// </summary>
-        /// <returns>True if a page is rendered (the loader will send an event when that happens), false if not.
-        ///          Note that the event will happen AFTER this function has returned.
-        ///</returns>
-        public async Task<bool> GotoNextPage(bool gesture = false)
-        {
-            if (_pageAdapter != null && await _pageAdapter.GotoNextPage(gesture))
-                return true;
-
-            return false;
-        }
-
         public async Task<bool> GotoNextPageOrSong(bool gesture = false)
         {
             var setlist = ActiveSetlist;
@@ -306,48 +253,6 @@ namespace MobileSheetsPro
                     return false;
                 Adapter?.ShowAtEndMessage();
             }
-            return false;
-        }
-
-        /// <summary>
-        /// Jump to the previous page in the document or set list.
-        /// </summary>
-        /// <returns>True if a page is rendered (the loader will send an event when that happens), false if not.
-        ///          Note that the event will happen AFTER this function has returned.
-        ///</returns>
-        public async Task<bool> GotoPreviousPage(bool gesture = false)
-        {
-            if (_pageAdapter != null && await _pageAdapter.GotoPreviousPage(gesture))
-                return true;
-
-            return false;
-        }
-
-        public async Task<bool> GotoPage(int pagenum, bool gesture = false)
-        {
-            // For gesture navigation outside adapter types 2 and 3 and half-page landscape mode, a
-            // move of exactly one page goes through the adapter's next/previous calls, presumably
-            // so step transitions are used; other jumps go straight to the page.
-            if (gesture && _adapterType != 2 && _adapterType != 3 && !UsingHalfPageLandscapeMode)
-            {
-                int delta = pagenum - CurrentPage;
-                bool result;
-                if (delta == 1)
-                    result = await _pageAdapter.GotoNextPage(false);
-                else if (delta == -1)
-                    result = await _pageAdapter.GotoPreviousPage(false);
-                else
-                    result = await _pageAdapter.GotoPage(pagenum);
-                return result;
-            }
-
-            int indx = CurrentSongIndex;
-
-            if (await _pageAdapter.GotoPage(pagenum))
-            {
-                return true;
-            }
-
             return false;
         }
     }

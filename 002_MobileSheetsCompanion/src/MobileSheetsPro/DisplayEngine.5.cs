@@ -355,42 +355,5 @@ namespace MobileSheetsPro
         {
             await StartRendering().ConfigureAwait(false);
         }
-
-        private async Task SetAdapter(BasePageAdapter adapterView, PageAdapter adapter, bool panToTop, bool cleanupOldAdapter = false)
-        {
-            if (cleanupOldAdapter)
-                _pageAdapter?.Cleanup();
-
-            // The screen size is recalculated before the new adapter is attached, so it sets up
-            // with current dimensions.
-            CalculateScreenSize();
-
-            _pageAdapter = adapterView;
-            _pageAdapter.Adapter = adapter;
-            _pageAdapter.SetDisplayEngine(this, panToTop);
-
-            if (_pageAdapter != null)
-            {
-                _pageAdapter.HorizontalAlignment = HorizontalAlignment.Stretch;
-                _pageAdapter.VerticalAlignment = VerticalAlignment.Stretch;
-                // Inserting at index 0 places the adapter beneath the render view's other
-                // children.
-                _renderView?.Children.Insert(0, adapterView);
-
-                if (_setlistController?.ActiveSetlist != null)
-                {
-                    _renderer.StartRendering();
-
-                    if (!_suspendRendering)
-                    {
-                        // Update things if we are going between adapters.
-                        if (_pageAdapter.Width > 0)
-                            await CheckForTextDocuments();
-                        else // Fire when page adapter is fully loaded.
-                            CommonUtils.ExecuteOnLayoutChange(adapterView, () => PageChanged());
-                    }
-                }
-            }
-        }
     }
 }

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Avalonia.Media.Imaging;
 using MobileSheetsCompanion.Dialogs;
 using PointerPressedEventArgs = Avalonia.Input.PointerPressedEventArgs;
-using RenderCache = MobileSheetsPro.Rendering.RenderCache;
 using Avalonia.Threading;
 
 namespace MobileSheetsPro {
@@ -44,7 +43,7 @@ namespace MobileSheetsPro {
          if (_pageAdapter == null) 
             return;
 
-         MobileSheetsRenderer.RenderableObject page = _pageAdapter.GetPageView(file);
+         PageView page = _pageAdapter.GetPageView(file); // the page view is the renderable object
          if (page == null) 
             return; 
          

@@ -193,29 +193,34 @@ namespace MobileSheetsPro
             if(cleanupOldAdapter)
                 this._pageAdapter?.Cleanup();
 
-            // The adapter type number is cast straight to the layout mode, so the two must keep
-            // matching values.
-            pageAdapter.LayoutMode = (PageLayoutMode)adapter.AdapterType;
-            // The shadow effect is only shown when the app's display mode is 0 and the adapter is
-            // not single-page.
-            pageAdapter.ShowShadowEffect = this._app.SongDisplayMode == 0 && adapter.AdapterType != ADAPTER_TYPE_SINGLE_PAGE;
-            pageAdapter.EnableZoom = supportZoom;
-
-            pageAdapter.Reset();
+            // Joined with DisplayEngine.5's copy: the adapter is the view (a panel) and the page
+            // adapter, which makes its page views, hangs off it as Adapter.
+            // The screen size is recalculated before the new adapter is attached, so it sets up
+            // with current dimensions.
+            this.CalculateScreenSize();
 
             // The old adapter is removed from the view before the new one is initialized, so only
             // one adapter control is ever in the panel.
-            this._renderView.Children.Remove((Avalonia.Controls.Control)this._pageAdapter);
+            if (this._pageAdapter != null)
+                this._renderView?.Children.Remove(this._pageAdapter);
 
-            this._pageAdapter = pageAdapter;
+            this._pageAdapter = adapter;
+            this._pageAdapter.Adapter = pageAdapter;
+            this._pageAdapter.SetDisplayEngine(this, supportZoom);
+            this._pageAdapter.HorizontalAlignment = Avalonia.Layout.HorizontalAlignment.Stretch;
+            this._pageAdapter.VerticalAlignment = Avalonia.Layout.VerticalAlignment.Stretch;
 
-            adapter.Initialize(this, this._pageAdapter, this._renderView);
+            // The adapter type number is cast straight to the layout mode, so the two must keep
+            // matching values.
+            adapter.LayoutMode = (PageLayoutMode)adapter.AdapterType;
+            // The shadow effect is only shown when the app's display mode is 0 and the adapter is
+            // not single-page.
+            adapter.ShowShadowEffect = this._app.SongDisplayMode == 0 && adapter.AdapterType != ADAPTER_TYPE_SINGLE_PAGE;
+            adapter.EnableZoom = supportZoom;
 
-            // Add new adapter to view
-            if (this._renderView != null && !this._renderView.Children.Contains((Avalonia.Controls.Control)this._pageAdapter))
-            {
-                this._renderView.Children.Add((Avalonia.Controls.Control)this._pageAdapter);
-            }
+            // Inserting at index 0 places the adapter beneath the render view's other children.
+            if (this._renderView != null && !this._renderView.Children.Contains(adapter))
+                this._renderView.Children.Insert(0, adapter);
 
             this._cache.Clear();
 
@@ -229,11 +234,6 @@ namespace MobileSheetsPro
                 await this.OnLoading(this._setlistController.Setlist, this._setlistController.SongCount == 1, 0, 1);
             }
 
-            pageAdapter.AddFinishTask(async () =>
-            {
-                await this._renderer.StartRendering();
-            });
-            
             // During setlist initialization the visible page starts at 0; otherwise the current
             // absolute page is mapped into the new adapter's page numbering, which differs when
             // two pages are shown.
@@ -241,6 +241,23 @@ namespace MobileSheetsPro
                 this._pageAdapter.VisiblePageNumber = 0;
             else
                 this._pageAdapter.VisiblePageNumber =  this._setlistController.AbsoluteToRelativePage(this._setlistController.CurrentAbsPage, this._pageAdapter.ShowTwoPages);
+
+            adapter.AddFinishTask(async () =>
+            {
+                await this._renderer.StartRendering();
+            });
+
+            if (_setlistController?.ActiveSetlist != null)
+            {
+                if (!_suspendRendering)
+                {
+                    // Update things if we are going between adapters.
+                    if (_pageAdapter.Width > 0)
+                        await CheckForTextDocuments();
+                    else // Fire when page adapter is fully loaded.
+                        CommonUtils.ExecuteOnLayoutChange(adapter, () => PageChanged());
+                }
+            }
 
             // An orientation change clears the caches and resets the adapter itself; otherwise the
             // screen metrics are pushed directly in device pixels with the adapter margins taken
@@ -252,7 +269,6 @@ namespace MobileSheetsPro
             }
             else
             {
-                this.CalculateScreenSize();
                 // Not able to determine orientation correctly
                 this._pageAdapter.OnScreenMetricsChanged((int)(this._screenSize.Width * DisplayConfig.Density), (int)((this._screenSize.Height - this.TotalAdapterMargins) * DisplayConfig.Density));
             }
@@ -276,18 +292,18 @@ namespace MobileSheetsPro
             switch (adapterType)
             {
                 case ADAPTER_TYPE_TWO_PAGE:
-                    await this.SetAdapter(new TwoPageAdapter(), CreatePageAdapter(), supportZoom);
+                    await this.SetAdapter(new SinglePageAdapter() /* no TwoPageAdapter in the tree */, CreatePageAdapter(), supportZoom);
                     break;
                 // Half-page and book modes always run without zoom, and vertical scrolling always
                 // with it.
                 case ADAPTER_TYPE_HALF_PAGE:
-                    await this.SetAdapter(new TwoPageHalfPageAdapter(), CreatePageAdapter(), false);
+                    await this.SetAdapter(new SinglePageAdapter() /* no TwoPageHalfPageAdapter in the tree */, CreatePageAdapter(), false);
                     break;
                 case ADAPTER_TYPE_VERTICAL_SCROLL:
-                    await this.SetAdapter(new VerticalScrollAdapter(), CreatePageAdapter(), true);
+                    await this.SetAdapter(new SinglePageAdapter() /* no VerticalScrollAdapter in the tree */, CreatePageAdapter(), true);
                     break;
                 case ADAPTER_TYPE_BOOK_MODE:
-                    await this.SetAdapter(new BookModeAdapter(), CreatePageAdapter(), false);
+                    await this.SetAdapter(new SinglePageAdapter() /* no BookModeAdapter in the tree */, CreatePageAdapter(), false);
                     break;
                 default:
                     await this.SetAdapter(new SinglePageAdapter(), CreatePageAdapter(), supportZoom);
@@ -518,10 +534,13 @@ namespace MobileSheetsPro
             // Rendering stops before reloading so no page renders against the old setlist.
             this._renderer.StopRendering();
 
+            // Joined with DisplayEngine_Core's copy (adapter and display cleared first). Its
+            // setting of the initializing flag after loading left GetPageData returning null for
+            // good, so it is dropped.
+            if (_pageAdapter == null)
+                await LoadDefaultAdapter();
+            await ClearDisplay();
             await this.OnLoading(setlist, false, songIndex, pageToLoad);
-            // This sets the initializing flag after loading has already cleared it, so GetPageData
-            // returns null until something clears it again.
-            this._initializingSetlist = true;
 
             this._renderer.StartRendering();
         }
@@ -557,12 +576,39 @@ namespace MobileSheetsPro
 
             this._setlistController.ScaleActualDisplayWidth = this._screenSize.Width;
 
-            if (this._pageAdapter != null)
-                this.OnPageChanged(this._pageAdapter.VisiblePageNumber, true);
+            if (_disposed || ActiveSetlist == null)
+                return;
 
+            // Joined with DisplayEngine.3's copy, which sets the controller's page and runs the
+            // song and page change handlers in place of the undefined OnPageChanged(int, bool).
             // Initialization ends before the current page is set, so GetPageData stops returning
             // null for that call.
             this._initializingSetlist = false;
+            _renderer.StartRendering();
+
+            _setlistController.SetPage(absolutePage);
+
+            await OnSongChange(true);
+            await OnPageChanged();
+
+            PreferredLayerIndex = OptimalLayerLoadingIndex();
+
+            // we need to defer this until after page change because the page change will
+            // end up resetting the post load action
+            if (_postLoadAction != null)
+            {
+                _postLoadAction?.Invoke();
+            }
+
+            // Opening away from page 0 resets the page adapter, forcing layout recalculation; at
+            // page 0 only a rearrange is requested.
+            if (_setlistController != null && _setlistController.AbsolutePageNum != 0) {
+                // causes layout recalcs
+                _pageAdapter?.Reset();
+            }
+            else {
+                _pageAdapter?.InvalidateArrange();
+            }
 
             if (this._pageAdapter != null)
                 this._pageAdapter.SetCurrentPageInternal(this._pageAdapter.VisiblePageNumber);
@@ -1451,24 +1497,16 @@ namespace MobileSheetsPro
             return _pageAdapter != null && await this.GotoPage(page, animateIfPossible);
         }
 
-        public virtual async Task<bool> GotoNextPage(bool isTouch)
+        public virtual async Task<bool> GotoNextPage(bool isTouch = false)
         {
-            if (this._pageAdapter != null)
-            {
-                await this._pageAdapter.GotoNextPage(isTouch);
-                return true;
-            }
-            return false;
+            // Joined with DisplayEngine.3's copy: reports whether the adapter turned the page.
+            return this._pageAdapter != null && await this._pageAdapter.GotoNextPage(isTouch);
         }
 
-        public virtual async Task<bool> GotoPreviousPage(bool isTouch)
+        public virtual async Task<bool> GotoPreviousPage(bool isTouch = false)
         {
-            if (this._pageAdapter != null)
-            {
-                await this._pageAdapter.GotoPreviousPage(isTouch);
-                return true;
-            }
-            return false;
+            // Joined with DisplayEngine.3's copy: reports whether the adapter turned the page.
+            return this._pageAdapter != null && await this._pageAdapter.GotoPreviousPage(isTouch);
         }
 
         protected void OnGotoNextPage()

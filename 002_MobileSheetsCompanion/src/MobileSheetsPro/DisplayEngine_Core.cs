@@ -16,12 +16,6 @@ namespace MobileSheetsPro
 {
     public partial class DisplayEngine
     {
-        public async Task<bool> GotoPreviousPage(bool wrap)
-        {
-            if (_pageAdapter == null)
-                return false;
-            return await _pageAdapter.GotoPreviousPage(wrap);
-        }
 
         public async Task<bool> GotoPreviousSong(bool wrap)
         {
@@ -151,12 +145,6 @@ namespace MobileSheetsPro
                 _setlistController?.OnPageCountChanged();
         }
 
-        public async Task LoadDefaultAdapter()
-        {
-            _adapterType = AdapterType.Single;
-            await SetAdapter(new SinglePageAdapter(), CreatePageAdapter(), true, true);
-        }
-
         public async Task<int> LoadPdfSafe(SongFile songFile, Song song, string songName, bool reset, int idx)
         {
             // A result of -2 gets exactly one retry, and only when FindOpenPDFSlot(idx) reports a
@@ -168,15 +156,7 @@ namespace MobileSheetsPro
             return result;
         }
 
-        public async Task LoadSetlist(Setlist setlist, int songIndex, int page)
-        {
-            if (_pageAdapter == null)
-                await LoadDefaultAdapter();
-            await ClearDisplay();
-            await OnLoading(setlist, false, songIndex, page);
-        }
-
-        public async Task LoadSong(Song song, int page)
+        public async Task OpenSong(Song song, int page)
         {
             if (_pageAdapter == null)
                 await LoadDefaultAdapter();

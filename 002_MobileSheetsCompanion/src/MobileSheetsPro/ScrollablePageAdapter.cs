@@ -1,6 +1,4 @@
-using MobileSheetsCore.Core;
 using MobileSheetsCore.Models;
-using MobileSheetsCore.ViewModels;
 using System;
 using System.Threading.Tasks;
 
