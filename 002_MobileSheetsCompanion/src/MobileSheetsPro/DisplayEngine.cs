@@ -231,7 +231,7 @@ namespace MobileSheetsPro
             // that just sets up the view.
             if (this._setlistController.IsInitialized)
             {
-                await this.OnLoading(this._setlistController.Setlist, this._setlistController.SongCount == 1, 0, 1);
+                await this.OnLoading(this._setlistController.ActiveSetlist, this._setlistController.SongCount == 1, 0, 1);
             }
 
             // During setlist initialization the visible page starts at 0; otherwise the current
@@ -240,7 +240,7 @@ namespace MobileSheetsPro
             if(_initializingSetlist)
                 this._pageAdapter.VisiblePageNumber = 0;
             else
-                this._pageAdapter.VisiblePageNumber =  this._setlistController.AbsoluteToRelativePage(this._setlistController.CurrentAbsPage, this._pageAdapter.ShowTwoPages);
+                this._pageAdapter.VisiblePageNumber =  this._setlistController.AbsoluteToRelativePage(this._setlistController.AbsolutePageNum, this._pageAdapter.ShowTwoPages);
 
             adapter.AddFinishTask(async () =>
             {
@@ -352,8 +352,8 @@ namespace MobileSheetsPro
 
                 this._setlistController.StartingSongIndex = songIndex;
                 this._setlistController.StartingPage = startingPage;
-                this._setlistController.CurrentAbsPage = 0;
-                this._setlistController.CurrentSong = setlist.Songs[songIndex];
+                this._setlistController.AbsolutePageNum = 0;
+                this._setlistController.CurSong = setlist.Songs[songIndex];
 
                 this._cache.Clear();
 
@@ -382,18 +382,18 @@ namespace MobileSheetsPro
                     // info.
                     if (startingPage > 0)
                     {
-                        PageInfo tmpPage = this._setlistController.CurrentSong.GetPageInfo(startingPage - 1);
+                        PageInfo tmpPage = this._setlistController.CurSong.GetPageInfo(startingPage - 1);
                         pageToLoad = tmpPage.AbsolutePage;
                         firstAbsPage = _setlistController.GetFirstAbsPage(songIndex);
                     }
                     else
                     {
-                        PageInfo startPage = _setlistController.CurrentSong.StartPage;
+                        PageInfo startPage = _setlistController.CurSong.StartPage;
                         pageToLoad = startPage.AbsolutePage;
-                        firstAbsPage = this._setlistController.CurrentSong.StartPage.AbsolutePage;
+                        firstAbsPage = this._setlistController.CurSong.StartPage.AbsolutePage;
                         this._setlistController.StartingSongIndex = 0;
                         this._setlistController.StartingPage = 1;
-                        this._setlistController.CurrentAbsPage = pageToLoad;
+                        this._setlistController.AbsolutePageNum = pageToLoad;
                     }
                     if (firstAbsPage != 0)
                     {
@@ -410,7 +410,7 @@ namespace MobileSheetsPro
                     firstAbsPage = this._setlistController.GetFirstAbsPage(songIndex);
                     pageToLoad = Song.CalculateAbsolutePage(firstAbsPage, startingPage);
 
-                    List<Song> songs = this._setlistController.Setlist.Songs;
+                    List<Song> songs = this._setlistController.ActiveSetlist.Songs;
                     int numSongs = songs.Count;
 
                     for (int i = songIndex; i < numSongs; i++)
@@ -446,7 +446,7 @@ namespace MobileSheetsPro
         {
             this._cache.DocumentMap.Clear();
 
-            List<Song> songs = this._setlistController.Setlist.Songs;
+            List<Song> songs = this._setlistController.ActiveSetlist.Songs;
             foreach (Song song in songs)
             {
                 if (song.Loaded)
@@ -518,8 +518,8 @@ namespace MobileSheetsPro
         /// <param name="page">Page to show.</param>
         public virtual async Task LoadSong(Song song, int page)
         {
-            this._setlistController.CurrentSong = song;
-            this._setlistController.CurrentPage = page;
+            this._setlistController.CurSong = song;
+            this._setlistController.AbsolutePageNum = page;
 
             if (this._pageAdapter != null)
                 await this._pageAdapter.RefreshUI(true);
@@ -1123,7 +1123,7 @@ namespace MobileSheetsPro
             int textFileHeight = this.TextFileHeight;
             
             Task.Run(async () => {
-                foreach (Song song in this._setlistController.Setlist.Songs)
+                foreach (Song song in this._setlistController.ActiveSetlist.Songs)
                 {
                     if (song != null)
                     {
@@ -1160,7 +1160,7 @@ namespace MobileSheetsPro
                 {
                     if (this._cache != null)
                     {
-                        foreach (Song song in this._setlistController.Setlist.Songs)
+                        foreach (Song song in this._setlistController.ActiveSetlist.Songs)
                         {
                             if (song != null && song.HasTextPage == true)
                             {
@@ -1461,10 +1461,10 @@ namespace MobileSheetsPro
                     // and the call reports false without updating the current song or cache.
                     if (!isPdf)
                     {
-                        TextAnnotationLayer formatLayer = this._setlistController.CurrentSong.GetTextFormattingLayer();
+                        TextAnnotationLayer formatLayer = this._setlistController.CurSong.GetTextFormattingLayer();
                         if (formatLayer != null)
                         {
-                            formatLayer.GotoPage(this._setlistController.CurrentSong);
+                            formatLayer.GotoPage(this._setlistController.CurSong);
                             return false;
                         }
                     }
@@ -1472,8 +1472,8 @@ namespace MobileSheetsPro
                     // so paging does not use song data that is not set up yet.
                     if (!this._initializingSetlist)
                     {
-                        this._setlistController.CurrentSong = song;
-                        this._setlistController.CurrentPage = page;
+                        this._setlistController.CurSong = song;
+                        this._setlistController.AbsolutePageNum = page;
 
                         // Order matters, we read page annotations and cache annotation bitmaps in moveCache
                         await this.MoveCache(isPdf);
@@ -1537,7 +1537,7 @@ namespace MobileSheetsPro
 
         public virtual async Task GotoStartOfSong()
         {
-            PageInfo start = this._setlistController.CurrentSong.StartPage;
+            PageInfo start = this._setlistController.CurSong.StartPage;
             if (start != null)
             {
                 await this.GotoPage(start.AbsolutePage, false);

@@ -268,6 +268,10 @@ namespace MobileSheetsPro
             {
                 return _curSong;
             }
+            set
+            {
+                _curSong = value;
+            }
         }
 
         public int CurSongIndex
@@ -370,6 +374,40 @@ namespace MobileSheetsPro
                 return _curSetlist.GetSong(songIndex);
             }
         }
+
+        // Set by DisplayEngine while a setlist loads and on calibration.
+        public int StartingSongIndex { get; set; }
+        public int StartingPage { get; set; }
+        public double ScaleActualDisplayWidth { get; set; }
+
+        public bool IsInitialized => _curSetlist != null;
+
+        public int SongCount => _curSetlist != null ? _curSetlist.Songs.Count : 0;
+
+        public int GetFirstAbsPage(int songIndex) => _curSetlist != null ? _curSetlist.GetFirstPageForSong(songIndex) : 0;
+
+        public bool IsPageOutOfBounds(int page) => page < 0 || page >= TotalPages;
+
+        /// <summary>
+        /// The absolute page of a 1-based page of the song at songIndex, or -1 when the two do not
+        /// map to a page.
+        /// </summary>
+        public int GetAbsolutePage(int page, int songIndex)
+        {
+            Song song = GetSong(songIndex);
+            if (song == null || page < 1 || page > song.TotalPages)
+                return -1;
+            return GetFirstAbsPage(songIndex) + page - 1;
+        }
+
+        /// <summary>
+        /// An absolute page in the numbering of an adapter; one showing two pages counts pairs.
+        /// </summary>
+        public int AbsoluteToRelativePage(int absolutePage, bool showTwoPages) => showTwoPages ? absolutePage / 2 : absolutePage;
+
+        public int AbsolutePageToSongPage(int absolutePage) => _curSetlist != null ? _curSetlist.GetRelativePage(absolutePage) : absolutePage;
+
+        public PageInfo SongPageToPageInfo(int page, Song song) => song?.GetPageInfo(page);
 
         public void Clear()
         {
