@@ -16,6 +16,11 @@ namespace MobileSheetsPro {
         }
 
         /// <summary>
+        /// The index of the active layer (the first one when none is marked active).
+        /// </summary>
+        public int SheetLayerIndex => Math.Max(0, layers.FindIndex(l => l.Active));
+
+        /// <summary>
         /// Deep clone the annotation layer list.
         /// </summary>
         /// <param name="deepCloneAnnotations"></param>

@@ -49,6 +49,20 @@ public static partial class CommonUtils
     public static bool AreEqual(double a, double b) => Math.Abs(a - b) < 1e-6;
 
     /// <summary>
+    /// Runs the action once, the next time the control's size changes.
+    /// </summary>
+    public static void ExecuteOnLayoutChange(Avalonia.Controls.Control control, Action action)
+    {
+        EventHandler<Avalonia.Controls.SizeChangedEventArgs> handler = null;
+        handler = (s, e) =>
+        {
+            control.SizeChanged -= handler;
+            action();
+        };
+        control.SizeChanged += handler;
+    }
+
+    /// <summary>
     /// Equal when the two values match to the given number of decimal places.
     /// </summary>
     public static bool AreEqual(double a, double b, int places) => Math.Abs(a - b) < Math.Pow(10, -places);

@@ -127,6 +127,11 @@ public class DisplayConfig
     // Pinch to zoom
     public static bool EnablePinchZoom { get; set; } = true;
 
+    // The display engine's adapters zoom when pinch zoom is on.
+    public static bool SupportZoom => EnablePinchZoom;
+
+    public static bool ConvertTwoPageToScroll { get; set; } = false;
+
     // Allow zooming out to less than 100%
     public static bool AllowZoomOutLessThan100 { get; set; } = false;
 

@@ -61,14 +61,14 @@ namespace MobileSheetsPro
 					}
 
 					// A failed build of a missing file is recorded in ErrorMap.
-					if (!File.Exists(sf.Path))
+					if (!System.IO.File.Exists(sf.Path))
 						_cache.ErrorMap[sf] = new[] { true };
 
 					doc.Cleanup();
 				}
 				catch (Exception ex)
 				{
-					if (!File.Exists(sf.Path))
+					if (!System.IO.File.Exists(sf.Path))
 						_cache.ErrorMap[sf] = new[] { true };
 				}
 

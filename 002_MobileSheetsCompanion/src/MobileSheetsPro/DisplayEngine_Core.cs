@@ -106,7 +106,7 @@ namespace MobileSheetsPro
                     if (song.Files.Count != 1)
                         continue;
                     SongFile sf = song.Files[0];
-                    if ((sf.IsText || sf.IsChordPro) && File.Exists(sf.Path))
+                    if ((sf.IsText || sf.IsChordPro) && System.IO.File.Exists(sf.Path))
                     {
                         TextDocument doc = await LoadTextFile(song, sf);
                         bool previous = pageCountChanged;

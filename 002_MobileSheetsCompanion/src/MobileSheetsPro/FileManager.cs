@@ -328,6 +328,38 @@ namespace MobileSheetsPro {
       /// <summary>
       /// Single-song setlists keep the default of 30 before the memory check runs.
       /// </summary>
+      /// <summary>
+      /// Opens the PDFs of the setlist's songs, as far as the open-file limit allows.
+      /// </summary>
+      public async Task Initialize(Setlist setlist) {
+         foreach (Song song in setlist.Songs) {
+            foreach (SongFile file in song.Files) {
+               if (file.IsPdf && file.DocumentId < 0)
+                  await LoadPdf(file, song, file.Password, false, 0);
+            }
+         }
+      }
+
+      /// <summary>
+      /// Closes the PDFs of the setlist's songs.
+      /// </summary>
+      public void ClearDocs(Setlist setlist) {
+         foreach (Song song in setlist.Songs) {
+            foreach (SongFile file in song.Files) {
+               if (file.IsPdf)
+                  PdfLibrary.ClearDocument(file);
+            }
+         }
+      }
+
+      /// <summary>
+      /// The file of the first registered sheet-music entry that matches, with the entry.
+      /// </summary>
+      public static (string, SheetMusic) GetSheetMusicSignature(Func<SheetMusic, bool> match) {
+         SheetMusic music = SheetMusicManager.Registered.FirstOrDefault(match);
+         return (music?.Path, music);
+      }
+
       public void CalculateLimits(Setlist setlist, int totalPagesToRender) {
          _maxPdfFilesToLoad = DEFAULT_MAX_FILES_TO_LOAD;
 

@@ -813,6 +813,50 @@ namespace MobileSheetsPro
             return ret;
         }
 
+        /// <summary>
+        /// Lays out the text document of a song file (plain text or ChordPro, as its contents
+        /// say) and hands it to the callback; null when it cannot be built.
+        /// </summary>
+        public async Task<TextDocument> LoadTextFile(Song song, SongFile file, Func<TextDocument, Task<bool>> onLoaded)
+        {
+            string path = string.IsNullOrEmpty(file.LocalPath) ? file.Path : file.LocalPath;
+            TextDocument doc = ChordProDocument.ChooseDocumentType(path, file.TextDisplaySettings.Encoding, DisplayConfig.Density);
+            if (doc == null || !TextDocument.InitializeTextDocument(doc, file, true))
+                return null;
+            if (onLoaded != null)
+                await onLoaded(doc);
+            return doc;
+        }
+
+        /// <summary>
+        /// Lays out a text file that belongs to no song and hands it to the callback.
+        /// </summary>
+        public async Task LoadTextFile(System.IO.FileInfo info, Func<TextDocument, Task> onLoaded)
+        {
+            var file = new SongFile(info.FullName, 0, FilePath.FILE_TYPE_TEXT, "1", 1, 0, 0, 0) { TextDisplaySettings = new TextDisplaySettings(-1) };
+            TextDocument doc = ChordProDocument.ChooseDocumentType(info.FullName, file.TextDisplaySettings.Encoding, DisplayConfig.Density);
+            if (doc != null && TextDocument.InitializeTextDocument(doc, file, true) && onLoaded != null)
+                await onLoaded(doc);
+        }
+
+        /// <summary>
+        /// Stores the key of the file's text display settings (the column ReadTextDisplaySettings
+        /// reads it from).
+        /// </summary>
+        public bool UpdateTextDisplaySettingsKey(SongFile file)
+        {
+            try
+            {
+                var values = new ContentValues();
+                values.Put(global::j.a(63150), file.TextDisplaySettings.DocKey.TotalKey);
+                return _db.Update(global::j.a(62877), values, global::j.a(63296), new object[] { file.Id }) >= 0;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         public bool UpdatePosition(Song song, int page, PageInfo info, bool landscape)
         {
             var values = new ContentValues();

@@ -47,6 +47,16 @@ namespace MobileSheetsPro
             _LastSongEditIndex = -1;
         }
 
+        /// <summary>
+        /// The page adapter type songs open in (DisplayEngine.ADAPTER_TYPE_*).
+        /// </summary>
+        public int SongDisplayMode { get; set; } = DisplayEngine.ADAPTER_TYPE_SINGLE_PAGE;
+
+        public void RunOnUIThread(Func<Task> action)
+        {
+            Avalonia.Threading.Dispatcher.UIThread.Post(async () => await action());
+        }
+
         public LibraryDataManager Ldm
         {
             get { return _Ldm; }

@@ -1,3 +1,4 @@
+using PageViewLoadedState = MobileSheetsPro.PageViewData.DataState;
 using Avalonia.Controls;
 
 namespace MobileSheetsPro

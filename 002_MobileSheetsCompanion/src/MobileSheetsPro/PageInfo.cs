@@ -298,6 +298,10 @@ namespace MobileSheetsPro
             set { _file = value; }
         }
 
+		public bool HasTextPage() => _file != null && _file.IsTextBased;
+
+		public SongFile GetTextFile() => HasTextPage() ? _file : null;
+
 		public bool BoundsAreDirty
 		{
 			get

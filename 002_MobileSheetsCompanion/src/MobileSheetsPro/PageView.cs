@@ -207,6 +207,21 @@ namespace MobileSheetsPro
             HightlightCanvas?.Invalidate();
         }
  
+        /// <summary>
+        /// The page's file could be opened again (e.g. with its password): any error shown is
+        /// dropped and the page waits for its bitmap again.
+        /// </summary>
+        public void LoadPage(string password, Song song, double width, double height)
+        {
+            _errorMessage = null;
+            if (_failedText != null)
+            {
+                Children.Remove(_failedText);
+                _failedText = null;
+            }
+            ShowLoadingPage(_pageData.RelativePage, _pageData.AbsolutePage, _pageData.Zoom);
+        }
+
         public void ShowLoadingPage(int relativePage, int absolutePage, double zoom)
         {
             Reinit();

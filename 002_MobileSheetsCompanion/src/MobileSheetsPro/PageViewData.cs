@@ -52,7 +52,9 @@ namespace MobileSheetsPro
 		{
 			Idle = 0,
 			Sizing,
-			Rendering
+			Rendering,
+			// rendered: the bitmap (or the error) is final
+			VALID
 		}
 		/// <summary>
 		/// Reset returns to Idle; SetData copies the source's state, including Sizing or Rendering.
@@ -125,6 +127,14 @@ namespace MobileSheetsPro
 		/// Keep these values in step with the constructor, so a reset page matches a freshly
 		/// created one.
 		/// </summary>
+		/// <summary>
+		/// An empty page before a song's first page, so the song keeps its absolute page numbers.
+		/// </summary>
+		public static PageViewData CreateBlankStarter(int absolutePage)
+		{
+			return new PageViewData { AbsolutePage = absolutePage, State = DataState.VALID };
+		}
+
 		public void Reset()
 		{
 			Song = null;

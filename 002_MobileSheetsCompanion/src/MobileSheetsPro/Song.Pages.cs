@@ -7,7 +7,33 @@ public partial class Song
 {
     public List<PageInfo> Pages { get; private set; } = new List<PageInfo>();
 
-    public int TotalPages => Pages.Count;
+    /// <summary>
+    /// Setting it trims the page list to a smaller document, or adds pages of the last file.
+    /// </summary>
+    public int TotalPages
+    {
+        get => Pages.Count;
+        set
+        {
+            while (Pages.Count > value && RemovePage()) { }
+            while (Pages.Count < value && Files.Count > 0) AddPage(Files[Files.Count - 1]);
+        }
+    }
+
+    public PageInfo StartPage => GetPageInfo(0);
+
+    /// <summary>
+    /// The path of a song's placeholder file, which is no file on disk.
+    /// </summary>
+    public const string DefaultFile = "";
+
+    /// <summary>
+    /// The text formatting layer among the song's page annotations, if one was added.
+    /// </summary>
+    public TextAnnotationLayer GetTextFormattingLayer()
+    {
+        return Pages.Where(p => p.Annotations != null).SelectMany(p => p.Annotations.Layers).OfType<TextAnnotationLayer>().FirstOrDefault();
+    }
 
     partial void AddFilePages(SongFile file)
     {
@@ -67,7 +93,7 @@ public partial class Song
     }
 
     /// <summary>A song page as a page of the whole setlist, given the setlist page the song starts on.</summary>
-    public int CalculateAbsolutePage(int firstAbsolutePage, int relativePage)
+    public static int CalculateAbsolutePage(int firstAbsolutePage, int relativePage)
     {
         return firstAbsolutePage + relativePage;
     }

@@ -9,6 +9,19 @@ namespace MobileSheetsPro
     public class SongFile : FilePath
     {
         /// <summary>
+        /// The file types as the display engine compares FileType.
+        /// </summary>
+        public static class SongType
+        {
+            public const int Text = FILE_TYPE_TEXT;
+        }
+
+        /// <summary>
+        /// The most lines a text page holds (0: as many as fit).
+        /// </summary>
+        public int MaxLines { get; set; } = 0;
+
+        /// <summary>
         /// Load states kept in DocumentId: 0 means loaded, and every negative value is a failure or
         /// a state that is still pending.
         /// </summary>

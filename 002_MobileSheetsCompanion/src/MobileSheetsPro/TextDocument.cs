@@ -1328,6 +1328,19 @@ namespace MobileSheetsPro
             }
         }
 
+        public bool IsValid() => _settings != null && Pages != null && Pages.Count > 0;
+        public int PageWidth => _settings != null ? (int)_settings.PageWidth : 0;
+        public int PageHeight => _settings != null ? (int)_settings.PageHeight : 0;
+
+        /// <summary>
+        /// Lays the document out again for a new page size. The line limit of the file is kept in
+        /// its display settings, which the rebuild reads.
+        /// </summary>
+        public Task<bool> Resize(int pageWidth, int pageHeight, int maxLines)
+        {
+            return Task.FromResult(RefreshDocument(pageWidth, pageHeight, _density));
+        }
+
         public DocumentSettings Settings
         {
             get

@@ -110,6 +110,8 @@ public class Stamp : Annotation
     }
 
     public StampImage Image { get; set; }
+
+    public bool AwaitingUpdatedImage => Image != null && Image.AwaitingUpdatedImage;
 }
 
 /// <summary>
