@@ -1,3 +1,7 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using MobileSheetsCompanion;
 using MobileSheetsPro;
 using Xunit;
 using File = System.IO.File;
@@ -6,24 +10,49 @@ namespace MobileSheetsCore.Tests;
 
 public class TextFileRendererTests
 {
-    // X1: a plain-text song file on a song page is loaded by the display engine and drawn by
-    // TextFileRenderer into a bitmap: white page, the chord inked above its word, nothing beside it.
-    [Fact]
-    public async Task X1_RenderTextPageChordsOverWords()
+    // The display engine as a page view gets it: the main window's app, components loaded, a
+    // single-page adapter laid out in a 400x600 render view.
+    private static async Task<DisplayEngine> CreateEngine()
     {
-        string path = Path.Combine(Path.GetTempPath(), "x1render.txt");
-        File.WriteAllText(path, "C        G\nHello my darling\n");
+        var app = MobileSheetsCommonApp.Instance;
+        if (app.MainWindow == null)
+            new PrimaryWindow();
+        app.Ldm ??= new LibraryDataManager(0, null);
+        var renderView = new Panel();
+        var host = new Window { Width = 400, Height = 600, Content = new Border { Child = renderView } };
+        host.Show();
+        var engine = new DisplayEngine(app);
+        await engine.Initialize(false, renderView);
+        await engine.SetAdapter(new SinglePageAdapter(), new PageAdapter(engine), false);
+        Dispatcher.UIThread.RunJobs();
+        return engine;
+    }
+
+    private static (Song, SongFile) TextSong(string name, string text)
+    {
+        string path = Path.Combine(Path.GetTempPath(), name);
+        if (text != null)
+            File.WriteAllText(path, text);
         var file = new SongFile(path, 0, FilePath.FILE_TYPE_TEXT, "1", 1, 0, 400, 600) { TextDisplaySettings = new TextDisplaySettings(-1), LocalPath = path };
         var song = new Song();
         song.AddFile(file, true);
-        var engine = new DisplayEngine();
-        engine.DataCache = new PageViewDataCache(engine);
+        return (song, file);
+    }
+
+    // X1: a plain-text song file is laid out by the display engine and drawn by TextFileRenderer
+    // into a bitmap: white page, the chord inked above its word, nothing beside it.
+    [AvaloniaFact]
+    public async Task X1_RenderTextPageChordsOverWords()
+    {
+        DisplayEngine engine = await CreateEngine();
+        var (song, file) = TextSong("x1render.txt", "C        G\nHello my darling\n");
+        TextDocument doc = await engine.LoadTextFile(song, file);
+        engine.DataCache.CacheDocument(song, file, doc);
         var data = new PageViewData { Song = song, ScaledSize = new NPointF(400, 600) };
 
         BitmapData bmp = await new TextFileRenderer().Render(engine, data, file);
 
         Assert.NotNull(bmp);
-        TextDocument doc = engine.DataCache.DocumentMap[file];
         TextPageLine line = doc.Pages[0].Lines.OfType<TextPageLine>().Single(l => l.Chords.Count > 0);
         TextWord lyrics = line.Words.Single();
         ChordWord g = line.Chords[1];
@@ -45,14 +74,11 @@ public class TextFileRendererTests
     }
 
     // A file that is neither cached nor on disk gives no bitmap.
-    [Fact]
+    [AvaloniaFact]
     public async Task X1_RenderMissingFileGivesNull()
     {
-        var file = new SongFile(Path.Combine(Path.GetTempPath(), "x1none.txt"), 0, FilePath.FILE_TYPE_TEXT, "1", 1, 0, 400, 600) { TextDisplaySettings = new TextDisplaySettings(-1) };
-        var song = new Song();
-        song.AddFile(file, true);
-        var engine = new DisplayEngine();
-        engine.DataCache = new PageViewDataCache(engine);
+        DisplayEngine engine = await CreateEngine();
+        var (song, file) = TextSong("x1none.txt", null);
         Assert.Null(await new TextFileRenderer().Render(engine, new PageViewData { Song = song, ScaledSize = new NPointF(400, 600) }, file));
     }
 }
