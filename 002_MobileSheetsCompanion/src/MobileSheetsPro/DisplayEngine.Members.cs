@@ -64,6 +64,11 @@ namespace MobileSheetsPro
         public bool IsOrientationLandscape => _landscape;
 
         /// <summary>
+        /// The single-page adapter shows half pages in landscape (as CalculateScreenSize sizes it).
+        /// </summary>
+        public bool UsingHalfPageLandscapeMode => IsOrientationLandscape && DisplayConfig.ShowHalfPageLand && _adapterType == 0;
+
+        /// <summary>
         /// The zoom stored for the page in the current orientation.
         /// </summary>
         public double GetZoom(Song song, int absolutePage, int relativePage)

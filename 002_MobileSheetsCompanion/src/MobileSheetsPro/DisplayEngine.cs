@@ -1430,6 +1430,18 @@ namespace MobileSheetsPro
                 return true;
             }
 
+            // Joined with DisplayEngine.3's copy: for gesture navigation outside adapter types 2
+            // and 3 and half-page landscape mode, a move of exactly one page goes through the
+            // adapter's next/previous calls, presumably so step transitions are used.
+            if (animateIfPossible && _pageAdapter != null && _adapterType != 2 && _adapterType != 3 && !UsingHalfPageLandscapeMode)
+            {
+                int delta = page - CurrentPage;
+                if (delta == 1)
+                    return await _pageAdapter.GotoNextPage(false);
+                else if (delta == -1)
+                    return await _pageAdapter.GotoPreviousPage(false);
+            }
+
             // DO ACTUAL PAGING (if we don't do the actual page turn first, we can't reinit the one after it like we're trying to do for dual pane view with new songs after a song/playlist switch, because GotoPageAbsolutePage checks the byte array of the first visible view using pagecomplete)
             if (_pageAdapter != null)
             {
