@@ -39,20 +39,25 @@ public class TextFileRendererTests
         return (song, file);
     }
 
-    // X1: a plain-text song file is laid out by the display engine and drawn by TextFileRenderer
-    // into a bitmap: white page, the chord inked above its word, nothing beside it.
+    // X1: a plain-text song opened in the display engine: its page is rendered through the
+    // render queue and TextFileRenderer into the bitmap the page view shows, white with the chord
+    // inked above its word and nothing beside it.
     [AvaloniaFact]
-    public async Task X1_RenderTextPageChordsOverWords()
+    public async Task X1_OpenTextSongRendersChordsOverWords()
     {
         DisplayEngine engine = await CreateEngine();
         var (song, file) = TextSong("x1render.txt", "C        G\nHello my darling\n");
+
+        await engine.LoadSetlist(new Setlist(song, "x1"), 0, 0);
+        for (int i = 0; i < 100 && engine.Adapter.GetPageView(0)?.IsBitmapDisplayed != true; i++)
+        {
+            Dispatcher.UIThread.RunJobs();
+            await Task.Delay(20);
+        }
+
+        Assert.True(engine.Adapter.GetPageView(0).IsBitmapDisplayed);
+        BitmapData bmp = engine.GetPageData(0).Bitmap;
         TextDocument doc = await engine.LoadTextFile(song, file);
-        engine.DataCache.CacheDocument(song, file, doc);
-        var data = new PageViewData { Song = song, ScaledSize = new NPointF(400, 600) };
-
-        BitmapData bmp = await new TextFileRenderer().Render(engine, data, file);
-
-        Assert.NotNull(bmp);
         TextPageLine line = doc.Pages[0].Lines.OfType<TextPageLine>().Single(l => l.Chords.Count > 0);
         TextWord lyrics = line.Words.Single();
         ChordWord g = line.Chords[1];
@@ -69,7 +74,7 @@ public class TextFileRendererTests
         double chordTop = g.Y - g.GetHeight();
         Assert.True(g.Y < lyrics.Y - lyrics.GetHeight() + 1);
         Assert.True(Ink(g.X, g.X + g.GetWidth(), chordTop, g.Y + 1));
-        Assert.False(Ink(g.X + g.GetWidth() + 2, 400, chordTop, g.Y + 1));
+        Assert.False(Ink(g.X + g.GetWidth() + 2, bmp.Width, chordTop, g.Y + 1));
         Assert.True(Ink(g.X, g.X + 20, lyrics.Y - lyrics.GetHeight(), lyrics.Y + 1));
     }
 

@@ -52,15 +52,26 @@ namespace MobileSheetsPro
             SongFile file = data.Song?.GetFileForPage(data.RelativePage);
             if (file == null)
                 return null;
+            BitmapData bitmap;
             if (file.IsTextBased)
             {
                 if (data.ScaledSize == null)
                     data.ScaledSize = new NPointF(engine.TextFileWidth * DisplayConfig.Density, engine.TextFileHeight * DisplayConfig.Density);
-                return await _textRenderer.Render(engine, data, file);
+                bitmap = await _textRenderer.Render(engine, data, file);
             }
-            BitmapData bitmap = await Task.Run(() => _bitmapRenderer.RenderPage(data.Song, file, data.RelativePage, out NPointF scale));
+            else
+            {
+                bitmap = await Task.Run(() => _bitmapRenderer.RenderPage(data.Song, file, data.RelativePage, out NPointF scale));
+                if (bitmap != null)
+                    data.ScaledSize = new NPointF(bitmap.Width, bitmap.Height);
+            }
+            // The page is drawn at the size it was rendered at.
             if (bitmap != null)
-                data.ScaledSize = new NPointF(bitmap.Width, bitmap.Height);
+            {
+                data.RawDocSize = new NPointF(bitmap.Width, bitmap.Height);
+                data.RawScaledWidth = bitmap.Width;
+                data.RawScaledHeight = bitmap.Height;
+            }
             return bitmap;
         }
 
