@@ -74,6 +74,7 @@ namespace MobileSheetsPro
         public virtual bool CanTurnHalfPageForward => false;
         public virtual bool CanTurnHalfPageBackward => false;
         protected virtual int GetPageOffsetX(PageView view) => 0;
+        protected virtual int GetPageOffsetY(PageView view) => 0;
 
         public PageAdapter Adapter
         {
@@ -91,7 +92,7 @@ namespace MobileSheetsPro
         public bool IsOrientationLandscape() => ViewWidth > ViewHeight;
 
         public double ViewWidth => _viewWidth > 0 ? _viewWidth : Bounds.Width;
-        public double ViewHeight => _viewHeight > 0 ? _viewHeight : Bounds.Height;
+        public virtual double ViewHeight => _viewHeight > 0 ? _viewHeight : Bounds.Height;
         public double RawViewHeight => _rawViewHeight > 0 ? _rawViewHeight : ViewHeight;
 
         public double ScrollX { get; protected set; }
@@ -117,6 +118,25 @@ namespace MobileSheetsPro
         public int FirstVisiblePageIndex => _visiblePageNumber;
         public int VisiblePageCount => _visiblePageNumber + (ShowTwoPages ? 2 : 1);
         public PageView DisplayedView => _childViews.Get(_displayEngine != null ? _displayEngine.CurrentPage : _visiblePageNumber);
+
+        /// <summary>
+        /// Pages are centred in the panel whatever the page alignment setting.
+        /// </summary>
+        public void ForcePagesToCenter()
+        {
+            _forcePagesToCenter = true;
+            InvalidateArrange();
+        }
+
+        /// <summary>
+        /// Whether touch gestures turn pages (the adapters here take no touch gestures yet).
+        /// </summary>
+        public bool TouchEventsEnabled { get; private set; } = true;
+
+        public void SetTouchEventsEnabled(bool enabled)
+        {
+            TouchEventsEnabled = enabled;
+        }
 
         public void SetDisplayEngine(DisplayEngine engine, bool panToTop)
         {

@@ -74,7 +74,7 @@ namespace MobileSheetsPro
         public double GetZoom(Song song, int absolutePage, int relativePage)
         {
             PageInfo info = song?.GetPageInfo(relativePage);
-            if (info == null)
+            if (info == null || (_cache != null && !_cache.AllowZoom))
                 return 1.0;
             return _landscape ? info.LandscapeZoom : info.PortraitZoom;
         }
@@ -98,6 +98,16 @@ namespace MobileSheetsPro
         public void OnOutOfMemory()
         {
             _wasOutOfMemory = true;
+        }
+
+        /// <summary>
+        /// How many pages ahead of and behind the current one are rendered.
+        /// </summary>
+        public void SetPagesToRender(int forward, int backward)
+        {
+            _pagesToRenderForward = forward;
+            _pagesToRenderBackward = backward;
+            _overridePagesRenderedCount = true;
         }
 
         public void StopSize()
@@ -129,6 +139,28 @@ namespace MobileSheetsPro
             }
             if (ActiveSetlist != null)
                 _fileManager?.ClearDocs(ActiveSetlist);
+        }
+
+        /// <summary>
+        /// A page that holds links.
+        /// </summary>
+        public virtual bool IsLinkPage(int page)
+        {
+            PdfLink[] links = GetPageData(page)?.PdfLinks;
+            return links != null && links.Length > 0;
+        }
+
+        /// <summary>
+        /// Shows the preferred annotation layer on the song's page, redrawing its view if asked.
+        /// </summary>
+        public virtual void ChangeLayer(Song song, bool redraw, int page)
+        {
+            PageViewData data = GetPageData(page);
+            if (data == null || data.Song != song)
+                return;
+            data.LayerIndex = OptimalLayerLoadingIndex();
+            if (redraw)
+                GetPageView(page)?.InvalidateVisual();
         }
 
         public virtual int GetScaleMode(Song song)

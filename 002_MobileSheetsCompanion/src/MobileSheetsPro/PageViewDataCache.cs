@@ -32,6 +32,24 @@ namespace MobileSheetsPro
         public List<int> VisibleCacheIndices { get; } = new List<int>();
         public List<int> AdjacentIndices { get; } = new List<int>();
         public int TotalIndices => VisibleCacheIndices.Count + AdjacentIndices.Count;
+        public bool AllowZoom { get; private set; } = true;
+        public bool AllowCrop { get; private set; } = true;
+
+        /// <summary>
+        /// Without zoom every page is shown at the zoom of a fitted page.
+        /// </summary>
+        public void SetAllowZoom(bool allow)
+        {
+            AllowZoom = allow;
+        }
+
+        /// <summary>
+        /// Without cropping pages are rendered uncropped.
+        /// </summary>
+        public void SetAllowCrop(bool allow)
+        {
+            AllowCrop = allow;
+        }
 
         /// <summary>
         /// A file is worth loading only when its file is on disk.

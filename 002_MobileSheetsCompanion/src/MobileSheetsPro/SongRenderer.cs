@@ -61,6 +61,7 @@ namespace MobileSheetsPro
             }
             else
             {
+                _bitmapRenderer.ProcessCropping = engine.DataCache == null || engine.DataCache.AllowCrop;
                 bitmap = await Task.Run(() => _bitmapRenderer.RenderPage(data.Song, file, data.RelativePage, out NPointF scale));
                 if (bitmap != null)
                     data.ScaledSize = new NPointF(bitmap.Width, bitmap.Height);
