@@ -10,8 +10,8 @@ namespace MobileSheetsCore.Tests;
 
 public class TextFileRendererTests
 {
-    // The display engine as a page view gets it: the main window's app, components loaded, a
-    // single-page adapter laid out in a 400x600 render view.
+    // The display engine as a page view gets it: the main window's app, initialised with its
+    // default (single-page) adapter laid out in a 400x600 render view.
     private static async Task<DisplayEngine> CreateEngine()
     {
         var app = MobileSheetsCommonApp.Instance;
@@ -22,8 +22,7 @@ public class TextFileRendererTests
         var host = new Window { Width = 400, Height = 600, Content = new Border { Child = renderView } };
         host.Show();
         var engine = new DisplayEngine(app);
-        await engine.Initialize(false, renderView);
-        await engine.SetAdapter(new SinglePageAdapter(), new PageAdapter(engine), false);
+        await engine.Initialize(true, renderView);
         Dispatcher.UIThread.RunJobs();
         return engine;
     }

@@ -166,7 +166,10 @@ namespace MobileSheetsPro
             if (loadDefaultAdapter)
             {
                 await this.LoadDefaultAdapter();
-                renderView.Children.Add(this.Adapter as Avalonia.Controls.Control);
+                // Mended: SetAdapter already adds the adapter to the render view, and adding it
+                // twice threw (the control already has a visual parent).
+                if (!renderView.Children.Contains(this.Adapter))
+                    renderView.Children.Add(this.Adapter as Avalonia.Controls.Control);
             }
         }
 
