@@ -8,8 +8,6 @@ namespace IronSoftware.Drawing
     {
         private SKBitmap _bitmap;
         public AnyBitmap(SKBitmap bitmap) => _bitmap = bitmap;
-        public int Width => _bitmap.Width;
-        public int Height => _bitmap.Height;
 
         public static explicit operator SKBitmap(AnyBitmap bitmap) => bitmap._bitmap;
         public static implicit operator AnyBitmap(SKBitmap bitmap) => new AnyBitmap(bitmap);

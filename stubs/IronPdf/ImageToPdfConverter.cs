@@ -41,10 +41,10 @@ namespace IronPdf
 
 namespace IronPdf.Imaging
 {
-    public enum ImageBehavior { CropPage, FitToPage, FitToPageAndMaintainAspectRatio, CenteredOnPage, TopLeftCornerOfPage }
+    public enum ImageBehavior { CropPage }
 }
 
 namespace IronPdf.Rendering
 {
-    public enum ChangeTrackingModes { AutoChangeTracking, EnableChangeTracking, DisableChangeTracking }
+    public enum ChangeTrackingModes { AutoChangeTracking }
 }

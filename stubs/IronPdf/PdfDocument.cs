@@ -130,15 +130,11 @@ namespace IronPdf
         public double Height => _page.Height.Millimeter;
     }
 
-    /// <summary>The document information entries (Title, Keywords and any custom key).</summary>
+    /// <summary>The document information entries.</summary>
     public class PdfMetaData
     {
         private readonly SharpDoc _doc;
         internal PdfMetaData(SharpDoc doc) => _doc = doc;
-        public string Title { get => _doc.Info.Title; set => _doc.Info.Title = value; }
-        public string Keywords { get => _doc.Info.Keywords; set => _doc.Info.Keywords = value; }
-        public string Author { get => _doc.Info.Author; set => _doc.Info.Author = value; }
-        public string Subject { get => _doc.Info.Subject; set => _doc.Info.Subject = value; }
 
         public Dictionary<string, string> GetMetaDataDictionary()
         {

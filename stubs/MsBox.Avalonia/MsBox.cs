@@ -12,7 +12,6 @@ namespace MsBox.Avalonia.Base
     public interface IMsBox<T>
     {
         Task<T> ShowAsync();
-        Task<T> ShowWindowAsync();
         Task<T> ShowWindowDialogAsync(Window owner);
     }
 
@@ -57,7 +56,7 @@ namespace MsBox.Avalonia
                 ? ShowWindowDialogAsync(main)
                 : ShowWindowAsync();
 
-        public Task<T> ShowWindowAsync()
+        private Task<T> ShowWindowAsync()
         {
             var done = new TaskCompletionSource<T>();
             var window = CreateWindow();

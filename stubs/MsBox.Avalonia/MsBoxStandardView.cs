@@ -31,11 +31,7 @@ public class MsBoxStandardView : UserControl, IFullApi<ButtonResult>
         _buttons.Children.Clear();
         var results = vm.ButtonDefinitions switch
         {
-            ButtonEnum.YesNo => new[] { ButtonResult.Yes, ButtonResult.No },
             ButtonEnum.OkCancel => new[] { ButtonResult.Ok, ButtonResult.Cancel },
-            ButtonEnum.OkAbort => new[] { ButtonResult.Ok, ButtonResult.Abort },
-            ButtonEnum.YesNoCancel => new[] { ButtonResult.Yes, ButtonResult.No, ButtonResult.Cancel },
-            ButtonEnum.YesNoAbort => new[] { ButtonResult.Yes, ButtonResult.No, ButtonResult.Abort },
             _ => new[] { ButtonResult.Ok },
         };
         foreach (var result in results)
