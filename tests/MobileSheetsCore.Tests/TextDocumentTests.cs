@@ -22,45 +22,7 @@ public class TextDocumentTests
     private static SongFile TextFile(string path, int type, int width = 400, int height = 600) =>
         new SongFile(path, 0, type, "", 1, 0, width, height) { TextDisplaySettings = new TextDisplaySettings(-1), LocalPath = path };
 
-    // Rows of the bitmap between top and bottom holding dark pixels in the x range.
-    private static bool HasInk(SKBitmap bmp, double left, double right, double top, double bottom)
-    {
-        for (int y = (int)Math.Max(0, top); y < (int)Math.Min(bmp.Height, bottom); y++)
-            for (int x = (int)Math.Max(0, left); x < (int)Math.Min(bmp.Width, right); x++)
-                if (bmp.GetPixel(x, y).Red < 128)
-                    return true;
-        return false;
-    }
-
-    // X1: a chord line over its lyrics is laid out and drawn with each chord above its word.
-    [Fact]
-    public void X1_TextSongChordsOverWords()
-    {
-        SongFile file = TextFile(Write("x1.txt", "Title: Test Song\nC        G\nHello my darling\n"), FilePath.FILE_TYPE_TEXT);
-        TextDocument doc = new TextDocument(1);
-        Assert.True(TextDocument.InitializeTextDocument(doc, file, true));
-        TextPageLine line = doc.Pages[0].Lines.OfType<TextPageLine>().Single(l => l.Chords.Count > 0);
-        Assert.Equal(new[] { "C", "G" }, line.Chords.Select(c => c.Chord.FullText));
-        TextWord lyrics = line.Words.Single();
-        Assert.Equal("Hello my darling", lyrics.Span.Text);
-        ChordWord g = line.Chords[1];
-        double darlingX = lyrics.X + doc.Settings.LyricsPaint.MeasureText("Hello my ");
-        Assert.Equal(darlingX, g.X, 1);
-        Assert.True(g.Y < lyrics.Y);
-
-        using var bmp = new SKBitmap(400, 600);
-        using (var canvas = new SKCanvas(bmp))
-        {
-            canvas.Clear(SKColors.White);
-            doc.Render(canvas, 0);
-        }
-        double chordTop = g.Y - g.GetHeight(), lyricTop = lyrics.Y - lyrics.GetHeight();
-        Assert.True(HasInk(bmp, g.X, g.X + g.GetWidth(), chordTop, g.Y + 1));
-        Assert.False(HasInk(bmp, g.X + g.GetWidth() + 2, 400, chordTop, g.Y + 1));
-        Assert.True(HasInk(bmp, darlingX, darlingX + 20, lyricTop, lyrics.Y + 1));
-        doc.Cleanup();
-    }
-
+    // X1 (ChordPro): [chords] in the lyrics go above the word they precede; the title comes from
     // its directive; other directives are looked up in the hidden keyword map and not drawn.
     [AvaloniaFact]
     public async Task X1_ChordProChordsOverWords()

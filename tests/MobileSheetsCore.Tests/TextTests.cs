@@ -36,7 +36,6 @@ public class TextTests
         return false;
     }
 
-    // X1 (ChordPro): [chords] in the lyrics go above the word they precede; the title comes from
     // X2: chords move up two semitones in the key they land in (D major).
     [Fact]
     public void X2_TransposeUpTwo()
