@@ -43,7 +43,6 @@ namespace MobileSheetsPro
         protected List<PageView> _viewCache = new List<PageView>();
         protected List<int> _removalArray = new List<int>();
         protected ConcurrentQueue<Action> _postRenderTasks = new ConcurrentQueue<Action>();
-        protected List<Func<Task>> _finishTasks = new List<Func<Task>>();
         protected bool _ignoreLayoutChange = false;
         protected bool _resetLayout = true;
         protected bool _scrollComplete = true;

@@ -19,15 +19,11 @@ namespace MobileSheetsPro
     public partial class DisplayEngine
     {
         /// <summary>
-        /// The adapter types as PageView compares them; List is the vertical scroll mode.
+        /// The adapter type PageView compares with: List is the vertical scroll mode.
         /// </summary>
         public static class Type
         {
-            public const int SinglePage = ADAPTER_TYPE_SINGLE_PAGE;
-            public const int TwoPage = ADAPTER_TYPE_TWO_PAGE;
-            public const int HalfPage = ADAPTER_TYPE_HALF_PAGE;
             public const int List = ADAPTER_TYPE_VERTICAL_SCROLL;
-            public const int BookMode = ADAPTER_TYPE_BOOK_MODE;
         }
 
         public Setlist ActiveSetlist => _setlistController?.ActiveSetlist;
