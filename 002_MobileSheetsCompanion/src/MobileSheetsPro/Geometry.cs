@@ -11,9 +11,6 @@ public class NPoint
 
     public NPoint() { }
     public NPoint(int x, int y) { X = x; Y = y; }
-    public NPoint(NPoint p) : this(p.X, p.Y) { }
-
-    public void Set(int x, int y) { X = x; Y = y; }
 }
 
 public class NPointF

@@ -27,11 +27,6 @@ public class Typeface
     public SKFontStyleWidth Width { get; }
     public SKFontStyleSlant Slant { get; }
 
-    public bool IsBold => SkTypeFace?.IsBold ?? Weight >= SKFontStyleWeight.SemiBold;
-    public bool IsItalic => SkTypeFace?.IsItalic ?? Slant == SKFontStyleSlant.Italic;
-
-    public bool ContainsGlyphs(string text) => SkTypeFace != null && SkTypeFace.ContainsGlyphs(text);
-
     public void Dispose()
     {
         SkTypeFace?.Dispose();
