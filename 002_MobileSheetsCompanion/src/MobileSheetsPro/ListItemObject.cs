@@ -11,10 +11,7 @@ public class ListItemObject : IComparable<ListItemObject>
 
     public Sortable Data { get; set; }
     public string Title { get; set; }
-    public string Caption { get; set; }
     public string CustomTitle { get; set; } = "";
-    public bool HasAudio { get; set; }
-    public bool HasMultipleAudio { get; set; }
     public int RelativeIndex { get; set; }
     public int AbsoluteIndex { get; set; }
     public bool Selected { get; set; }
@@ -23,10 +20,7 @@ public class ListItemObject : IComparable<ListItemObject>
     public ListItemObject(string title, string caption, Sortable data, bool hasAudio, bool hasMultipleAudio)
     {
         Title = title;
-        Caption = caption;
         Data = data;
-        HasAudio = hasAudio;
-        HasMultipleAudio = hasMultipleAudio;
     }
 
     /// <summary>Sorts this row by its custom title, or else its shown title, instead of the item's own key.</summary>

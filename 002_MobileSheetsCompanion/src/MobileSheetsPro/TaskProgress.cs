@@ -18,7 +18,6 @@ public class TaskProgress
     public int Progress { get; set; }
     public int Max { get; set; }
     public bool IsFinished { get; set; }
-    public bool Cancelable { get; }
     public TaskManager Owner { get; }
 
     public TaskProgress(string displayedText, int max, TaskManager owner, bool cancelable)
@@ -26,7 +25,6 @@ public class TaskProgress
         DisplayedText = displayedText;
         Max = max;
         Owner = owner;
-        Cancelable = cancelable;
     }
 
     /// <summary>

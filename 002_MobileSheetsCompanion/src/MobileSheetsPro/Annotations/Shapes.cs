@@ -71,12 +71,9 @@ public class Crescendo : DrawAnnotation
         : base(id, baseId, group, AnnotationType.SHAPE, foreColor, lineWidth, false, PEN_MODE_NORMAL, 100, zoomX, zoomY,
             info, sourcePageWidth, sourcePageHeight, version, decrescendo ? 5 : 4)
     {
-        IsDecrescendo = decrescendo;
         SetPoints(points, 4);
         HasChanged = false;
     }
-
-    public bool IsDecrescendo { get; }
 
     public override int ForeColor { get => _lineColor; set => _lineColor = value; }
 }
