@@ -10,7 +10,6 @@ public partial class Song : SortableBase
 {
     private int _id = -1;
     private string _title = "";
-    private float _autoScrollSpeed;
 
     public List<Album> Albums { get; private set; } = new List<Album>();
     public List<Artist> Artists { get; private set; } = new List<Artist>();
@@ -112,7 +111,6 @@ public partial class Song : SortableBase
     public void SetSongData(int duration, float autoScrollSpeed, bool sharpen, int sharpenLevel)
     {
         Duration = duration;
-        _autoScrollSpeed = autoScrollSpeed;
         Sharpen = sharpen;
         SharpenLevel = sharpenLevel;
     }
