@@ -1,11 +1,12 @@
 using Avalonia.Threading;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
-using MobileSheetsPro.AbcReader;
+using static MobileSheetsPro.AbcReader;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
+using File = MobileSheetsPro.File;
 
 namespace MobileSheetsCompanion
 {
@@ -35,7 +36,7 @@ namespace MobileSheetsCompanion
 			currentDir = pathBuffer.ToString();
 			pathBuffer.Append(System.IO.Path.GetFileName(fileName));
 			string newPath = pathBuffer.ToString();
-			DupCheckFiles.CheckIfFileExists(newPath, delegate(bool result)
+			transferManager.CheckIfFileExists(newPath, delegate(bool result)
 			{
 				FileExistResult = result;
 				Semaphore.Set();
@@ -135,7 +136,7 @@ namespace MobileSheetsCompanion
 					}
 				}
 			}
-			DupCheckFiles.CheckIfFileExists(newPath, delegate(bool result)
+			transferManager.CheckIfFileExists(newPath, delegate(bool result)
 			{
 				FileExistResult = result;
 				Semaphore.Set();
@@ -143,7 +144,7 @@ namespace MobileSheetsCompanion
 			Semaphore.WaitOne(5000);
 			// Checked after the blocking wait, because a cancel can arrive while the lookup is
 			// pending.
-			if (SongRequestTokenSource.IsCanceled())
+			if (_importListener.IsCanceled())
 			{
 				return "";
 			}
@@ -156,11 +157,11 @@ namespace MobileSheetsCompanion
 			// path; an orphaned file at that path is treated as a conflict instead.
 			if (song3.Count > 0 && AreFilesIdentical(filePath, newPath))
 			{
-				if (SongRequestTokenSource.IsCanceled())
+				if (_importListener.IsCanceled())
 				{
 					return "";
 				}
-				if (AvoidDuplicatesIfFileMatches || UpdateExistingOnFileMatch || msf && updateAudio)
+				if (AvoidDuplicates || UpdateOnMatch || msf && updateAudio)
 				{
 					if (!msf)
 					{
@@ -177,7 +178,7 @@ namespace MobileSheetsCompanion
 			}
 			if (song3.Count > 0 && msf && updateAudio)
 			{
-				await HandleUpdateAudio(filePath, newPath, song3);
+				await ImportMedia(filePath, newPath, song3);
 				Mode = 3;
 				return "";
 			}
@@ -187,10 +188,10 @@ namespace MobileSheetsCompanion
 			// is a preset non-prompting action.
 			if ((Mode == 2 || Mode == 0 || Mode == 4) && ProcessAllUserActions)
 			{
-				await HandleUserAction(Mode, filePath, newPath, song3);
+				await HandleUpdateSelection(Mode, filePath, newPath, song3);
 				return ImportedFile;
 			}
-			if (UpdateExistingOnFileMatch && !msf && song3.Count > 0)
+			if (UpdateOnMatch && !msf && song3.Count > 0)
 			{
 				Mode = 3;
 				ImportedFile = "";
@@ -201,7 +202,7 @@ namespace MobileSheetsCompanion
 			{
 				await Dispatcher.UIThread.InvokeAsync(async delegate
 				{
-					RenameFileDialog renameFileDialog = new RenameFileDialog(StringLoader.Get("STR_RENAME_FILE"), filePath, DupCheckFiles);
+					RenameFileDialog renameFileDialog = new RenameFileDialog(StringLoader.Get("STR_RENAME_FILE"), filePath, transferManager);
 					await renameFileDialog.ShowDialog(BottomView);
 					if (renameFileDialog.Result == RenameFileDialog.RenameDialogResult.OK)
 					{
@@ -219,7 +220,7 @@ namespace MobileSheetsCompanion
 			}
 			else if (ProcessAllUserActions && song3.Count > 0)
 			{
-				await HandleUserAction(Mode, filePath, newPath, song3);
+				await HandleUpdateSelection(Mode, filePath, newPath, song3);
 			}
 			else
 			{
@@ -249,11 +250,11 @@ namespace MobileSheetsCompanion
 			// Update writes into the existing songs directly, so no new path is returned.
 			case 3:
 				ImportedFile = "";
-				await HandleUpdateSongsMsf(file.Path, songsDup, offset, input);
+				await ImportMovedFile(file.Path, songsDup, offset, input);
 				break;
 			case 1:
 				{
-					RenameFileDialog renameFileDialog = new RenameFileDialog(StringLoader.Get("STR_RENAME_FILE"), file.Path, DupCheckFiles);
+					RenameFileDialog renameFileDialog = new RenameFileDialog(StringLoader.Get("STR_RENAME_FILE"), file.Path, transferManager);
 					await renameFileDialog.ShowDialog(BottomView);
 					if (renameFileDialog.Result == RenameFileDialog.RenameDialogResult.OK)
 					{
@@ -333,7 +334,7 @@ namespace MobileSheetsCompanion
 				if (abcFile != null)
 				{
 					var da = new System.Collections.Generic.List<MobileSheetsPro.File> { f };
-					await AddFiles(da, abcFile.NumPages, 11);
+					await ProcessFileImport(da, abcFile.NumPages, 11, null);
 					instance.ClearFile(abcFile);
 					// Return on success so the error-with-reason lines below run only on failure.
 					return;
@@ -348,17 +349,17 @@ namespace MobileSheetsCompanion
 			}
 			StatusBuffer.Append(StringLoader.Get("STR_ANDROID_IMPORT_ERROR_MESSAGE_WITH_REASON", name));
 			StatusBuffer.Append("\n");
-			importErrors.Add(name);
-			NumErrors++;
+			_failedFiles.Add(name);
+			ErrorCount++;
 		}
 
 		public async Task UpdateList(List<File> files, bool downloadedFile)
 		{
-			if (!await AddFiles(files, 1, 0))
+			if (!await ProcessFileImport(files, 1, 0, null))
 			{
 				// A failed add lowers the Import counter, and downloaded temporary files are
 				// removed on a best-effort basis.
-				Import--;
+				_filesToImport--;
 				if (downloadedFile)
 				{
 					foreach (File file in files)

@@ -44,7 +44,7 @@ namespace MobileSheetsCompanion
                     await Dispatcher.UIThread.InvokeAsync(async () =>
                     {
                         await MessageBoxManager.GetMessageBoxStandard($"", StringLoader.Get("ERR_PDF_PASSWORD_PROTECTED"),
-                        ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.None, Avalonia.Controls.WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(dialogOwner, DialogService.CachedData.DesktopScaleF);
+                        ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.None, Avalonia.Controls.WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(BottomView);
                     });
                     pdfHandle = loadedPdfHandle;
                 }
@@ -75,7 +75,7 @@ namespace MobileSheetsCompanion
                     // The handle is released before AddFiles runs. The page count and metadata
                     // have already been copied out by this point.
                     PdfLibrary.ClearDocument(pdfHandle);
-                    await AddFiles(new List<File>() { new File(tPath) }, numPages, 1, metadata);
+                    await ProcessFileImport(new List<File>() { new File(tPath) }, numPages, 1, metadata);
                     // This return skips the import message and counters below, so they are reached
                     // only when no handle was obtained or an exception was thrown.
                     return;
@@ -84,11 +84,11 @@ namespace MobileSheetsCompanion
             catch (Exception)
             {
             }
-            importMessages.Append(StringLoader.Get("MSG_IMPORT_FILE_SUCCSESS", fileName));
-            importMessages.Append("\n\n");
+            StatusBuffer.Append(StringLoader.Get("MSG_IMPORT_FILE_SUCCSESS", fileName));
+            StatusBuffer.Append("\n\n");
             //Import/Export actions
-            importedFileNames.Add(fileName);
-            importedFileCount++;
+            _failedFiles.Add(fileName);
+            ErrorCount++;
         }
 
         private async Task ImportText(File file, int textType)
@@ -127,7 +127,7 @@ namespace MobileSheetsCompanion
                 await Dispatcher.UIThread.InvokeAsync(async () =>
                 {
                     await MessageBoxManager.GetMessageBoxStandard($"", StringLoader.Get("ERR_COULD_NOT_READ_SONG"),
-                    ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Error, Avalonia.Controls.WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(dialogOwner, DialogService.CachedData.DesktopScaleF);
+                    ButtonEnum.Ok, MsBox.Avalonia.Enums.Icon.Error, Avalonia.Controls.WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(BottomView);
                 });
                 return;
             }
@@ -136,7 +136,7 @@ namespace MobileSheetsCompanion
             currentTextDocument = tempDoc;
             int numPages = tempDoc.NumPages;
             songFile.NumOfSourceFilePages = numPages;
-            await AddFiles(new List<File>() { file }, numPages, textType, null);
+            await ProcessFileImport(new List<File>() { file }, numPages, textType, null);
 
             currentTextDocument = null;
         }
@@ -206,7 +206,7 @@ namespace MobileSheetsCompanion
                         }
 
                         // Save updated song values to local DB for future if needed
-                        libraryContext.Ldm.UpdateSongAudioFiles(song, false, false);
+                        Database.Ldm.UpdateSongAudioFiles(song, false, false);
                     }
                 }
                 // Nothing is sent when no song's tags were read.
@@ -234,7 +234,7 @@ namespace MobileSheetsCompanion
                 // Only the file name of the destination is kept. The file is written flat into the
                 // app directory.
                 string appFilePath = appDir + System.IO.Path.DirectorySeparatorChar + destinationFileName;
-                StorageUtils.WriteBytesToFile(writeBuffer, fileLength, new File(appFilePath), inputStream);
+                StorageUtils.WriteBytesToFile(_algorithm, fileLength, new File(appFilePath), inputStream);
 
                 await transferManager.SendSongUpdate(appFilePath, destination, songs);
             }
@@ -257,15 +257,14 @@ namespace MobileSheetsCompanion
                 {
                     if (!song.TableValuesInitialized)
                     {
-                        libraryContext.Ldm.InitializeSong(song, false);
+                        Database.Ldm.InitializeSong(song, false);
                     }
                 }
 
                 // Songs are recorded as pending before the update is sent.
                 pendingSongs.AddRange(songs);
                 await transferManager.SendSongUpdate(tabletPath, androidPath, songs);
-                Window? owner;
-                ownerWindow.TryGetTarget(out owner);
+                Window? owner = BottomView;
 
                 // Validations
                 foreach (var song in songs)
@@ -276,7 +275,7 @@ namespace MobileSheetsCompanion
                         {
                             // NumOfSourceFilePages is used when it is positive. Otherwise NumPages
                             // is used.
-                            await StorageUtils.SwapFileForSong(owner, song, libraryContext.Ldm, file, file.NumOfSourceFilePages > 0 ? file.NumOfSourceFilePages : file.NumPages, tabletPath, androidPath, swapOptions);
+                            await StorageUtils.SwapFileForSong(owner, song, Database.Ldm, file, file.NumOfSourceFilePages > 0 ? file.NumOfSourceFilePages : file.NumPages, tabletPath, androidPath, _autoCrop);
                             // Only the first file in each song whose path equals androidPath is
                             // swapped. This comparison is case-sensitive, unlike the one in
                             // ImportMedia.
@@ -285,9 +284,9 @@ namespace MobileSheetsCompanion
                     }
                 }
 
-                if (groupListProvider != null)
+                if (_importListener != null)
                 {
-                    GroupAddList? validationGroup = groupListProvider.GetGroupList();
+                    GroupAddList? validationGroup = _importListener.GetGroupList();
                     if (validationGroup != null && !validationGroup.IsEmpty)
                     {
                         foreach (var song in songs)
@@ -306,14 +305,14 @@ namespace MobileSheetsCompanion
                             AddNonDuplicates(validationGroup.SourceTypes, addListC.SourceTypes);
                             AddNonDuplicates(validationGroup.Collections, addListC.Collections);
                             AddNonDuplicates(validationGroup.Setlists, addListC.Setlists);
-                            libraryContext.Ldm.UpdateSong(song, song, addListC.Albums, addListC.Artists, addListC.Genres, addListC.Composers, addListC.CustomGroups, addListC.Keys, addListC.Signatures, addListC.SourceTypes, addListC.Years, addListC.Collections, false);
+                            Database.Ldm.UpdateSong(song, song, addListC.Albums, addListC.Artists, addListC.Genres, addListC.Composers, addListC.CustomGroups, addListC.Keys, addListC.Signatures, addListC.SourceTypes, addListC.Years, addListC.Collections, false);
                             // Setlist membership is handled separately from UpdateSong. The
                             // Contains check keeps a song from being added to the same setlist
                             // twice.
                             foreach (var setlist in validationGroup.Setlists)
                             {
                                 if (!setlist.Songs.Contains(song))
-                                    libraryContext.Ldm.AddSongToGroup(setlist, song);
+                                    Database.Ldm.AddSongToGroup(setlist, song);
                             }
                         }
                     }
@@ -330,25 +329,24 @@ namespace MobileSheetsCompanion
         public async Task HandleUpdateSelection(int selectedOption, string tabletPath, string androidPath, List<Song> songs)
         {
             pendingSongs.Clear();
-            lastUpdateSelection = selectedOption;
-            updateSelection = selectedOption;
-            // Options 0 and 2 keep the tablet path. Option 1 renames the file. Option 3 clears the
+            Mode = selectedOption;
+                        // Options 0 and 2 keep the tablet path. Option 1 renames the file. Option 3 clears the
             // target and runs the full update. Option 4 clears the target and does nothing else.
             switch (selectedOption)
             {
                 case 0:
                 case 2:
-                    targetPath = androidPath;
+                    ImportedFile = androidPath;
                     break;
 
                 case 1:
                     RenameFileDialog renameFileDialog = new RenameFileDialog(StringLoader.Get("MSG_IMPORT_QUESTION_RENAME_TABLET"), androidPath, transferManager);
-                    await renameFileDialog.ShowDialog(dialogOwner);
+                    await renameFileDialog.ShowDialog(BottomView);
                     if (renameFileDialog.Result == RenameFileDialog.RenameDialogResult.OK)
                     {
                         // Only the file name of the chosen path is kept, and it is appended to
-                        // tabletDirectory.
-                        targetPath = tabletDirectory + CommonUtils.GetFileName(renameFileDialog.NewPath);
+                        // currentDir.
+                        ImportedFile = currentDir + CommonUtils.GetFileName(renameFileDialog.NewPath);
                     }
                     else
                     {
@@ -358,12 +356,12 @@ namespace MobileSheetsCompanion
                     break;
 
                 case 3:
-                    targetPath = "";
+                    ImportedFile = "";
                     await HandleUpdateSongs(tabletPath, androidPath, songs);
                     break;
 
                 case 4:
-                    targetPath = "";
+                    ImportedFile = "";
                     break;
             }
         }

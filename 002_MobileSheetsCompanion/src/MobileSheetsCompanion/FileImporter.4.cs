@@ -2,6 +2,8 @@ using MobileSheetsPro;
 using MobileSheetsPro.Text;
 using System;
 using System.Threading.Tasks;
+using File = MobileSheetsPro.File;
+using Key = MobileSheetsPro.Text.Key;
 
 namespace MobileSheetsCompanion
 {
@@ -65,7 +67,7 @@ namespace MobileSheetsCompanion
             bool isNewFile = outputPath == null;
             if (isNewFile)
             {
-                outputPath = await GetMsfOutputPath(song.Title, fileName, false, length, stream);
+                outputPath = await ProcessMsfFile(song.Title, fileName, false, length, stream);
             }
 
             if (outputPath.Length > 0)

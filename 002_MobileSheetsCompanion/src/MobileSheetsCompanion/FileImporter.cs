@@ -2,6 +2,7 @@ using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using File = MobileSheetsPro.File;
 
 namespace MobileSheetsCompanion
 {
@@ -13,11 +14,11 @@ namespace MobileSheetsCompanion
             {
                 // The dialog's second argument is true when songs already use this file.
                 FileConflictDialog dialog = new FileConflictDialog(StringLoader.Get("S2144", msfFile.Name), songs.Count > 0);
-                bool result = await dialog.ShowDialog<bool>(_ownerWindow);
+                bool result = await dialog.ShowDialog<bool>(BottomView);
                 if (result)
                 {
                     // ApplyToAll is saved before the chosen action runs.
-                    _applyToAllFiles = dialog.ApplyToAll;
+                    ProcessAllUserActions = dialog.ApplyToAll;
                     await HandleMsfUserAction(dialog.SelectedAction, title, msfFile, songs, force, length, inputStream);
                 }
                 else
@@ -54,7 +55,7 @@ namespace MobileSheetsCompanion
                     return Task.CompletedTask;
                 });
 
-                bool resp = await jazz.ShowDialog<bool>(_ownerWindow);
+                bool resp = await jazz.ShowDialog<bool>(BottomView);
                 // Closing the box without a button is treated like the cancel button.
                 if (!resp)
                 {
@@ -70,7 +71,7 @@ namespace MobileSheetsCompanion
             {
                 SongConflictDialog dialog = new SongConflictDialog(title);
 
-                bool result = await dialog.ShowDialog<bool>(_ownerWindow);
+                bool result = await dialog.ShowDialog<bool>(BottomView);
                 if (!result)
                 {
                     _importListener.Cancel();
@@ -116,7 +117,7 @@ namespace MobileSheetsCompanion
             {
                 File file = files[i];
                 string filePath = file.Path;
-                string outPath = await GetOutputPath(songTitle, filePath, false, false, false);
+                string outPath = await ProcessFile(songTitle, filePath, false, false, false);
                 undestructiveExports.Add(true);
                 if (_importListener.IsCanceled())
                 {
@@ -125,7 +126,7 @@ namespace MobileSheetsCompanion
 
                 // Conflict action 4 drops this file from the import: all three parallel lists lose
                 // index i together and i is stepped back so the next file lands at the same index.
-                if (_fileExists && _conflictAction == 4)
+                if (FileConflict && Mode == 4)
                 {
                     files.RemoveAt(i);
                     msFiles.RemoveAt(i);
@@ -135,21 +136,21 @@ namespace MobileSheetsCompanion
                     continue;
                 }
 
-                if (!StorageConfig.ManageFiles && _checkDuplicates)
+                if (!StorageConfig.ManageFiles && AvoidDuplicates)
                 {
                     // When files are not managed, an out path already recorded for a song is
                     // treated as a duplicate: forcing action 3 and clearing the path sends the
                     // file down the skip branch below.
-                    if (_database.Ldm.GetSongFileCount(outPath) > 0)
+                    if (Database.Ldm.GetSongFileCount(outPath) > 0)
                     {
-                        _conflictAction = 3;
+                        Mode = 3;
                         outPath = "";
                     }
                 }
 
                 // Reusing the existing file marks it as not deletable; that flag later sets
                 // IsFromTablet and LocalPath on the matching added file.
-                if ((_fileExists && _conflictAction == 0) || _useExistingFiles)
+                if ((FileConflict && Mode == 0) || _useExistingFiles)
                 {
                     undestructiveExports[i] = false;
                     msFiles[i] = new File(outPath);
@@ -165,13 +166,13 @@ namespace MobileSheetsCompanion
                 // An empty out path with any action other than 3 ends this import: with
                 // _continueOnFailure the file is no longer counted and true is returned, otherwise
                 // false.
-                if (_conflictAction != 3)
+                if (Mode != 3)
                 {
                     if (_continueOnFailure) _filesToImport--;
                     return _continueOnFailure;
                 }
 
-                if (!_fileExists && (AvoidDuplicates || UpdateOnMatch))
+                if (!FileConflict && (AvoidDuplicates || UpdateOnMatch))
                 {
                     StatusBuffer.Append(StringLoader.Get("", file.Name));
                     StatusBuffer.AppendLine();
@@ -182,16 +183,16 @@ namespace MobileSheetsCompanion
                 msFiles.RemoveAt(i);
                 undestructiveExports.RemoveAt(i);
                 i--;
-                if (!_fileExists && (_checkDuplicates || _checkUpdates))
+                if (!FileConflict && (AvoidDuplicates || UpdateOnMatch))
                 {
                     _filesToImport--;
                 }
 
                 if (LibraryConfig.AssociateAudioAutomatically)
                 {
-                    // A copy of _matchingSongs is iterated, so changes to that list made while
+                    // A copy of CurrentSongs is iterated, so changes to that list made while
                     // adding audio cannot disturb the loop.
-                    foreach (Song matchingSong in new List<Song>(_matchingSongs))
+                    foreach (Song matchingSong in new List<Song>(CurrentSongs))
                     {
                         List<File> audioFiles = new List<File>(1) { file };
                         int audioCount = matchingSong.AudioFiles.Count;
@@ -203,7 +204,7 @@ namespace MobileSheetsCompanion
                         // the write when the file was not linked.
                         if (matchingSong.AudioFiles.Count != audioCount)
                         {
-                            _database.Ldm.UpdateSongAudioFiles(matchingSong, false, false);
+                            Database.Ldm.UpdateSongAudioFiles(matchingSong, false, false);
                         }
                     }
                 }
@@ -242,7 +243,7 @@ namespace MobileSheetsCompanion
                 if (fileType == 2 || fileType == 3)
                 {
                     songFile.TextDisplaySettings = new TextDisplaySettings(-1);
-                    songFile.TextDisplaySettings.Set(_importSettings.Settings.DisplaySettings);
+                    songFile.TextDisplaySettings.Set(currentTextDocument.Settings.DisplaySettings);
                     // The display settings are copied first, so a detected charset replaces only
                     // the encoding, and the RTL check uses that final encoding.
                     string charset = CommonUtils.DetectCharset(path);
@@ -276,7 +277,7 @@ namespace MobileSheetsCompanion
             if (metadataMap != null && metadataMap.Count > 0)
             {
                 metadataFields = new GroupAddList();
-                metadataFields.AddFieldsFromMap(_database.Ldm, song, metadataMap, true);
+                metadataFields.AddFieldsFromMap(Database.Ldm, song, metadataMap, true);
             }
 
             if (_autoCrop)
@@ -315,21 +316,21 @@ namespace MobileSheetsCompanion
 
             // A null result means the song was not stored; every remaining file is then recorded
             // as failed and counted once.
-            Song addedSong = _importListener.AddSongToDatabase(song, _importSettings, audioFields, metadataFields);
+            Song addedSong = _importListener.AddSongToDatabase(song, currentTextDocument, audioFields, metadataFields);
             if (addedSong == null)
             {
                 foreach (File file in files)
                 {
                     string name = file.Name;
-                    _failedBuffer.Append(StringLoader.Get("", name));
-                    _failedBuffer.Append("");
+                    StatusBuffer.Append(StringLoader.Get("", name));
+                    StatusBuffer.Append("");
                     _failedFiles.Add(name);
-                    _failures++;
+                    ErrorCount++;
                 }
                 return false;
             }
 
-            _importedSongs.Add(addedSong);
+            Songs.Add(addedSong);
             // The flags were kept in step with files, so index i assumes addedSong.Files keeps the
             // order the files were added in.
             for (int i = 0; i < undestructiveExports.Count; i++)

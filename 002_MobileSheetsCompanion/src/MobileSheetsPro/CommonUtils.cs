@@ -186,6 +186,44 @@ public static partial class CommonUtils
         return Path.GetFileName(path);
     }
 
+    /// <summary>
+    /// A song name from a file path: the file name, without its extension when removeExtension.
+    /// </summary>
+    public static string ExtractSongName(string path, bool removeExtension)
+    {
+        return removeExtension ? Path.GetFileNameWithoutExtension(path) : Path.GetFileName(path);
+    }
+
+    /// <summary>
+    /// The character set a text file is written in, as detected from its bytes, or null when it
+    /// can't be read or told.
+    /// </summary>
+    public static string? DetectCharset(string path)
+    {
+        try
+        {
+            using var stream = System.IO.File.OpenRead(path);
+            var detector = new Ude.CharsetDetector();
+            detector.Feed(stream);
+            detector.DataEnd();
+            return detector.Charset;
+        }
+        catch (IOException)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The page size text files are laid out for: the screen in portrait order.
+    /// </summary>
+    public static NSize GetTextScreenSize()
+    {
+        bool isPortrait = false;
+        NPoint size = GetScreenSize(true, ref isPortrait, true);
+        return new NSize(size.X, size.Y);
+    }
+
     /// <summary>Puts the list in random order.</summary>
     public static void Shuffle<T>(List<T> list)
     {

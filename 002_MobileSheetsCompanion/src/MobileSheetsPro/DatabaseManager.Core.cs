@@ -243,7 +243,7 @@ namespace MobileSheetsPro
         }
 
         /// <summary>Rewrites the song's file rows from song.Files.</summary>
-        protected void UpdateSongFiles(Song song, bool inTransaction, bool deleteOld)
+        public void UpdateSongFiles(Song song, bool inTransaction, bool deleteOld)
         {
             if (deleteOld)
                 _db.Delete(SongFileTable.Table, "song_id=?", new object[] { song.Id });
@@ -261,7 +261,7 @@ namespace MobileSheetsPro
         }
 
         /// <summary>Rewrites the song's audio file rows from song.AudioFiles.</summary>
-        protected void UpdateSongAudioFiles(Song song, bool inTransaction, bool deleteOld)
+        public void UpdateSongAudioFiles(Song song, bool inTransaction, bool deleteOld)
         {
             if (deleteOld)
                 _db.Delete(SongAudioFileTable.Table, "song_id=?", new object[] { song.Id });

@@ -1,5 +1,4 @@
-using MobileSheetsCompanion.FileImporter;
-using OpenSong_Converter;
+using static MobileSheetsCompanion.FileImporter;
 using System;
 
 namespace MobileSheetsPro

@@ -60,4 +60,29 @@ public static class FileUtils
             name = name.Replace(c, '_');
         return name;
     }
+
+    /// <summary>
+    /// A hash of the file's bytes (32-bit FNV-1a), the same on every run; 0 when the file can't
+    /// be read. Songs are matched to files on the tablet by name and this hash.
+    /// </summary>
+    public static int Hash(string path)
+    {
+        try
+        {
+            uint hash = 2166136261;
+            foreach (byte b in System.IO.File.ReadAllBytes(path))
+                hash = (hash ^ b) * 16777619;
+            return unchecked((int)hash);
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
+    }
+
+    public static void CreateDirectory(string path)
+    {
+        if (!Directory.Exists(path))
+            Directory.CreateDirectory(path);
+    }
 }
