@@ -5,6 +5,8 @@ using System.IO.Compression;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using MobileSheetsPro;
+using File = System.IO.File;
+using static MobileSheetsCompanion.Commands;
 using Ude;
 using System.Linq;
 
@@ -65,7 +67,7 @@ namespace MobileSheetsCompanion
                 /////////////////////   Copy To Destination   /////////////////////////////
                 ///////////////////////////////////////////////////////////////////////////
 
-                await listener.OnDatabaseCopied();
+                await connectionHandler.OnDatabaseCopied();
             }
             catch (Exception)
             {
@@ -74,51 +76,52 @@ namespace MobileSheetsCompanion
             }
         }
 
-        public async Task Disconnect()
+        public async Task HandleDisconnect()
         {
             Log("Disconnected.");
 
-            if (requested_song != null)
+            if (currentRequest != null)
             {
                 await CancelRequest();
             }
 
             canceling = false;
             Connecting = false;
+            isConnected = false;
             packetSize = 0;
             packetVersion = -1;
             networkStream = null;
-            requested_song = null;
+            currentRequest = null;
 
             // Clean up sockets
-            if (workingSocket != null)
+            if (secondarySocket != null)
             {
                 try
                 {
-                    workingSocket.Shutdown(SocketShutdown.Both);
-                    workingSocket.Close();
+                    secondarySocket.Shutdown(SocketShutdown.Both);
+                    secondarySocket.Close();
                 }
                 catch { }
             }
-            workingSocket = null;
+            secondarySocket = null;
 
-            if (primarySocket != null)
+            if (mainSocket != null)
             {
                 try
                 {
-                    primarySocket.Shutdown(SocketShutdown.Both);
-                    primarySocket.Close();
+                    mainSocket.Shutdown(SocketShutdown.Both);
+                    mainSocket.Close();
                 }
                 catch { }
             }
-            primarySocket = null;
+            mainSocket = null;
 
             // Stop ONLY the socket listener thread
             try
             {
-                if (hThread != null && hThread.IsAlive)
+                if (listenThread != null && listenThread.IsAlive)
                 {
-                    hThread.Interrupt();
+                    listenThread.Interrupt();
                 }
             }
             catch { }
@@ -137,9 +140,9 @@ namespace MobileSheetsCompanion
             }
             catch { }
 
-            // NOW it's safe to clear hThread
-            hThread = null;
-            listener.OnDisconnect();
+            // NOW it's safe to clear listenThread
+            listenThread = null;
+            connectionHandler.OnDisconnect();
         }
 
         public async virtual Task GetMusicLibrary()
@@ -171,7 +174,7 @@ namespace MobileSheetsCompanion
                             }
 
                             Log("Received " + lCount + " library entries.");
-                            listener.OnMusicLibraryTransferred(mle);
+                            connectionHandler.OnMusicLibraryTransferred(mle);
                             mle = null;
                             m = null;
                         }
@@ -197,7 +200,7 @@ namespace MobileSheetsCompanion
                                 }
 
                                 Log("Received " + lCount + " library entries.");
-                                listener.OnMusicLibraryTransferred(mle);
+                                connectionHandler.OnMusicLibraryTransferred(mle);
                                 mle = null;
                                 m = null;
                             }
@@ -227,13 +230,13 @@ namespace MobileSheetsCompanion
             cancelAcknowledged = false;
             cancelRequested = false;
 
-            if (requested_song == null && songQueue.Count > 0)
+            if (currentRequest == null && requestQueue.Count > 0)
             {
-                requested_song = songQueue.Dequeue();
+                currentRequest = requestQueue.Dequeue();
             }
 
             // Don't get stuck when user cancels queue
-            if (requested_song == null)
+            if (currentRequest == null)
                 return;
 
             try
@@ -250,10 +253,10 @@ namespace MobileSheetsCompanion
                     byte[] buffer = new byte[4194304]; // 4MB buffer
                     int fIndex = 0;
 
-                    Log("Download files for song: " + requested_song.song.Title + "\n" + requested_song.song.Files.Count.ToString() + " files.");
-                    while (fIndex < requested_song.song.Files.Count)
+                    Log("Download files for song: " + currentRequest.song.Title + "\n" + currentRequest.song.Files.Count.ToString() + " files.");
+                    while (fIndex < currentRequest.song.Files.Count)
                     {
-                        SongFile rFile = requested_song.song.Files[fIndex];
+                        SongFile rFile = currentRequest.song.Files[fIndex];
 
                         // Skip blank entries
                         if (!rFile.IsBlank)
@@ -300,13 +303,13 @@ namespace MobileSheetsCompanion
                                             if (bytesRead >= 4)
                                             {
                                                 byte[] cancelPacket = GetBytes(buffer, 4, count - 4);
-                                                int packetValue = BitConverter.ToInt32(cancelPacket, 0);
+                                                int packetValue = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(cancelPacket);
 
                                                 if (packetValue == CANCEL_ACKNOWLEDGED)
                                                 {
                                                     Log("Cancel acknowledged by server");
                                                     cancelAcknowledged = true;
-                                                    requested_song = null;
+                                                    currentRequest = null;
                                                     return;
                                                 }
                                                 cancelPacket = null;
@@ -343,31 +346,31 @@ namespace MobileSheetsCompanion
                             if (transferCancelled)
                             {
                                 await CompleteCancellation();
-                                requested_song = null;
+                                currentRequest = null;
                                 return;
                             }
 
                             // Cancel request
                             if (cancelRequested)
                             {
-                                requested_song = null;
+                                currentRequest = null;
                                 return;
                             }
 
-                            if (requested_song.song != null)
+                            if (currentRequest.song != null)
                             {
                                 Log("Transfer complete for file " + fIndex.ToString());
                                 rFile.LocalPath = fileOutPath;
                                 rFile.TransferComplete = true;
 
                                 // Report to song
-                                listener.OnFileTransferred(requested_song, fIndex);
+                                connectionHandler.OnFileTransferred(currentRequest, fIndex);
                             }
 
                             if (transferCancelled)
                             {
                                 await CompleteCancellation();
-                                requested_song = null;
+                                currentRequest = null;
                                 return;
                             }
 
@@ -377,10 +380,10 @@ namespace MobileSheetsCompanion
 
                         fIndex++;
 
-                        if (requested_song == null || cancelRequested)
+                        if (currentRequest == null || cancelRequested)
                             return;
 
-                        if (fIndex != requested_song.song.Files.Count)
+                        if (fIndex != currentRequest.song.Files.Count)
                         {
                             // We need to get a new header.
                             packetSize = ReadInt();
@@ -397,7 +400,7 @@ namespace MobileSheetsCompanion
                                 }
 
                                 //Return before download is complete.
-                                requested_song = null;
+                                currentRequest = null;
                                 return;
                             }
                         }
@@ -427,7 +430,7 @@ namespace MobileSheetsCompanion
                 transferringFiles = false;
             }
 
-            requested_song = null;
+            currentRequest = null;
         }
 
         #endregion

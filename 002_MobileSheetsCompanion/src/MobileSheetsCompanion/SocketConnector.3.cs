@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using MobileSheetsPro;
+using static MobileSheetsCompanion.Commands;
 
 namespace MobileSheetsCompanion
 {
@@ -18,13 +19,13 @@ namespace MobileSheetsCompanion
 			// hosts, which the tablet is assumed to expect.
 			Array.Reverse(array);
 			int num = 0;
-			while (this._isConnected)
+			while (this.isConnected)
 			{
 				try
 				{
 					// The semaphore serialises writes so a heartbeat never interleaves with
 					// another message on the socket.
-					this._pduSemaphore.WaitOne();
+					this.transferSemaphore.WaitOne();
 				}
 				catch (SemaphoreFullException)
 				{
@@ -33,9 +34,9 @@ namespace MobileSheetsCompanion
 				}
 				try
 				{
-					if (this._socket != null)
+					if (this.mainSocket != null)
 					{
-						this._socket.Send(array, array.Length, SocketFlags.None);
+						this.mainSocket.Send(array, array.Length, SocketFlags.None);
 						// Only consecutive failures count; any successful send resets the counter.
 						num = 0;
 					}
@@ -73,7 +74,7 @@ namespace MobileSheetsCompanion
 				Thread.Sleep(3000);
 			}
 		}
-		private async Task StartWifiBroadcast()
+		public async Task StartWifiBroadcast()
 		{
 			if (Settings._syncMode == Settings.ConnectionType.Wifi)
 			{
@@ -263,7 +264,7 @@ namespace MobileSheetsCompanion
 				await this.MessageAndLog(MobileSheetsPro.StringLoader.Get(j.a(120339)), MobileSheetsPro.StringLoader.Get(j.a(120373)));
 				// After a failed parse the remaining stream position is unknown, so every byte
 				// already buffered is discarded to avoid misreading it as the next message.
-				while (this._networkStream.DataAvailable && this._networkStream.ReadByte() >= 0)
+				while (this.networkStream.DataAvailable && this.networkStream.ReadByte() >= 0)
 				{
 				}
 			}

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Threading;
 using MobileSheetsPro;
+using static MobileSheetsCompanion.Commands;
 using MsBox.Avalonia.Dto;
 using MsBox.Avalonia.Enums;
 using BitConverter = System.BitConverter;
@@ -41,12 +42,12 @@ namespace MobileSheetsCompanion
                 return;
             }
 
-            // Waits on bps before writing. The semaphore is released again only after a successful
+            // Waits on transferSemaphore before writing. The semaphore is released again only after a successful
             // send, so a failed send leaves it held.
-            bps.WaitOne();
+            transferSemaphore.WaitOne();
             Log("fetching cached commands");
 
-            bpe = true;
+            commandExecutionActive = true;
             // The list is locked while it is written and cleared. That stops commands from being
             // added between the count being sent and the list being emptied.
             List<CachedSqlCommand> command = MobileSheetsCommonApp.Instance.Ldm.GetDatabase().CachedCommands;
@@ -120,7 +121,7 @@ namespace MobileSheetsCompanion
                 finally
                 {
                     //clear command
-                    bqg = 0;
+                    fileTransferIndex = 0;
                     command.Clear();
                 }
             }
@@ -134,7 +135,7 @@ namespace MobileSheetsCompanion
                 {
                     progress.IsFinished = true;
                 }
-                bpe = false;
+                commandExecutionActive = false;
             }
             else
             {
@@ -149,13 +150,13 @@ namespace MobileSheetsCompanion
                     }
                 }
                 SafeSemRelease();
-                bpe = false;
+                commandExecutionActive = false;
             }
         }
 
         /// <summary>
-        /// Reads framed messages until the socket is gone or it is replaced by bpb while bqd is
-        /// set. Each frame is a 4-byte length stored in bpn, then a 4-byte command id. The method
+        /// Reads framed messages until the socket is gone or it is replaced by secondarySocket while bqd is
+        /// set. Each frame is a 4-byte length stored in packetSize, then a 4-byte command id. The method
         /// is async void, so it must never let an exception escape, which is why every loop pass
         /// catches everything.
         /// </summary>
@@ -164,10 +165,10 @@ namespace MobileSheetsCompanion
             try
             {
                 //set IO timeout to infinite
-                bpv = new NetworkStream(bpj, FileAccess.Read, true);
+                networkStream = new NetworkStream(mainSocket, FileAccess.Read, true);
                 // With an infinite timeout, reads block until data comes or the socket closes. An
                 // idle tablet therefore never ends the loop.
-                bpv.ReadTimeout = System.Threading.Timeout.Infinite;
+                networkStream.ReadTimeout = System.Threading.Timeout.Infinite;
             }
             catch (Exception ex)
             {
@@ -175,37 +176,36 @@ namespace MobileSheetsCompanion
                 return;
             }
 
-            while (bpj != null && (!bqd || bpj != bpb))
+            while (mainSocket != null && (!bqd || mainSocket != secondarySocket))
             {
                 try
                 {
                     ReadBytes(4);
                     // Checked right after the blocking read, so a socket swap that happened while
                     // waiting stops the loop before the frame is handled.
-                    if (bqd && bpj == bpb) break;
+                    if (bqd && mainSocket == secondarySocket) break;
 
-                    byte[] numBytes = GetBytes(bpk, 4, 0);
+                    byte[] numBytes = GetBytes(buffer, 4, 0);
 
-                    // BitConverter uses machine byte order, so both ends must agree on the byte
-                    // order of the length prefix.
-                    bpn = BitConverter.ToInt32(numBytes, 0);
+                    // The length prefix is big-endian like every int on the wire.
+                    packetSize = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(numBytes);
 
                     // the "type" of information in this chunk of data
-                    bpo = ReadInt();
-                    Log("command=" + bpo);
+                    packetVersion = ReadInt();
+                    Log("command=" + packetVersion);
 
-                    var message = bpo;
+                    var message = packetVersion;
                     switch (message)
                     {
                         case 1:
-                            bpi = true;
+                            isConnected = true;
                             // A new heartbeat thread is started each time command 1 arrives.
-                            var heartbeat = new Thread(HeartbeatThread);
+                            var heartbeat = new Thread(HandlePduKeepAliveRequest);
                             heartbeat.Start();
                             if (bpx)
                             {
                                 Log("requesting additional info");
-                                await RequestAdditionalInfo();
+                                await RequestAdditionalSongInfo();
                             }
                             else
                             {
@@ -213,37 +213,37 @@ namespace MobileSheetsCompanion
                             }
                             break;
                         case 4:
-                            await HandleDatabaseReply();
+                            await RequestDB();
                             break;
                         case 8:
-                            await HandleSongTransfer();
+                            await DownloadFiles();
                             break;
                         case 15:
-                            await HandleTabletSettingsResponse();
+                            await GetSettings();
                             break;
                         case 17:
-                            await HandleMusicLibraryResponse();
+                            await GetMusicLibrary();
                             break;
                         case 19:
                             HandleTrackPaths();
                             break;
                         case 5:
-                            bpi = false;
+                            isConnected = false;
                             await HandleDisconnect();
                             // Returns instead of breaking, so the read loop ends after a
                             // disconnect.
                             return;
                         case 20:
-                            await HandleVersionResponse();
+                            await GetStartupInfo();
                             break;
                         case 21:
-                            await SendMyVersion();
+                            await SendPcVersion();
                             break;
                         case 23:
                             HandleBackupTransfer();
                             break;
                         case 26:
-                            bpd.OnBackupFailed();
+                            connectionHandler.OnBackupFailed();
                             break;
                         case 28:
                             await HandleTransferErrors();
@@ -286,16 +286,16 @@ namespace MobileSheetsCompanion
                             // For an unknown command, it drains whatever is already buffered so
                             // the next read starts at a later frame. Bytes that have not arrived
                             // yet stay on the socket.
-                            while (bpv.DataAvailable)
+                            while (networkStream.DataAvailable)
                             {
-                                if (bpv.ReadByte() < 0) break;
+                                if (networkStream.ReadByte() < 0) break;
                             }
                             break;
                     }
                 }
                 catch (Exception e)
                 {
-                    // The loop carries on after an error. If the socket keeps failing while bpj is
+                    // The loop carries on after an error. If the socket keeps failing while mainSocket is
                     // still set, this logs the same error again and again.
                     Log("Normal socket receive error: " + e + "\n" + Environment.StackTrace);
                 }
@@ -329,7 +329,7 @@ namespace MobileSheetsCompanion
                 {
                     // The error box is shown only if the owner window is still alive. Otherwise
                     // the failure passes silently.
-                    if (bpd.Owner.ParentWindow.TryGetTarget(out PrimaryWindow? window2))
+                    if (connectionHandler.Owner.ParentWindow.TryGetTarget(out PrimaryWindow? window2))
                     {
                         await ViewUtils.GetMessageBoxStandard(StringLoader.Get("WINDOWS_MTP_FAILED"), StringLoader.Get("WINDOWS_MTP_FAILED_DETAIL"), ButtonEnum.Ok, Icon.Error, WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(window2);
                     }

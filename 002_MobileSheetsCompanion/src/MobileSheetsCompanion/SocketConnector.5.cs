@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Concurrent;
 using MobileSheetsPro;
-using OpenSong_Converter;
+using static MobileSheetsCompanion.Commands;
 using Avalonia.Threading;
 
 namespace MobileSheetsCompanion
@@ -41,7 +41,7 @@ namespace MobileSheetsCompanion
             int numTasks = needUpdate.Count * 2 + (sendSetListAlso ? 1 : 0);
 
             // our progress window shown to users
-            TaskProgress progress = new TaskProgress(StringLoader.Get(StringKey.SENDING_SONG_FILES), numTasks, this.ownerView.Owner, true);
+            TaskProgress progress = new TaskProgress(StringLoader.Get(StringKey.SENDING_SONG_FILES), numTasks, this.connectionHandler.Owner, true);
 
             // start sending set list if we have to
             if (sendSetListAlso == true)
@@ -53,7 +53,7 @@ namespace MobileSheetsCompanion
             }
 
             // acquire semaphore
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
 
             // These temp files are deleted in the finally block whether the transfer succeeds or
             // fails, but not when a file cannot be read, because that path returns before the try
@@ -223,9 +223,9 @@ namespace MobileSheetsCompanion
             // held while disconnecting.
             SafeSemRelease();
 
-            // Reports only once. After Disconnect, connectionActive is expected to be false, so
+            // Reports only once. After Disconnect, isConnected is expected to be false, so
             // later failures fall through quietly.
-            if (this.connectionActive == true)
+            if (this.isConnected == true)
             {
                 // InvokeAsync is already awaited, so the extra completion source only confirms
                 // that the lambda ran to the end.
@@ -250,14 +250,14 @@ namespace MobileSheetsCompanion
                 await taskCompletionSource.Task;
 
                 await Disconnect();
-                this.ownerView.OnConnectionLost();
+                this.connectionHandler.OnConnectionLost();
             }
         }
 
         // ------------------ high level transfer commands ---------------------//
         async Task RequestAdditionalSongInfo()
         {
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
             Log("Requesting additional song info");
 
             try
@@ -281,11 +281,11 @@ namespace MobileSheetsCompanion
         }
 
         // communicate with server about libraries
-        async Task RequestMusicLibraries()
+        public async Task RequestMusicLibraries()
         {
             Log("Requesting music libraries");
 
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
 
             try
             {
@@ -304,7 +304,7 @@ namespace MobileSheetsCompanion
             }
         }
 
-        async Task SendSongRequest(ConnectionRequest request)
+        public async Task SendSongRequest(ConnectionRequest request)
         {
             // we are now waiting for response - the response says the song was found
             // or not found
@@ -312,12 +312,12 @@ namespace MobileSheetsCompanion
 
             // The request is queued before the bytes are written so a reply cannot arrive before
             // its matching request is waiting in the queue.
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
 
             try
             {
                 // tell tablet we are requesting the song
-                songRequestsWaitingReply.Enqueue(request);
+                requestQueue.Enqueue(request);
                 // 7 is the song-load command code. It is followed by the song id and matched
                 // against the queue in reply order.
                 WriteInt(7);
@@ -339,11 +339,11 @@ namespace MobileSheetsCompanion
             }
         }
 
-        async Task SendStartSongBackupCommand(bool includeAudio, bool includeSetLists)
+        public async Task SendStartSongBackupCommand(bool includeAudio, bool includeSetLists)
         {
             Log("Requesting song list generation and backup");
 
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
 
             // tell tablet - create song list, set list and copy files
             try
@@ -370,19 +370,19 @@ namespace MobileSheetsCompanion
             }
         }
 
-        async Task SendCachedCommands(TaskProgress progress, bool finishWhenDone)
+        public async Task SendCachedCommands(TaskProgress progress, bool finishWhenDone)
         {
             // Checks whether this is the UI thread. If it is, the work goes to a new thread and
             // this method returns without waiting for the send to finish.
             if (Dispatcher.UIThread.CheckAccess())
             {
                 // don't block the UI thread while the commands are sent
-                Thread thread = new Thread(() => InternalSendCommands(progress, finishWhenDone));
+                Thread thread = new Thread(() => FetchCachedCommands(progress, finishWhenDone));
                 thread.Start();
             }
             else
             {
-                await InternalSendCommands(progress, finishWhenDone);
+                await FetchCachedCommands(progress, finishWhenDone);
             }
         }
 
@@ -392,7 +392,7 @@ namespace MobileSheetsCompanion
             // open while the stop is being sent.
             requestPending = false;
 
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
 
             try
             {
@@ -410,7 +410,7 @@ namespace MobileSheetsCompanion
 
         async Task SendDeleteAllSongFilesCommand(int id)
         {
-            mutex.WaitOne();
+            transferSemaphore.WaitOne();
             Log("Deleting all files of song with id " + id.ToString());
 
             try

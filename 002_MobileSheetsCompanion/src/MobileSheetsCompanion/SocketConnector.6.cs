@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Avalonia.Threading;
 using MobileSheetsPro;
+using static MobileSheetsCompanion.Commands;
 using MsBox.Avalonia.Enums;
 
 namespace MobileSheetsCompanion
@@ -21,7 +22,7 @@ namespace MobileSheetsCompanion
 
 			// An empty or null list returns above, before the wait, so nothing is sent and nothing
 			// needs releasing.
-			bps.WaitOne();
+			transferSemaphore.WaitOne();
 			Log(global::j.a(117784));
 			try
 			{
@@ -46,7 +47,7 @@ namespace MobileSheetsCompanion
 					// This path returns without SafeSemRelease, unlike the other catches, which
 					// fall through to the release below.
 					await ReportConnectionLost(ex.ToString());
-					bpe = false;
+					commandExecutionActive = false;
 					return;
 				}
 				catch (Exception ex)
@@ -59,7 +60,7 @@ namespace MobileSheetsCompanion
 			{
 				// The finally also runs on the early returns, so this reset happens on every exit
 				// path.
-				bqg = 0;
+				fileTransferIndex = 0;
 			}
 
 			SafeSemRelease();
@@ -67,15 +68,15 @@ namespace MobileSheetsCompanion
 
 		public async Task SendPcVersion()
 		{
-			bps.WaitOne();
+			transferSemaphore.WaitOne();
 			Log(global::j.a(117911) + 40105.ToString());
 			try
 			{
 				try
 				{
-					if (bpy)
+					if (enableLogging)
 					{
-						bpz.Log(global::j.a(118251) + 40105.ToString());
+						Log(global::j.a(118251) + 40105.ToString());
 					}
 
 					WriteInt(REQUEST_PC_VERSION);
@@ -92,7 +93,7 @@ namespace MobileSheetsCompanion
 			}
 			finally
 			{
-				bqg = 0;
+				fileTransferIndex = 0;
 			}
 		}
 
@@ -106,7 +107,7 @@ namespace MobileSheetsCompanion
 			}
 
 			Log(global::j.a(118176));
-			bps.WaitOne();
+			transferSemaphore.WaitOne();
 			try
 			{
 				SendInt(REQUEST_TABLET_VERSION);
@@ -141,7 +142,7 @@ namespace MobileSheetsCompanion
 			try
 			{
 				await f();
-				while (bpi && !bqc)
+				while (isConnected && !bqc)
 				{
 					bool answered = await SendRequestForVersion(false);
 					if (answered)
@@ -159,9 +160,9 @@ namespace MobileSheetsCompanion
 					await Dispatcher.UIThread.InvokeAsync(new Action(prompt.a));
 					if (prompt.bqw == ButtonResult.Ok)
 					{
-						bqb = null;
+						pendingConnection = null;
 						await Disconnect();
-						bpd.OnConnectionLost();
+						connectionHandler.OnConnectionLost();
 						await LaunchAdb();
 						bpx = false;
 						// After ADB is launched, reconnection goes to loopback on USB_PORT.
@@ -169,9 +170,9 @@ namespace MobileSheetsCompanion
 					}
 					else
 					{
-						bqb = null;
+						pendingConnection = null;
 						await Disconnect();
-						bpd.OnConnectionLost();
+						connectionHandler.OnConnectionLost();
 					}
 
 					// Whichever button is chosen, one failed poll ends monitoring after a single
@@ -186,10 +187,10 @@ namespace MobileSheetsCompanion
 
 		public async Task UpdateSongFile(string filePath, string destinationName, List<Song> songs)
 		{
-			bps.WaitOne();
+			transferSemaphore.WaitOne();
 			Log(global::j.a(118287) + filePath + global::j.a(118273));
 			// The progress total is 3, but this method advances it only once.
-			TaskProgress progress = new TaskProgress(StringLoader.Get(global::j.a(118320)), 3, bpd.Owner, true);
+			TaskProgress progress = new TaskProgress(StringLoader.Get(global::j.a(118320)), 3, connectionHandler.Owner, true);
 			try
 			{
 				try
@@ -209,7 +210,7 @@ namespace MobileSheetsCompanion
 						// method returns before the shared release at the end.
 						SafeSemRelease();
 						progress.IsFinished = true;
-						bpe = false;
+						commandExecutionActive = false;
 						return;
 					}
 
@@ -235,17 +236,17 @@ namespace MobileSheetsCompanion
 					Log(ex.ToString());
 					await ReportConnectionLost(ex.ToString());
 					progress.IsFinished = true;
-					bpe = false;
+					commandExecutionActive = false;
 					return;
 				}
 			}
 			finally
 			{
-				bqg = 0;
+				fileTransferIndex = 0;
 			}
 
 			SafeSemRelease();
-			bpe = false;
+			commandExecutionActive = false;
 		}
 
 		public async Task SendStampFile(string filePath)
@@ -253,9 +254,9 @@ namespace MobileSheetsCompanion
 			int steps = 2;
 			// There are two steps: one after the file is opened and one after the bytes are
 			// written.
-			TaskProgress progress = new TaskProgress(StringLoader.Get(global::j.a(118739)), steps, bpd.Owner, true);
-			bps.WaitOne();
-			bpe = true;
+			TaskProgress progress = new TaskProgress(StringLoader.Get(global::j.a(118739)), steps, connectionHandler.Owner, true);
+			transferSemaphore.WaitOne();
+			commandExecutionActive = true;
 			try
 			{
 				try
@@ -277,12 +278,12 @@ namespace MobileSheetsCompanion
 						await MessageAndLog(StringLoader.Get(global::j.a(118762), new object[1] { filePath }), StringLoader.Get(global::j.a(118672)));
 						SafeSemRelease();
 						progress.IsFinished = true;
-						bpe = false;
+						commandExecutionActive = false;
 						return;
 					}
 
 					WriteInt(STAMP_FILE);
-					if (bpy)
+					if (enableLogging)
 					{
 						Log(global::j.a(118708) + filePath);
 					}
@@ -309,17 +310,17 @@ namespace MobileSheetsCompanion
 					Log(ex.ToString());
 					await ReportConnectionLost(ex.ToString());
 					progress.IsFinished = true;
-					bpe = false;
+					commandExecutionActive = false;
 					return;
 				}
 			}
 			finally
 			{
-				bqg = 0;
+				fileTransferIndex = 0;
 			}
 
 			SafeSemRelease();
-			bpe = false;
+			commandExecutionActive = false;
 		}
 	}
 }

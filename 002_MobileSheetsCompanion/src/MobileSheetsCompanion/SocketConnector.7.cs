@@ -2,9 +2,10 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using ShiftLibrary;
 using Avalonia.Threading;
 using MobileSheetsPro;
+using File = System.IO.File;
+using static MobileSheetsCompanion.Commands;
 using MsBox.Avalonia.Enums;
 using Avalonia.Controls;
 using SkiaSharp;
@@ -26,7 +27,7 @@ namespace MobileSheetsCompanion {
             transferSemaphore.WaitOne();
 
             Log("writeTracks");
-            isTransferring = true;
+            commandExecutionActive = true;
 
             TaskProgress? progress = null;
             var prompt = new MissingFilePrompt();
@@ -45,7 +46,7 @@ namespace MobileSheetsCompanion {
                 // sends nothing and counts as success.
                 if (numAudioFiles == 0) {
                     SafeSemRelease();
-                    isTransferring = false;
+                    commandExecutionActive = false;
                     return true;
                 }
 
@@ -120,7 +121,7 @@ namespace MobileSheetsCompanion {
                 // A files wasn't found.  Most likely the audio file was moved.  
                 // Prompt user to change audio path
                 _ = Dispatcher.UIThread.InvokeAsync(new Func<Task>(prompt.ShowAsync));
-                isTransferring = false;
+                commandExecutionActive = false;
                 return false;
             }
             catch (Exception e) {
@@ -132,14 +133,14 @@ namespace MobileSheetsCompanion {
                     progress.IsFinished = true;
                 }
 
-                isTransferring = false;
+                commandExecutionActive = false;
 
                 return false;
             }
             finally {
                 // Runs on success and on both failure paths, so the queue count is reset however
                 // the transfer ends.
-                transferQueueCount = 0;
+                fileTransferIndex = 0;
             }
 
             // done transferring
@@ -152,7 +153,7 @@ namespace MobileSheetsCompanion {
 
             SafeSemRelease();
 
-            isTransferring = false;
+            commandExecutionActive = false;
             return true;
         }
 

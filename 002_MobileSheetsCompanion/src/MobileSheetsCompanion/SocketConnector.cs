@@ -14,7 +14,7 @@ namespace MobileSheetsCompanion {
 		/// </summary>
 		public async Task CancelBackup() {
 			backupCancelled = true;
-			sendSem.WaitOne();
+			transferSemaphore.WaitOne();
 			try {
 				SendInt(Commands.CANCEL_BACKUP);
 				SafeSemRelease();
@@ -65,7 +65,7 @@ namespace MobileSheetsCompanion {
 					mainSocket.Connect(ep.Address, port);
 					// Both socket fields refer to the same connected socket.
 					secondarySocket = mainSocket;
-					listenThread = new Thread(ListenThread);
+					listenThread = new Thread(ReceiveMessages);
 					listenThread.Start();
 					break;
 				} catch (Exception exc) {
@@ -82,15 +82,15 @@ namespace MobileSheetsCompanion {
 					} else if (!Connecting) {
 						return;
 					}
-					primaryWindow.Owner.SetProgressText(StringLoader.Get("S8806", x + 1));
+					connectionHandler.Owner.SetProgressText(StringLoader.Get("S8806", x + 1));
 					Thread.Sleep(500);
 				}
 			}
 
-			connected = true;
+			isConnected = true;
 			// Over USB a reconnect thread is started instead of asking for the version.
 			if (Settings._syncMode == Settings.ConnectionType.USB) {
-				usbReconnectThread = new Thread(usbReconnect);
+				usbReconnectThread = new Thread(MonitorConnection);
 				usbReconnectThread.Start();
 			} else {
 				await SendRequestForVersion(true).ConfigureAwait(true);
@@ -98,14 +98,14 @@ namespace MobileSheetsCompanion {
 		}
 
 		public async Task Disconnect() {
-			if (connected) {
+			if (isConnected) {
 				if (currentRequest != null) {
 					await CancelRequest().ConfigureAwait(true);
 				}
 				try {
 					// Waits at most 2000 ms for the send lock, then sends the disconnect command
 					// anyway so shutdown is not held up.
-					sendSem.WaitOne(2000);
+					transferSemaphore.WaitOne(2000);
 				} catch (Exception) {
 				}
 				try {
@@ -128,7 +128,7 @@ namespace MobileSheetsCompanion {
 		public async Task RemoveRequestsForSong(Song song) {
 			if (currentRequest != null && currentRequest.song == song) {
 				await CancelRequest().ConfigureAwait(true);
-				if (!connected) {
+				if (!isConnected) {
 					return;
 				}
 				int waited = 0;
@@ -136,7 +136,7 @@ namespace MobileSheetsCompanion {
 				// s) and only while no data is arriving.
 				while (cancelPending) {
 					Thread.Sleep(100);
-					if (!connected) {
+					if (!isConnected) {
 						return;
 					}
 					waited++;
@@ -149,7 +149,7 @@ namespace MobileSheetsCompanion {
 				currentRequest = null;
 			}
 
-			sendSem.WaitOne();
+			transferSemaphore.WaitOne();
 			List<ConnectionRequest> requests = new List<ConnectionRequest>();
 			// Queue has no remove, so it is drained, filtered and refilled in the same order while
 			// the send lock keeps other senders out.
@@ -170,7 +170,7 @@ namespace MobileSheetsCompanion {
 		}
 
 		public async Task<int> GetFileCount(string path) {
-			sendSem.WaitOne();
+			transferSemaphore.WaitOne();
 			Log("Requesting the file count for " + path);
 			try {
 				WriteInt(Commands.GET_FILE_COUNT);

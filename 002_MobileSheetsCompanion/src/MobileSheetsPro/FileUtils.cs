@@ -2,6 +2,33 @@ namespace MobileSheetsPro;
 
 public static class FileUtils
 {
+    /// <summary>The backup files the tablet's backup is saved to.</summary>
+    public static readonly Avalonia.Platform.Storage.FilePickerFileType MsbType = new Avalonia.Platform.Storage.FilePickerFileType("Backup")
+    {
+        Patterns = new[] { "*.msb" }
+    };
+
+    /// <summary>
+    /// A hash of the file's bytes from the seed, the one the tablet gives for its copy of a file
+    /// (SwapFileManager compares the two). 0 when the file can't be read.
+    /// </summary>
+    public static int Hash(string path, int seed = -980477317)
+    {
+        try
+        {
+            int hash = seed;
+            foreach (byte b in System.IO.File.ReadAllBytes(path))
+            {
+                hash = unchecked(hash * 31 + b);
+            }
+            return hash;
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
+    }
+
     /// <summary>A folder of the given name in the user's home, used when no special folder is available.</summary>
     public static string GetAppFolder(string name)
     {

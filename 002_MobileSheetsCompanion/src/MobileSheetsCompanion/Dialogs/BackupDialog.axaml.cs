@@ -14,6 +14,7 @@ using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using Material.Icons;
 using MobileSheetsPro;
+using File = System.IO.File;
 
 namespace MobileSheetsCompanion.Dialogs;
 
@@ -47,8 +48,7 @@ public partial class BackupDialog : Window
         btnCancel.Click += btnCancel_Click;
     }
 
-    public BackupDialog(ConnectionHandler handler, Window owner) {
-        InitializeComponent();
+    public BackupDialog(ConnectionHandler handler, Window owner) : this() {
         this.handler = handler;
         this.owner = owner;
         Icon = CommonUtils.GetIcon(MaterialIconKind.BackupRestore);
