@@ -1,21 +1,28 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using MobileSheetsPro;
 using MobileSheetsCompanion.Dialogs;
+using Key = Avalonia.Input.Key;
 
 namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        private bool ctrlKeyActive;
+
         private void OpenNews(object sender, PointerPressedEventArgs args)
         {
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                 return;
 
-            var popup = new MessagesDialog();
+            var popup = new UpdateDialog();
             _ = popup.ShowDialog(owner);
         }
 
@@ -38,9 +45,18 @@ namespace MobileSheetsCompanion
                 return;
 
             var dialog = MessageBoxEx.Create(StringLoader.Get(Strings.S_NETWORK_CHANGE), StringLoader.Get(Strings.S_NETWORK_CHANGE_HINT))
-                .SetPositiveButton(StringLoader.Get(Strings.RESTART), (_, _) => OnRestartDialogSelected())
+                .SetPositiveButton(StringLoader.Get(Strings.RESTART), () => OnRestartDialogSelected())
                 .SetNegativeButton(StringLoader.Get(Strings.CLOSE), null);
             await dialog.ShowDialog(owner);
+        }
+
+        /// <summary>Restarts the program so the changed network settings take effect.</summary>
+        private Task OnRestartDialogSelected()
+        {
+            if (Environment.ProcessPath != null)
+                System.Diagnostics.Process.Start(Environment.ProcessPath, Environment.GetCommandLineArgs().Skip(1));
+            (Application.Current?.ApplicationLifetime as IClassicDesktopStyleApplicationLifetime)?.Shutdown();
+            return Task.CompletedTask;
         }
 
         private void CheckChangelogPopup()
@@ -77,7 +93,7 @@ namespace MobileSheetsCompanion
                         if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                             return;
 
-                        var changeLogDialog = new ChangeLogDialog();
+                        var changeLogDialog = new WhatsNewDialog();
                         _ = changeLogDialog.ShowDialog(owner);
                     }
                 }

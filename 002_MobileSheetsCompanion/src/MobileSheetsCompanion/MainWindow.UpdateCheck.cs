@@ -10,6 +10,12 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        /// <summary>Checks the update feed for a newer release and hands the result on.</summary>
+        private async void CheckForUpdates()
+        {
+            OnUpdateCheckCompleted(await UpdateManager.Instance.CheckForUpdateAsync());
+        }
+
         private void OnUpdateCheckCompleted(AppUpdateResult result)
         {
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))

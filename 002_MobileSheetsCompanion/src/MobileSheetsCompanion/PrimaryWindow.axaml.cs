@@ -17,6 +17,10 @@ namespace MobileSheetsCompanion;
 public partial class PrimaryWindow : Window
 {
     public MainWindow mainWindow;
+
+    public static PrimaryWindow? GetInstance() => MobileSheetsCommonApp.Instance.MainWindow;
+
+    public PackageInfo GetPackageInfo() => PackageInfo.FromEntryAssembly();
     private bool _maximized;
 
     public PrimaryWindow()

@@ -24,6 +24,9 @@ public static partial class CommonUtils
     /// </summary>
     public static Task ShowDialog(Window window, string message) => ShowDialog(window, "", message);
 
+    /// <summary>Whether the change log pops up after an update when the user never chose.</summary>
+    public static bool DefaultChangelogPrompt() => true;
+
     public static void HideMinimizeAndMaximizeButtons(Window window)
     {
         window.CanMinimize = false;

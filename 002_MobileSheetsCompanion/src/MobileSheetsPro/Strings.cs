@@ -87,6 +87,62 @@ public static class Strings
     public const string prefs_textAlignment_left = "prefs_textAlignment_left";
     public const string prefs_textAlignment_right = "prefs_textAlignment_right";
 
+    // String ids of the main window's messages, read through StringLoader.Get.
+    public const string ACCEPT = "ACCEPT";
+    public const string ATTENTION = "ATTENTION";
+    public const string CANCEL = "CANCEL";
+    public const string CLONE = "CLONE";
+    public const string CLOSE = "CLOSE";
+    public const string COPYING = "COPYING";
+    public const string CREATE_BOOK_COPY = "CREATE_BOOK_COPY";
+    public const string CREATE_NEW = "CREATE_NEW";
+    public const string ERROR = "ERROR";
+    public const string EXPORT = "EXPORT";
+    public const string EXPORTING = "EXPORTING";
+    public const string EXPORT_STATUS_RENAMED = "EXPORT_STATUS_RENAMED";
+    public const string IMPORTING = "IMPORTING";
+    public const string MERGE = "MERGE";
+    public const string NOTE = "NOTE";
+    public const string NO_SELECTION_EDIT = "NO_SELECTION_EDIT";
+    public const string OPEN = "OPEN";
+    public const string PUBLISH_SONG_BOOK = "PUBLISH_SONG_BOOK";
+    public const string RENAME = "RENAME";
+    public const string RESTART = "RESTART";
+    public const string RUN = "RUN";
+    public const string RUN_OPERATION = "RUN_OPERATION";
+    public const string SAVE_AS = "SAVE_AS";
+    public const string SKIP = "SKIP";
+    public const string S_BATCH_PROCESSING = "S_BATCH_PROCESSING";
+    public const string S_CONTINUE_TO_BACKGROUND = "S_CONTINUE_TO_BACKGROUND";
+    public const string S_EDIT_MODE_PRECONDITION = "S_EDIT_MODE_PRECONDITION";
+    public const string S_EXECUTE_FAVORITES_UNSAVED_ADD = "S_EXECUTE_FAVORITES_UNSAVED_ADD";
+    public const string S_EXPORT_SUMMARY = "S_EXPORT_SUMMARY";
+    public const string S_FAVORITES_ADD_COUNT = "S_FAVORITES_ADD_COUNT";
+    public const string S_FILE_NO_LONGER_EXISTS = "S_FILE_NO_LONGER_EXISTS";
+    public const string S_GATHERING_DATA = "S_GATHERING_DATA";
+    public const string S_IMPORT_NO_SONGS = "S_IMPORT_NO_SONGS";
+    public const string S_IMPORT_SUMMARY = "S_IMPORT_SUMMARY";
+    public const string S_INIT_START = "S_INIT_START";
+    public const string S_LIBRARY_CLONE_CONFIRM = "S_LIBRARY_CLONE_CONFIRM";
+    public const string S_LIBRARY_MERGE_CONFIRM = "S_LIBRARY_MERGE_CONFIRM";
+    public const string S_LIBRARY_RENAME_CONFIRM = "S_LIBRARY_RENAME_CONFIRM";
+    public const string S_LOCAL_COPY_WARNING = "S_LOCAL_COPY_WARNING";
+    public const string S_MISMATCHED_TAG_FORMAT = "S_MISMATCHED_TAG_FORMAT";
+    public const string S_MODIFY_TAGS_CONFIRM = "S_MODIFY_TAGS_CONFIRM";
+    public const string S_NETWORK_CHANGE = "S_NETWORK_CHANGE";
+    public const string S_NETWORK_CHANGE_HINT = "S_NETWORK_CHANGE_HINT";
+    public const string S_NO_INFO_PRESENT_PROMPT = "S_NO_INFO_PRESENT_PROMPT";
+    public const string S_SONG_BOOK_DELETED = "S_SONG_BOOK_DELETED";
+    public const string S_SONG_BOOK_ONLINE = "S_SONG_BOOK_ONLINE";
+    public const string S_SWAP_FILE = "S_SWAP_FILE";
+    public const string S_TAGS_FILE_FOUND = "S_TAGS_FILE_FOUND";
+    public const string S_ZIP_SUMMARY = "S_ZIP_SUMMARY";
+    public const string TRANSFERRING = "TRANSFERRING";
+    public const string TRANSFER_FILTER = "TRANSFER_FILTER";
+    public const string UNAUTHORIZED_DESTINATION_PATH = "UNAUTHORIZED_DESTINATION_PATH";
+    public const string YES_EDIT_SONG_PROPERTIES = "YES_EDIT_SONG_PROPERTIES";
+    public const string YES_PROMPT = "YES_PROMPT";
+
     // Read by TextUtils: the pattern of escaped characters in a text line, of emoji, and the
     // names of the bundled font families.
     public const string EscapeAndPipeRegex = @"\\[tnr|\\]";

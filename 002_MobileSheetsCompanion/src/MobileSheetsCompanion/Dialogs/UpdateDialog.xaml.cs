@@ -80,6 +80,18 @@ public partial class UpdateDialog : Window
         Loaded += UpdateDialog_Loaded;
     }
 
+    private Window? _owner;
+    private ReleaseInfo? _release;
+
+    /// <summary>The feed's releases for a found release; Install hands that release back (ShowCustomDialog).</summary>
+    public UpdateDialog(Window owner, ReleaseInfo release, string currentVersion) : this()
+    {
+        _owner = owner;
+        _release = release;
+    }
+
+    public Task<UpdateDialogResult?> ShowCustomDialog() => ShowDialog<UpdateDialogResult?>(_owner!);
+
     private async void UpdateDialog_Loaded(object? sender, RoutedEventArgs e)
     {
         // Unsubscribe first so the download and repositioning run once, even if Loaded fires
@@ -112,11 +124,18 @@ public partial class UpdateDialog : Window
 
     private void OpenDownloadDialog(object? sender, RoutedEventArgs e)
     {
+        // Opened for a found release (ShowCustomDialog): the caller installs it.
+        if (_release != null)
+        {
+            Close(new UpdateDialogResult { ShouldInstall = true, Release = _release });
+            return;
+        }
         var dialog = new InstallerDownloadDialog();
         dialog.ShowDialog(this);
     }
 
-    private async Task Check()
+    /// <summary>The update feed's address for a language code (empty: none).</summary>
+    public static string FeedUrl(string lang)
     {
         var update = (Environment.GetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST") ?? "https://downloads.example") + "/pro/update_mobilesheets.php";
         // An empty lang means no language was mapped, so only the platform parameter is sent.
@@ -124,6 +143,12 @@ public partial class UpdateDialog : Window
             update += "?lang=" + lang + "&md=WINDOWS";
         else
             update += "?md=WINDOWS";
+        return update;
+    }
+
+    private async Task Check()
+    {
+        var update = FeedUrl(lang);
         // Mended: a network error escaped this async call (and the async void Loaded handler),
         // crashing the app; it is now reported and the dialog shows what it has.
         try
@@ -216,4 +241,11 @@ public partial class UpdateDialog : Window
         // passes this limit on to the ItemsPresenter.
         tree.MaxWidth = e.NewSize.Width - 40;
     }
+}
+
+public class UpdateDialogResult
+{
+    public bool ShouldInstall { get; set; }
+    public ReleaseInfo? Release { get; set; }
+    public bool CreateBackup { get; set; }
 }
