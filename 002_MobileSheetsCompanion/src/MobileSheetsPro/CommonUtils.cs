@@ -27,6 +27,12 @@ public static partial class CommonUtils
     /// <summary>Whether the change log pops up after an update when the user never chose.</summary>
     public static bool DefaultChangelogPrompt() => true;
 
+    /// <summary>
+    /// One text block per string, as the items of a combo box.
+    /// </summary>
+    public static List<TextBlock> GetTextBlockList(IEnumerable<string> items) =>
+        items.Select(item => new TextBlock { Text = item }).ToList();
+
     public static void HideMinimizeAndMaximizeButtons(Window window)
     {
         window.CanMinimize = false;

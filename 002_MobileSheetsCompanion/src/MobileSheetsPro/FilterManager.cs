@@ -23,6 +23,16 @@ public class FilterManager
         _captionFormatter = captionFormatter;
     }
 
+    /// <summary>The names of the filters the user saved, as the filter manager window lists them.</summary>
+    public List<string> UserFilters { get; } = new List<string>();
+
+    /// <summary>Forgets a saved filter by name.</summary>
+    public Task DeleteUserFilter(string name)
+    {
+        UserFilters.Remove(name);
+        return Task.CompletedTask;
+    }
+
     /// <summary>Lets go of the listener.</summary>
     public void Cleanup()
     {

@@ -2,16 +2,11 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Controls.Primitives;
-using MobileSheetsPro.ViewModels;
 using MsBox.Avalonia.Enums;
-using MsBox.Avalonia.Models;
-using MobileSheetsPro.Audio;
 using MsBox.Avalonia;
 using System.Numerics;
 using Avalonia.Media;
-using MobileSheetsPro.Models;
 using Avalonia.Controls.ApplicationLifetimes;
-using MobileSheetsPro.Providers;
 using Avalonia.Layout;
 
 namespace MobileSheetsPro;

@@ -11,16 +11,16 @@ public partial class Song : SortableBase
     private int _id = -1;
     private string _title = "";
 
-    public List<Album> Albums { get; private set; } = new List<Album>();
-    public List<Artist> Artists { get; private set; } = new List<Artist>();
-    public List<Genre> Genres { get; private set; } = new List<Genre>();
-    public List<Composer> Composers { get; private set; } = new List<Composer>();
-    public List<CustomGroup> CustomGroups { get; private set; } = new List<CustomGroup>();
-    public List<Key> Keys { get; private set; } = new List<Key>();
-    public List<Signature> Signatures { get; private set; } = new List<Signature>();
-    public List<SourceType> SourceTypes { get; private set; } = new List<SourceType>();
-    public List<Year> Years { get; private set; } = new List<Year>();
-    public List<Collection> Collections { get; private set; } = new List<Collection>();
+    public List<Album> Albums { get; set; } = new List<Album>();
+    public List<Artist> Artists { get; set; } = new List<Artist>();
+    public List<Genre> Genres { get; set; } = new List<Genre>();
+    public List<Composer> Composers { get; set; } = new List<Composer>();
+    public List<CustomGroup> CustomGroups { get; set; } = new List<CustomGroup>();
+    public List<Key> Keys { get; set; } = new List<Key>();
+    public List<Signature> Signatures { get; set; } = new List<Signature>();
+    public List<SourceType> SourceTypes { get; set; } = new List<SourceType>();
+    public List<Year> Years { get; set; } = new List<Year>();
+    public List<Collection> Collections { get; set; } = new List<Collection>();
     public List<Setlist> Setlists { get; private set; } = new List<Setlist>();
 
     public List<SongFile> Files { get; set; } = new List<SongFile>();

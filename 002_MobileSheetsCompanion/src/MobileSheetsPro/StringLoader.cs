@@ -33,6 +33,12 @@ public static class StringLoader
     }
 
     /// <summary>
+    /// Stand-in for the hidden string table read by number: returns the token "StringLoader" + id
+    /// (as the stubs/StringTables stand-ins do), never a text.
+    /// </summary>
+    public static string Get(int id) => "StringLoader" + id;
+
+    /// <summary>
     /// Returns the string with the specified key.
     /// </summary>
     /// <param name="key">The key of the string</param>

@@ -8,3 +8,16 @@ namespace MobileSheetsCompanion.Lang {
         public static string choose_item_uid => ResourceManager.GetString("choose_item_uid", b);
     }
 }
+
+namespace MobileSheetsCompanion.Lang {
+    /// <summary>
+    /// Keys the filter views name (AdditionalFiltersPopup, FilterManagerWindow) that had no
+    /// property; their texts are in Resources.resx.
+    /// </summary>
+    public partial class Resources {
+
+        public static string length => ResourceManager.GetString("length", b);
+
+        public static string S_SHARED_DELETE => ResourceManager.GetString("S_SHARED_DELETE", b);
+    }
+}

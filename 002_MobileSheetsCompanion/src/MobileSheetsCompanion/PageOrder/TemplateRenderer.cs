@@ -25,7 +25,7 @@ public class TemplateRenderer : ThumbnailRenderer
         return 0;
     }
 
-    public void ClearDocuments(int documentToNotClose)
+    public void ClearDocuments(int documentToNotClose = -1)
     {
         if (loadedDocs != null)
         {
