@@ -149,6 +149,11 @@ public static partial class CommonUtils
         return new NPoint(width, height);
     }
 
+    public static bool CvTryParseDouble(string value, out double result)
+    {
+        return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result);
+    }
+
     public static bool CvTryParseInt(string value, out int result)
     {
         return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
@@ -198,6 +203,45 @@ public static partial class CommonUtils
     /// <summary>
     /// A song name from a file path: the file name, without its extension when removeExtension.
     /// </summary>
+    /// <summary>The texts as TextBlocks, for a combo box's items.</summary>
+    public static List<TextBlock> GetTextBlockList(IEnumerable<string> items) =>
+        items == null ? new List<TextBlock>() : items.Select(text => new TextBlock { Text = text }).ToList();
+
+    /// <summary>The file extension with its dot, or "" when there is none.</summary>
+    public static string GetExtensionWithDot(string path) => Path.GetExtension(path ?? "");
+
+    /// <summary>The items written out with the separator between them.</summary>
+    public static string ToString<T>(IEnumerable<T> items, string separator) => string.Join(separator, items);
+
+    /// <summary>Runs the action on the UI thread; the task ends when it has run.</summary>
+    public static Task StartOnUIThread(Action action) => Avalonia.Threading.Dispatcher.UIThread.InvokeAsync(action).GetTask();
+
+    public static Task StartOnUIThread(Func<Task> action) => Avalonia.Threading.Dispatcher.UIThread.InvokeAsync(action);
+
+    /// <summary>How many files and pages the song holds and their total size.</summary>
+    public static string CreateContentSummaryString(Song song)
+    {
+        long size = song.Files.Sum(f => f.FileSize);
+        string sizeText = size < 1024 * 1024 ? (size / 1024.0).ToString("0.#") + " KB" : (size / (1024.0 * 1024.0)).ToString("0.#") + " MB";
+        return song.Files.Count + " / " + song.TotalPages + " / " + sizeText;
+    }
+
+    /// <summary>The image file as a bitmap at its own size, or null when it can't be read.</summary>
+    public static Task<Avalonia.Media.Imaging.Bitmap?> LoadUnscaledBitmapFromFile(string path)
+    {
+        return Task.Run(() =>
+        {
+            try
+            {
+                return System.IO.File.Exists(path) ? new Avalonia.Media.Imaging.Bitmap(path) : null;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        });
+    }
+
     public static string ExtractSongName(string path, bool removeExtension)
     {
         return removeExtension ? Path.GetFileNameWithoutExtension(path) : Path.GetFileName(path);

@@ -106,6 +106,22 @@ namespace MobileSheetsPro
             _overridePagesRenderedCount = true;
         }
 
+        /// <summary>Draws the pages showing again; clear drops what was rendered first.</summary>
+        public async Task Refresh(bool clear)
+        {
+            if (_pageAdapter != null)
+                await _pageAdapter.RefreshUI(clear);
+        }
+
+        public SetlistController SetlistController => _setlistController;
+
+        /// <summary>Hears page turns (the crop editor refreshes its page controls).</summary>
+        public PageTurnListener MyPageTurnListener
+        {
+            get { return _pageTurnListener; }
+            set { _pageTurnListener = value; }
+        }
+
         public void StopSize()
         {
             IsSizingPage = false;

@@ -87,6 +87,35 @@ public class FilePath {
         return DONT_KNOW;
     }
 
+    public const string TYPE_PNG = "png";
+    public const string TYPE_PDF = "pdf";
+
+    /// <summary>The extensions (with their dot) that map to the type given.</summary>
+    public static List<string> ExtensionsOfType(int type) {
+        var list = new List<string>();
+        foreach (var entry in FILTER) {
+            if (entry.Value == type) {
+                list.Add("." + entry.Key);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>Where the thumbnail of a song or file is kept.</summary>
+    public static string GetThumbnailPath(int id, string type) {
+        return System.IO.Path.Combine(StorageConfig.CacheDir, "thumbnails", id + "." + type);
+    }
+
+    /// <summary>Where the image a song shows in the list is kept.</summary>
+    public static string GetDisplayPath(int id, string type) {
+        return System.IO.Path.Combine(StorageConfig.CacheDir, "display", id + "." + type);
+    }
+
+    /// <summary>Where a song's first page is kept as an image of the type given.</summary>
+    public static string GetImageOrFirstPagePath(int id, string name, string type) {
+        return System.IO.Path.Combine(StorageConfig.CacheDir, "pages", id + "_" + System.IO.Path.ChangeExtension(name, type));
+    }
+
     public FilePath(string path, int source, int fileType) {
         _path = path;
         _source = source;

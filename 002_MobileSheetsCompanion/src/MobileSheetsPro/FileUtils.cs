@@ -112,4 +112,80 @@ public static class FileUtils
         if (!Directory.Exists(path))
             Directory.CreateDirectory(path);
     }
+
+    /// <summary>The audio file extensions, with their dot.</summary>
+    public static List<string> AUDIO_FILE_FILTER => FilePath.ExtensionsOfType(FilePath.FILE_TYPE_AUDIO);
+
+    /// <summary>
+    /// A Word document as a PDF beside it. Converting needs a word processor this program does
+    /// not have, so null: the editor then reports the file as not added.
+    /// </summary>
+    public static Task<string?> ConvertWordToPdf(Avalonia.Controls.Window owner, string path) => Task.FromResult<string?>(null);
+
+    /// <summary>
+    /// An OpenSong song as a ChordPro file (.pro) beside it: title, key and the lyric lines with
+    /// their chord lines merged in as [chords]; null when the file can't be read.
+    /// </summary>
+    public static string? ConvertOpenSong(string path)
+    {
+        try
+        {
+            var doc = System.Xml.Linq.XDocument.Load(path);
+            var song = doc.Root;
+            if (song == null)
+                return null;
+            var output = new System.Text.StringBuilder();
+            string title = (string?)song.Element("title") ?? "";
+            if (title.Length > 0)
+                output.Append("{title:").Append(title).AppendLine("}");
+            string key = (string?)song.Element("key") ?? "";
+            if (key.Length > 0)
+                output.Append("{key:").Append(key).AppendLine("}");
+            string? chords = null;
+            foreach (string raw in ((string?)song.Element("lyrics") ?? "").Split('\n'))
+            {
+                string line = raw.TrimEnd('\r');
+                if (line.StartsWith("."))
+                {
+                    chords = line.Substring(1);
+                    continue;
+                }
+                string text = line.StartsWith(" ") ? line.Substring(1) : line;
+                if (line.StartsWith("["))
+                    text = "{comment:" + line.Trim('[', ']') + "}";
+                if (chords != null)
+                {
+                    var merged = new System.Text.StringBuilder();
+                    int pos = 0;
+                    for (int i = 0; i < chords.Length; i++)
+                    {
+                        if (chords[i] == ' ' || (i > 0 && chords[i - 1] != ' '))
+                            continue;
+                        int end = chords.IndexOf(' ', i);
+                        string chord = end < 0 ? chords.Substring(i) : chords.Substring(i, end - i);
+                        int at = Math.Min(i, text.Length);
+                        merged.Append(text, pos, at - pos).Append('[').Append(chord).Append(']');
+                        pos = at;
+                    }
+                    merged.Append(text.Substring(pos));
+                    text = merged.ToString();
+                    chords = null;
+                }
+                output.AppendLine(text);
+            }
+            string outPath = Path.ChangeExtension(path, ".pro");
+            System.IO.File.WriteAllText(outPath, output.ToString());
+            return outPath;
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>The audio files a file picker offers.</summary>
+    public static Avalonia.Platform.Storage.FilePickerFileType AllSupportedAudioTypes => new("Audio")
+    {
+        Patterns = AUDIO_FILE_FILTER.ConvertAll(extension => "*" + extension)
+    };
 }

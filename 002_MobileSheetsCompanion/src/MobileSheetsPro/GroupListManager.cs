@@ -141,66 +141,66 @@ namespace MobileSheetsPro
         public List<SourceType> SourceTypes
         {
             get { return sourceTypes; }
-            private set { sourceTypes = value; }
+            set { sourceTypes = value; }
         }
         public List<Key> Keys
         {
             get { return keys; }
-            private set { keys = value; }
+            set { keys = value; }
         }
 
         public List<Artist> Artists
         {
             get { return artists; }
-            private set { artists = value; }
+            set { artists = value; }
         }
 
         public List<Album> Albums
         {
             get { return albums; }
-            private set { albums = value; }
+            set { albums = value; }
         }
 
         public List<Genre> Genres
         {
             get { return genres; }
-            private set { genres = value; }
+            set { genres = value; }
         }
 
         public List<Composer> Composers
         {
             get { return composers; }
-            private set { composers = value; }
+            set { composers = value; }
         }
 
         public List<Signature> Signatures
         {
             get { return signatures; }
-            private set { signatures = value; }
+            set { signatures = value; }
         }
 
         public List<Setlist> Setlists
         {
             get { return setlists; }
-            private set { setlists = value; }
+            set { setlists = value; }
         }
 
         public List<Collection> Collections
         {
             get { return collections; }
-            private set { collections = value; }
+            set { collections = value; }
         }
 
         public List<CustomGroup> CustomGroups
         {
             get { return customGroups; }
-            private set { customGroups = value; }
+            set { customGroups = value; }
         }
 
         public List<Year> Years
         {
             get { return years; }
-            private set { years = value; }
+            set { years = value; }
         }
 
         [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]

@@ -843,6 +843,24 @@ namespace MobileSheetsPro
         /// Stores the key of the file's text display settings (the column ReadTextDisplaySettings
         /// reads it from).
         /// </summary>
+        /// <summary>
+        /// Removes the text display settings stored for the song's files (the song no longer has
+        /// a text file of its own).
+        /// </summary>
+        public void DeleteTextDisplaySettings(Song song)
+        {
+            foreach (SongFile file in song.Files)
+            {
+                try
+                {
+                    _db.Delete(global::j.a(62877), global::j.a(63296), new object[] { file.Id });
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
         public bool UpdateTextDisplaySettingsKey(SongFile file)
         {
             try

@@ -192,6 +192,36 @@ public partial class Song : SortableBase
     /// <summary>The files' names, one per line.</summary>
     public string FileString => string.Join(Environment.NewLine, Files.Select(f => f.Name));
 
+    /// <summary>The song's first file, or null when it has none.</summary>
+    public SongFile? File => Files.Count > 0 ? Files[0] : null;
+
+    /// <summary>The image chosen as the song's thumbnail ("text" for the text-only one).</summary>
+    public string ThumbnailImage { get; set; } = "";
+
+    /// <summary>Puts the file at the index given; the pages are built again from the files.</summary>
+    public void AddFile(SongFile file, int index, bool addPages)
+    {
+        Files.Insert(Math.Clamp(index, 0, Files.Count), file);
+        ClearPages();
+        foreach (var songFile in Files)
+            AddFilePages(songFile);
+    }
+
+    /// <summary>The song's files were received anew: the pages drawn from the old ones are dropped.</summary>
+    public void TransferData(PageViewDataCache cache)
+    {
+        cache.ClearBitmapsForSong(this);
+    }
+
+    /// <summary>Takes the file at the index out of the song, with its pages.</summary>
+    public void RemoveFile(int index)
+    {
+        Files.RemoveAt(index);
+        ClearPages();
+        foreach (var songFile in Files)
+            AddFilePages(songFile);
+    }
+
     public void AddFile(SongFile file, bool addPages)
     {
         Files.Add(file);

@@ -368,5 +368,47 @@ namespace MobileSheetsPro
                 return dateTime.ToString(culture.DateTimeFormat.ShortDatePattern + " " + culture.DateTimeFormat.ShortTimePattern);
             }
         }
-    }
+    
+        /// <summary>The file is on the tablet and can be fetched; done once its transfer completed.</summary>
+        public bool IsDownloadable => IsFromTablet;
+        public bool IsDownloaded => TransferComplete;
+
+        /// <summary>Text files list without a page thumbnail.</summary>
+        public bool HasSmallThumbnail => IsTextBased;
+
+        /// <summary>The Material icon kind the file list shows for the file's type.</summary>
+        public string Icon => IsPdf ? "FilePdfBox" : IsImage || FileType == FILE_TYPE_TIFF ? "FileImage" : IsTextBased ? "FileDocument" : FileType == FILE_TYPE_AUDIO ? "FileMusic" : "File";
+
+        /// <summary>The file's type as the file list names it.</summary>
+        public string GetTypeNameForUI()
+        {
+            switch (FileType)
+            {
+                case FILE_TYPE_PDF: return "PDF";
+                case FILE_TYPE_IMAGE: return StringLoader.Get("image");
+                case FILE_TYPE_TIFF: return "TIFF";
+                case FILE_TYPE_TEXT: return StringLoader.Get("text");
+                case FILE_TYPE_CHORD_PRO: return "ChordPro";
+                case FILE_TYPE_ABC: return "ABC";
+                case FILE_TYPE_BLANK: return StringLoader.Get("blank_page");
+                default: return "";
+            }
+        }
+
+        /// <summary>The file's size in bytes, KB or MB.</summary>
+        public string GetFormattedSize()
+        {
+            if (_fileSize < 1024)
+                return _fileSize + " B";
+            if (_fileSize < 1024 * 1024)
+                return (_fileSize / 1024.0).ToString("0.#") + " KB";
+            return (_fileSize / (1024.0 * 1024.0)).ToString("0.#") + " MB";
+        }
+
+        /// <summary>The file's name with the extension of the type given.</summary>
+        public string GetFilenameAsType(string type)
+        {
+            return System.IO.Path.ChangeExtension(Name, type);
+        }
+}
 }

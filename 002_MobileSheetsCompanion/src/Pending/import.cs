@@ -21,9 +21,50 @@ namespace MobileSheetsCompanion.Dialogs
     // pending: tablet
     public class RenameFileDialog : Window
     {
-        public enum RenameDialogResult { None, OK, Cancel }
+        public enum RenameDialogResult { None, OK, Cancel, Replace }
         public RenameDialogResult Result { get; private set; } = RenameDialogResult.None;
         public string NewPath { get; private set; } = "";
         public RenameFileDialog(string title, string outputPath, ConnectionHandler handler) { Title = title; NewPath = outputPath; }
+    }
+}
+
+namespace MobileSheetsCompanion
+{
+    // pending: tablet
+    public interface SongFileRequester
+    {
+        void OnFileTransferred(MobileSheetsPro.Song song, int index);
+    }
+}
+
+namespace MobileSheetsCompanion
+{
+    // pending: mainA
+    public partial class MainWindow
+    {
+        public static int VERSION = 0;
+        public static int VERSION_5 = 5;
+        public static bool IsDataTransferring { get; private set; }
+        public static void StartDataTransfer() => IsDataTransferring = true;
+        public static void FinishedDataTransfer(object owner) => IsDataTransferring = false;
+        public static bool IsDeviceSyncEnabled() => false;
+        public void RefreshList(bool keepSelection) { }
+    }
+
+    // pending: tablet
+    public partial class MainWindow
+    {
+        public System.Collections.Generic.List<MobileSheetsPro.MusicLibraryEntry>? MusicEntries { get; set; }
+        public void InitializeMusicLibrary() { }
+    }
+
+    // pending: tablet
+    public static class ConnectionHandlerPendingEditor
+    {
+        extension(ConnectionHandler handler)
+        {
+            public void CheckIfFilesExists(System.Collections.Generic.List<string> paths, System.Func<System.Collections.Generic.List<bool>, System.Threading.Tasks.Task> callback) => _ = callback(paths.ConvertAll(System.IO.File.Exists));
+            public System.Threading.Tasks.Task<int> GetSongFileCount(string path) => System.Threading.Tasks.Task.FromResult(0);
+        }
     }
 }

@@ -14,6 +14,9 @@ namespace MobileSheetsCompanion.Editor;
 public partial class CropEditorDialog : Window, DisplayEngine.PageTurnListener, CropListener
 {
 	private Action okAction;
+
+	/// <summary>True once OK has copied the crop back to the song.</summary>
+	public bool CropApplied { get; private set; }
 	private DisplayEngine displayEngine;
 	private int cropPage;
 	private int cropMode = 0;
@@ -69,7 +72,7 @@ public partial class CropEditorDialog : Window, DisplayEngine.PageTurnListener, 
 			displayEngine.SetPagesToRender(1, 1);
 			CropAdapter adapter = new CropAdapter();
 			adapter.GAP += layoutGrid.Margin.Left;
-			adapter.SetDisplayEngine(displayEngine);
+			adapter.SetDisplayEngine(displayEngine, true);
 			CropPageAdapter pageAdapter = new CropPageAdapter(displayEngine, this);
 			displayEngine.DataCache.SetAllowCrop(false);
 			displayEngine.DataCache.SetAllowZoom(false);
@@ -125,12 +128,12 @@ public partial class CropEditorDialog : Window, DisplayEngine.PageTurnListener, 
 	{
 		if (prevButton != null && displayEngine?.Adapter != null)
 		{
-			prevButton.IsVisible = displayEngine.Adapter.CanGotoPreviousPage();
+			prevButton.IsVisible = displayEngine.Adapter.CanGotoPreviousPage(false);
 		}
 
 		if (nextButton != null && displayEngine?.Adapter != null)
 		{
-			nextButton.IsVisible = displayEngine.Adapter.CanGotoNextPage();
+			nextButton.IsVisible = displayEngine.Adapter.CanGotoNextPage(false);
 		}
 	}
 
@@ -590,6 +593,7 @@ public partial class CropEditorDialog : Window, DisplayEngine.PageTurnListener, 
 				}
 			}
 		}
+		CropApplied = true;
 		okAction?.Invoke();
 		Close(true);
 	}

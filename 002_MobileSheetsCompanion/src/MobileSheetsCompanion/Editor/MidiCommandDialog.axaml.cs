@@ -625,4 +625,56 @@ public partial class MidiCommandDialog : Window
         _midiCommand.Label = a.Label;
         txtLabel.Text = _midiCommand.Label;
     }
+
+    /// <summary>
+    /// Fills the type and channel pickers, shows the command's values and hooks the handlers
+    /// Cleanup unhooks.
+    /// </summary>
+    private void OnLoad()
+    {
+        List<string> types = StringLoader.GetList("midi_actions") ?? new List<string>();
+        for (int i = 0; i < types.Count; i++)
+        {
+            _commandPositions.Add(i);
+            _commandViewTypes.Add(i);
+        }
+        midiTypes.ItemsSource = CommonUtils.GetTextBlockList(types);
+        var channels = new List<string>();
+        for (int i = 1; i <= 16; i++)
+            channels.Add(i.ToString());
+        midiChannel.ItemsSource = CommonUtils.GetTextBlockList(channels);
+
+        txtLabel.Text = _midiCommand!.Label;
+        int position = _commandViewTypes.IndexOf(_midiCommand!.Type);
+        midiTypes.SelectedIndex = position >= 0 ? position : (types.Count > 0 ? 0 : -1);
+        SwitchView(position >= 0 ? _midiCommand!.Type : GetMidiCmdOrFirst());
+        sendOnLoad.IsVisible = !_hasParent;
+        revOnRecv.IsVisible = !_hasParent;
+
+        _sysByte = new FilteredTextBox(txtSysBytes);
+        txtSysBytes.TextChanging += OnTextChanging;
+        chkSendMSB.IsCheckedChanged += OnSendMSB;
+        chkSendLSB.IsCheckedChanged += OnSendLSB;
+        chkSendValue.IsCheckedChanged += OnSendValue;
+        midiTypes.SelectionChanged += OnTypeChange;
+        midiChannel.SelectionChanged += OnChannelChange;
+        valueMSB.ValueChanged += OnSpinnerChanged;
+        valueLSB.ValueChanged += OnSpinnerChanged;
+        valueVal.ValueChanged += OnSpinnerChanged;
+        valueMSBPC.ValueChanged += OnSpinnerChanged;
+        valuePCVal.ValueChanged += OnSpinnerChanged;
+        valueCCVal.ValueChanged += OnSpinnerChanged;
+        valueCustom.ValueChanged += OnSpinnerChanged;
+        btnAdvanced.Click += OnAdvancedBtn;
+        txtLabel.TextChanged += TxtLabel_TextChanged;
+        if (!_hasParent)
+        {
+            sendOnLoad.IsCheckedChanged += OnSendOnLoad;
+            revOnRecv.IsCheckedChanged += OnRecvOnLoad;
+        }
+        _msbWatcher = new DelayedTextWatcher(txtSysBytes, 500, OnSysBytesDelayed);
+        _valueWatcher = new DelayedTextWatcher(txtMMC, 500, OnMmcDelayed);
+    }
+
+    private int GetMidiCmdOrFirst() => _commandViewTypes.Count > 0 ? _commandViewTypes[0] : 0;
 }

@@ -144,7 +144,7 @@ public partial class SelectAudioDialog : Window {
                 if (localPath is not null) {
                     // One audio file in the drag is enough to accept it. Non-audio files are
                     // filtered out again when the drop is handled.
-                    if (FilePath.DetermineFileType(localPath) == FileType.AUDIO) {
+                    if (FilePath.DetermineFileType(localPath) == FilePath.FILE_TYPE_AUDIO) {
                         isAudioFile = true;
                         break;
                     }
@@ -268,7 +268,7 @@ public partial class SelectAudioDialog : Window {
             selectedFileItems.Add(item);
 
             // Library tracks are marked as coming from the tablet and get no local path or hash.
-            AudioFile file = new AudioFile(-1, item.Title, item.File, 1, 0, 0, 0, 0, 0, 0.75, fileEntry.Artist);
+            AudioFile file = new AudioFile(-1, item.Title, item.File, 1, 0, 0, 0, 0, 0, 0.75, fileEntry.Artist, 0, 1.0, 0);
             file.IsFromTablet = true;
             
             audios.Add(file);
@@ -323,7 +323,7 @@ public partial class SelectAudioDialog : Window {
     
     private bool AddFileToList(string file, string extension) {
         try {
-            if (FilePath.DetermineFileType(file) != FileType.AUDIO) {
+            if (FilePath.DetermineFileType(file) != FilePath.FILE_TYPE_AUDIO) {
                 return false;
             }
 

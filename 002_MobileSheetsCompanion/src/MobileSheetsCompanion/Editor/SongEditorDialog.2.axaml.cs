@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static MobileSheetsPro.Globals;
 
 namespace MobileSheetsCompanion.Editor;
 
@@ -21,25 +20,25 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
             var control = sender as Control;
             var file = control?.DataContext as FilesEntry;
             // The row index is used against the song files, InputFiles and OutputFiles alike. All
-            // these lists are assumed to be kept in the same order as bvc.
-            var index = bvc.IndexOf(file);
-            if (index >= 0 && index < bvq.Song.Files.Count)
+            // these lists are assumed to be kept in the same order as fileEntries.
+            var index = fileEntries.IndexOf(file);
+            if (index >= 0 && index < songData.Song.Files.Count)
             {
-                var songFile = bvq.Song.Files[index];
+                var songFile = songData.Song.Files[index];
 
                 // Also remove associated input/output file props if they exist
-                bvq.Song.RemoveFile(index);
+                songData.Song.RemoveFile(index);
                 // The input and output lists can be shorter than the file list. RemoveAt is only
                 // done when the index exists there.
-                if (index < bvq.InputFiles.Count)
-                    bvq.InputFiles.RemoveAt(index);
-                if (index < bvq.OutputFiles.Count)
-                    bvq.OutputFiles.RemoveAt(index);
+                if (index < songData.InputFiles.Count)
+                    songData.InputFiles.RemoveAt(index);
+                if (index < songData.OutputFiles.Count)
+                    songData.OutputFiles.RemoveAt(index);
 
                 // Detach change notifications before the row leaves the collection, so the removed
                 // entry no longer raises updates.
-                bvc[index].ClearPropertyChanged();
-                bvc.RemoveAt(index);
+                fileEntries[index].ClearPropertyChanged();
+                fileEntries.RemoveAt(index);
 
                 await OnFileRemoved(songFile);
                 ag();
@@ -74,7 +73,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
             pageSizeState.b = this;
             // Page size is read from the first file only. A song with no files throws here and
             // lands in the handler below.
-            pageSizeState.caj = bvq.Song.Files[0];
+            pageSizeState.caj = songData.Song.Files[0];
             PageSizeDialog pageSizeDialog = new PageSizeDialog(pageSizeState.caj.FixedWidth, pageSizeState.caj.FixedHeight, new System.Action<int, int>(pageSizeState.a), new System.Action<int, int, int>(dm));
             await pageSizeDialog.ShowDialog(this);
         }
@@ -87,8 +86,8 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
     {
         try
         {
-            if (await this.bva.GotoNextPage(false))
-                this.bf(true);
+            if (await displayEngine.GotoNextPage(false))
+                UpdatePreviewNavigation(true);
         }
         catch (Exception ex)
         {
@@ -99,8 +98,8 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
     {
         try
         {
-            if (await this.bva.GotoPreviousPage(false))
-                this.bf(true);
+            if (await displayEngine.GotoPreviousPage(false))
+                UpdatePreviewNavigation(true);
         }
         catch (Exception ex)
         {
@@ -118,7 +117,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
         }
         if (System.IO.File.Exists(stableName))
         {
-            await bvq.AddFile(stableName, fileName);
+            await songData.AddFile(stableName, fileName);
             await at();
         }
         else
@@ -127,7 +126,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
     private async Task<bool> HasTextBasedFiles()
     {
         // Returns true if any of the files are text-based, false otherwise.
-        foreach (var file in bvq.Song.Files)
+        foreach (var file in songData.Song.Files)
         {
             if (file.IsTextBased)
             {
@@ -143,22 +142,22 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
         {
             if (songFile == null)
                 return;
-            bvq.SomethingChanged = true;
+            songData.SomethingChanged = true;
             int numPages = songFile.NumPages;
             int num2 = fileIndex;
-            var startingPage = bvq.Song.GetStartingPage(songFile);
+            var startingPage = songData.Song.GetStartingPage(songFile);
             var pageInfoList = new List<PageInfo>();
             // Collect page infos, links and smart buttons using the file's page range before
             // removal. startingPage and numPages describe the old layout. For example, a file
             // starting at page 5 with 3 pages covers pages 5 to 7.
             for (int j = startingPage; j < startingPage + numPages; j++)
             {
-                var pageInfo2 = bvq.Song.GetPageInfo(j);
+                var pageInfo2 = songData.Song.GetPageInfo(j);
                 if (pageInfo2 != null)
                     pageInfoList.Add(pageInfo2);
             }
             var linkList = new List<Link>();
-            foreach (var link in bvq.Song.Links)
+            foreach (var link in songData.Song.Links)
             {
                 int startPage = link.StartPage;
                 int num4 = link.EndPage;
@@ -168,7 +167,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
                     linkList.Add(link);
             }
             var buttonList = new List<SmartButton>();
-            foreach (var smartButton in bvq.Song.SmartButtons)
+            foreach (var smartButton in songData.Song.SmartButtons)
             {
                 if (smartButton.Page >= startingPage && smartButton.Page < startingPage + numPages)
                     buttonList.Add(smartButton);
@@ -177,19 +176,19 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
             // smart-button and page-info remapping below all translate old page positions through
             // this copy. Taking it after SetPageOrder would map against the new order.
             var pageOrderBeforeRemove = new CustomPageOrder(songFile.PageOrder);
-            bvq.Song.RemoveFile(num2);
+            songData.Song.RemoveFile(num2);
             songFile.SetPageOrder(pageOrder);
             if (addedPageCount > 0)
             {
                 var quantity = StringLoader.GetQuantity("S_ADD_PAGES_COUNT_PAGE_SINGLE_OTHER", addedPageCount, addedPageCount);
                 // When pages were added, the output name and the displayed row are replaced with a
                 // localized count label.
-                bvq.OutputFiles[fileIndex] = quantity;
-                bvc[fileIndex].Name = quantity;
-                bvc[fileIndex].Path = quantity;
+                songData.OutputFiles[fileIndex] = quantity;
+                fileEntries[fileIndex].Name = quantity;
+                fileEntries[fileIndex].Path = quantity;
             }
-            bvq.Song.AddFile(songFile, num2, false);
-            dx.Text = pageOrder;
+            songData.Song.AddFile(songFile, num2, false);
+            pageText.Text = pageOrder;
             int numPages2 = songFile.NumPages;
             bg(pageOrderBeforeRemove, linkList, songFile);
             bh(pageOrderBeforeRemove, buttonList, songFile);
@@ -198,23 +197,23 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
             // one. For example, going from 3 to 5 pages means 2 pages have no prior info.
             if (numPages2 > pageOrderBeforeRemove.PageCount)
                 bi(pageOrderBeforeRemove, pageInfoList, songFile);
-            if (bvq.OriginalSong != null)
-                bk(songFile, bvq.OriginalSong);
-            else if (bvq.CopySong != null)
-                bk(songFile, bvq.CopySong);
-            bva.InitializeAnnotations();
+            if (songData.OriginalSong != null)
+                bk(songFile, songData.OriginalSong);
+            else if (songData.CopySong != null)
+                bk(songFile, songData.CopySong);
+            displayEngine.InitializeAnnotations();
             // A change in page count needs the song's total pages recalculated before the viewer
             // is told. The early return skips the plain refresh, because the page-count path
             // already updates the view.
             if (numPages != numPages2)
             {
-                bvq.Song.RecalculateTotalPages();
-                await bva.OnNumberOfPagesChanged();
+                songData.Song.RecalculateTotalPages();
+                await displayEngine.OnNumberOfPagesChanged();
                 await bc();
-                eb.Text = numPages2.ToString();
+                numPagesLabel.Text = numPages2.ToString();
                 return;
             }
-            await bva.Refresh(false);
+            await displayEngine.Refresh(false);
         }
         catch (Exception ex)
         {

@@ -26,30 +26,30 @@ namespace MobileSheetsCompanion.Editor
                 return;
 
             previewRefreshPending = false;
-            await renderHelper.Refresh(false);
+            await displayEngine.Refresh(false);
 
             // Resetting the spinner to page 1 would otherwise raise its change handler; the flag
             // keeps that from navigating the preview.
             suppressEvents = true;
-            pageSpinner.Value = 1;
+            numPagesBox.Value = 1;
             suppressEvents = false;
 
             // The label reads as a suffix to the spinner, e.g. "of 12" when the rendered document
             // has 12 pages.
-            pageCountText.Text = TR.Common.of + renderHelper.TotalPages.ToString();
-            pageSpinner.IsVisible = true;
+            totalPages.Text = StringLoader.Get("STR_SONG_DIRECTION_TOTAL_PAGES") + displayEngine.TotalPages.ToString();
+            numPagesBox.IsVisible = true;
             UpdatePreviewNavigation(false);
         }
         private async void OnMouseLeftButtonDown(object? s, PointerPressedEventArgs e)
         {
-            if (CommonUtils.IsFromControl(previewArea, e))
+            if (CommonUtils.IsFromControl(display, e))
             {
                 // Marked handled first so the press is not also processed by parent controls.
                 e.Handled = true;
 
                 // Right-click opens the context menu; any other button opens the full document
                 // preview, and only while one is available.
-                if (e?.GetCurrentPoint(previewArea).Properties.IsRightButtonPressed == true)
+                if (e?.GetCurrentPoint(display).Properties.IsRightButtonPressed == true)
                     ShowPreviewContextMenu();
                 else if (pdfPreviewAvailable)
                     await ShowPdfPreview();
@@ -63,18 +63,18 @@ namespace MobileSheetsCompanion.Editor
         {
             try
             {
-                if (renderHelper == null)
+                if (displayEngine == null)
                     return;
 
                 suppressEvents = true; // Set flag to prevent circular updates
 
                 // Update spinner directly (no window needed - task preview is read-only)
-                pageSpinner.Value = (int)pagePreviewPanel.Value + 1;
+                numPagesBox.Value = (int)slider.Value + 1;
 
                 suppressEvents = false;
 
                 // Load the selected page (IDPFRenderTaskHelper handles normalization internally)
-                if (!await renderHelper.GotoPage((int)pagePreviewPanel.Value, scrollToSongPart: true))
+                if (!await displayEngine.GotoPage((int)slider.Value, false))
                     return;
 
                 UpdatePreviewNavigation(true);
@@ -91,15 +91,15 @@ namespace MobileSheetsCompanion.Editor
 
             try
             {
-                int idx = filesListBox.SelectedIndex;
+                int idx = filesList.SelectedIndex;
                 // A selection outside the song's file list (e.g. -1 after the list is cleared or
                 // reordered) falls back to the first displayed file, which raises this handler
                 // again with a valid index.
-                if (idx >= 0 && idx < songModel.Song.Files.Count)
+                if (idx >= 0 && idx < songData.Song.Files.Count)
                 {
-                    SongFile ms = songModel.Song.Files[idx];
+                    SongFile ms = songData.Song.Files[idx];
 
-                    bool gotoPage = await renderHelper.GotoPage(songModel.Song.GetStartingPage(ms), scrollToSongPart: true);
+                    bool gotoPage = await displayEngine.GotoPage(songData.Song.GetStartingPage(ms), false);
 
                     // The file is selected and the preview scrolled only when navigation to its
                     // starting page succeeded.
@@ -109,9 +109,9 @@ namespace MobileSheetsCompanion.Editor
                         UpdatePreviewNavigation(scrollToSelectedPage: true);
                     }
                 }
-                else if (displayedFiles.Count > 0)
+                else if (fileEntries.Count > 0)
                 {
-                    filesListBox.SelectedIndex = 0;
+                    filesList.SelectedIndex = 0;
                 }
             }
             catch (Exception ex)

@@ -13,6 +13,8 @@ using Avalonia.Layout;
 using Avalonia.Platform;
 using Avalonia.Platform.Storage;
 using MobileSheetsPro;
+using File = System.IO.File;
+using Key = Avalonia.Input.Key;
 
 namespace MobileSheetsCompanion.Editor
 {
@@ -21,7 +23,7 @@ namespace MobileSheetsCompanion.Editor
         private void OnDurationBoxLostFocus(object? sender, RoutedEventArgs e)
         {
             if(editDurationBox.IsVisible) {
-                new Thread(ApplyDurationAfterFocusLost);
+                new Thread(ApplyDurationAfterFocusLost).Start();
             }
         }
 
@@ -130,8 +132,8 @@ namespace MobileSheetsCompanion.Editor
             rearrangePagesButton.Click += HandlePageRearrangeClicked;
             downloadFromSourceButton.Click += HandleDownloadFileClicked;
 
-            filesList.SelectionChanged += OnFileListChanged;                      
-            display.AddHandler(InputElement.PointerPressedEvent, OnPagePressed, RoutingStrategies.Tunnel);
+            filesList.SelectionChanged += OnListFiles_SelChanged;                      
+            display.AddHandler(InputElement.PointerPressedEvent, OnMouseLeftButtonDown, RoutingStrategies.Tunnel);
         }
 
         /// <summary>
@@ -197,7 +199,7 @@ namespace MobileSheetsCompanion.Editor
                                 // destination file. A failed copy is skipped without a message.
                                 if(File.Exists(dest)) {
                                     CommonUtils.StartOnUIThread(() => {
-                                        controller.ImportFile(this, dest);
+                                        _ = AddDroppedFile(dest);
                                     });                                  
                                 }
                             }   
@@ -272,7 +274,7 @@ namespace MobileSheetsCompanion.Editor
                     // already attached to the display engine.
                     if(displayEngine.DataCache == null) {
                         Thread.Sleep(50);
-                        displayEngine.DataCache = songData.Song.CreateDataCache();
+                        displayEngine.DataCache = new PageViewDataCache(displayEngine);
                     }
 
                     songData.Song.TransferData(displayEngine.DataCache);
@@ -293,7 +295,7 @@ namespace MobileSheetsCompanion.Editor
         private async void HandleThumbnailBoxClicked(object? sender, PointerPressedEventArgs e)
         {
             var oldThumb = songData.Song.ThumbnailImage;            
-            SelectThumbnailDialog dialog = new SelectThumbnailDialog(songData.Song.Serial);
+            SelectThumbnailDialog dialog = new SelectThumbnailDialog(songData.Song.Id);
             await dialog.ShowDialog<bool>(this);
             if(dialog.Cancelled) {
                 return;
@@ -306,7 +308,7 @@ namespace MobileSheetsCompanion.Editor
                     thumbnailBox.Source = new Avalonia.Media.Imaging.Bitmap(AssetLoader.Open(new Uri("avares://MobileSheets/Assets/icon-square.png")));
                 }
                 else {
-                    thumbnailBox.Source = await CommonUtils.LoadUnscaledBitmapFromFile(MobileSheetsPro.FilePath.GetThumbnailPath(songData.Song.Serial, FilePath.TYPE_PNG));
+                    thumbnailBox.Source = await CommonUtils.LoadUnscaledBitmapFromFile(MobileSheetsPro.FilePath.GetThumbnailPath(songData.Song.Id, FilePath.TYPE_PNG));
                 }                
                 songData.SomethingChanged = true;
             }
@@ -387,7 +389,7 @@ namespace MobileSheetsCompanion.Editor
             moveUpButton.Click -= HandleMoveFileUpClicked;
             moveDownButton.Click -= HandleMoveFileDownClicked;    
 
-            filesList.SelectionChanged -= OnFileListChanged;                      
+            filesList.SelectionChanged -= OnListFiles_SelChanged;                      
                      
             cropPdfButton.Click -= HandleCropAllClicked;
             cropPdfPageButton.Click -= HandleCropPageClicked;
@@ -468,17 +470,17 @@ namespace MobileSheetsCompanion.Editor
         {
             try {
                 await Task.Run(async () => {
-                    var dest = FilePath.GetDisplayPath(file.Serial, FilePath.TYPE_PNG);
+                    var dest = FilePath.GetDisplayPath(file.Id, FilePath.TYPE_PNG);
                     if(File.Exists(dest)) {
                         File.Delete(dest);
                     }
-                    var thumbnailFileName = FilePath.GetThumbnailPath(file.Serial, FilePath.TYPE_PNG);
+                    var thumbnailFileName = FilePath.GetThumbnailPath(file.Id, FilePath.TYPE_PNG);
                     if(File.Exists(thumbnailFileName)) {
                         File.Copy(thumbnailFileName, dest);
                         return;
                     }
                     //generate one now
-                    using var bmp = await CommonUtils.LoadUnscaledBitmapFromFile(FilePath.GetImageOrFirstPagePath(songData.Song.Serial, songData.Song.Files[0].GetFilenameAsType(FilePath.TYPE_PDF), FilePath.TYPE_PDF));
+                    using var bmp = await CommonUtils.LoadUnscaledBitmapFromFile(FilePath.GetImageOrFirstPagePath(songData.Song.Id, songData.Song.Files[0].GetFilenameAsType(FilePath.TYPE_PDF), FilePath.TYPE_PDF));
                     if(bmp != null) {
                         ImageUtils.CreateThumbnailAsync(bmp).SaveAsync(thumbnailFileName);
                     }
@@ -499,8 +501,8 @@ namespace MobileSheetsCompanion.Editor
                 if(filesList.SelectedIndex != -1) {
                     var file = songData.Song.Files[filesList.SelectedIndex];
                     if(file.IsPdf) { 
-                        CropDialog cropDialog = new CropDialog(file.GetPath(), true);
-                        var window = OwnerWindow;
+                        CropEditorDialog cropDialog = new CropEditorDialog(null, new Setlist(songData.Song, songData.Song.Title), songData.Song, songData.Song.GetStartingPage(file));
+                        Window window = this;
                         if(window != null) {
                             await cropDialog.ShowDialog(window);                            
                             if(cropDialog.CropApplied) {
@@ -525,9 +527,9 @@ namespace MobileSheetsCompanion.Editor
                     var file = songData.Song.Files[filesList.SelectedIndex];
                     if(file.IsPdf) { 
                         var currentpage = displayEngine.CurrentPage;
-                        var index = file.GetInternalPageNumber(currentpage);                        
-                        CropDialog cropDialog = new CropDialog(file.GetPath(), false, index);
-                        var window = OwnerWindow;
+                        var index = file.GetPage(currentpage - songData.Song.GetStartingPage(file));                        
+                        CropEditorDialog cropDialog = new CropEditorDialog(null, new Setlist(songData.Song, songData.Song.Title), songData.Song, currentpage);
+                        Window window = this;
                         if(window != null) {
                             await cropDialog.ShowDialog(window);
                             if(cropDialog.CropApplied) {                                
@@ -592,7 +594,7 @@ namespace MobileSheetsCompanion.Editor
         {            
             CommonUtils.ShowToast(this, StringLoader.Get("STR_FILE_REMOVED"), 3000, HorizontalAlignment.Center);
             await ExecuteRemoveFile(file);      
-            RemovePhysicalFile(file.GetPath());                   
+            RemovePhysicalFile(file.Path);                   
         }
 
         /// <summary>
@@ -610,7 +612,7 @@ namespace MobileSheetsCompanion.Editor
                     FullFileSource = file,
                     PageLabel = file.GetTypeNameForUI(),                                        
                     FileSize = file.GetFormattedSize(),
-                    HighlightFilename = file.Filename == songData.Song.File.Filename,
+                    HighlightFilename = file.Name == songData.Song.File.Name,
                     Icon = file.Icon,
                     IsSmallThumbnail = file.HasSmallThumbnail,
                     SubIcon = MainWindow.VERSION > MainWindow.VERSION_5 && file.IsDownloadable && !file.IsDownloaded ? FilesEntry.DOWNLOAD_ICON : "",
@@ -634,7 +636,7 @@ namespace MobileSheetsCompanion.Editor
             fileEntries[entryIndex].PageLabel = file.GetTypeNameForUI();
             fileEntries[entryIndex].FilePath = path;
             fileEntries[entryIndex].FileSize = file.GetFormattedSize();            
-            fileEntries[entryIndex].HighlightFilename = file.Filename == songData.Song.File.Filename;
+            fileEntries[entryIndex].HighlightFilename = file.Name == songData.Song.File.Name;
             fileEntries[entryIndex].FullFileSource = file;
             fileEntries[entryIndex].ThumbnailSource = await GetThumbnailForList(file);
             fileEntries[entryIndex].SubIcon = MainWindow.VERSION > MainWindow.VERSION_5 && file.IsDownloadable && !file.IsDownloaded ? FilesEntry.DOWNLOAD_ICON : "";
@@ -649,7 +651,7 @@ namespace MobileSheetsCompanion.Editor
                 filteredFileEntries[fileIndex].PageLabel = file.GetTypeNameForUI();
                 filteredFileEntries[fileIndex].FilePath = path;
                 filteredFileEntries[fileIndex].FileSize = file.GetFormattedSize();                
-                filteredFileEntries[fileIndex].HighlightFilename = file.Filename == songData.Song.File.Filename;
+                filteredFileEntries[fileIndex].HighlightFilename = file.Name == songData.Song.File.Name;
                 filteredFileEntries[fileIndex].FullFileSource = file;
                 filteredFileEntries[fileIndex].ThumbnailSource = await GetThumbnailForList(file);
                 filteredFileEntries[fileIndex].SubIcon = MainWindow.VERSION > MainWindow.VERSION_5 && file.IsDownloadable && !file.IsDownloaded ? FilesEntry.DOWNLOAD_ICON : "";
@@ -667,7 +669,7 @@ namespace MobileSheetsCompanion.Editor
                     FullFileSource = file,
                     PageLabel = file.GetTypeNameForUI(),                    
                     FileSize = file.GetFormattedSize(),                 
-                    HighlightFilename = file.Filename == songData.Song.File.Filename,
+                    HighlightFilename = file.Name == songData.Song.File.Name,
                     IsSmallThumbnail = file.HasSmallThumbnail,      
                     Icon = file.Icon,    
                     SubIcon = MainWindow.VERSION > MainWindow.VERSION_5 && file.IsDownloadable && !file.IsDownloaded ? FilesEntry.DOWNLOAD_ICON : "",

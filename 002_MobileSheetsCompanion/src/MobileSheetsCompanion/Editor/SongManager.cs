@@ -76,6 +76,7 @@ public class SongManager
     public bool IsCopy { get; set; }
     public bool IsEdit { get; set; }
     public bool IsSaving { get; set; }
+    public bool FilesAdded { get; set; }
     public List<Genre> Genres
     {
         get => _genres;
@@ -146,10 +147,10 @@ public class SongManager
     /// Appends every element of the array to the list in order. A null array adds nothing, and
     /// duplicates are kept.
     /// </summary>
-    private static void AddCollection<T>(T[] arrayToAdd, List<T> listToAddTo) 
+    private static void AddCollection<T>(IList<T> arrayToAdd, List<T> listToAddTo) 
     {
         if (arrayToAdd == null) return;
-        for (var i = 0; i < arrayToAdd.Length; i++)
+        for (var i = 0; i < arrayToAdd.Count; i++)
         {
             listToAddTo.Add(arrayToAdd[i]);
         }
@@ -603,17 +604,17 @@ public class SongManager
 
         // Group fields are read from the input boxes again on every commit. Any new names are
         // created in the library here, even if the later save fails.
-        SourceTypes = _app.Ldm.FindOrCreateGroups<SourceType>(_parent.GroupManager.InputBoxSourceTypes.GetValues(), Tables.SourceTypes, true);
-        Artists = _app.Ldm.FindOrCreateGroups<Artist>(_parent.GroupManager.InputBoxArtists.GetValues(), Tables.Artists, true);
-        Albums = _app.Ldm.FindOrCreateGroups<Album>(_parent.GroupManager.InputBoxAlbums.GetValues(), Tables.Albums, true);
-        Genres = _app.Ldm.FindOrCreateGroups<Genre>(_parent.GroupManager.InputBoxGenres.GetValues(), Tables.Genres, true);
-        Composers = _app.Ldm.FindOrCreateGroups<Composer>(_parent.GroupManager.InputBoxComposers.GetValues(), Tables.Composers, true);
-        Keys = _app.Ldm.FindOrCreateGroups<Key>(_parent.GroupManager.InputBoxKeys.GetValues(), Tables.Keys, true);
-        Signatures = _app.Ldm.FindOrCreateGroups<Signature>(_parent.GroupManager.InputBoxSignatures.GetValues(), Tables.Signatures, true);
-        Setlists = _app.Ldm.FindOrCreateGroups<Setlist>(_parent.GroupManager.InputBoxSetlists.GetValues(), Tables.Setlists, true);
-        Collections = _app.Ldm.FindOrCreateGroups<Collection>(_parent.GroupManager.InputBoxCollections.GetValues(), Tables.Collections, true);
-        CustomGroups = _app.Ldm.FindOrCreateGroups<CustomGroup>(_parent.GroupManager.InputBoxCustomGroups.GetValues(), Tables.CustomGroups, true);
-        Years = _app.Ldm.FindOrCreateGroups<Year>(_parent.GroupManager.InputBoxYears.GetValues(), Tables.Years, true);
+        SourceTypes = _app.Ldm.FindOrCreateGroups<SourceType>(_parent.GroupManager.InputBoxSourceTypes.GetValues(), SongGroup.GROUP_ID_SRC_TYPE, true);
+        Artists = _app.Ldm.FindOrCreateGroups<Artist>(_parent.GroupManager.InputBoxArtists.GetValues(), SongGroup.GROUP_ID_ARTIST, true);
+        Albums = _app.Ldm.FindOrCreateGroups<Album>(_parent.GroupManager.InputBoxAlbums.GetValues(), SongGroup.GROUP_ID_ALBUM, true);
+        Genres = _app.Ldm.FindOrCreateGroups<Genre>(_parent.GroupManager.InputBoxGenres.GetValues(), SongGroup.GROUP_ID_GENRE, true);
+        Composers = _app.Ldm.FindOrCreateGroups<Composer>(_parent.GroupManager.InputBoxComposers.GetValues(), SongGroup.GROUP_ID_COMPOSER, true);
+        Keys = _app.Ldm.FindOrCreateGroups<Key>(_parent.GroupManager.InputBoxKeys.GetValues(), SongGroup.GROUP_ID_KEY, true);
+        Signatures = _app.Ldm.FindOrCreateGroups<Signature>(_parent.GroupManager.InputBoxSignatures.GetValues(), SongGroup.GROUP_ID_SIGNATURE, true);
+        Setlists = _app.Ldm.FindOrCreateGroups<Setlist>(_parent.GroupManager.InputBoxSetlists.GetValues(), SongGroup.GROUP_ID_SETLIST, true);
+        Collections = _app.Ldm.FindOrCreateGroups<Collection>(_parent.GroupManager.InputBoxCollections.GetValues(), SongGroup.GROUP_ID_COLLECTION, true);
+        CustomGroups = _app.Ldm.FindOrCreateGroups<CustomGroup>(_parent.GroupManager.InputBoxCustomGroups.GetValues(), SongGroup.GROUP_ID_CUSTOM_GROUP, true);
+        Years = _app.Ldm.FindOrCreateGroups<Year>(_parent.GroupManager.InputBoxYears.GetValues(), SongGroup.GROUP_ID_YEAR, true);
    
         Dictionary<string, bool>? originalLocations = null;
         
@@ -779,7 +780,7 @@ public class SongManager
             // Setlist membership is changed in a separate transaction after UpdateSong. It runs
             // whether or not the update succeeded.
             _app.Ldm.BeginTransaction();
-            _app.Ldm.ResolveDelta(_setlists, _originalSetlists.ToArray(), _song, _originalSong, true);
+            _app.Ldm.ResolveDelta(_setlists, _originalSetlists, _song, _originalSong, true);
             _app.Ldm.EndTransaction(true);
 
             _parent.WindowOwner.RefreshList(true);
@@ -1063,7 +1064,7 @@ public class SongManager
 
             File file = new File(inputPath);            
             int hash = FileUtils.Hash(inputPath);
-            SongFile songFile = new SongFile(outputPath, 1, inputType, "Untitled", file.Length, file.LastModified, 1, hash);
+            SongFile songFile = new SongFile(outputPath, 1, inputType, "Untitled", file.Length, file.LastModified, 1, hash, -1, -1);
 
             if (songFile.IsTextBased && TextConfig.FixedPageWidth > 0 && TextConfig.FixedPageHeight > 0)
             {
@@ -1078,7 +1079,7 @@ public class SongManager
 
             if (inputType == FileTypePdf)
             {
-                int docid = await _fileManager.LoadPdf(songFile, _song);
+                int docid = await _fileManager.LoadPdf(songFile, _song, songFile.Password, false, 0);
                 if (docid == PdfLoadFailed)
                 {
                     await CommonUtils.ShowDialog(_parent, StringLoader.Get("SONGEDIT_ERROR_LOAD_PDF", inputPath));
@@ -1093,7 +1094,7 @@ public class SongManager
                     // After releasing document ids and caches, the same add is retried. There is
                     // no retry limit, so the call repeats as long as the load keeps reporting out
                     // of memory.
-                    _parent.Engine.SetlistController.ClearDocumentIds();
+                    _parent.DisplayEngine.SetlistController.ClearDocumentIds();
                     PdfLibrary.ClearCaches();
                     await AddFile(inputPath, outputPath);
                     return;
@@ -1104,7 +1105,7 @@ public class SongManager
             }
             else if (inputType == FileTypeText || inputType == FileTypeChordPro)
             {
-                songFile.TextDisplaySettings = new TextDisplaySettings();
+                songFile.TextDisplaySettings = new TextDisplaySettings(-1);
                 string detectedCharset = CommonUtils.DetectCharset(songFile.Path);
                 if (detectedCharset != null)
                 {
@@ -1207,7 +1208,7 @@ public class SongManager
 
                         if (map.Get("TotalTime") != null)
                         {
-                            _parent.DurationField.Text = _song.GetDurationAsString();
+                            _parent.durationPreview.Text = _song.GetDurationAsString();
                         }
 
                         AddNewValues(_app.Ldm, addList);
@@ -1296,7 +1297,7 @@ public class SongManager
 
                         if (map.Get("TotalTime") != null)
                         {
-                            _parent.DurationField.Text = _song.GetDurationAsString();
+                            _parent.durationPreview.Text = _song.GetDurationAsString();
                         }
 
                         AddNewValues(_app.Ldm, addList);
@@ -1518,7 +1519,7 @@ public class SongManager
             if (parsedSettings.Duration >= 0)
             {
                 _song.Duration = parsedSettings.Duration;
-                _parent.DurationField.Text = _song.GetDurationAsString();
+                _parent.durationPreview.Text = _song.GetDurationAsString();
             }
         }
     }

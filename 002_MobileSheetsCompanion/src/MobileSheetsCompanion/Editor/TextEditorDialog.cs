@@ -6,10 +6,7 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using MobileSheetsPro;
 using Material.Icons;
-using MobileSheetsPro.Converters;
-using MobileSheetsPro.UserPrefs;
 using MobileSheetsCompanion.Lang;
-using MobileSheetsPro.Sync;
 using Avalonia.Markup.Xaml;
 
 namespace MobileSheetsCompanion.Editor
