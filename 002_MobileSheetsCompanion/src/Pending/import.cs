@@ -1,21 +1,6 @@
 using Avalonia.Controls;
 using MobileSheetsPro;
 
-namespace MobileSheetsCompanion
-{
-    // pending: tablet
-    public static class ConnectionHandlerPendingImport
-    {
-        extension(ConnectionHandler handler)
-        {
-            public TaskProgress.TaskManager? Owner => null;
-            public bool CheckIfFileExists(string path, System.Action<bool> callback) { callback(System.IO.File.Exists(path)); return true; }
-            public System.Threading.Tasks.Task SendSongUpdate(string filePath, string destinationName, System.Collections.Generic.List<Song> songs) => System.Threading.Tasks.Task.CompletedTask;
-            public System.Threading.Tasks.Task SendCachedCommands(TaskProgress? progress) => System.Threading.Tasks.Task.CompletedTask;
-        }
-    }
-}
-
 namespace MobileSheetsCompanion.Dialogs
 {
     // pending: tablet
@@ -25,15 +10,6 @@ namespace MobileSheetsCompanion.Dialogs
         public RenameDialogResult Result { get; private set; } = RenameDialogResult.None;
         public string NewPath { get; private set; } = "";
         public RenameFileDialog(string title, string outputPath, ConnectionHandler handler) { Title = title; NewPath = outputPath; }
-    }
-}
-
-namespace MobileSheetsCompanion
-{
-    // pending: tablet
-    public interface SongFileRequester
-    {
-        void OnFileTransferred(MobileSheetsPro.Song song, int index);
     }
 }
 
@@ -49,13 +25,6 @@ namespace MobileSheetsCompanion
         public static void FinishedDataTransfer(object owner) => IsDataTransferring = false;
         public static bool IsDeviceSyncEnabled() => false;
         public void RefreshList(bool keepSelection) { }
-    }
-
-    // pending: tablet
-    public partial class MainWindow
-    {
-        public System.Collections.Generic.List<MobileSheetsPro.MusicLibraryEntry>? MusicEntries { get; set; }
-        public void InitializeMusicLibrary() { }
     }
 
     // pending: tablet
