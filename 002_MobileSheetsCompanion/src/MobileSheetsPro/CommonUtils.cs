@@ -203,10 +203,6 @@ public static partial class CommonUtils
     /// <summary>
     /// A song name from a file path: the file name, without its extension when removeExtension.
     /// </summary>
-    /// <summary>The texts as TextBlocks, for a combo box's items.</summary>
-    public static List<TextBlock> GetTextBlockList(IEnumerable<string> items) =>
-        items == null ? new List<TextBlock>() : items.Select(text => new TextBlock { Text = text }).ToList();
-
     /// <summary>The file extension with its dot, or "" when there is none.</summary>
     public static string GetExtensionWithDot(string path) => Path.GetExtension(path ?? "");
 
