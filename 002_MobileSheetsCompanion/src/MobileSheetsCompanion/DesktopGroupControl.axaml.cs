@@ -5,7 +5,6 @@ using Avalonia.Input;
 using DialogHostAvalonia;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
-using MobileSheetsPro.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,14 +14,17 @@ namespace MobileSheetsCompanion
 {
     public partial class GroupControl : UserControl, FilterManager.FilterListener
     {
+        /// <summary>The views of the flipper: the group list, then the open group's songs.</summary>
+        private enum ViewState { GROUPS, GROUP }
+
         #region Group Song Sorting Methods
         int SortSongsByLastModifiedAscending(ListItemObject songA, ListItemObject songB)
         {
             Sortable a = songA.Data;
             Sortable b = songB.Data;
-            // The direction comes from this group's GroupAscending entry, so groupSelected must be
+            // The direction comes from this group's GroupAscending entry, so selectedGroup must be
             // set before sorting.
-            int ascending = LibraryConfig.GroupAscending[groupSelected.GroupId] ? +1 : -1;
+            int ascending = LibraryConfig.GroupAscending[selectedGroup.GroupId] ? +1 : -1;
 
             // A missing data item always sorts after a present one, whatever the group's
             // direction.
@@ -53,7 +55,7 @@ namespace MobileSheetsCompanion
         {
             Sortable a = songA.Data;
             Sortable b = songB.Data;
-            int ascending = LibraryConfig.GroupAscending[groupSelected.GroupId] ? +1 : -1;
+            int ascending = LibraryConfig.GroupAscending[selectedGroup.GroupId] ? +1 : -1;
 
             if (a == null)
                 return +1;
@@ -84,21 +86,21 @@ namespace MobileSheetsCompanion
             try
             {
                 // Remove all current songs
-                groupSelected.RemoveAllItems();
+                selectedGroup.Clear();
 
                 // Clear all setlist song notes
-                if (groupSelected.GroupId == 0)
+                if (selectedGroup.GroupId == 0)
                 {
-                    App.Instance.Ldm.ClearSetlistSongNotes((Setlist)groupSelected, true);
+                    MobileSheetsCommonApp.Instance.Ldm.ClearSetlistSongNotes((Setlist)selectedGroup, true);
                 }
 
                 // Save and refresh
-                App.Instance.Ldm.UpdateGroupSongs(groupSelected);
+                MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(selectedGroup);
                 RefreshList(false, false);
                 RefreshLibrarySongList();
                 RecalculateDuration();
 
-                await SynchronizeGroup();
+                await SendCachedCommands();
             }
             catch (Exception e)
             {
@@ -110,7 +112,7 @@ namespace MobileSheetsCompanion
         {
             try
             {
-                await AddAllSongs();
+                await AddAllSongsToGroup();
             }
             catch (Exception e)
             {
@@ -120,7 +122,7 @@ namespace MobileSheetsCompanion
 
         async void AddSong(Song song)
         {
-            await mainWindow.filterManager.SendCachedCommands(new TaskProgress(StringLoader.Get("SENDING_FILTERS_DATA"), 1, mainWindow, true));
+            await MainWindow.filterManager.SendCachedCommands(new TaskProgress(StringLoader.Get("SENDING_FILTERS_DATA"), 1, MainWindow, true));
         }
 
         void SongAdded(Song song)
@@ -132,17 +134,17 @@ namespace MobileSheetsCompanion
         #region List Selection Methods
         void ClearGroupIndexSelection()
         {
-            groupIndexList.SelectedIndex = -1;
+            groupAlphabet.SelectedIndex = -1;
         }
 
         void ClearLibraryIndexSelection()
         {
-            libraryIndexList.SelectedIndex = -1;
+            songAlphabet.SelectedIndex = -1;
         }
 
         void ClearLibrarySongSelection()
         {
-            librarySongListView.SelectedIndex = -1;
+            allSongsList.SelectedIndex = -1;
         }
         #endregion
 
@@ -159,24 +161,24 @@ namespace MobileSheetsCompanion
 
             // The bounds check guards against no selection (-1) and against an index left over
             // from a list that has since shrunk.
-            if (groupListView.SelectedIndex >= 0 && groupListView.SelectedIndex < groupListObjects.Count)
+            if (groupList2.SelectedIndex >= 0 && groupList2.SelectedIndex < groupList.Count)
             {
-                groupSelected = groupListObjects[groupListView.SelectedIndex].Data as SongGroup;
+                selectedGroup = groupList[groupList2.SelectedIndex].Data as SongGroup;
                 // The selection is cleared after the group is read, so the same row can open the
                 // group again later.
-                groupListView.SelectedIndex = -1;
-                groupViewFlipper.SelectedIndex = (int)ViewState.GROUP;
-                if (songListView != null)
+                groupList2.SelectedIndex = -1;
+                flipper.SelectedIndex = (int)ViewState.GROUP;
+                if (dropHandler != null)
                 {
                     // Reordering by drag is allowed only when the group is sorted manually.
-                    songListView.AllowReorder = groupSelected != null && groupSelected.SortBy == (int)GroupSortBy.MANUALLY;
+                    dropHandler.AllowReorder = selectedGroup != null && selectedGroup.SortBy == SongGroup.SORT_GROUP_MANUAL;
                 }
-                titleName.Text = StringLoader.Get("GROUP_SONGS_LABEL", groupSelected.ToString());
-                groupSortCombo.SelectedIndex = groupSelected.SortBy;
+                titleName.Text = StringLoader.Get("GROUP_SONGS_LABEL", selectedGroup.ToString());
+                songSortSelector.SelectedIndex = selectedGroup.SortBy;
                 RefreshList(false);
-                FilterList(filterString);
+                FilterList(songFilterManager);
                 // Duration is recalculated only for setlists (GroupId 0).
-                if (groupSelected.GroupId == 0)
+                if (selectedGroup.GroupId == 0)
                 {
                     RecalculateDuration();
                 }

@@ -5,9 +5,10 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Material.Icons.Avalonia;
+using Path = Avalonia.Controls.Shapes.Path;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
-using MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.FilterManager;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -19,7 +20,7 @@ namespace MobileSheetsCompanion
 		// Adds all listed songs to the group, ignoring duplicates
 		async Task AddAllSongsToGroup()
 		{
-			var allowsDuplicates = _group.AllowsDuplicateSongs;
+			var allowsDuplicates = selectedGroup.AllowsDuplicateSongs;
 			SparseBooleanArray existingSongIds = null;
 
 			// The id set is only built when duplicates are forbidden; otherwise it stays null and
@@ -27,14 +28,14 @@ namespace MobileSheetsCompanion
 			if (!allowsDuplicates)
 			{
 				existingSongIds = new SparseBooleanArray();
-				foreach (var song in _group.Songs)
+				foreach (var song in selectedGroup.Songs)
 				{
 					existingSongIds.Put(song.Id, true);
 				}
 			}
 
 			var songsToAdd = new List<Song>();
-			foreach (var row in _songList) // Use populated songs instead of LibrarySongs
+			foreach (var row in displayedSongList) // Use populated songs instead of LibrarySongs
 			{
 				if (row.Data is not Song song)
 					continue;
@@ -56,21 +57,21 @@ namespace MobileSheetsCompanion
 			// The count is taken before the bulk add so the toast reports how many were added.
 			var count = songsToAdd.Count;
 
-			_group.AddAll(songsToAdd); // Bulk add
-			MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(_group);
+			selectedGroup.AddAll(songsToAdd); // Bulk add
+			MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(selectedGroup);
 
 			RefreshList(true, false);
 			RefreshLibrarySongList();
 
-			CommonUtils.ShowToast(Owner, StringLoader.Get(j.a(69577), count, _group.ToString()), 3000, HorizontalAlignment.Center);
+			CommonUtils.ShowToast(Owner, StringLoader.Get(j.a(69577), count, selectedGroup.ToString()), 3000, HorizontalAlignment.Center);
 
-			await ApplyFilter();
+			await SendCachedCommands();
 		}
 
 		#region Insert the song at the given position and update its added-to status
 		public async Task<bool> InsertSongInGroup(ListItemObject song, int position)
 		{
-			if (_group == null || song == null)
+			if (selectedGroup == null || song == null)
 				return false;
 
 			var s = song.Data as Song;
@@ -99,13 +100,35 @@ namespace MobileSheetsCompanion
 
 		async void TroubleshootClicked(object sender, RoutedEventArgs e)
 		{
-			if (_group == null)
+			if (selectedGroup == null)
 				return;
 
-			var messageBox = MessageBoxEx.Create("", StringLoader.Get(j.a(67811), _songList.Count, _group.ToString()));
+			var messageBox = MessageBoxEx.Create("", StringLoader.Get(j.a(67811), displayedSongList.Count, selectedGroup.ToString()));
 			messageBox.SetPositiveButton(StringLoader.Get(j.a(67719)), OpenAddSongsDocumentation);
 			messageBox.SetNegativeButton(StringLoader.Get(j.a(67712)), null);
 			await messageBox.ShowDialog((Window)Owner);
+		}
+
+		/// <summary>The documentation on adding songs is nowhere in the code, so the box's button only closes it.</summary>
+		Task OpenAddSongsDocumentation()
+		{
+			return Task.CompletedTask;
+		}
+
+		void ResetDeletingGroup()
+		{
+			_isDeletingGroup = false;
+		}
+
+		async void OnRenameGroupClicked(object sender, RoutedEventArgs e)
+		{
+			if (sender is Control c && c.DataContext is ListItemObject lio && lio.Data is SongGroup group)
+				await RenameGroup(group);
+		}
+
+		async void OnClickAddAllSongs(object sender, RoutedEventArgs e)
+		{
+			await TryAddAllSongs();
 		}
 
 		async void DeleteClicked(object sender, RoutedEventArgs e)
@@ -117,7 +140,7 @@ namespace MobileSheetsCompanion
 				if (c.DataContext is ListItemObject lio && lio.Data is SongGroup)
 				{
 					var group = lio.Data as SongGroup;
-					await LibraryUtils.DeleteSelectedGroup(group, _groupTypeInfo.GroupLabel, () => OnGroupDeleted(group), MobileSheetsCommonApp.Instance.Ldm, Owner);
+					await LibraryUtils.DeleteSelectedGroup(group, groupDataManager.GroupLabel, () => OnDeleteGroupClicked(group), MobileSheetsCommonApp.Instance.Ldm, Owner);
 				}
 
 				// The deleting flag is cleared after 200 ms even when the sender held no group, so
@@ -129,9 +152,9 @@ namespace MobileSheetsCompanion
 		#region Delete key event
 		public async void HandleKeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.Key == Key.Delete)
+			if (e.Key == Avalonia.Input.Key.Delete)
 			{
-				if (lbGroupSongs.SelectedItem is ListItemObject activeItem)
+				if (songList2.SelectedItem is ListItemObject activeItem)
 				{
 					await RemoveSongFromGroup(activeItem); // Remove
 				}
@@ -143,9 +166,9 @@ namespace MobileSheetsCompanion
 		public async void HandlePointerReleased(object sender, PointerReleasedEventArgs e)
 		{
 			// A release that ends a drag is consumed here so it is not also treated as a drop.
-			if (_isDragging)
+			if (dropHandler.IsDragging)
 			{
-				_isDragging = false;
+				dropHandler.IsDragging = false;
 				return;
 			}
 
@@ -159,25 +182,25 @@ namespace MobileSheetsCompanion
 					// multi drag attempt
 					var src = e.Source as Control;
 					ListItemObject item = src?.DataContext as ListItemObject;
-					var idx = _groupSongItems.IndexOf(item);
+					var idx = songList.IndexOf(item);
 
-					ListItemObject cloned = GetSelectedItem(lbGroupSongs) as ListItemObject;
+					ListItemObject cloned = GetSelectedItem(songList2) as ListItemObject;
 					Song clonedSong = null;
 					foreach (ListItemObject v in _selectedSongs)
 					{
 						var song = v.Data as Song;
-						if (song == null || _group == null)
+						if (song == null || selectedGroup == null)
 							continue;
 
 						clonedSong = song;
-						if (!_group.AllowsDuplicateSongs)
+						if (!selectedGroup.AllowsDuplicateSongs)
 						{
 							// The sorted song list is built on demand so the duplicate check below
 							// has something to search.
-							if (_group.GetSongs() == null)
-								_group.CreateSortedList(MobileSheetsCommonApp.Instance.TitleFormatter);
-							var songIndex = _group.GetSongs().IndexOf(song);
-							var SongObjects = lbGroupSongs.ItemsSource as ObservableCollection<ListItemObject>;
+							if (selectedGroup.GetSongs() == null)
+								selectedGroup.CreateSortedList(MobileSheetsCommonApp.Instance.TitleFormatter);
+							var songIndex = selectedGroup.GetSongs().IndexOf(song);
+							var SongObjects = songList2.ItemsSource as ObservableCollection<ListItemObject>;
 							// Without duplicates allowed, a song already found in the group is
 							// skipped instead of being added twice.
 							if (songIndex >= 0 && songIndex < SongObjects.Count)
@@ -190,21 +213,21 @@ namespace MobileSheetsCompanion
 
 						// A positional insert is only used when the group is in manual order
 						// (SortBy 0) and the target row exists; otherwise the song is appended.
-						if (idx >= 0 && idx < _group.Songs.Count && _group.SortBy == 0)
+						if (idx >= 0 && idx < selectedGroup.Songs.Count && selectedGroup.SortBy == 0)
 						{
-							if (!_group.Ascending)
+							if (!selectedGroup.Ascending)
 							{
 								// In descending order the list index counts from the other end, so
 								// it is mirrored against the song count; e.g. 10 songs, drop at
 								// row 3 gives index 7.
-								idx = (_group.Songs.Count - idx);
+								idx = (selectedGroup.Songs.Count - idx);
 							}
-							_group.AddSong(song, idx);
-							MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(_group);
+							selectedGroup.AddSong(song, idx);
+							MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(selectedGroup);
 						}
 						else
 						{
-							MobileSheetsCommonApp.Instance.Ldm.AddSongToGroup(_group, song);
+							MobileSheetsCommonApp.Instance.Ldm.AddSongToGroup(selectedGroup, song);
 						}
 
 						// Each later selected song goes just after the one before it, so the
@@ -226,19 +249,19 @@ namespace MobileSheetsCompanion
 						{
 							if (cloned != null)
 							{
-								TopRow.UpdateSelectedFromLibrary(cloned.Data as Song);
+								songList2.SelectedItem = cloned;
 								SongSelected?.Invoke(cloned);
 							}
 
 							if (foundSelected != null)
 							{
 								SongFromLibrarySelected?.Invoke(foundSelected);
-								TopRow.UpdateSelectedFromLibrary(foundSelected.Data as Song);
+								songList2.SelectedItem = foundSelected;
 							}
 						});
 					}
 
-					await ApplyFilter();
+					await SendCachedCommands();
 
 					// Selection is cleared only after the drop, so one release consumes the whole
 					// multi-selection.
@@ -255,7 +278,7 @@ namespace MobileSheetsCompanion
 
 		public async Task<bool> AddSongToGroup(ListItemObject song)
 		{
-			if (_group == null || song == null)
+			if (selectedGroup == null || song == null)
 				return false;
 
 			var s = song.Data as Song;
@@ -287,7 +310,7 @@ namespace MobileSheetsCompanion
 
 		async Task RenameGroup(SongGroup group)
 		{
-			await LibraryUtils.RenameSelectedGroup(MobileSheetsCommonApp.Instance.Ldm, group, _groupTypeInfo.GroupLabel, () => OnGroupRenamed(group), Owner);
+			await LibraryUtils.RenameSelectedGroup(MobileSheetsCommonApp.Instance.Ldm, group, groupDataManager.GroupLabel, () => OnGroupChanged(group), Owner);
 		}
 	}
 }

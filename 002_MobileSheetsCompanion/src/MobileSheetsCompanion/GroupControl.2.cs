@@ -11,7 +11,7 @@ using Avalonia.Controls.Primitives;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
 using MobileSheetsPro;
-using MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.FilterManager;
 
 namespace MobileSheetsCompanion
 {
@@ -23,7 +23,7 @@ namespace MobileSheetsCompanion
             {
                 // A name that is already taken opens a new dialog with the same listener and a
                 // message, so the user can pick another name; no group is created.
-                if (bgu.FindExistingGroup(name))
+                if (groupDataManager.FindExistingGroup(name))
                 {
                     var groupDialog = new GroupNameDialog(name, dbName, false, false);
                     groupDialog.NewGroupListener = nameDialog.NewGroupListener;
@@ -32,10 +32,10 @@ namespace MobileSheetsCompanion
                     return;
                 }
 
-                bgu.CreateNewGroup(name);
+                groupDataManager.CreateNewGroup(name);
 
                 RefreshList(true, false);
-                await aj();
+                await SendCachedCommands();
             }
             catch (Exception ex)
             {
@@ -61,10 +61,10 @@ namespace MobileSheetsCompanion
                     return;
                 }
 
-                var newGroup = bgu.CreateNewGroup(name);
+                var newGroup = groupDataManager.CreateNewGroup(name);
 
                 // If adding the songs fails, the new group stays created; only the message is
-                // shown, and aj() is skipped.
+                // shown, and SendCachedCommands() is skipped.
                 if (MobileSheetsPro.MobileSheetsCommonApp.Instance.Ldm.AddSongsToGroup(newGroup, sourceGroup.Songs) == false)
                 {
                     await MobileSheetsPro.CommonUtils.ShowDialog(Owner!,
@@ -72,7 +72,7 @@ namespace MobileSheetsCompanion
                 }
                 else
                 {
-                    await aj();
+                    await SendCachedCommands();
                 }
 
                 // Refresh runs on both paths so the new group is listed even when its songs were
@@ -87,14 +87,14 @@ namespace MobileSheetsCompanion
 
         /// <summary>
         /// Runs only after the group changes: first sets the header label, then refreshes and
-        /// awaits aj(), then refreshes again (second argument true) when bgr is set.
+        /// awaits SendCachedCommands(), then refreshes again (second argument true) when selectedGroup is set.
         /// </summary>
         private async void OnGroupChanged(MobileSheetsPro.SongGroup group)
         {
-            bhz.Text = MobileSheetsPro.StringLoader.Get(bgu.GroupSongsLabel, group.ToString());
+            titleName.Text = MobileSheetsPro.StringLoader.Get(groupDataManager.GroupSongsLabel, group.ToString());
             RefreshList(true, false);
-            await aj();
-            if (bgr != null)
+            await SendCachedCommands();
+            if (selectedGroup != null)
             {
                 RefreshList(true, true);
             }
@@ -102,19 +102,19 @@ namespace MobileSheetsCompanion
 
         private async Task OnDeleteGroupClicked(MobileSheetsPro.SongGroup group)
         {
-            bgu.DeleteGroup(group);
+            groupDataManager.DeleteGroup(group);
             RefreshList(true, false);
-            await aj();
+            await SendCachedCommands();
         }
 
         private async void OnDeleteGroupsClicked(List<MobileSheetsPro.SongGroup> groups)
         {
             // Every group is deleted before a single refresh, not one refresh per group.
             foreach (MobileSheetsPro.SongGroup group in groups)
-                bgu.DeleteGroup(group);
+                groupDataManager.DeleteGroup(group);
 
             RefreshList(true, false);
-            await aj();
+            await SendCachedCommands();
         }
 
         private Task OnSortGroupClicked(int currentDb, int order, bool asc)
@@ -141,7 +141,7 @@ namespace MobileSheetsCompanion
 
                     // The selector index matches the sort method number, e.g. order 2 selects the
                     // third entry.
-                    bho.SelectedIndex = order;
+                    groupSortSelector.SelectedIndex = order;
                     RefreshList(false, false);
                 }
             }
@@ -167,15 +167,15 @@ namespace MobileSheetsCompanion
                 group.SortBy = order;
                 group.Ascending = asc;
 
-                // Manual reordering is allowed only while bgr is set and sorts by method 0.
-                if (bhb != null)
-                    bhb.AllowReorder = bgr != null && bgr.SortBy == 0;
+                // Manual reordering is allowed only while selectedGroup is set and sorts by method 0.
+                if (dropHandler != null)
+                    dropHandler.AllowReorder = selectedGroup != null && selectedGroup.SortBy == 0;
 
                 void updateSpinner()
                 {
                     try
                     {
-                        bhy.SelectedIndex = order;
+                        songSortSelector.SelectedIndex = order;
                         RefreshList(false, false);
                     }
                     catch (Exception ex)
@@ -219,7 +219,7 @@ namespace MobileSheetsCompanion
                         else
                         {
                             await Avalonia.Threading.Dispatcher.UIThread.InvokeAsync(updateSpinner);
-                            await aj();
+                            await SendCachedCommands();
                         }
                     }
                     catch (Exception ex)
@@ -242,7 +242,7 @@ namespace MobileSheetsCompanion
         {
             // Scrolls to the selected item when there is one, otherwise to item; the first column
             // needs at least one column to exist.
-            bib.ScrollIntoView(selected ?? item, bib.Columns.First());
+            songList2.ScrollIntoView(selected ?? item, songList2.Columns.First());
         }
     }
 }

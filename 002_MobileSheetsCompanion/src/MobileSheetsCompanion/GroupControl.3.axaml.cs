@@ -19,53 +19,42 @@ namespace MobileSheetsCompanion
     {
         private async void OnClickNewGroup(object? sender, RoutedEventArgs e)
         {
-            var groupLabel = _groupInfo.GroupLabel;
+            var groupLabel = groupDataManager.GroupLabel;
             var nameDialog = new GroupNameDialog("", groupLabel, false, false);
             nameDialog.NewGroupListener = new GroupNameDialog.OnGroupActionListener(
                 newName =>
                 {
                     // The lambda only starts the create work and does not await it, so the dialog
                     // closes without waiting for the group to be created.
-                    Task.Run(LibraryUtils.CreateLibraryGroup(newName, groupLabel, MobileSheetsCommonApp.Instance.ActiveLdm));
+                    OnNameGroupClicked(newName, groupLabel, nameDialog);
                 });
             await nameDialog.ShowDialog(Owner);
         }
         
         private async void OnClickSortOptions(object? sender, RoutedEventArgs e)
         {
-            var groupId = _groupInfo.GroupId;
+            var groupId = groupDataManager.GroupId;
             // Sorting settings are stored per group id in LibraryConfig and saved right away, then
             // the list reloads with the new order.
             var dialog = new SortGroupDialog(LibraryConfig.GroupSortingMethod[groupId],
-            LibraryConfig.GroupAscending[groupId], async (sortBy, ascending) => 
+            LibraryConfig.GroupAscending[groupId], (sortBy, ascending) => 
             {
                 // Save new sorting preferences
-                LibraryConfig.GroupSortingMethod[groupId] = sortBy;
-                LibraryConfig.GroupAscending[groupId] = ascending;
-                LibraryConfig.SaveSortConfig();
-                RefreshData();
-            }, "STR_SORT_SONG_OOGLE_OPTIONS");
+                return OnSortGroupClicked(groupId, sortBy, ascending);
+            }, "group_tab_sort_options");
             await dialog.ShowDialog(Owner);
         }
         
         private async void OnClickSortGroupOptions(object? sender, RoutedEventArgs e)
         {
-            var songGroup = _mScrollableGroup;
+            var songGroup = selectedGroup;
             var dialog = new SortGroupDialog(songGroup.SortBy,
                 songGroup.Ascending,
-                async (sortBy, ascending) => 
+                (sortBy, ascending) => 
                 {
-                    // Save new sorting preferences
-                    songGroup.SortBy = sortBy;
-                    songGroup.Ascending = ascending;
-                    // The new sort settings are saved with the group before its songs are
-                    // reloaded, sorted and turned into list items, and this order is required for
-                    // the list to match.
-                    MobileSheetsCommonApp.Instance.ActiveLdm.SaveGroup(songGroup, _groupInfo.GroupLabel, false);
-                    // Refresh songs in selected group
-                    LibraryUtils.LoadSongsForSongGroup(songGroup, _groupInfo.GroupLabel, MobileSheetsCommonApp.Instance.ActiveLdm);
-                    LibraryUtils.SortGroupSongsItems(Items, songGroup.SortBy, songGroup.Ascending);
-                    LibraryUtils.LoadItemObjectsForGroup(Items, songGroup.Songs);
+                    // Save new sorting preferences; the group is saved and its songs reloaded in
+                    // their new order
+                    return OnGroupSortByChanged(songGroup, sortBy, ascending);
                 }, "");
             await dialog.ShowDialog(Owner);
         }
@@ -77,34 +66,32 @@ namespace MobileSheetsCompanion
         {
             // Deleting is refused with a short toast when no group is chosen or the group has no
             // songs.
-            if (_mScrollableGroup == null || _mScrollableGroup.Songs.Count == 0)
+            if (selectedGroup == null || selectedGroup.Songs.Count == 0)
             {
                 CommonUtils.ShowToast(Owner, StringLoader.Get("STR_TOAST_GROUP_EMPTY"), 1000, HorizontalAlignment.Center);
                 return;
             }
             // RemoveGroupAndSongs runs only if the user confirms the prompt, which names the
             // group.
-            await CommonUtils.ShowDialog(Owner, "", StringLoader.Get("STR_DELETE_GROUP_PROMPT", [_mScrollableGroup.ToString()]), RemoveGroupAndSongs, null);
+            await MessageBoxEx.ShowDialog(Owner, "", StringLoader.Get("STR_DELETE_GROUP_PROMPT", [selectedGroup.ToString()]), RemoveAllSongs, null);
         }
 
         /** Shows dialog to copy the selected group. */
         private async void OnClickCopyGroup(object? sender, RoutedEventArgs e)
         {
-            var selectedGroup = GetSelectedSongGroup();
+            var selectedGroup = RetrieveFocusedGroup();
             if (selectedGroup == null) return;
-            var groupLabel = _groupInfo.GroupLabel;
+            var groupLabel = groupDataManager.GroupLabel;
             // The dialog starts with the current group name; on confirm the same group object is
             // renamed and saved.
             var nameDialog = new GroupNameDialog(selectedGroup.ToString(), groupLabel, false, true);
             nameDialog.GroupCopiedListener = new GroupNameDialog.OnGroupActionListener(
                 newName =>
                 {
-                    selectedGroup.GroupName = newName;
-                    MobileSheetsCommonApp.Instance.ActiveLdm.SaveGroup(selectedGroup, groupLabel, false);
-                    RefreshData();
+                    OnCopyGroupClicked(newName, groupLabel, nameDialog, selectedGroup);
                     // The selection is cleared after the refresh so it does not point at an entry
                     // that has been reloaded.
-                    SongGroupListBox.SelectedItem = null;
+                    groupList2.SelectedItem = null;
                 });
             await nameDialog.ShowDialog(Owner);
         }
@@ -112,13 +99,13 @@ namespace MobileSheetsCompanion
         /** Removes the selected groups from the library. */
         private async void OnClickRemoveGroup(object? sender, RoutedEventArgs e)
         {
-            var selection = GroupListBox.SelectedItems;
+            var selection = groupList2.SelectedItems;
             if (selection is { Count: 1 })
             {
                 var selectedGroup = (selection[0] as ListItemObject)?.Data as SongGroup;
                 if (selectedGroup != null)
                 {
-                    await LibraryUtils.DeleteSelectedGroup(selectedGroup, _groupInfo.GroupLabel, RefreshData, MobileSheetsCommonApp.Instance.Ldm, Owner);
+                    await LibraryUtils.DeleteSelectedGroup(selectedGroup, groupDataManager.GroupLabel, () => OnDeleteGroupClicked(selectedGroup), MobileSheetsCommonApp.Instance.Ldm, Owner);
                 }
             }
             else
@@ -137,8 +124,8 @@ namespace MobileSheetsCompanion
                 {
                     await LibraryUtils.DeleteSelectedGroups(removeGroups, () =>
                     {
-                        RefreshData();
-                        GroupListBox.SelectedIndex = -1;
+                        OnDeleteGroupsClicked(removeGroups);
+                        groupList2.SelectedIndex = -1;
                     }, MobileSheetsCommonApp.Instance.Ldm, Owner);
                 }
             }
@@ -149,13 +136,13 @@ namespace MobileSheetsCompanion
         {
             // Several selected songs open the batch editor, one song opens the single editor, and
             // no selection does nothing.
-            switch (SongListBox.SelectedItems.Count)
+            switch (songList2.SelectedItems.Count)
             {
                 case > 1:
                 {
                     // Batch edit dialog
                     var selectedSongItems = new List<Song>();
-                    foreach (var item in SongListBox.SelectedItems)
+                    foreach (var item in songList2.SelectedItems)
                     {
                         // Selected entries that do not wrap a Song are left out of the batch.
                         if ((item as ListItemObject)?.Data is Song songObj)
@@ -163,22 +150,22 @@ namespace MobileSheetsCompanion
                             selectedSongItems.Add(songObj);
                         }
                     }
-                    var batchEdit = new BatchEditDialog(MScreenWidth, selectedSongItems);
+                    var batchEdit = new BatchEditDialog(connectionHandler, selectedSongItems);
                     var songEditorResult = await batchEdit.ShowDialog<bool>(Owner);
                     if (songEditorResult)
                     {
                         // The group index is saved and put back because refreshing the editors can
                         // reset the group list selection.
-                        var selectedIndex = GroupListBox.SelectedIndex;
+                        var selectedIndex = groupList2.SelectedIndex;
                         Owner.mainWindow.RefreshEditors(null, -1, true);
-                        GroupListBox.SelectedIndex = selectedIndex;
+                        groupList2.SelectedIndex = selectedIndex;
                     }
                     break;
                 }
                 case 1:
                 {
-                    var selectedSongItem = (SongListBox.SelectedItems[0] as ListItemObject)?.Data as Song;
-                    var songEditor = new SongEditorDialog(0, selectedSongItem, false, MScreenWidth, Owner.mainWindow, null);
+                    var selectedSongItem = (songList2.SelectedItems[0] as ListItemObject)?.Data as Song;
+                    var songEditor = new SongEditorDialog(0, selectedSongItem, false, connectionHandler, Owner.mainWindow, null);
                     songEditor.Closed += (o, args) =>
                     {
                     };
@@ -195,16 +182,16 @@ namespace MobileSheetsCompanion
             // ends the loop without a message.
             try
             {
-                var setlist = _mScrollableGroup as Setlist;
+                var setlist = selectedGroup as Setlist;
                 // Need to read the notes first
                 if (setlist != null && setlist.SongNotesMap == null) MobileSheetsCommonApp.Instance.Ldm.ReadSetlistNotes(setlist);
                 // Each selected song opens its own notes dialog in turn, and the next one opens
                 // only after the previous one closes.
-                foreach (var selectedItem in SongListBox.SelectedItems)
+                foreach (var selectedItem in songList2.SelectedItems)
                 {
                     var song = (selectedItem as ListItemObject)?.Data as Song;
                     if (song == null) continue;
-                    var notesDialog = new EditNotesDialog(setlist, song, MobileSheetsCommonApp.Instance.Ldm, RefreshSong);
+                    var notesDialog = new EditNotesDialog(setlist, song, MobileSheetsCommonApp.Instance.Ldm, SongAdded);
                     await notesDialog.ShowDialog(Owner);
                 }
             } catch (Exception) {}
@@ -213,18 +200,48 @@ namespace MobileSheetsCompanion
         /** Exports the selected group. */
         private async void OnClickExportGroup(object? sender, RoutedEventArgs e)
         {
-            var selectedGroup = GetSelectedSongGroup();
+            var selectedGroup = RetrieveFocusedGroup();
             if (selectedGroup == null) return;
             await ExportSongGroup(selectedGroup);
         }
         
+        /// <summary>
+        /// Writes the group's songs to a CSV file the user picks, one row a song in the group's
+        /// order: group, title, artists, keys, tempos.
+        /// </summary>
+        private async Task ExportSongGroup(SongGroup group)
+        {
+            var file = await Owner.StorageProvider.SaveFilePickerAsync(new Avalonia.Platform.Storage.FilePickerSaveOptions
+            {
+                DefaultExtension = "csv",
+                SuggestedFileName = group.ToString() + ".csv"
+            });
+            if (file == null)
+                return;
+            var lines = new List<string>();
+            foreach (var song in group.Songs)
+            {
+                lines.Add(string.Join(",", new[] { group.ToString(), song.Title, song.ArtistsStr, song.KeysStr, song.TemposStr }.Select(EscapeCsvField)));
+            }
+            await using var stream = await file.OpenWriteAsync();
+            using var writer = new System.IO.StreamWriter(stream);
+            await writer.WriteAsync(string.Join("\r\n", lines));
+        }
+
+        private static string EscapeCsvField(string field)
+        {
+            field ??= "";
+            return field.Contains(',') || field.Contains('"') || field.Contains('\n')
+                ? "\"" + field.Replace("\"", "\"\"") + "\"" : field;
+        }
+
         /** Removes the selected songs from the song group. */
         private async void OnClickRemoveFromGroup(object? sender, RoutedEventArgs e)
         {
             // The selection is copied first because removing a song can change
-            // SongListBox.SelectedItems while it is being walked.
+            // songList2.SelectedItems while it is being walked.
             var items = new List<object>();
-            foreach (var item in SongListBox.SelectedItems)
+            foreach (var item in songList2.SelectedItems)
             {
                 items.Add(item);
             }
@@ -241,7 +258,7 @@ namespace MobileSheetsCompanion
             // tapped item holds a Song.
             if (LibraryConfig.GroupMultiSelect)
             {
-                var selectedItem = AllSongsListBox.SelectedItem as ListItemObject;
+                var selectedItem = allSongsList.SelectedItem as ListItemObject;
                 var selectedSong = selectedItem?.Data as Song;
                 if (selectedSong != null)
                 {

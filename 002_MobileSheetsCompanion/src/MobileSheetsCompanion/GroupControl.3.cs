@@ -5,13 +5,8 @@ using Avalonia.Interactivity;
 using Avalonia.Threading;
 using DialogHostAvalonia;
 using MobileSheetsCompanion.Dialogs;
-using MobileSheetsCompanion.Pages;
 using MobileSheetsPro;
-using MobileSheetsPro.Adapter;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.TidalApi;
-using MobileSheetsPro.Tidal_API;
-using OpenSong_Converter;
+using static MobileSheetsPro.FilterManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -25,24 +20,24 @@ public partial class GroupControl : UserControl, FilterListener
 {
     private async void OnSongListPointerReleased(object? sender, PointerReleasedEventArgs e)
     {
-        if (bik.SelectedIndex >= 0)
+        if (allSongsList.SelectedIndex >= 0)
         {
-            CommonUtils.RunOnUiAfterDelay(50, az);
+            CommonUtils.RunOnUiAfterDelay(50, ClearLibrarySongSelection);
         }
         // This flag swallows exactly one release, and is cleared so the next release is handled
         // normally.
-        if (bhd == true)
+        if (rightClicked == true)
         {
-            bhd = false;
+            rightClicked = false;
             return;
         }
         // Releasing at the end of a drag must not also add or toggle the song.
-        if (bhb.IsDragging)
+        if (dropHandler.IsDragging)
         {
             return;
         }
 
-        ListItemObject? item = bik.SelectedItem as ListItemObject;
+        ListItemObject? item = allSongsList.SelectedItem as ListItemObject;
         Song? song = item?.Data as Song;
         if (song == null)
         {
@@ -52,14 +47,14 @@ public partial class GroupControl : UserControl, FilterListener
         // right away.
         if (LibraryConfig.GroupMultiSelect)
         {
-            if (bhi.Contains(item))
+            if (_selectedSongs.Contains(item))
             {
-                bhi.Remove(item);
+                _selectedSongs.Remove(item);
                 item.Selected = false;
             }
             else
             {
-                bhi.Add(item);
+                _selectedSongs.Add(item);
                 item.Selected = true;
             }
         }
@@ -71,26 +66,26 @@ public partial class GroupControl : UserControl, FilterListener
 
     public async Task<bool> InsertSongInGroup(Song song, int position, bool scroll, bool select)
     {
-        if (song == null || bgr == null)
+        if (song == null || selectedGroup == null)
         {
             return false;
         }
 
-        ListItemObject? songItem = k(bib) as ListItemObject;
-        if (!bgr.AllowsDuplicateSongs)
+        ListItemObject? songItem = GetSelectedItem(songList2) as ListItemObject;
+        if (!selectedGroup.AllowsDuplicateSongs)
         {
 
             // The sorted list is built on demand so the duplicate lookup below has something to
             // search.
-            if (bgr.GetSongs() == null)
+            if (selectedGroup.GetSongs() == null)
             {
-                bgr.CreateSortedList(MobileSheetsCommonApp.Instance.TitleFormatter);
+                selectedGroup.CreateSortedList(MobileSheetsCommonApp.Instance.TitleFormatter);
             }
             // When duplicates are not allowed, a song already in the group is not added again;
             // with scroll set, this call removes the existing entry instead, and false is returned
             // either way.
-            int songIndex = bgr.GetSongs().IndexOf(song);
-            ObservableCollection<ListItemObject> items = bib.ItemsSource as ObservableCollection<ListItemObject>;
+            int songIndex = selectedGroup.GetSongs().IndexOf(song);
+            ObservableCollection<ListItemObject> items = songList2.ItemsSource as ObservableCollection<ListItemObject>;
             if (songIndex >= 0 && songIndex < items.Count)
             {
                 //already there - remove
@@ -107,26 +102,26 @@ public partial class GroupControl : UserControl, FilterListener
         song.LastModified = TimeUtils.GetCurrentTimeAsMillis();
 
         //keep database in sync
-        if (position >= 0 && position < bgr.Songs.Count && bgr.SortBy == SortType.Default)
+        if (position >= 0 && position < selectedGroup.Songs.Count && selectedGroup.SortBy == SongGroup.SORT_GROUP_MANUAL)
         {
-            if (!bgr.Ascending)
+            if (!selectedGroup.Ascending)
             {
                 // With a descending group the list is shown reversed, so the displayed position is
                 // mirrored into stored order before inserting; e.g. 10 songs, shown position 3
                 // becomes stored position 7.
-                position = bgr.Songs.Count - position;
+                position = selectedGroup.Songs.Count - position;
             }
-            bgr.AddSong(song, position);
-            MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(bgr);
+            selectedGroup.AddSong(song, position);
+            MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(selectedGroup);
         }
         else
         {
-            MobileSheetsCommonApp.Instance.Ldm.AddSongToGroup(bgr, song);
+            MobileSheetsCommonApp.Instance.Ldm.AddSongToGroup(selectedGroup, song);
         }
         if (scroll)
         {
             RecalculateDuration();
-            if (bgr.SortBy != SortType.Ordered && position < 0 && !select)
+            if (selectedGroup.SortBy != SongGroup.SORT_GROUP_MANUAL && position < 0 && !select)
             {
                 AddSingleSong(song);
             }
@@ -139,7 +134,7 @@ public partial class GroupControl : UserControl, FilterListener
 
         if (scroll)
         {
-            int relativeIndex = IsSorted ? (bgr.GetSongs().IndexOf(song)) : (bgr.Songs.Count - 1);
+            int relativeIndex = IsSorted ? (selectedGroup.GetSongs().IndexOf(song)) : (selectedGroup.Songs.Count - 1);
             ListItemObject listObject = FindObjectForSong(songItem?.Data as Song, true);
             ListItemObject addedObject = FindObjectForSong(song, false);
             if (listObject != null || addedObject != null)
@@ -149,26 +144,26 @@ public partial class GroupControl : UserControl, FilterListener
                 CommonUtils.RunOnUiAfterDelay(40, () =>
                 {
                     //show animation
-                    if (listObject != null && bib.Columns.Count > 0)
+                    if (listObject != null && songList2.Columns.Count > 0)
                     {
-                        var item = bib.ExactRowPresenter(listObject);
+                        var item = songList2.ExactRowPresenter(listObject);
                         CommonGraphics.DoHighlightAnimation(item, true);
                     }
-                    if (addedObject != null && bib.Columns.Count > 0)
+                    if (addedObject != null && songList2.Columns.Count > 0)
                     {
-                        var item = bib.ExactRowPresenter(addedObject);
+                        var item = songList2.ExactRowPresenter(addedObject);
                         CommonGraphics.DoHighlightAnimation(item, false);
                     }
                 });
             }
-            await aj();
+            await SendCachedCommands();
         }
         return true;
     }
 
     public async Task<bool> UpdateListDisplay(List<ListItemObject> resultsList, int position)
     {
-        if (bgr == null || resultsList == null || resultsList.Count == 0)
+        if (selectedGroup == null || resultsList == null || resultsList.Count == 0)
         {
             return false;
         }
@@ -223,31 +218,31 @@ public partial class GroupControl : UserControl, FilterListener
         if (oldIndex >= 0 && newIndex >= 0)
         {
             // A drop past the end is clamped to the last item.
-            if (newIndex > bgp.Count - 1)
+            if (newIndex > songList.Count - 1)
             {
                 //swapping with the last item
-                newIndex = bgp.Count - 1;
+                newIndex = songList.Count - 1;
             }
             //find actual item in Group
-            if (!bgr.Ascending)
+            if (!selectedGroup.Ascending)
             {
                 // Descending order shows the stored songs reversed, so both indices are mirrored
                 // before swapping; e.g. 10 songs, displayed 0 and 2 become stored 9 and 7.
-                oldIndex = bgr.Songs.Count - oldIndex - 1;
-                newIndex = bgr.Songs.Count - newIndex - 1;
+                oldIndex = selectedGroup.Songs.Count - oldIndex - 1;
+                newIndex = selectedGroup.Songs.Count - newIndex - 1;
             }
-            SongGroup tempGroup = bgr;
+            SongGroup tempGroup = selectedGroup;
             tempGroup.SwapSong(oldIndex, newIndex);
 
             // Relative indices are renumbered after the swap so displayed positions match list
             // order.
-            for (int i = 0; i < bgp.Count; i++)
+            for (int i = 0; i < songList.Count; i++)
             {
-                bgp[i].RelativeIndex = i;
+                songList[i].RelativeIndex = i;
             }
-            MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(bgr);
+            MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(selectedGroup);
 
-            await aj();
+            await SendCachedCommands();
 
             RefreshList(true, false);
         }
@@ -259,16 +254,16 @@ public partial class GroupControl : UserControl, FilterListener
         ListItemObject? settingsItem = src?.DataContext as ListItemObject;
         if (settingsItem != null)
         {
-            int relativeIndex = bgp.IndexOf(settingsItem);
+            int relativeIndex = songList.IndexOf(settingsItem);
             if (relativeIndex >= 0)
             {
                 //select relative index
-                InputNumberDlg dlg = new InputNumberDlg(StringLoader.Get("LABEL_SET_SONG_POSITION"), relativeIndex + 1, 1, bgp.Count, true, 1, "+/- " + StringLoader.Get("LABEL_SONGS"));
+                InputNumberDlg dlg = new InputNumberDlg(StringLoader.Get("LABEL_SET_SONG_POSITION"), relativeIndex + 1, 1, songList.Count, true, 1, "+/- " + StringLoader.Get("LABEL_SONGS"));
                 bool result = await dlg.ShowDialog<bool>(MobileSheetsCommonApp.Instance.MainWindow);
                 if (result == true)
                 {
                     int newSongIndex = dlg.SelectedValue;
-                    OnItemMoved(bib, relativeIndex, newSongIndex - 1);
+                    OnItemMoved(songList2, relativeIndex, newSongIndex - 1);
                 }
             }
         }
@@ -276,11 +271,11 @@ public partial class GroupControl : UserControl, FilterListener
 
     public async Task<bool> RemoveSongFromGroup(ListItemObject songItem)
     {
-        if (songItem == null || songItem.Data == null || bgr == null)
+        if (songItem == null || songItem.Data == null || selectedGroup == null)
         {
             return false;
         }
-        ObservableCollection<ListItemObject> items = bib.ItemsSource as ObservableCollection<ListItemObject>;
+        ObservableCollection<ListItemObject> items = songList2.ItemsSource as ObservableCollection<ListItemObject>;
         int itemIndex = items.IndexOf(songItem);
         if (itemIndex < 0)
         {
@@ -289,17 +284,17 @@ public partial class GroupControl : UserControl, FilterListener
         // The row index is mapped to the index in the stored song list, which can differ from
         // display order; out-of-range results abort the removal.
         int songIndex = GetSongIndex(itemIndex);
-        if (songIndex < 0 || songIndex >= bgr.Songs.Count)
+        if (songIndex < 0 || songIndex >= selectedGroup.Songs.Count)
         {
             return false;
         }
-        Song song = bgr.Songs[songIndex];
+        Song song = selectedGroup.Songs[songIndex];
         if (song == null)
         {
             return false;
         }
 
-        MobileSheetsCommonApp.Instance.Ldm.RemoveSongFromGroup(bgr, song, songIndex, false);
+        MobileSheetsCommonApp.Instance.Ldm.RemoveSongFromGroup(selectedGroup, song, songIndex, false);
         items.RemoveAt(itemIndex);
         // Only rows from the removed index onward change position, so only those are renumbered.
         for (int i = itemIndex; i < items.Count; i++)
@@ -308,18 +303,18 @@ public partial class GroupControl : UserControl, FilterListener
         }
         // For these sort types the sorted list mirrors the displayed rows, so the same row index
         // is removed from it to keep both aligned.
-        if (bgr.SortBy == SortType.Alphabetical || bgr.SortBy == SortType.DateAdded || bgr.SortBy == SortType.Random)
+        if (selectedGroup.SortBy == SongGroup.SORT_GROUP_ALPHA || selectedGroup.SortBy == SongGroup.SORT_GROUP_DATE_CREATED || selectedGroup.SortBy == SongGroup.SORT_GROUP_SHUFFLE)
         {
-            bgr.SortedList.RemoveAt(itemIndex);
+            selectedGroup.SortedList.RemoveAt(itemIndex);
         }
         RecalculateDuration();
 
         // The colour highlight in the song list is cleared only when no other copy of the song
         // remains in the group, which can happen when duplicates are allowed.
-        if (!bgr.Songs.Contains(song))
+        if (!selectedGroup.Songs.Contains(song))
         {
             int count = 0;
-            foreach (ListItemObject obj in (bik.ItemsSource as Avalonia.Collections.DataGridCollectionView).SourceCollection)
+            foreach (ListItemObject obj in (allSongsList.ItemsSource as Avalonia.Collections.DataGridCollectionView).SourceCollection)
             {
                 if (obj.Data == song && obj is ColoredListItemObject)
                 {
@@ -329,13 +324,13 @@ public partial class GroupControl : UserControl, FilterListener
                 count++;
             }
         }
-        await aj();
+        await SendCachedCommands();
         return true;
     }
 
     private async void OnGroupNameTapped(object? sender, TappedEventArgs e)
     {
-        await s(bgr);
+        await RenameGroup(selectedGroup);
     }
 
     private async void OnRemoveSongClicked(object? sender, RoutedEventArgs e)
@@ -350,7 +345,7 @@ public partial class GroupControl : UserControl, FilterListener
 
     private async void OnAddSongClicked(object? sender, RoutedEventArgs e)
     {
-        Song? song = bhl?.Data as Song;
+        Song? song = pressedItem?.Data as Song;
         if (song != null)
         {
             await AddSongToGroup(song);
@@ -359,6 +354,6 @@ public partial class GroupControl : UserControl, FilterListener
 
     public async Task SendCachedCommands()
     {
-        await bgy.SendCachedCommands(new MobileSheetsPro.TaskProgress(StringLoader.Get("LABEL_SEND_CACHED_DATA_TO_TYPE", bgu.GroupType), 1, MainWindow, true));
+        await connectionHandler.SendCachedCommands(new MobileSheetsPro.TaskProgress(StringLoader.Get("LABEL_SEND_CACHED_DATA_TO_TYPE", groupDataManager.GroupLabel), 1, MainWindow, true));
     }
 }

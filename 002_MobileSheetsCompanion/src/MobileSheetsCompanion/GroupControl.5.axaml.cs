@@ -19,12 +19,10 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Styling;
 using Avalonia.Threading;
-using MobileSheetsAvalonia.Windows;
+using Path = Avalonia.Controls.Shapes.Path;
 using MobileSheetsCompanion;
 using MobileSheetsPro;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.IronPdf;
-using MobileSheetsPro.Windows;
+using static MobileSheetsPro.FilterManager;
 
 namespace MobileSheetsCompanion;
 
@@ -152,7 +150,7 @@ public partial class GroupControl : UserControl, FilterListener
         theme.Setters.Add(new Setter(TemplatedControl.BackgroundProperty, new ImmutableSolidColorBrush(0xFFB0BEC5u)));
         theme.Setters.Add(new Setter(TemplatedControl.FontSizeProperty, 12d));
         theme.Setters.Add(new Setter(Layoutable.MinHeightProperty, 20d));
-        theme.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate(BuildRowGroupHeaderTemplate)));
+        theme.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate((_, scope) => BuildGroupHeaderRoot(scope))));
         return theme;
     }
 }

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -12,11 +13,10 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Threading;
 using MobileSheetsPro;
-using MobileSheetsPro.ViewLists;
 using Avalonia.Layout;
 using Avalonia.Xaml.Interactions.DragAndDrop;
 using Avalonia.Xaml.Interactivity;
-using MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.FilterManager;
 
 namespace MobileSheetsCompanion;
 
@@ -24,16 +24,17 @@ public partial class GroupControl : UserControl, FilterListener
 {
 
     /// <summary>
-    /// Constructor for the group grid view; sorting is routed through DataGrid_Sorting so column
-    /// clicks can be handled by this view.
+    /// A click on a library column header sorts the library by that column (its header holds the
+    /// property key); a second click on the same column turns the direction.
     /// </summary>
-    public GroupControl()
+    private void DataGrid_Sorting(object? sender, DataGridColumnEventArgs e)
     {
-        this.InitializeComponent();
-
-        // Subscribed after InitializeComponent, because the DataGrid field is only assigned once
-        // the XAML has loaded.
-        DataGrid.Sorting += DataGrid_Sorting;
+        string property = e.Column.Header.ToString();
+        currentDirection = property == currentSort && currentDirection == ListSortDirection.Ascending
+            ? ListSortDirection.Descending : ListSortDirection.Ascending;
+        currentSort = property;
+        e.Handled = true;
+        SortAllItems(currentSort, currentDirection);
     }
 
     /// <summary>
@@ -83,11 +84,9 @@ public partial class GroupControl : UserControl, FilterListener
         var groupNameText = new TextBlock();
         headerPanel.Children.Add(groupNameText);
         groupNameText.SetValue(Layoutable.MarginProperty, new Thickness(4, 1, 0, 0), BindingPriority.Template);
-        // The group name is bound by a compiled path through INotifyPropertyChanged, so the header
-        // text updates when the source property raises a change.
-        var groupNameBinding = new CompiledBindingExtension(new CompiledBindingPathBuilder(1)
-            .Property(XamlBindingProperties.GroupHeaderText(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor)
-            .Build());
+        // The group name is bound to the row group's key through INotifyPropertyChanged, so the
+        // header text updates when the source property raises a change.
+        var groupNameBinding = new Binding("Key");
         groupNameText.Bind(TextBlock.TextProperty, groupNameBinding);
         groupNameText.Bind(TextBlock.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty));
 

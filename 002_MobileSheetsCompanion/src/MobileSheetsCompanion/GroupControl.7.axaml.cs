@@ -6,7 +6,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
-using MobileSheetsPro.Models;
 
 namespace MobileSheetsCompanion;
 

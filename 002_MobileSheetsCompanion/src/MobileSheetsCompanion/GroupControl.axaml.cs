@@ -24,16 +24,16 @@ namespace MobileSheetsCompanion
         {
 			// With a group focused the song grid holds the selection, otherwise the middle group
 			// grid does.
-			var grid = FocusedGroup != null ? SongDataGrid : MiddleDataGrid;
+			var grid = selectedGroup != null ? allSongsList : groupList2;
 			// save it so we can re-select
-			ListItemObject selectedObject = this.RetrieveObject(grid) as ListItemObject;
+			ListItemObject selectedObject = GetSelectedItem(grid) as ListItemObject;
 
-            _groupSettings?.UpdateControls(refresh);
-            _songExFilter?.UpdateControls(refresh);
+            groupFilterManager?.UpdateControls(refresh);
+            songFilterManager?.UpdateControls(refresh);
 
 			if (refresh && selectedObject != null)
 			{
-				var list = FocusedGroup != null ? _groupObjects : _libraryObjects;
+				var list = selectedGroup != null ? groupList : displayedSongList;
 
 				foreach (var item in list)
 				{
@@ -67,7 +67,7 @@ namespace MobileSheetsCompanion
 
 		protected int PopulateSongsWithComparison(Comparison<ListItemObject> comparison, bool prependTime, bool useCreationDate)
 		{
-			var container = _songExFilter.FilterSongs(FocusedGroup.Songs, false, false, false, false, true);
+			var container = songFilterManager.FilterSongs(selectedGroup.Songs, false, false, false, false, true);
 
 			if (prependTime)
 			{
@@ -85,11 +85,11 @@ namespace MobileSheetsCompanion
 			container.FixRelativeIndices();
 
 			// SortedList is kept in display order for GetSongIndex and AddSingleSong.
-			FocusedGroup.SortedList = CommonUtils.GetSongList(container.Objects);
+			selectedGroup.SortedList = CommonUtils.GetSongList(container.Objects);
 
 			var observableList = new ObservableCollection<ListItemObject>(container.Objects);
-			_songObjects.AddRange(container.Objects);
-			SongListBox.ItemsSource = observableList;
+			songList.AddRange(container.Objects);
+			songList2.ItemsSource = observableList;
 			return container.Objects.Count;
 		}
 
@@ -110,7 +110,7 @@ namespace MobileSheetsCompanion
 
 		protected int PopulateByDateCreated()
 		{
-			bool ascending = FocusedGroup.Ascending;
+			bool ascending = selectedGroup.Ascending;
 
 			var comparison = CreateDateCreatedComparison(ascending);
 			return PopulateSongsWithComparison(comparison, true, true);
@@ -120,8 +120,8 @@ namespace MobileSheetsCompanion
 		{
 			return (i1, i2) =>
 			{
-				var h1 = (i1.Data as Song)?.DateModified ?? 0;
-				var h2 = (i2.Data as Song)?.DateModified ?? 0;
+				var h1 = (i1.Data as Song)?.LastModified ?? 0;
+				var h2 = (i2.Data as Song)?.LastModified ?? 0;
 				if (!ascending)
 					return h2.CompareTo(h1);
 				else
@@ -131,7 +131,7 @@ namespace MobileSheetsCompanion
 
 		protected int PopulateByDateModified()
 		{
-			bool ascending = FocusedGroup.Ascending;
+			bool ascending = selectedGroup.Ascending;
 
 			var comparison = CreateLastModifiedComparison(ascending);
 			return PopulateSongsWithComparison(comparison, true, false);
@@ -141,30 +141,30 @@ namespace MobileSheetsCompanion
 		{
 			// Old rows are cleared before the early return, so no focused group leaves an empty
 			// list.
-			ClearItems(_songObjects);
+			ClearItems(songList);
 
-			if (FocusedGroup == null)
+			if (selectedGroup == null)
 				return 0;
 
-			if (FocusedGroup.SortBy == SongGroup.TYPE_ONSETS)
+			if (selectedGroup.SortBy == SongGroup.SORT_GROUP_DATE_CREATED)
 			{
 				return PopulateByDateCreated();
 			}
-			else if (FocusedGroup.SortBy == SongGroup.TYPE_RECENTLY_MODIFIED)
+			else if (selectedGroup.SortBy == SongGroup.SORT_GROUP_LAST_MODIFIED)
 			{
 				return PopulateByDateModified();
 			}
-			else if (FocusedGroup.SortBy == SongGroup.TYPE_ABC || FocusedGroup.SortBy == SongGroup.TYPE_HIGHEST_SCORE)
+			else if (selectedGroup.SortBy == SongGroup.SORT_GROUP_ALPHA || selectedGroup.SortBy == SongGroup.SORT_GROUP_NUMERICALLY)
 			{
 				var container = 
-					_songExFilter.FilterSongs(FocusedGroup.Songs, 
+					songFilterManager.FilterSongs(selectedGroup.Songs, 
 						false, 
 						true,
-						FocusedGroup.Ascending,
+						selectedGroup.Ascending,
 						false,
 						true);
 				
-				if (FocusedGroup.SortBy == SongGroup.TYPE_HIGHEST_SCORE)
+				if (selectedGroup.SortBy == SongGroup.SORT_GROUP_NUMERICALLY)
 				{
 					foreach (var obj in container.Objects)
 					{
@@ -175,39 +175,39 @@ namespace MobileSheetsCompanion
 						}
 					}
 					// sort by scores
-					container.Objects.TimSort(new NumericComparison(0, true, FocusedGroup.Ascending));
+					container.Objects.TimSort(new NumericComparison(0, true, selectedGroup.Ascending));
 				}
 
-				FocusedGroup.SortedList = CommonUtils.GetSongList(container.Objects);
+				selectedGroup.SortedList = CommonUtils.GetSongList(container.Objects);
 
-				SongListBox.ItemsSource = new ObservableCollection<ListItemObject>(container.Objects);
-				_songObjects.AddRange(container.Objects);
+				songList2.ItemsSource = new ObservableCollection<ListItemObject>(container.Objects);
+				songList.AddRange(container.Objects);
 				return container.Objects.Count;
 			}
 			else
 			{
-				List<Song> songs = FocusedGroup.Songs;
+				List<Song> songs = selectedGroup.Songs;
 
-				if (FocusedGroup.SortBy == SongGroup.TYPE_SHUFFLE)
+				if (selectedGroup.SortBy == SongGroup.SORT_GROUP_SHUFFLE)
 				{
 					// shuffled list shouldn't change until the user shuffles manually
-					songs = FocusedGroup.ShuffledList;
+					songs = selectedGroup.ShuffledList;
 					if (songs == null)
 					{
 						// The shuffle is created only once and then reused, so a refresh keeps the
 						// same order.
-						FocusedGroup.Shuffle();
+						selectedGroup.Shuffle();
 					}
-					songs = FocusedGroup.ShuffledList;
+					songs = selectedGroup.ShuffledList;
 				}
 
 				ListItemContainer container;
 
 				int songCount = 0;
 				// Without a filter the list stays empty and the count returned is 0.
-				if (_songExFilter != null)
+				if (songFilterManager != null)
 				{
-					container = _songExFilter.FilterSongs(songs, false, false, false, false, true);
+					container = songFilterManager.FilterSongs(songs, false, false, false, false, true);
 					songCount = container.Objects.Count;
 				}
 				else
@@ -219,14 +219,14 @@ namespace MobileSheetsCompanion
 
 				// Manual and shuffle orders are stored ascending, so descending is shown by
 				// reversing the list.
-				if (!FocusedGroup.Ascending && list.Count > 1)
+				if (!selectedGroup.Ascending && list.Count > 1)
 					list.Reverse();
 				container.FixRelativeIndices();
 
 				var observableList = new ObservableCollection<ListItemObject>(container.Objects);
 
-				SongListBox.ItemsSource = observableList;
-				_songObjects.AddRange(container.Objects);
+				songList2.ItemsSource = observableList;
+				songList.AddRange(container.Objects);
 				// This branch does not set SortedList. GetSongIndex maps these orders from Songs
 				// or ShuffledList instead.
 				return songCount;
@@ -236,8 +236,8 @@ namespace MobileSheetsCompanion
         #region Existing Group Tapped
 		private void SearchBoxKeyDown(object? sender, KeyEventArgs args)
 		{
-			if (args.Key == Key.Delete)
-				OnSearchTapped(null, null);
+			if (args.Key == Avalonia.Input.Key.Delete)
+				SearchBoxValueChanged(null, null);
 		}
 
 		private void HandleMenuPageTapped(object? sender, TappedEventArgs e)
@@ -246,7 +246,7 @@ namespace MobileSheetsCompanion
 
 		private SongGroup RetrieveFocusedGroup()
 		{
-			var selectedItems = MiddleDataGrid.SelectedItems;
+			var selectedItems = groupList2.SelectedItems;
 			foreach (object item in selectedItems)
 			{
 				var group = (item as ListItemObject)?.Data as SongGroup;
@@ -260,7 +260,7 @@ namespace MobileSheetsCompanion
 		private void SongContextMenuOpening(object? sender, CancelEventArgs e)
 		{
 			// Editing works on one song, so the item is shown only for a single selection.
-			EditSongMenuItem.IsVisible = SongListBox.SelectedItems.Count == 1;
+			EditSongMenuItem.IsVisible = songList2.SelectedItems.Count == 1;
 		}
 		#endregion
 
@@ -268,7 +268,7 @@ namespace MobileSheetsCompanion
 		public ListItemObject FindObjectForSong(Song song, bool reverse = false)
 		{
 			// A reverse search finds the last object for a song that appears more than once.
-			var src = reverse ? Enumerable.Reverse(_songObjects) : _songObjects;
+			var src = reverse ? Enumerable.Reverse(songList) : songList;
 			foreach (var obj in src)
 			{
 				if (obj.Data == song)
@@ -280,17 +280,17 @@ namespace MobileSheetsCompanion
 
 		public void AddSingleSong(Song song)
         {
-			var songListBoxItems = SongListBox.ItemsSource as ObservableCollection<ListItemObject>;
-			var group = FocusedGroup;
+			var songListBoxItems = songList2.ItemsSource as ObservableCollection<ListItemObject>;
+			var group = selectedGroup;
 			if (songListBoxItems == null || group == null)
 			{
 				CommonUtils.ShowToast(Owner, TEXT_FAILED_SORT_BY_RELATIVE_KEY, 3000, HorizontalAlignment.Center);
 				return;
 			}
 
-			if (group.SortBy == SongGroup.TYPE_MANUAL)
+			if (group.SortBy == SongGroup.SORT_GROUP_MANUAL)
             {
-				var obj = _songExFilter.CreateObjectForSong(song, false);
+				var obj = songFilterManager.CreateObjectForSong(song, false);
 				obj.Underline = true;
 				// In manual order the new song goes at the end, one past the last row's
 				// RelativeIndex, or 0 for an empty list.
@@ -298,20 +298,20 @@ namespace MobileSheetsCompanion
 					? songListBoxItems[songListBoxItems.Count - 1].RelativeIndex + 1 
 					: 0;
 				songListBoxItems.Add(obj);
-				_songObjects.Add(obj);
+				songList.Add(obj);
             }
 			else
             {
 				var numInstances = group.NumInstances(song, false);
 
-				var sortByTitle = group.SortBy == SongGroup.TYPE_ABC;
-				var container = _songExFilter.FilterSongs(group.Songs,
+				var sortByTitle = group.SortBy == SongGroup.SORT_GROUP_ALPHA;
+				var container = songFilterManager.FilterSongs(group.Songs,
                     false, sortByTitle,
 					sortByTitle ? group.Ascending : false, false, true);
 
 				if (!sortByTitle)
                 {
-                    var comparison = group.SortBy == SongGroup.TYPE_ONSETS
+                    var comparison = group.SortBy == SongGroup.SORT_GROUP_DATE_CREATED
                         ? CreateDateCreatedComparison(group.Ascending)
                         : CreateLastModifiedComparison(group.Ascending);
 
@@ -327,11 +327,11 @@ namespace MobileSheetsCompanion
 				if (group.Ascending)
 					index += (numInstances - 1);
 
-				if (group.SortBy == SongGroup.TYPE_ONSETS || group.SortBy == SongGroup.TYPE_RECENTLY_MODIFIED)
+				if (group.SortBy == SongGroup.SORT_GROUP_DATE_CREATED || group.SortBy == SongGroup.SORT_GROUP_LAST_MODIFIED)
                 {
 					// The date prefix is added only to the object being inserted. The rows already
 					// shown kept their prefix from the original populate.
-					AssignTitle(container.Objects[index], group.SortBy == SongGroup.TYPE_ONSETS);
+					AssignTitle(container.Objects[index], group.SortBy == SongGroup.SORT_GROUP_DATE_CREATED);
 				}
 
 				songListBoxItems.Insert(index, container.Objects[index]);
@@ -342,13 +342,13 @@ namespace MobileSheetsCompanion
 					songListBoxItems[i].RelativeIndex = i;
 				}
 				
-				_songObjects.Add(container.Objects[index]);
+				songList.Add(container.Objects[index]);
 			}
         }
 
 		public bool IsSorted
         {
-            get => FocusedGroup != null && FocusedGroup.SortBy != SongGroup.TYPE_MANUAL;
+            get => selectedGroup != null && selectedGroup.SortBy != SongGroup.SORT_GROUP_MANUAL;
         }
 
 		public int GetSongIndex(int pos)
@@ -356,50 +356,50 @@ namespace MobileSheetsCompanion
 			if (pos < 0)
 				return pos;
 
-			if (FocusedGroup.SortBy != SongGroup.TYPE_ABC
-				&& FocusedGroup.SortBy != SongGroup.TYPE_RECENTLY_MODIFIED
-				&& FocusedGroup.SortBy != SongGroup.TYPE_ONSETS && FocusedGroup.SortBy != SongGroup.TYPE_HIGHEST_SCORE)
+			if (selectedGroup.SortBy != SongGroup.SORT_GROUP_ALPHA
+				&& selectedGroup.SortBy != SongGroup.SORT_GROUP_LAST_MODIFIED
+				&& selectedGroup.SortBy != SongGroup.SORT_GROUP_DATE_CREATED && selectedGroup.SortBy != SongGroup.SORT_GROUP_NUMERICALLY)
 			{
-				if (FocusedGroup.SortBy == SongGroup.TYPE_SHUFFLE)
+				if (selectedGroup.SortBy == SongGroup.SORT_GROUP_SHUFFLE)
 				{
 					// Guards a position past either list's end. The second test is redundant with
 					// the first check on pos < 0 already passed, so only the ShuffledList length
 					// really limits pos.
-					if ((pos + 1) > FocusedGroup.ShuffledList.Count() || FocusedGroup.Songs.Count - pos - 1 < 0)
+					if ((pos + 1) > selectedGroup.ShuffledList.Count() || selectedGroup.Songs.Count - pos - 1 < 0)
 						return -1;
 
-					if (FocusedGroup.Ascending)
-						return FocusedGroup.Songs.IndexOf(FocusedGroup.ShuffledList[pos]);
+					if (selectedGroup.Ascending)
+						return selectedGroup.Songs.IndexOf(selectedGroup.ShuffledList[pos]);
 					else
-						return FocusedGroup.Songs.IndexOf(FocusedGroup.ShuffledList[(FocusedGroup.Songs.Count - pos - 1)]);
+						return selectedGroup.Songs.IndexOf(selectedGroup.ShuffledList[(selectedGroup.Songs.Count - pos - 1)]);
 				}
 				else
 				{
-					if (FocusedGroup.Ascending)
+					if (selectedGroup.Ascending)
 						return pos;
 					else
-						return FocusedGroup.Songs.Count - pos - 1;
+						return selectedGroup.Songs.Count - pos - 1;
 				}
 			}
 			else
 			{
 				var index = -1;
-				if((pos+1) > FocusedGroup.SortedList.Count)
+				if((pos+1) > selectedGroup.SortedList.Count)
 					return -1;
 				// SortedList holds the songs in display order, so the row position is mapped back
 				// to the song's index in the unsorted Songs list. A song absent from Songs yields
 				// -1.
-				index = FocusedGroup.Songs.IndexOf(FocusedGroup.SortedList[pos]);
+				index = selectedGroup.Songs.IndexOf(selectedGroup.SortedList[pos]);
 				return index >= 0 ? index : -1;
 			}
 		}
 
 		private void OnEditSongClicked(object? sender, RoutedEventArgs e)
 		{
-			var song = _contextItem?.Data as Song;
+			var song = pressedItem?.Data as Song;
 			if (song != null)
 			{
-				var editor = new SongEditorDialog(0, song, false, SongListBoxItemsSource, MainWindow, SongWasEdited);
+				var editor = new SongEditorDialog(0, song, false, connectionHandler, MainWindow, OnSongUpdated);
 				editor.Show(Owner);
 			}
 		}
@@ -409,16 +409,16 @@ namespace MobileSheetsCompanion
 		private void SongDataGridSelectionChanged(object? sender, SelectionChangedEventArgs? e)
 		{
 			// The delay lets the grid finish updating its selection before the handler reads it.
-			CommonUtils.RunOnUiAfterDelay(50, HandleItemSelect);
+			CommonUtils.RunOnUiAfterDelay(50, ClearLibrarySongSelection);
 		}
 		private void MiddleDataGridSelectionChanged(object? sender, SelectionChangedEventArgs? e)
 		{
-			CommonUtils.RunOnUiAfterDelay(50, HandleGroupSelect);
+			CommonUtils.RunOnUiAfterDelay(50, GroupListBox_DoubleTapped);
 		}
 		private void SearchBoxValueChanged(object? sender, RoutedEventArgs e)
 		{
-			GroupComboBox.SelectedIndex = 0;
-			FocusedGroup = null;
+			flipper.SelectedIndex = 0;
+			selectedGroup = null;
 		}
         #endregion
 
@@ -430,12 +430,12 @@ namespace MobileSheetsCompanion
 			LibraryConfig.GroupMultiSelect = !LibraryConfig.GroupMultiSelect;
 			if (LibraryConfig.GroupMultiSelect)
             {
-				SelectMultipleButton.Foreground = new SolidColorBrush(Colors.ColorFromInt(Colors.TintColor));
+				toggleMultiSelect.Foreground = new SolidColorBrush(Colors.ColorFromInt(Colors.TintColor));
 			}
             else
-				SelectMultipleButton.Foreground = Colors.BrushFromInt(Colors.BLUE500);
+				toggleMultiSelect.Foreground = Colors.BrushFromInt(Colors.BLUE500);
 
-			FilterList(_songExFilter);
+			FilterList(songFilterManager);
 			var prefs = new Utility.PreferenceDocument(CONFIG_GROUP_FILE);
 			if(prefs.Open(true))
             {
@@ -447,7 +447,7 @@ namespace MobileSheetsCompanion
 
 		public void RefreshLibrarySongList()
         {
-			FilterList(_songExFilter);
+			FilterList(songFilterManager);
         }
 
 		public MainWindow MainWindow
@@ -455,7 +455,7 @@ namespace MobileSheetsCompanion
 			get
             {
 				// The window is held weakly, so this gives null once it has been collected.
-				if (_main.TryGetTarget(out var result))
+				if (parentWindow.TryGetTarget(out var result))
 					return result;
 
 				return null;
@@ -480,14 +480,14 @@ namespace MobileSheetsCompanion
 		#region Positions
 		public void SaveLastVisible()
 		{
-			middleBoxItem = this.RetrieveObject(MiddleDataGrid) as ListItemObject;
-			groupBoxItem = this.RetrieveObject(SongListBox) as ListItemObject;
-			libBoxItem = this.RetrieveObject(SongDataGrid) as ListItemObject;
+			middleBoxItem = GetSelectedItem(groupList2) as ListItemObject;
+			groupBoxItem = GetSelectedItem(songList2) as ListItemObject;
+			libBoxItem = GetSelectedItem(allSongsList) as ListItemObject;
 		}
 		public void RestorePositions()
 		{
-			this.SetObjectVisible(MiddleDataGrid, _groupObjects, middleBoxItem, false);
-			this.SetObjectVisible(SongListBox, _songObjects, groupBoxItem, false);
+			MoveItems(groupList2, groupList, middleBoxItem, false);
+			MoveItems(songList2, songList, groupBoxItem, false);
 			
 			// A pending refresh rebuilds the lists before the library position is restored, so
 			// that row is found in the new objects.
@@ -495,15 +495,15 @@ namespace MobileSheetsCompanion
 			{
 				NeedsRefresh = false;
 				RefreshList(true, true);
-				if (FocusedGroup != null)
+				if (selectedGroup != null)
 					RefreshList(true, false);
 				RefreshLibrarySongList();
 
-				this.SetObjectVisible(SongDataGrid, _libraryObjects, libBoxItem, false);
+				MoveItems(allSongsList, displayedSongList, libBoxItem, false);
 			}
 			else
 			{
-				this.SetObjectVisible(SongDataGrid, _libraryObjects, libBoxItem, false);
+				MoveItems(allSongsList, displayedSongList, libBoxItem, false);
 			}
 
 			// The button colour is updated only when multi-select changed since the last restore,
@@ -513,13 +513,13 @@ namespace MobileSheetsCompanion
 				_lastMultiSelect = LibraryConfig.GroupMultiSelect;
 				if(LibraryConfig.GroupMultiSelect)
 				{
-					if((SelectMultipleButton.Foreground as SolidColorBrush) == null || 
+					if((toggleMultiSelect.Foreground as SolidColorBrush) == null || 
 						Colors.IntFromColor(
-							(SelectMultipleButton.Foreground as SolidColorBrush).Color) != Colors.TintColor)
-						SelectMultipleButton.Foreground = new SolidColorBrush(Colors.ColorFromInt(Colors.TintColor));
+							(toggleMultiSelect.Foreground as SolidColorBrush).Color) != Colors.TintColor)
+						toggleMultiSelect.Foreground = new SolidColorBrush(Colors.ColorFromInt(Colors.TintColor));
 				}
 				else
-					SelectMultipleButton.Foreground = Colors.BrushFromInt(Colors.BLUE500);
+					toggleMultiSelect.Foreground = Colors.BrushFromInt(Colors.BLUE500);
 			}
 		}
 		#endregion

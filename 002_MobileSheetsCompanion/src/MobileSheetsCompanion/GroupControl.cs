@@ -44,6 +44,19 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
   private bool needsRefreshFlag = false;
   private bool _multiSelect = false;
   private static Action<object>? pendingAction;
+  private List<ListItemObject> _selectedSongs = new();
+  private bool doubleClickPreviewer = false;
+  private bool _isDeletingGroup = false;
+  private bool _lastMultiSelect = LibraryConfig.GroupMultiSelect;
+  private ListItemObject? middleBoxItem;
+  private ListItemObject? groupBoxItem;
+  private ListItemObject? libBoxItem;
+  private const string TEXT_FAILED_SORT_BY_RELATIVE_KEY = "TEXT_FAILED_SORT_BY_RELATIVE_KEY";
+  private const string CONFIG_GROUP_FILE = "CONFIG_GROUP";
+  private const string CONFIG_GROUP_MULTI_SELECT = "GROUP_MULTI_SELECT";
+
+  public event Action<ListItemObject>? SongSelected;
+  public event Action<ListItemObject>? SongFromLibrarySelected;
     
   public bool NeedsRefresh { get => needsRefreshFlag; set => needsRefreshFlag = value; }
   public SongGroup? SelectedGroup => selectedGroup;
@@ -52,8 +65,10 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
   {
     InitializeComponent();
     baseDuration = MobileSheetsPro.StringLoader.Get("StrDuration");
-    groupSortSelector.OnClick = OnSortClickGroups;
-    songSortSelector.OnClick = OnSortClickSongs;
+    groupSortSelector.OnClick = () => OnClickSortOptions(groupSortSelector, null);
+    songSortSelector.OnClick = () => OnClickSortGroupOptions(songSortSelector, null);
+    // Sorting is routed through DataGrid_Sorting so column clicks can be handled by this view.
+    allSongsList.Sorting += DataGrid_Sorting;
   }
 
   public void Initialize(MobileSheetsCompanion.MainWindow owner, ConnectionHandler handler, GroupDataManager manager)
@@ -104,9 +119,9 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     groupList2.AddHandler(DataGrid.PointerPressedEvent, GridPointerPressed, RoutingStrategies.Tunnel);
     groupList2.AddHandler(DataGrid.PointerReleasedEvent, Grid1PointerReleased, RoutingStrategies.Tunnel);
     songList2.AddHandler(DataGrid.PointerPressedEvent, GridPointerPressed, RoutingStrategies.Tunnel);
-    songList2.AddHandler(DataGrid.PointerReleasedEvent, Grid2PointerReleased, RoutingStrategies.Tunnel);
+    songList2.AddHandler(DataGrid.PointerReleasedEvent, HandlePointerReleased, RoutingStrategies.Tunnel);
     allSongsList.AddHandler(DataGrid.PointerPressedEvent, GridPointerPressed, RoutingStrategies.Tunnel);
-    allSongsList.AddHandler(DataGrid.PointerReleasedEvent, Grid3PointerReleased, RoutingStrategies.Tunnel);
+    allSongsList.AddHandler(DataGrid.PointerReleasedEvent, OnSongListPointerReleased, RoutingStrategies.Tunnel);
 
     groupFiltering.e.Click += OnGroupFilterClicked;
     songFiltering.e.Click += OnSongFilterClicked;
@@ -183,7 +198,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
         Header = "StrOrder",
         Width = new DataGridLength(44),
         HeaderTemplate = new FuncDataTemplate<string>((d, n) => headerTemplate as Control, false),
-        PointerPressed = ToggleSectionHeader,
+        PointerPressed = OnPositionPointerPressed,
         Tag = new ViewUtils.DataHolder()
         {
           Grid = new WeakReference<DataGrid>(songList2),
@@ -306,9 +321,20 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
       {
         // The selection is deferred 20 ms so the grid's own release handling finishes first.
         // Presses on buttons or icon paths instead clear the selection.
-        MobileSheetsPro.CommonUtils.RunOnUiAfterDelay(20, SelectPressedGroup);
+        MobileSheetsPro.CommonUtils.RunOnUiAfterDelay(20, GroupListBox_DoubleTapped);
       }
     }
+  }
+
+  /// <summary>The row selected in a grid, or null.</summary>
+  private object? GetSelectedItem(DataGrid dataGrid)
+  {
+    return dataGrid.SelectedItem;
+  }
+
+  private async void OnInsertItem(DataGrid dataGrid, ListItemObject item, int position)
+  {
+    await InsertSongInGroup(item, position);
   }
 
   private void MoveItems(DataGrid dataGrid, List<ListItemObject> items, ListItemObject? row, bool goingUp)
@@ -508,10 +534,8 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     {
       SongGroup sa = (SongGroup)a.Data;
       SongGroup sb = (SongGroup)b.Data;
-      // Newest first: the comparer subtracts a from b, so the group with the later LastModified
-      // sorts ahead. The difference is returned as int, so LastModified must be an int-compatible
-      // value for this lambda to compile.
-      return sb.LastModified - sa.LastModified;
+      // Newest first: b is compared with a, so the group with the later LastModified sorts ahead.
+      return sb.LastModified.CompareTo(sa.LastModified);
     }, true, false);
   }
 
@@ -521,9 +545,9 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     {
       SongGroup sa = (SongGroup)a.Data;
       SongGroup sb = (SongGroup)b.Data;
-      // Newest first by creation date, the same reversed subtraction as the modified-date
+      // Newest first by creation date, the same reversed comparison as the modified-date
       // comparer.
-      return sb.DateCreated - sa.DateCreated;
+      return sb.CreationDate.CompareTo(sa.CreationDate);
     }, true, true);
   }
 
@@ -567,7 +591,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     ListItemContainer.FixRelativeIndices(sections);
     
     var collectionView = new DataGridCollectionView(groupList, true, true);
-    collectionView.GroupDescriptions.Add(new DataGridPathGroupDescription("DisplayName"));
+    collectionView.GroupDescriptions.Add(new DataGridPathGroupDescription("SectionName"));
     groupList2.ItemsSource = collectionView;
     groupList2.SelectedIndex = -1;
     

@@ -55,4 +55,15 @@ public static class ControlExtensions
             await tcs.Task;
         }
     }
+
+    /// <summary>The row a grid shows for an item, or null while the item has no row on screen.</summary>
+    public static DataGridRow ExactRowPresenter(this DataGrid dataGrid, object item)
+    {
+        foreach (var row in dataGrid.GetVisualDescendants().OfType<DataGridRow>())
+        {
+            if (row.DataContext == item)
+                return row;
+        }
+        return null;
+    }
 }

@@ -1,3 +1,5 @@
+using MobileSheetsCompanion;
+
 namespace MobileSheetsPro;
 
 /// <summary>
@@ -31,6 +33,85 @@ public class FilterManager
     {
         UserFilters.Remove(name);
         return Task.CompletedTask;
+    }
+
+    /// <summary>The popup the filter bar's button opens; its text is the filter.</summary>
+    public FilterPopup _popup = new FilterPopup();
+
+    private FilterBar _filterBar;
+    private MobileSheetsCompanion.MainWindow _owner;
+
+    public string FilterText => _popup.FilterBox.Text ?? "";
+
+    /// <summary>Joins the manager to its bar: each change of the popup's text refilters the listener's list.</summary>
+    public void Initialize(MobileSheetsCompanion.MainWindow owner, MobileSheetsCompanion.PrimaryWindow window, FilterBar filterBar)
+    {
+        _owner = owner;
+        _filterBar = filterBar;
+        _popup.FilterBox.TextChanged += (_, _) => UpdateControls(true);
+    }
+
+    /// <summary>Shows the filter in the bar; with refresh the listener rebuilds its list.</summary>
+    public void UpdateControls(bool refresh)
+    {
+        if (_filterBar != null)
+            _filterBar.FilterText.Text = FilterText;
+        if (refresh)
+            Listener?.FilterList(this);
+    }
+
+    /// <summary>Whether a shown title passes the filter (no filter lets everything through).</summary>
+    public bool Matches(string title)
+    {
+        return FilterText.Length == 0 || (title ?? "").Contains(FilterText, StringComparison.CurrentCultureIgnoreCase);
+    }
+
+    public ListItemObject CreateObjectForSong(Song song, bool colored)
+    {
+        string title = _titleFormatter.FormatSong(song);
+        string caption = _captionFormatter.FormatSong(song);
+        bool hasAudio = song.AudioFiles.Count > 0;
+        bool hasMultipleAudio = song.AudioFiles.Count > 1;
+        return colored ? new ColoredListItemObject(title, caption, song, hasAudio, hasMultipleAudio)
+            : new ListItemObject(title, caption, song, hasAudio, hasMultipleAudio);
+    }
+
+    /// <summary>
+    /// One row per song, in the songs' order unless sort is set; applyFilter leaves out the songs the
+    /// filter doesn't pass, and without keepDuplicates a song listed twice gets one row.
+    /// </summary>
+    public ListItemContainer FilterSongs(List<Song> songs, bool applyFilter, bool sort, bool ascending, bool colored, bool keepDuplicates)
+    {
+        var container = new ListItemContainer { Ascending = ascending };
+        var seen = new HashSet<Song>();
+        foreach (var song in songs)
+        {
+            if (!keepDuplicates && !seen.Add(song))
+                continue;
+            var item = CreateObjectForSong(song, colored);
+            if (applyFilter && !Matches(item.Title))
+                continue;
+            container.AddData(item);
+        }
+        if (sort)
+            container.SortData();
+        container.FixRelativeIndices();
+        return container;
+    }
+
+    /// <summary>The library's songs the filter passes, sorted, coloured where checkSongs marks them.</summary>
+    public ListItemContainer FilterAndColorSongs(List<Song> songs, SparseBooleanArray checkSongs)
+    {
+        var container = FilterSongs(songs, true, true, true, true, false);
+        foreach (ColoredListItemObject item in container.Objects)
+            item.IsColored = checkSongs != null && checkSongs.Get(((Song)item.Data).Id);
+        return container;
+    }
+
+    /// <summary>Sends the library changes waiting in the cache to the tablet through the owner's connection.</summary>
+    public Task SendCachedCommands(TaskProgress progress)
+    {
+        return _owner?.ConnectionHandler?.SendCachedCommands(progress) ?? Task.CompletedTask;
     }
 
     /// <summary>Lets go of the listener.</summary>

@@ -30,6 +30,15 @@ public class ListItemContainer
             Objects[i].RelativeIndex = i;
     }
 
+    /// <summary>Numbers the rows of the sections in order across all of them.</summary>
+    public static void FixRelativeIndices(List<ListItemSection> sections)
+    {
+        int index = 0;
+        foreach (var section in sections)
+            foreach (var item in section.Items)
+                item.RelativeIndex = index++;
+    }
+
     /// <summary>
     /// Splits the rows, in their current order, into runs sharing one index letter: the first
     /// letter of the sortable value (or of the shown title), "#" for any other first character.
@@ -46,6 +55,7 @@ public class ListItemContainer
             if (sections.Count == 0 || sections[^1].Title != letter)
                 sections.Add(new ListItemSection { Title = letter });
             sections[^1].Items.Add(item);
+            item.SectionName = letter;
         }
         return sections;
     }

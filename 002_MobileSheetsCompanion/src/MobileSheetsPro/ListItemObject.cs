@@ -5,17 +5,26 @@ namespace MobileSheetsPro;
 /// in the list. Rows sort by the item's sortable value, or by the shown title once
 /// SetUseSortableValue is called.
 /// </summary>
-public class ListItemObject : IComparable<ListItemObject>
+public class ListItemObject : BindableObject, IComparable<ListItemObject>
 {
     private string _ownSortableValue;
 
     public Sortable Data { get; set; }
     public string Title { get; set; }
     public string CustomTitle { get; set; } = "";
-    public int RelativeIndex { get; set; }
+    private int _relativeIndex;
+    private bool _selected;
+
+    /// <summary>The row's place in its list, shown in a set list's order column.</summary>
+    public int RelativeIndex { get => _relativeIndex; set { _relativeIndex = value; onPropertyChanged(nameof(RelativeIndex)); } }
     public int AbsoluteIndex { get; set; }
-    public bool Selected { get; set; }
+    /// <summary>Ticked in a multi-selection.</summary>
+    public bool Selected { get => _selected; set { _selected = value; onPropertyChanged(nameof(Selected)); } }
     public bool Underline { get; set; }
+    /// <summary>Whether the row shows its selection box (group multi-select).</summary>
+    public bool ShowSelectionBox { get; set; }
+    /// <summary>The index letter of the section the row is in (ListItemContainer.CreateSections).</summary>
+    public string SectionName { get; set; } = "";
 
     public ListItemObject(string title, string caption, Sortable data, bool hasAudio, bool hasMultipleAudio)
     {

@@ -27,6 +27,26 @@ public partial class SortGroupDialog : Window
     InitializeComponent();
   }
 
+  /// <summary>
+  /// One entry per sort method of the options array (resource key optionsKey, the group sort
+  /// methods when empty), the current method and direction checked; each choice calls onCodeSelected.
+  /// </summary>
+  public SortGroupDialog(int sortBy, bool ascending, Func<int, bool, Task> onCodeSelected, string optionsKey) : this()
+  {
+    string[] names = StringLoader.GetArray(string.IsNullOrEmpty(optionsKey) ? "group_sort_options" : optionsKey) ?? new string[0];
+    for (int i = 0; i < names.Length; i++)
+    {
+      Entries.Add(new SortEntry { Name = names[i], IsSelected = i == sortBy });
+    }
+    EntriesListBox.ItemsSource = Entries;
+    index = sortBy;
+    Ascending = ascending;
+    checkAscending.IsChecked = ascending;
+    checkAscending.IsCheckedChanged += AscendingChecked;
+    OnCodeSelected = onCodeSelected;
+    Loaded += OnLoaded;
+  }
+
   private void OnLoaded(object sender, RoutedEventArgs e)
   {
     // Unsubscribes first so focusing OK happens only on the first load.
