@@ -36,18 +36,20 @@ public class FilterManager
     }
 
     /// <summary>The popup the filter bar's button opens; its text is the filter.</summary>
-    public FilterPopup _popup = new FilterPopup();
+    public FilterPopup _popup;
 
     private FilterBar _filterBar;
     private MobileSheetsCompanion.MainWindow _owner;
 
-    public string FilterText => _popup.FilterBox.Text ?? "";
+    public string FilterText => _popup?.FilterBox.Text ?? "";
 
     /// <summary>Joins the manager to its bar: each change of the popup's text refilters the listener's list.</summary>
     public void Initialize(MobileSheetsCompanion.MainWindow owner, MobileSheetsCompanion.PrimaryWindow window, FilterBar filterBar)
     {
         _owner = owner;
         _filterBar = filterBar;
+        // The popup is a control, so it is made here on the UI thread rather than with the manager.
+        _popup = new FilterPopup();
         _popup.FilterBox.TextChanged += (_, _) => UpdateControls(true);
     }
 

@@ -9,21 +9,10 @@ using MobileSheetsPro;
 namespace MobileSheetsCompanion
 {
     // pending: mainA
-    public partial class MainWindow : TaskProgress.TaskManager
+    public partial class MainWindow
     {
-        public DialogHostAvalonia.DialogHost PopupHost { get; } = new DialogHostAvalonia.DialogHost();
         public FilterManager filterManager;
-        public Task UpdateProgress() => Task.CompletedTask;
         public void RefreshEditors(Window? owner, int index, bool refreshAll) { }
-    }
-
-    // pending: tablet
-    public static class ConnectionHandlerPendingGroup
-    {
-        extension(ConnectionHandler handler)
-        {
-            public Task SendCachedCommands(TaskProgress? progress) => Task.CompletedTask;
-        }
     }
 }
 

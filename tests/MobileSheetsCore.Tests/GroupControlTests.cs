@@ -1,0 +1,122 @@
+using Avalonia.Controls;
+using System.Reflection;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using MobileSheetsCompanion;
+using MobileSheetsCompanion.Dialogs;
+using MobileSheetsPro;
+using Xunit;
+
+namespace MobileSheetsCore.Tests;
+
+// The set-list tab as TabManager builds it (new GroupControl, Initialize with its data manager) on a
+// library whose set-list tables the test creates (the real DDL is hidden) and whose songs it holds in memory.
+public class GroupControlTests : IDisposable
+{
+    private readonly string _path = Path.Combine(Path.GetTempPath(), "msgroupcontrol-" + Guid.NewGuid().ToString("N") + ".db");
+    private readonly LibraryDataManager _ldm = new LibraryDataManager(0, null);
+    private readonly LibraryDataManager? _previous = MobileSheetsCommonApp.Instance.Ldm;
+
+    public GroupControlTests()
+    {
+        Assert.True(_ldm.GetDatabase().OpenOrCreateDatabase(_path, DatabaseManager.DB_VERSION));
+        _ldm.GetDatabase().ExecSQL($"CREATE TABLE {SetlistTable.Table}({SetlistTable.Id} INTEGER PRIMARY KEY, {SetlistTable.Name} TEXT, {SetlistTable.LastPage} INTEGER, " +
+            $"{SetlistTable.LastSong} INTEGER, {SetlistTable.SortBy} INTEGER, {SetlistTable.CreationDate} INTEGER, {SetlistTable.LastModified} INTEGER, {SetlistTable.Ascending} INTEGER)");
+        _ldm.GetDatabase().ExecSQL($"CREATE TABLE {SetlistSongsTable.Table}({SetlistSongsTable.SetlistId} INTEGER, {SetlistSongsTable.SongId} INTEGER)");
+        for (int i = 1; i <= 3; i++)
+        {
+            var song = new Song { Id = i, Title = "Song " + i, Duration = 60 * i };
+            _ldm.Songs.Add(song);
+            _ldm.SongMapping.Put(i, song);
+        }
+        MobileSheetsCommonApp.Instance.Ldm = _ldm;
+    }
+
+    public void Dispose()
+    {
+        MobileSheetsCommonApp.Instance.Ldm = _previous;
+        _ldm.CloseDB();
+        Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+        System.IO.File.Delete(_path);
+    }
+
+    private static GroupControl SetlistTab()
+    {
+        var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
+        var tab = new GroupControl();
+        tab.Initialize(window.mainWindow, new ConnectionHandler(window.mainWindow), new SetlistDataManager());
+        return tab;
+    }
+
+    private static object? Call(GroupControl tab, string name, params object?[] args)
+    {
+        var result = typeof(GroupControl).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(tab, args);
+        Dispatcher.UIThread.RunJobs();
+        return result;
+    }
+
+    private static List<string> GroupRows(GroupControl tab)
+    {
+        return ((System.Collections.IEnumerable)tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.ItemsSource!).Cast<ListItemObject>().Select(o => o.Title).ToList();
+    }
+
+    private static List<ListItemObject> SongRows(GroupControl tab)
+    {
+        return ((System.Collections.IEnumerable)tab.FindControl<Avalonia.Controls.DataGrid>("songList2")!.ItemsSource!).Cast<ListItemObject>().ToList();
+    }
+
+    private void Open(GroupControl tab, string name)
+    {
+        var rows = ((System.Collections.IEnumerable)tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.ItemsSource!).Cast<ListItemObject>().ToList();
+        tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.SelectedIndex = rows.FindIndex(r => r.Title == name);
+        Call(tab, "GroupListBox_DoubleTapped");
+    }
+
+    // L3a: a new set list named in GroupNameDialog is stored and listed; a copy keeps the songs in
+    // their order; delete removes it from the list.
+    [AvaloniaFact]
+    public async Task Groups_NewCopyDelete()
+    {
+        var tab = SetlistTab();
+        Call(tab, "OnNameGroupClicked", "Gig", "setlist", new GroupNameDialog());
+        Assert.Equal(new[] { "Gig" }, GroupRows(tab));
+
+        var gig = _ldm.Setlists.Single();
+        _ldm.AddSongToGroup(gig, _ldm.Songs[2]);
+        _ldm.AddSongToGroup(gig, _ldm.Songs[0]);
+        Call(tab, "OnCopyGroupClicked", "Gig copy", "setlist", new GroupNameDialog(), gig);
+        var copy = _ldm.Setlists.Single(s => s.Name == "Gig copy");
+        Assert.Equal(new[] { 3, 1 }, copy.Songs.Select(s => s.Id));
+        Assert.Equal(new[] { "Gig", "Gig copy" }, GroupRows(tab).OrderBy(t => t));
+
+        await (Task)Call(tab, "OnDeleteGroupClicked", gig)!;
+        Assert.Equal(new[] { "Gig copy" }, GroupRows(tab));
+    }
+
+    // L3b: an opened set list gets songs added (one past the end is appended), removed (down to the
+    // last one), and the total duration follows.
+    [AvaloniaFact]
+    public async Task SongsInGroup_AddInsertRemove()
+    {
+        var tab = SetlistTab();
+        _ldm.AddSetlist("Gig");
+        tab.RefreshList(false, true);
+        Open(tab, "Gig");
+        Assert.NotNull(tab.SelectedGroup);
+        tab.SelectedGroup!.SortBy = SongGroup.SORT_GROUP_MANUAL;
+
+        Assert.True(await tab.InsertSongInGroup(_ldm.Songs[0], -1, true, false));
+        Assert.True(await tab.InsertSongInGroup(_ldm.Songs[1], 99, true, false));
+        Assert.True(await tab.InsertSongInGroup(_ldm.Songs[2], 0, true, false));
+        Assert.Equal(new[] { 3, 1, 2 }, tab.SelectedGroup!.Songs.Select(s => s.Id));
+        Assert.Equal(new[] { "Song 3", "Song 1", "Song 2" }, SongRows(tab).Select(r => r.Title));
+        Assert.Contains(TimeUtils.GetDurationAsString(360), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
+
+        Assert.True(await tab.RemoveSongFromGroup(SongRows(tab)[1]));
+        Assert.True(await tab.RemoveSongFromGroup(SongRows(tab)[1]));
+        Assert.True(await tab.RemoveSongFromGroup(SongRows(tab)[0]));
+        Assert.Empty(tab.SelectedGroup.Songs);
+        Assert.Empty(SongRows(tab));
+        Assert.Contains(TimeUtils.GetDurationAsString(0), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
+    }
+}
