@@ -399,7 +399,7 @@ namespace MobileSheetsCompanion
 			var song = pressedItem?.Data as Song;
 			if (song != null)
 			{
-				var editor = new SongEditorDialog(0, song, false, connectionHandler, MainWindow, OnSongUpdated);
+				var editor = new SongEditorDialog(0, song, false, songList2.ItemsSource, MainWindow, OnSongUpdated);
 				editor.Show(Owner);
 			}
 		}

@@ -31,7 +31,7 @@ public static partial class CommonUtils
     /// One text block per string, as the items of a combo box.
     /// </summary>
     public static List<TextBlock> GetTextBlockList(IEnumerable<string> items) =>
-        items.Select(item => new TextBlock { Text = item }).ToList();
+        items == null ? new List<TextBlock>() : items.Select(item => new TextBlock { Text = item }).ToList();
 
     public static void HideMinimizeAndMaximizeButtons(Window window)
     {

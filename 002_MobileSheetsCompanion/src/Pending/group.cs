@@ -16,17 +16,6 @@ namespace MobileSheetsCompanion
     }
 }
 
-namespace MobileSheetsCompanion.Editor
-{
-    // pending: import
-    public class SongEditorDialog : Window
-    {
-        public bool SomethingChanged { get; set; }
-        public bool CollectionsChanged { get; set; }
-        public SongEditorDialog(int type, Song song, bool newSong, ConnectionHandler handler, MainWindow owner, Action<SongEditorDialog>? listener) { }
-    }
-}
-
 namespace MobileSheetsCompanion.Dialogs
 {
     // pending: import
