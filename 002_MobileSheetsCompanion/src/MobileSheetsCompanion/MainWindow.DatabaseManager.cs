@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
+using Avalonia.Threading;
 using MobileSheetsPro;
 using MobileSheetsCompanion.Dialogs;
 
@@ -10,6 +13,66 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        private Task<bool>? dialogTask;
+        private Task<bool>? _netCallbackTask;
+        private int off;
+
+        /// <summary>The file task a database action made; tasks are made unstarted and setting one runs it.</summary>
+        private Task<bool>? NetCallbackTask
+        {
+            get => _netCallbackTask;
+            set
+            {
+                _netCallbackTask = value;
+                if (value?.Status == TaskStatus.Created)
+                    value.Start();
+            }
+        }
+
+        /// <summary>Lists the library database files beside the library database in the database menu.</summary>
+        private void UpdateDatabaseList()
+        {
+            string? folder = Path.GetDirectoryName(MobileSheetsPro.DatabaseManager.GetDatabasePath());
+            dbMenu.SetItems(folder != null && Directory.Exists(folder)
+                ? Directory.GetFiles(folder, "*.db").Select(Path.GetFileName).OrderBy(name => name).ToList()!
+                : new List<string>());
+        }
+
+        /// <summary>The database menu's rename, clone or merge of its selected file into the typed name.</summary>
+        private void OnDatabaseFileAction(object? sender, (int Action, string Source, string Destination) request)
+        {
+            string folder = Path.GetDirectoryName(MobileSheetsPro.DatabaseManager.GetDatabasePath())!;
+            string destTitle = Path.HasExtension(request.Destination) ? request.Destination : request.Destination + ".db";
+            string source = Path.Combine(folder, request.Source);
+            string dest = Path.Combine(folder, destTitle);
+            if (request.Action == CaptchaImageDialog.ACTION_RENAME)
+                RenameFile(request.Source, destTitle, source, dest, 1, true);
+            else if (request.Action == CaptchaImageDialog.ACTION_CLONE)
+                CopyFile(request.Source, destTitle, source, dest, 1, true);
+            else
+                MergeFile(request.Source, destTitle, source, dest, 1, true);
+        }
+
+        /// <summary>Shows a file task's progress in the window's progress bar.</summary>
+        private void UpdateTaskProgressBar(int progress, int max)
+        {
+            Dispatcher.UIThread.Post(() =>
+            {
+                cf.Maximum = max;
+                cf.Value = progress;
+            });
+        }
+
+        private void StartToast(string message)
+        {
+            Dispatcher.UIThread.Post(() => CommonUtils.ShowToast(ParentWindow.TryGetTarget(out PrimaryWindow? owner) ? owner : null, message));
+        }
+
+        private void OnStatusMessageCallback(string message)
+        {
+            Dispatcher.UIThread.Post(() => loadingStatus.Text = message);
+        }
+
         /// <summary>
         /// Renames a database file or folder.
         /// </summary>
@@ -19,7 +82,7 @@ namespace MobileSheetsCompanion
                 return;
 
             var dialog = MessageBoxEx.Create(StringLoader.Get(Strings.RENAME), StringLoader.Get(Strings.S_LIBRARY_RENAME_CONFIRM, sourceTitle, destTitle))
-                .SetPositiveButton(StringLoader.Get(Strings.EXPORT_STATUS_RENAMED), (_, _) => RenameResult(source, dest, fileCount, isFile, CaptchaImageDialog.ACTION_RENAME))
+                .SetPositiveButton(StringLoader.Get(Strings.EXPORT_STATUS_RENAMED), () => RenameResult(source, dest, fileCount, isFile, CaptchaImageDialog.ACTION_RENAME))
                 .SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
             await dialog.ShowDialog(owner);
         }
@@ -33,7 +96,7 @@ namespace MobileSheetsCompanion
                 return;
 
             var dialog = MessageBoxEx.Create(StringLoader.Get(Strings.SAVE_AS), StringLoader.Get(Strings.S_LIBRARY_CLONE_CONFIRM, sourceTitle, destTitle))
-                .SetPositiveButton(StringLoader.Get(Strings.CLONE), (_, _) => RenameResult(source, dest, fileCount, isFile, CaptchaImageDialog.ACTION_CLONE))
+                .SetPositiveButton(StringLoader.Get(Strings.CLONE), () => RenameResult(source, dest, fileCount, isFile, CaptchaImageDialog.ACTION_CLONE))
                 .SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
             await dialog.ShowDialog(owner);
         }
@@ -47,7 +110,7 @@ namespace MobileSheetsCompanion
                 return;
 
             var dialog = MessageBoxEx.Create(StringLoader.Get(Strings.MERGE), StringLoader.Get(Strings.S_LIBRARY_MERGE_CONFIRM, sourceTitle, destTitle))
-                .SetPositiveButton(StringLoader.Get(Strings.MERGE), (_, _) => RenameResult(source, dest, fileCount, isFile, CaptchaImageDialog.ACTION_MERGE))
+                .SetPositiveButton(StringLoader.Get(Strings.MERGE), () => RenameResult(source, dest, fileCount, isFile, CaptchaImageDialog.ACTION_MERGE))
                 .SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
             await dialog.ShowDialog(owner);
         }
@@ -60,11 +123,11 @@ namespace MobileSheetsCompanion
         /// <param name="fileCount">1 if source is a file, number of files if it is a folder</param>
         /// <param name="isFile">Source is a file</param>
         /// <param name="action">Clone, merge or rename</param>
-        private void RenameResult(string source, string dest, int fileCount, bool isFile, int action)
+        private Task RenameResult(string source, string dest, int fileCount, bool isFile, int action)
         {
             // Prevent infinite loop
             if (source.Equals(dest))
-                return;
+                return Task.CompletedTask;
             
             switch (action)
             {
@@ -87,11 +150,10 @@ namespace MobileSheetsCompanion
                     break;
             }
 
-            // Refresh happens before the task runs, so the list reflects the state before the
-            // change.
-            OnDBTaskFinished(action, dest);
-
             NetCallbackTask = dialogTask;
+
+            // Mended: the list was refreshed before the task ran and showed the state before the change.
+            return dialogTask.ContinueWith(_ => OnDBTaskFinished(action, dest), TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
