@@ -1,0 +1,147 @@
+using System.Net;
+using System.Reflection;
+using System.Text;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Microsoft.Data.Sqlite;
+using MobileSheetsCompanion;
+using MobileSheetsCompanion.Controls;
+using MobileSheetsCompanion.Dialogs;
+using MobileSheetsPro;
+using Xunit;
+
+namespace MobileSheetsCore.Tests;
+
+// The main window's family-B jobs, run through MainWindow as PrimaryWindow builds it.
+public class MainWindowBTests
+{
+    private static object? Call(MainWindow window, string name, params object?[] args) =>
+        typeof(MainWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(window, args);
+
+    private static string MakeDatabase(string path, params (int Id, string Value)[] rows)
+    {
+        using var connection = new SqliteConnection($"Data Source={path};Pooling=False");
+        connection.Open();
+        using var command = connection.CreateCommand();
+        command.CommandText = "CREATE TABLE t (id INTEGER PRIMARY KEY, v TEXT)";
+        command.ExecuteNonQuery();
+        foreach (var row in rows)
+        {
+            command.CommandText = "INSERT INTO t VALUES ($id, $v)";
+            command.Parameters.Clear();
+            command.Parameters.AddWithValue("$id", row.Id);
+            command.Parameters.AddWithValue("$v", row.Value);
+            command.ExecuteNonQuery();
+        }
+        return path;
+    }
+
+    private static List<string> Rows(string path)
+    {
+        using var connection = new SqliteConnection($"Data Source={path};Pooling=False");
+        connection.Open();
+        using var command = connection.CreateCommand();
+        command.CommandText = "SELECT id || '=' || v FROM t ORDER BY id";
+        using var reader = command.ExecuteReader();
+        var rows = new List<string>();
+        while (reader.Read())
+            rows.Add(reader.GetString(0));
+        return rows;
+    }
+
+    // B4: the database menu's merge puts the source's rows into the destination (rows it holds are kept)
+    // and the menu lists the library's database files afterwards; merging a file into itself does nothing.
+    [AvaloniaFact]
+    public async Task DatabaseMenu_MergesADatabaseFileAndListsTheFiles()
+    {
+        string folder = Path.GetDirectoryName(MobileSheetsPro.DatabaseManager.GetDatabasePath())!;
+        Directory.CreateDirectory(folder);
+        string tag = Guid.NewGuid().ToString("N")[..8];
+        string source = MakeDatabase(Path.Combine(folder, $"b4src{tag}.db"), (1, "a"), (2, "b"));
+        string dest = MakeDatabase(Path.Combine(folder, $"b4dst{tag}.db"), (2, "kept"), (3, "c"));
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            MainWindow main = window.mainWindow;
+
+            await (Task)Call(main, "RenameResult", source, dest, 1, true, CaptchaImageDialog.ACTION_MERGE)!;
+            Assert.Equal(new[] { "1=a", "2=kept", "3=c" }, Rows(dest));
+            var menu = main.FindControl<DatabaseMenu>("dbMenu")!;
+            Assert.Equal(Path.GetFileName(dest), menu.SelectedItem);
+
+            await (Task)Call(main, "RenameResult", dest, dest, 1, true, CaptchaImageDialog.ACTION_MERGE)!;
+            Assert.Equal(new[] { "1=a", "2=kept", "3=c" }, Rows(dest));
+            window.Hide();
+        }
+        finally
+        {
+            System.IO.File.Delete(source);
+            System.IO.File.Delete(dest);
+        }
+    }
+
+    // B4: a rename moves the file to the new name, and the menu selects the new name.
+    [AvaloniaFact]
+    public async Task DatabaseMenu_RenamesADatabaseFile()
+    {
+        string folder = Path.GetDirectoryName(MobileSheetsPro.DatabaseManager.GetDatabasePath())!;
+        Directory.CreateDirectory(folder);
+        string tag = Guid.NewGuid().ToString("N")[..8];
+        string source = MakeDatabase(Path.Combine(folder, $"b4old{tag}.db"), (1, "a"));
+        string dest = Path.Combine(folder, $"b4new{tag}.db");
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            await (Task)Call(window.mainWindow, "RenameResult", source, dest, 1, true, CaptchaImageDialog.ACTION_RENAME)!;
+            Assert.False(System.IO.File.Exists(source));
+            Assert.Equal(new[] { "1=a" }, Rows(dest));
+            Assert.Equal(Path.GetFileName(dest), window.mainWindow.FindControl<DatabaseMenu>("dbMenu")!.SelectedItem);
+            window.Hide();
+        }
+        finally
+        {
+            System.IO.File.Delete(source);
+            System.IO.File.Delete(dest);
+        }
+    }
+
+    // B6: the update check reads the feed UpdateDialog lists; a newest release above the running version is
+    // offered with its notes, one not above it is not.
+    [Fact]
+    public async Task UpdateCheck_OffersOnlyANewerReleaseOfTheFeed()
+    {
+        int port = 18000 + Random.Shared.Next(1000);
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        string note = "99.0.0";
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                byte[] body = Encoding.UTF8.GetBytes($"<?xml version=\"1.0\"?><updates><update note=\"{note}\"><DESCRIPTION><ENTRY>first</ENTRY><ENTRY>second</ENTRY></DESCRIPTION></update></updates>");
+                context.Response.ContentLength64 = body.Length;
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
+        });
+        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", $"http://127.0.0.1:{port}");
+        try
+        {
+            AppUpdateResult? result = await UpdateManager.Instance.CheckForUpdateAsync();
+            Assert.Equal("99.0.0", result!.Version);
+            Assert.Equal("first\nsecond", result.ReleaseNotes);
+
+            note = "0.0.1";
+            Assert.Null(await UpdateManager.Instance.CheckForUpdateAsync());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", null);
+            listener.Stop();
+        }
+    }
+}
