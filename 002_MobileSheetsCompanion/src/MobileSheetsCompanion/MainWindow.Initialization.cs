@@ -1,13 +1,39 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Avalonia.Media;
 using System.IO;
 using System.Xml;
 using Avalonia.Controls;
+using Avalonia.Interactivity;
 using MobileSheetsPro;
+using File = System.IO.File;
 
 namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // status colours: done, working, error, starting
+        private readonly IBrush[] loadingColors = { Brushes.Green, Brushes.DarkOrange, Brushes.Red, Brushes.Black };
+        private readonly LibraryFilterState bjx = new LibraryFilterState();
+        private List<long> favorites = new List<long>();
+
+        public bool HasActiveLibrary { get; private set; }
+
+        /// <summary>Reads the songs the favourites task holds (song ids, comma separated).</summary>
+        private void LoadFavorites()
+        {
+            favorites = PrefsUtils.GetString(PrefsUtils.PREF_KEY_FAVORITES_TASK)
+                .Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).ToList();
+        }
+
+        /// <summary>The view has loaded: the start's status line, then the library files are scanned.</summary>
+        private void OnStartLoaded(object? sender, RoutedEventArgs e)
+        {
+            OnLoadingStart();
+            OnStart();
+        }
+
         public void OnLoadingStart()
         {
             loadingStatus.Foreground = loadingColors[3];
@@ -29,7 +55,7 @@ namespace MobileSheetsCompanion
             }
 
             // Database setup continues in OnDBTaskFinished once the scan reports a path.
-            bjd.GetAllAvailableLibraryDBPaths(OnDBTaskFinished);
+            MobileSheetsCommonApp.Instance.GetAllAvailableLibraryDBPaths(OnDBTaskFinished);
             
             // Check if we want to force crop on import and if enabled, MUPDF5 library is stored in resources
             if (LibraryConfig.StoreMuPDF5 && 
@@ -85,7 +111,7 @@ namespace MobileSheetsCompanion
         /// Handles completion of database scanning and setup.
         /// </summary>
         /// <param name="matchingPath">Path of the database that resides in the file structure.</param>
-        private async void OnDBTaskFinished(string matchingPath)
+        private async void OnDBTaskFinished(string? matchingPath)
         {
             // Scan available databases
             UpdateDatabaseList();
@@ -150,7 +176,7 @@ namespace MobileSheetsCompanion
                 }
 
                 // Get total number of songs (for statistics)
-                bjb.GetNumberOfSongs();
+                MobileSheetsCommonApp.Instance.Ldm?.GetNumberOfSongs();
             }
             else
             {

@@ -33,6 +33,18 @@ public static partial class CommonUtils
     public static List<TextBlock> GetTextBlockList(IEnumerable<string> items) =>
         items == null ? new List<TextBlock>() : items.Select(item => new TextBlock { Text = item }).ToList();
 
+    /// <summary>A resource carried in the program; throws InvalidOperationException when there is none.</summary>
+    public static Stream CreateCachedManifestResourceStream(string name) =>
+        typeof(CommonUtils).Assembly.GetManifestResourceStream(name) ?? throw new InvalidOperationException(name);
+
+    /// <summary>Writes the gzip-compressed stream's content to a file.</summary>
+    public static void ExtractCompressedToFile(Stream compressed, string path)
+    {
+        using var output = System.IO.File.Create(path);
+        using var gzip = new System.IO.Compression.GZipStream(compressed, System.IO.Compression.CompressionMode.Decompress, true);
+        gzip.CopyTo(output);
+    }
+
     public static void HideMinimizeAndMaximizeButtons(Window window)
     {
         window.CanMinimize = false;

@@ -111,6 +111,10 @@ namespace MobileSheetsPro
                 _screenLockMode = WAKELOCK_MODE_ALWAYS;
         }
 
+        /// <summary>The folder the library's files are stored in (the storage folder, else the program's folder).</summary>
+        public static string StoragePath =>
+            StorageConfig.StorageDir != null && StorageConfig.StorageDir.Length > 0 ? StorageConfig.StorageDir : StorageConfig.AppDir;
+
         public static string Version
         {
             get

@@ -8,6 +8,15 @@ namespace MobileSheetsPro
     // Library Configuration
     public class LibraryConfig
     {
+        /// <summary>Whether a MuPDF 5 library is carried in the program's resources (none is).</summary>
+        public static bool StoreMuPDF5 { get; set; }
+
+        /// <summary>Applies the saved preferences to every config.</summary>
+        public static void ApplyLibraryPreferences(Avalonia.Controls.Window owner)
+        {
+            PreferenceChangeHandler.HandleChanges();
+        }
+
         // Column names Genre's DbColumnList takes from here, spelled like their names.
         public const string KEY_NAV_BUTTONS = "KEY_NAV_BUTTONS", KEY_CREATION_DATE = "KEY_CREATION_DATE", KEY_LAST_MODIFIED = "KEY_LAST_MODIFIED";
 

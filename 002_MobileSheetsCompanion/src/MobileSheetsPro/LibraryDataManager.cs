@@ -165,6 +165,8 @@ namespace MobileSheetsPro
             return true;
         }
 
+        public int GetNumberOfSongs() => Songs.Count;
+
         public Song GetSongByIndex(int index)
         {
             if (index >= Songs.Count) return null;

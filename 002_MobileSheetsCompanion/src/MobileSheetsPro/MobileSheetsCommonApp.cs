@@ -143,6 +143,16 @@ namespace MobileSheetsPro
             set { _RestoreDatabase = value; }
         }
 
+        /// <summary>
+        /// Finds the library database files beside the library database and reports the one the library opens
+        /// (null when it doesn't exist yet).
+        /// </summary>
+        public void GetAllAvailableLibraryDBPaths(Action<string?> onFinished)
+        {
+            string path = DatabaseManager.GetDatabasePath();
+            onFinished(System.IO.File.Exists(path) ? path : null);
+        }
+
         public PrimaryWindow MainWindow
         {
             get { return _PrimaryWindow; }

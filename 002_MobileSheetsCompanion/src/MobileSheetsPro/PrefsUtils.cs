@@ -24,6 +24,8 @@ public static class PrefsUtils
 
     public static bool GetBoolean(string key, bool defValue = false) => Open().GetBoolean(key, defValue);
 
+    public static string GetString(string key, string defValue = "") => Open().GetString(key, defValue);
+
     public static int GetInt(string key, int defValue = 0) => Open().GetInt(key, defValue);
 
     public static void PutInt(string key, int value) => PreferenceDocument.CommitInt(PREFS_DOCUMENT, key, value);
