@@ -5,7 +5,6 @@ using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
 using System;
 using System.Collections.Generic;
-using System.Reactive;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;

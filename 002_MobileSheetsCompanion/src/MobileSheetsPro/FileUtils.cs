@@ -188,4 +188,23 @@ public static class FileUtils
     {
         Patterns = AUDIO_FILE_FILTER.ConvertAll(extension => "*" + extension)
     };
+
+    /// <summary>Every file type the library takes, for a file picker.</summary>
+    public static Avalonia.Platform.Storage.FilePickerFileType AllSupportedTypes => PickerType("All supported", -2);
+    public static Avalonia.Platform.Storage.FilePickerFileType ChordProType => PickerType("ChordPro", FilePath.FILE_TYPE_CHORD_PRO);
+    public static Avalonia.Platform.Storage.FilePickerFileType WordType => PickerType("Word", FilePath.FILE_TYPE_WORD);
+    public static Avalonia.Platform.Storage.FilePickerFileType FreehandType => PickerType("Freehand", FilePath.FILE_TYPE_FREEHAND);
+    public static Avalonia.Platform.Storage.FilePickerFileType TiffType => PickerType("TIFF", FilePath.FILE_TYPE_TIFF);
+
+    /// <summary>A picker filter of the extensions of one type (-2: of every type but audio).</summary>
+    private static Avalonia.Platform.Storage.FilePickerFileType PickerType(string name, int type)
+    {
+        var extensions = new List<string>();
+        for (int t = FilePath.FILE_TYPE_IMAGE; t <= FilePath.FILE_TYPE_ABC; t++)
+        {
+            if (t == type || (type == -2 && t != FilePath.FILE_TYPE_AUDIO))
+                extensions.AddRange(FilePath.ExtensionsOfType(t));
+        }
+        return new Avalonia.Platform.Storage.FilePickerFileType(name) { Patterns = extensions.ConvertAll(extension => "*" + extension) };
+    }
 }

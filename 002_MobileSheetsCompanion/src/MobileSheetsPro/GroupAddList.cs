@@ -51,6 +51,22 @@ public class GroupAddList
     /// <summary>
     /// Adds the other list's groups that this one lacks.
     /// </summary>
+    /// <summary>Takes the groups entered in the manager's boxes (after its GenerateItems).</summary>
+    public void SetGroups(GroupListManager manager)
+    {
+        Keys.Clear(); Keys.AddRange(manager.Keys);
+        Albums.Clear(); Albums.AddRange(manager.Albums);
+        Artists.Clear(); Artists.AddRange(manager.Artists);
+        Composers.Clear(); Composers.AddRange(manager.Composers);
+        Years.Clear(); Years.AddRange(manager.Years);
+        Signatures.Clear(); Signatures.AddRange(manager.Signatures);
+        Collections.Clear(); Collections.AddRange(manager.Collections);
+        Setlists.Clear(); Setlists.AddRange(manager.Setlists);
+        Genres.Clear(); Genres.AddRange(manager.Genres);
+        CustomGroups.Clear(); CustomGroups.AddRange(manager.CustomGroups);
+        SourceTypes.Clear(); SourceTypes.AddRange(manager.SourceTypes);
+    }
+
     public void Add(GroupAddList other)
     {
         AddMissing(other.Keys, Keys);

@@ -1,4 +1,6 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Reactive;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Media;
@@ -10,6 +12,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Key = Avalonia.Input.Key;
+using Colors = Avalonia.Media.Colors;
 
 namespace MobileSheetsCompanion.Dialogs;
 
@@ -62,6 +65,23 @@ public partial class BatchEditDialog : Window
 
     public BatchEditDialog()
     {
+    }
+
+    /// <summary>Edits the songs given; changed groups are sent to the tablet through the handler.</summary>
+    public BatchEditDialog(ConnectionHandler handler, List<Song> songs)
+    {
+        InitializeComponent();
+        _connectionHandler = handler;
+        _songs = songs;
+        _groupListManager = new GroupListManager(_ => { }, () => { }, () => { }, this);
+    }
+
+    /// <summary>From a group's song list, sized for the screen width given.</summary>
+    public BatchEditDialog(double screenWidth, List<Song> songs)
+        : this(MobileSheetsCommonApp.Instance.MainWindow?.mainWindow?.ConnectionHandler!, songs)
+    {
+        if (screenWidth > 0)
+            Width = Math.Min(Width, screenWidth * 0.9);
     }
 
     /// <summary>
@@ -474,7 +494,7 @@ public partial class BatchEditDialog : Window
         CmbDifficulty.SelectedIndex = _cachedDifficulty;
 
         // Rating
-        Rating.Value = _cachedRating == 0 ? -1 : _cachedRating;
+        Rating.Progress = _cachedRating == 0 ? -1 : _cachedRating;
 
         // Tempos
         TxtTempoField.Text = CommonUtils.ToString(_cachedTempos, ",");
@@ -542,13 +562,13 @@ public partial class BatchEditDialog : Window
         };
         // Only integer values are forwarded. Other value types coming from the property are
         // ignored.
-        Rating.GetPropertyChangedObservable(RatingControl.ValueProperty).Subscribe(x =>
+        Rating.GetPropertyChangedObservable(RatingControl.ProgressProperty).Subscribe(new AnonymousObserver<AvaloniaPropertyChangedEventArgs>(x =>
         {
             if (x.NewValue is Int32)
             {
                 RatingChanged((Int32)x.NewValue);
             }
-        });
+        }));
 
 
         List<String> titles = new List<String>();
@@ -596,7 +616,7 @@ public partial class BatchEditDialog : Window
             }
 
             // The control's current value becomes the rating applied to all songs on save.
-            _cachedRating = Rating.Value;
+            _cachedRating = Rating.Progress;
             ToggleRating.IsChecked = true;
             SomethingChanged = true;
         }
@@ -610,7 +630,7 @@ public partial class BatchEditDialog : Window
     /// has {A}, nothing new is added, but the length check finds 1 != 2. If song 3 has {A,B,C},
     /// then C is new and is added.
     /// </summary>
-    private bool SetupList<c>(c[]? songData, List<c> list, SparseBooleanArray iniArr, bool firstTime, bool changedState, CheckBox box) where c : SongGroup
+    private bool SetupList<c>(IList<c>? songData, List<c> list, SparseBooleanArray iniArr, bool firstTime, bool changedState, CheckBox box) where c : SongGroup
     {
         bool changed = false;
         if (songData == null)
@@ -647,7 +667,7 @@ public partial class BatchEditDialog : Window
         // new Id appears.
         if (!firstTime && !changedState)
         {
-            if (songData.Length != list.Count)
+            if (songData.Count != list.Count)
             {
                 changed = true;
             }
@@ -665,15 +685,15 @@ public partial class BatchEditDialog : Window
     /// <summary>
     /// Copies a song's group array into a new list; a missing array gives an empty list.
     /// </summary>
-    private static List<c> ToGroupList<c>(c[]? items) where c : SongGroup
+    private static List<c> ToGroupList<c>(IList<c>? items) where c : SongGroup
     {
         List<c> result = new List<c>();
-        if (items == null || items.Length == 0)
+        if (items == null || items.Count == 0)
         {
             return result;
         }
 
-        for (int i = 0; i < items.Length; i++)
+        for (int i = 0; i < items.Count; i++)
         {
             result.Add(items[i]);
         }
@@ -805,7 +825,7 @@ public partial class BatchEditDialog : Window
                 if (setlistsChecked)
                 {
                     List<Setlist> setlists = _mscApp.Ldm.GetSetlistsForSong(song);
-                    _mscApp.Ldm.ResolveDelta(_groupListManager.Setlists, setlists.ToArray(), song, song, false);
+                    _mscApp.Ldm.ResolveDelta(_groupListManager.Setlists, setlists, song, song, false);
                 }
             }
 

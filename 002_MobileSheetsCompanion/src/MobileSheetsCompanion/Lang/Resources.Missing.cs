@@ -6,6 +6,8 @@ namespace MobileSheetsCompanion.Lang {
     public partial class Resources {
 
         public static string choose_item_uid => ResourceManager.GetString("choose_item_uid", b);
+
+        public static string colon => ResourceManager.GetString("colon", b);
     }
 }
 
