@@ -15,12 +15,3 @@ namespace MobileSheetsCompanion
         public void RefreshEditors(Window? owner, int index, bool refreshAll) { }
     }
 }
-
-namespace MobileSheetsCompanion.Dialogs
-{
-    // pending: import
-    public class BatchEditDialog : Window
-    {
-        public BatchEditDialog(ConnectionHandler handler, List<Song> songs) { }
-    }
-}
