@@ -13,13 +13,25 @@ namespace MobileSheetsCompanion.Lang {
 
 namespace MobileSheetsCompanion.Lang {
     /// <summary>
-    /// Keys the filter views name (AdditionalFiltersPopup, FilterManagerWindow) that had no
-    /// property; their texts are in Resources.resx.
+    /// Keys the filter views (AdditionalFiltersPopup, FilterManagerWindow) and the song-list
+    /// generator name that had no property; their texts are in Resources.resx.
     /// </summary>
     public partial class Resources {
 
         public static string length => ResourceManager.GetString("length", b);
 
         public static string S_SHARED_DELETE => ResourceManager.GetString("S_SHARED_DELETE", b);
+
+        public static string ALBUMS => ResourceManager.GetString("ALBUMS", b);
+
+        public static string ARTISTS => ResourceManager.GetString("ARTISTS", b);
+
+        public static string GENRES => ResourceManager.GetString("GENRES", b);
+
+        public static string KEYS => ResourceManager.GetString("KEYS", b);
+
+        public static string SETLISTS => ResourceManager.GetString("SETLISTS", b);
+
+        public static string YEARS => ResourceManager.GetString("YEARS", b);
     }
 }
