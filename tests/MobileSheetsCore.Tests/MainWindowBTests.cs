@@ -144,4 +144,21 @@ public class MainWindowBTests
             listener.Stop();
         }
     }
+
+    // B6: the dialog a found release opens (OnUpdateAvailable) hands that release back on Install, for
+    // UpdateManager to download and install.
+    [AvaloniaFact]
+    public async Task UpdateDialog_ForAFoundReleaseHandsItBackOnInstall()
+    {
+        var window = new PrimaryWindow();
+        window.Show();
+        var release = new ReleaseInfo { Version = "99.0.0", ReleaseNotes = "notes" };
+        var dialog = new UpdateDialog(window, release, UpdateStatus.CurrentVersion);
+        Task<UpdateDialogResult?> shown = dialog.ShowCustomDialog();
+        dialog.FindControl<Button>("installButton")!.RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+        UpdateDialogResult? result = await shown;
+        Assert.True(result!.ShouldInstall);
+        Assert.Same(release, result.Release);
+        window.Hide();
+    }
 }
