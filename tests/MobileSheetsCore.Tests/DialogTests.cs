@@ -9,6 +9,7 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
+[Collection("DownloadHost")]
 public class DialogTests
 {
     // UpdateDialog fetches the update feed from MOBILESHEETS_DOWNLOAD_HOST on load and lists each

@@ -12,7 +12,9 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// The main window's family-B jobs, run through MainWindow as PrimaryWindow builds it.
+// The main window's family-B jobs, run through MainWindow as PrimaryWindow builds it. The update tests set
+// the download host, so they don't run beside the other tests that do.
+[Collection("DownloadHost")]
 public class MainWindowBTests
 {
     private static object? Call(MainWindow window, string name, params object?[] args) =>
