@@ -120,8 +120,8 @@ namespace MobileSheetsCompanion
 
         public void StartImport()
         {
-            FileUtils.CreateDirectory(StorageConfig.StorageDir);
-            FileUtils.CreateDirectory(StorageConfig.CacheDir);
+            if (StorageConfig.StorageDir.Length > 0)
+                FileUtils.CreateDirectory(StorageConfig.StorageDir);
         }
 
         public Task EndImport()

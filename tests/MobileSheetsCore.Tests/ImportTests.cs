@@ -1,0 +1,168 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using MobileSheetsCompanion;
+using MobileSheetsCompanion.Editor;
+using MobileSheetsPro;
+using Xunit;
+using File = System.IO.File;
+
+namespace MobileSheetsCore.Tests;
+
+// Importing files (FileImporter as MainWindow and BatchImportDialog run it) and editing a song
+// (SongEditorDialog as MainWindow and GroupControl open it), on files the tests make.
+public class ImportTests : IDisposable
+{
+    private readonly string _dir = Path.Combine(Path.GetTempPath(), "msimport-" + Guid.NewGuid().ToString("N"));
+    private readonly LibraryDataManager _ldm = new LibraryDataManager(0, null);
+    private readonly LibraryDataManager? _previous = MobileSheetsCommonApp.Instance.Ldm;
+
+    // A library whose set-list tables the test creates (the real DDL is hidden).
+    public ImportTests()
+    {
+        Directory.CreateDirectory(_dir);
+        Assert.True(_ldm.GetDatabase().OpenOrCreateDatabase(Path.Combine(_dir, "library.db"), DatabaseManager.DB_VERSION));
+        _ldm.GetDatabase().ExecSQL($"CREATE TABLE {SetlistTable.Table}({SetlistTable.Id} INTEGER PRIMARY KEY, {SetlistTable.Name} TEXT, {SetlistTable.LastPage} INTEGER, " +
+            $"{SetlistTable.LastSong} INTEGER, {SetlistTable.SortBy} INTEGER, {SetlistTable.CreationDate} INTEGER, {SetlistTable.LastModified} INTEGER, {SetlistTable.Ascending} INTEGER)");
+        _ldm.GetDatabase().ExecSQL($"CREATE TABLE {SetlistSongsTable.Table}({SetlistSongsTable.SetlistId} INTEGER, {SetlistSongsTable.SongId} INTEGER)");
+        MobileSheetsCommonApp.Instance.Ldm = _ldm;
+    }
+
+    public void Dispose()
+    {
+        MobileSheetsCommonApp.Instance.Ldm = _previous;
+        _ldm.CloseDB();
+        Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+        Directory.Delete(_dir, true);
+    }
+
+    private string Make(string name, string text)
+    {
+        string path = Path.Combine(_dir, name);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
+    private static FileImporter Importer(List<string> progress, Func<bool> isCanceled)
+    {
+        var listener = new FileImportListenerImpl((name, _) => progress.Add(name), null, null, (song, _, _, _) => song, null, isCanceled, () => new GroupAddList());
+        return new FileImporter(listener, 0, false, false, null!, null!);
+    }
+
+    // L4a: every file given is taken in turn; the type of each is told by its extension, and the
+    // extension table is hidden (FilePath.cs:33), so each file is reported as not imported, like
+    // the missing one, and no song is made.
+    [Fact]
+    public async Task Import_reports_each_file_it_cannot_type_and_a_missing_file()
+    {
+        var progress = new List<string>();
+        var importer = Importer(progress, () => false);
+        var paths = new List<string>
+        {
+            Make("Two Pages.pdf", "%PDF-1.4"), Make("Picture.png", "png"), Make("Song.cho", "{title: Song}\n[C]Words"),
+            Make("Tune.abc", "X:1\nT:Tune\nK:C\nCDEF|"), Path.Combine(_dir, "missing.pdf"),
+        };
+
+        bool anySong = await importer.GenerateTask(paths, new GroupAddList());
+
+        Assert.False(anySong);
+        Assert.Equal(new[] { "Two Pages.pdf", "Picture.png", "Song.cho", "Tune.abc", "missing.pdf" }, progress);
+        Assert.Equal(5, importer.FileCount);
+        Assert.Equal(5, importer.ErrorCount);
+        Assert.Empty(importer.Songs);
+        Assert.Contains(StringLoader.Get("STR_ANDROID_IMPORT_ERROR_MESSAGE_WITH_REASON"), importer.StatusBuffer.ToString());
+    }
+
+    // Cancelling stops the import before the next file.
+    [Fact]
+    public async Task Cancel_mid_import_stops_before_the_next_file()
+    {
+        var progress = new List<string>();
+        var importer = Importer(progress, () => progress.Count > 0);
+
+        await importer.GenerateTask(new List<string> { Make("a.pdf", "1"), Make("b.pdf", "2"), Make("c.pdf", "3") }, new GroupAddList());
+
+        Assert.Equal(new[] { "a.pdf" }, progress);
+        Assert.Equal(1, importer.FileCount);
+    }
+
+    private Song TextSong()
+    {
+        string path = Make("Words.txt", "Line one\nLine two");
+        var file = new SongFile(path, 1, FilePath.FILE_TYPE_TEXT, "1", new FileInfo(path).Length, 0, 1, FileUtils.Hash(path), -1, -1);
+        file.LocalPath = path;
+        var song = new Song { Id = 7, Title = "Words", Duration = 95, Keywords = "slow" };
+        song.AddFile(file, true);
+        return song;
+    }
+
+    private static void Click(Button button)
+    {
+        button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    // L2a: the editor opens on a library song with its fields and its files; Cancel leaves the
+    // song as it was.
+    [AvaloniaFact]
+    public void Editor_shows_the_song_and_cancel_leaves_it_unchanged()
+    {
+        Song song = TextSong();
+        var editor = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, song, false, (ConnectionHandler?)null, null, null);
+        editor.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal("Words", editor.FindControl<TextBox>("TitleField")!.Text);
+        Assert.Equal("slow", editor.FindControl<TextBox>("TagsField")!.Text);
+        Assert.Equal(song.GetDurationAsString(), editor.FindControl<TextBlock>("durationPreview")!.Text);
+        var files = editor.FindControl<ListBox>("filesList")!;
+        Assert.Equal(new[] { "Words.txt" }, files.ItemsSource!.Cast<FilesEntry>().Select(e => e.Name));
+
+        editor.FindControl<TextBox>("TitleField")!.Text = "Changed";
+        Assert.True(editor.SomethingChanged);
+        Click(editor.FindControl<Button>("cancelButton")!);
+
+        Assert.False(editor.IsVisible);
+        Assert.Equal("Words", song.Title);
+    }
+
+    // L2a: OK with an empty title is refused: the fields tab is shown and the editor stays open.
+    [AvaloniaFact]
+    public void Editor_ok_with_no_title_keeps_the_editor_open()
+    {
+        var editor = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, TextSong(), false, (ConnectionHandler?)null, null, null);
+        editor.Show();
+        Dispatcher.UIThread.RunJobs();
+        editor.FindControl<TabItem>("FilesTab")!.IsSelected = true;
+        editor.FindControl<TextBox>("TitleField")!.Text = "";
+
+        Click(editor.FindControl<Button>("okButton")!);
+
+        Assert.True(editor.IsVisible);
+        Assert.True(editor.FindControl<TabItem>("FieldsTab")!.IsSelected);
+        foreach (var window in ((Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime?)Avalonia.Application.Current!.ApplicationLifetime)?.Windows.ToList() ?? new List<Window>())
+            if (window != editor) window.Close();
+        editor.Close();
+    }
+
+    // L4c: a swap puts the new file in place of the song's file: its size, hash and page order follow.
+    [Fact]
+    public async Task Swapping_a_file_takes_the_new_files_size_hash_and_pages()
+    {
+        var ldm = _ldm;
+        Song song = TextSong();
+        SongFile file = song.Files[0];
+        string replacement = Make("New.txt", "A longer text than before\nwith more lines");
+
+        Assert.True(await StorageUtils.SwapFileForSong(null, song, ldm, file, 3, replacement, "/tablet/New.txt", false));
+
+        Assert.Equal(replacement, file.LocalPath);
+        Assert.Equal("/tablet/New.txt", file.AndroidPath);
+        Assert.Equal(new FileInfo(replacement).Length, file.FileSize);
+        Assert.Equal(FileUtils.Hash(replacement), file.Hash);
+        Assert.Equal(3, file.NumPages);
+        Assert.Equal(3, song.Pages.Count);
+        Assert.False(await StorageUtils.SwapFileForSong(null, song, ldm, file, 1, Path.Combine(_dir, "gone.txt"), "/x", false));
+    }
+}
