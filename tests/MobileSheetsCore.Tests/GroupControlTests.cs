@@ -120,3 +120,31 @@ public class GroupControlTests : IDisposable
         Assert.Contains(TimeUtils.GetDurationAsString(0), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
     }
 }
+
+// The song-list CSV the group CSV import reads through: the header gives the delimiter and columns,
+// each row a song; a header without a title column is refused with its message.
+public class CsvParserTests
+{
+    [Fact]
+    public void ReadLines_SongsFromRows_HeaderWithoutTitleRefused()
+    {
+        string pdf = Path.Combine(Path.GetTempPath(), "mscsv-" + Guid.NewGuid().ToString("N") + ".pdf");
+        var doc = new PdfSharp.Pdf.PdfDocument();
+        doc.AddPage();
+        doc.AddPage();
+        doc.Save(pdf);
+        var parser = new CsvParser("list.csv", pdf);
+        Assert.True(parser.InitializeColumns("\uFEFFTitle;Artists;Pages"));
+        var songs = new List<Song>();
+        parser.ReadLines(new StringReader("Blue/Green;Ann;1-2\n;Bob;3\n"), songs);
+        var song = Assert.Single(songs);
+        Assert.Equal("Blue-Green", song.Title);
+        Assert.Equal("Ann", song.ArtistsStr);
+        Assert.Single(song.Files);
+        System.IO.File.Delete(pdf);
+
+        var refused = new CsvParser("list.csv", "");
+        Assert.False(refused.InitializeColumns("Artists;Pages"));
+        Assert.Equal(MiscConstants.NO_TITLE, refused.GetErrorMsg());
+    }
+}

@@ -599,7 +599,7 @@ public class CsvParser
 
             // Audio paths are only kept if the file exists at import time; missing files are
             // skipped without any error.
-            if (File.Exists(strTrimmed))
+            if (System.IO.File.Exists(strTrimmed))
             {
                 AudioFile track = new AudioFile(-1, "", strTrimmed, 1, 0, 0, 0, 0, 0, 0.75, "", 0, 1.0, FileUtils.Hash(strTrimmed));
                 track.IsFromTablet = false;

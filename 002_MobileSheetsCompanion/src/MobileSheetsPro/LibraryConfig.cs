@@ -458,6 +458,9 @@ namespace MobileSheetsPro
             }
         }
 
+        /// <summary>The CSV column name that fills the custom groups, beside "custom groups".</summary>
+        public static string HideInSearchName => "Hide in search";
+
         /// <summary>
         /// This can be a string format as returned from Strings.cs.
         /// </summary>

@@ -48,6 +48,9 @@ namespace MobileSheetsPro
 
         }
 
+        /// <summary>The page order a file gets when the one given is not valid: its first page.</summary>
+        public const string DEFAULT_LAYOUT = "1";
+
         protected int _id = -1;
         protected long _fileSize = 0;
         protected long _lastModified = 0;
