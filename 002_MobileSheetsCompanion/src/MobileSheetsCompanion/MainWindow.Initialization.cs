@@ -15,7 +15,7 @@ namespace MobileSheetsCompanion
     {
         // status colours: done, working, error, starting
         private readonly IBrush[] loadingColors = { Brushes.Green, Brushes.DarkOrange, Brushes.Red, Brushes.Black };
-        private readonly LibraryFilterState bjx = new LibraryFilterState();
+        private readonly FilterState bjx = new FilterState();
         private List<long> favorites = new List<long>();
 
         public bool HasActiveLibrary { get; private set; }
