@@ -14,7 +14,7 @@ namespace MobileSheetsCompanion
     /// (PrimaryWindow.Reinitialize). It owns the SocketConnector, which calls back into it, and
     /// passes each callback on to the view that waits for it.
     /// </summary>
-    public class ConnectionHandler
+    public partial class ConnectionHandler
     {
         public SocketConnector Connector { get; }
         public MainWindow Owner { get; }

@@ -33,7 +33,7 @@ public partial class GroupControl : UserControl, FilterListener
     /// padded content and sort icon, and whose Auto column holds the separator, with the focus
     /// outline drawn over both.
     /// </summary>
-    private static Control BuildColumnHeaderTemplate(TemplatedControl parent, INameScope scope)
+    internal static Control BuildColumnHeaderTemplate(TemplatedControl parent, INameScope scope)
     {
         // Elements are registered in the name scope under these names so styles and the header
         // control can find them after the template is applied.

@@ -369,7 +369,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     }
   }
   
-  public void RefreshList(bool restorePosition, bool forceGroup = false)
+  public void RefreshList(bool restorePosition = true, bool forceGroup = false)
   {
     // The non-short-circuit | evaluates both operands, which is harmless here. forceGroup rebuilds
     // the group list even while a group is open.

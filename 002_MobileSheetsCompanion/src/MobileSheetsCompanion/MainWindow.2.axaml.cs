@@ -5,15 +5,12 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
-using MobileSheetsCompanion.Controls;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
-using MobileSheetsCompanion.Utility;
 using MobileSheetsPro;
-using MobileSheetsPro.AppModels;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.TaskProgress;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.TaskProgress;
 using Utility;
 
 namespace MobileSheetsCompanion
@@ -61,18 +58,18 @@ namespace MobileSheetsCompanion
         {
             if (ParentWindow.TryGetTarget(out PrimaryWindow parent))
             {
-                PreferenceDocument preferenceDocument = new PreferenceDocument(PreferenceDocument.FileWindow);
+                PreferenceDocument preferenceDocument = new PreferenceDocument(CommonStrings.APP_STATE);
                 // Settings are written only if the window preference file opens; otherwise size
                 // and position are not saved.
                 if (preferenceDocument.Open(true))
                 {
-                    preferenceDocument.PutValue(PreferenceDocument.WindowW, parent.Bounds.Width);
-                    preferenceDocument.PutValue(PreferenceDocument.WindowH, parent.Bounds.Height);
-                    preferenceDocument.PutValue(PreferenceDocument.WindowX, parent.Position.X);
-                    preferenceDocument.PutValue(PreferenceDocument.WindowY, parent.Position.Y);
+                    preferenceDocument.PutValue(CommonStrings.PREF_WINDOW_WIDTH, parent.Bounds.Width);
+                    preferenceDocument.PutValue(CommonStrings.PREF_WINDOW_HEIGHT, parent.Bounds.Height);
+                    preferenceDocument.PutValue(CommonStrings.PREF_WINDOW_POS_X, parent.Position.X);
+                    preferenceDocument.PutValue(CommonStrings.PREF_WINDOW_POS_Y, parent.Position.Y);
                     // The maximized flag is stored next to the bounds, so the saved width, height
                     // and position are whatever the window reports at close.
-                    preferenceDocument.PutValue(PreferenceDocument.WindowMaximize, parent.WindowState == WindowState.Maximized);
+                    preferenceDocument.PutValue(CommonStrings.PREF_WINDOW_MAXIMIZED, parent.WindowState == WindowState.Maximized);
                     preferenceDocument.Commit();
                 }
                 preferenceDocument = null;
@@ -90,9 +87,9 @@ namespace MobileSheetsCompanion
                 try
                 {
                     DeleteTempDirectory(true);
-                    if (mobileSheetsClient != null)
+                    if (ConnectionHandler != null)
                     {
-                        bool wasConnected = mobileSheetsClient.IsConnected;
+                        bool wasConnected = ConnectionHandler.IsConnected;
                         if (wasConnected)
                         {
                             try
@@ -111,8 +108,8 @@ namespace MobileSheetsCompanion
                             {
                             }
                         }
-                        await mobileSheetsClient.Disconnect();
-                        mobileSheetsClient.EnableLogging(false);
+                        await ConnectionHandler.Disconnect();
+                        ConnectionHandler.EnableLogging(false);
                         if (wasConnected)
                         {
                             // Only after a live connection was dropped is Shutdown started on its
@@ -152,7 +149,7 @@ namespace MobileSheetsCompanion
             //stop the editor from showing if several songs are opened in a row
             if (viewIndex == pendingSongOpen)
             {
-                Dispatcher.UIThread.Invoke(() => { SongEditorDialog(song, viewIndex); });
+                Dispatcher.UIThread.Invoke(() => { OpenEditor(song); });
                 // Reset so a late second call for the same index cannot open the editor again.
                 pendingSongOpen = -1;
                 //we found the songs.  Resolve multiline file conflicts now.
@@ -179,7 +176,7 @@ namespace MobileSheetsCompanion
             }
         }
 
-        private async void connect(int setup, string cdn, System.Net.IPEndPoint ip)
+        internal async void connect(int setup, string cdn, System.Net.IPEndPoint ip)
         {
             // With auto connect off, the tablet is only handed to the client manager, and that
             // happens only when a manager exists.

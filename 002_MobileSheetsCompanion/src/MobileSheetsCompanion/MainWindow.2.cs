@@ -4,8 +4,8 @@ namespace MobileSheetsCompanion
   using System.Threading.Tasks;
   using Avalonia.Controls;
   using MobileSheetsPro;
-  using MobileSheetsPro.DatabaseManager;
-  using MobileSheetsPro.TaskProgress;
+  using static MobileSheetsPro.DatabaseManager;
+  using static MobileSheetsPro.TaskProgress;
   using Utility;
 
   public partial class MainWindow : UserControl, TaskManager, ProgressListener, FilterManager.FilterListener, FileImporter.FileImportListener, SongFileRequester
@@ -25,13 +25,13 @@ namespace MobileSheetsCompanion
         if (_updatesEnabled) CheckForUpdates();
 
 
-        if (MagicDownloader == null)
+        if (ConnectionHandler == null)
         {
           // A backup database is restored only when no downloader is set up yet.
           await CheckForBackupDatabase(window);
         }
-        ViewUtils.SetupDataGrid(cl);
-        ViewUtils.MainDataGrid = cl;
+        ViewUtils.SetupDataGrid(libraryList, false, true, true);
+        ViewUtils.MainDataGrid = libraryList;
       }
       catch (Exception ex)
       {
@@ -42,9 +42,9 @@ namespace MobileSheetsCompanion
       // Set even after a failure, so later saves are not blocked.
       _mPreferencesLoaded = true;
       // Without a downloader the wizard runs; with a connected one the database is scanned.
-      if (MagicDownloader == null)
+      if (ConnectionHandler == null)
         await LaunchWizard();
-      else if (MagicDownloader.IsConnected)
+      else if (ConnectionHandler.IsConnected)
         await ScanDatabase();
     }
 

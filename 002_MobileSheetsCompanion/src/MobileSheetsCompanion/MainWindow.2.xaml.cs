@@ -6,10 +6,9 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using System;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.TaskProgress;
-using FileImporter;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.TaskProgress;
 
 namespace MobileSheetsCompanion
 {

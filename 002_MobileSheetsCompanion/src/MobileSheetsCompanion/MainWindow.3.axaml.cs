@@ -11,17 +11,14 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using DialogHostAvalonia;
-using FileImporter;
 using Material.Icons;
 using Material.Icons.Avalonia;
 using MobileSheetsCompanion.Dialogs;
-using MobileSheetsCompanion.Properties;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.HexDumpLib;
-using MobileSheetsPro.TaskProgress;
-using MobileSheetsPro.UserMessages;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.TaskProgress;
 using Utility;
+using static MobileSheetsCompanion.FileImporter;
 using DragEventArgs = Avalonia.Input.DragEventArgs;
 using Window = Avalonia.Controls.Window;
 
@@ -49,14 +46,14 @@ namespace MobileSheetsCompanion
       // must stay in step.
       var group = libraryManager.Ldm.Collections[dialog.SelectedIndex];
 
-      foreach (var sel in cl.SelectedItems)
+      foreach (var sel in libraryList.SelectedItems)
       {
         var lvo = sel as ListItemObject;
         // The first selected row that is not a song ends the whole loop, skipping later rows and
         // the command send below.
         if (!(lvo?.Data is Song song))
           return;
-        if (!databaseManager.AddSongToGroup(group, song))
+        if (!libraryManager.Ldm.AddSongToGroup(group, song))
         {
           await CommonUtils.ShowDialog(window, StringLoader.Get("S_CANT_ADD_TO_COLLECTION", group.Name));
           // On a failed add, songs already added stay in the group, and cached commands are not
@@ -73,7 +70,7 @@ namespace MobileSheetsCompanion
       }
 
       // Runs once after the loop, not per song, so all additions go out in one batch.
-      await MagicDownloader.SendCachedCommands(new TaskProgress(StringLoader.Get("S_SENDING_MAGIC_COMMANDS"), 1, this, true));
+      await ConnectionHandler.SendCachedCommands(new TaskProgress(StringLoader.Get("S_SENDING_MAGIC_COMMANDS"), 1, this, true));
     }
 
     /// <summary>
@@ -89,11 +86,11 @@ namespace MobileSheetsCompanion
       if (!result)
         return;
       var list = libraryManager.Ldm.Setlists[dialog.SelectedIndex];
-      foreach (var sel in cl.SelectedItems)
+      foreach (var sel in libraryList.SelectedItems)
       {
         if (!(sel is ListItemObject lvo) || !(lvo.Data is Song song))
           return;
-        if (!databaseManager.AddSongToGroup(list, song))
+        if (!libraryManager.Ldm.AddSongToGroup(list, song))
         {
           await CommonUtils.ShowDialog(window, StringLoader.Get("S_CANT_ADD_TO_SETLIST", list.Name));
           return;
@@ -106,7 +103,7 @@ namespace MobileSheetsCompanion
         }
       }
 
-      await MagicDownloader.SendCachedCommands(new TaskProgress(StringLoader.Get("S_SENDING_MAGIC_COMMANDS"), 1, this, true));
+      await ConnectionHandler.SendCachedCommands(new TaskProgress(StringLoader.Get("S_SENDING_MAGIC_COMMANDS"), 1, this, true));
     }
 
     public async void OnOpenOrderBatchImportDialog(object sender, RoutedEventArgs e)

@@ -3,26 +3,16 @@ using System.Collections.Generic;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using MobileSheetsCompanion.Editor;
-using MobileSheetsCompanion.MsbManager;
-using MobileSheetsCompanion.Commenting;
 using Avalonia.Platform.Storage;
-using MobileSheetsCompanion.Converters;
 using Avalonia.Media;
 using MobileSheetsCompanion.Dialogs;
-using MobileSheetsCompanion.Remote;
-using MobileSheetsPro.ImportExport;
 using SkiaSharp;
 using Avalonia.Platform;
-using Avalonia.Svg.Skia;
 using Utility;
 using System.Text.Json;
 using Avalonia.Threading;
-using OpenSong_Converter;
-using MobileSheetsPro.Bridge;
-using MobileSheetsPro.Licensing;
 using MobileSheetsPro;
-using MobileSheetsCompanion.Controls;
-using MobileSheetsCompanion.Settings;
+using static MobileSheetsCompanion.Settings;
 
 namespace MobileSheetsCompanion
 {
@@ -32,9 +22,9 @@ namespace MobileSheetsCompanion
         {
             // Drops any live link before reconnecting; in Wi-Fi mode the discovery broadcast is
             // closed too so a second one is not left running.
-            await bjp.Disconnect();
+            await ConnectionHandler.Disconnect();
             if (Settings._syncMode == Settings.ConnectionType.Wifi)
-                bjp.Connector.CloseBroadcast();
+                ConnectionHandler.Connector.CloseBroadcast();
             await g();
         }
 
@@ -47,21 +37,21 @@ namespace MobileSheetsCompanion
 
             // Flips the USB flag by hand and raises the change so the bound checkbox follows the
             // new state.
-            bjo.ConnectUsbChecked = !bjo.ConnectUsbChecked;
-            bjo.onPropertyChanged(j.a(80424));
+            PrimarySettings.ConnectUsbChecked = !PrimarySettings.ConnectUsbChecked;
+            PrimarySettings.onPropertyChanged(j.a(80424));
 
             try
             {
                 // A failed disconnect is swallowed so that switching modes still goes ahead when
                 // the old link is already gone.
-                await bjp.Disconnect();
+                await ConnectionHandler.Disconnect();
             }
             catch (Exception) { }
             // The broadcast is closed under the old mode, before _syncMode is overwritten below.
             if (Settings._syncMode == Settings.ConnectionType.Wifi)
-                bjp.Connector.CloseBroadcast();
+                ConnectionHandler.Connector.CloseBroadcast();
             // Maps the checkbox to the mode: checked gives value 1, unchecked gives 0.
-            Settings._syncMode = (Settings.ConnectionType)(bjo.ConnectUsbChecked ? 1 : 0);
+            Settings._syncMode = (Settings.ConnectionType)(PrimarySettings.ConnectUsbChecked ? 1 : 0);
             await g();
             PreferenceDocument prefs = new PreferenceDocument(j.a(80598));
             // Saves the mode only when the preference file opens, so the choice is kept across
@@ -84,11 +74,11 @@ namespace MobileSheetsCompanion
                 if (await IsAtSongLimit(window))
                     return;
 
-                if (cl.SelectedItem is ListItemObject listItem && listItem.Data is Song item)
+                if (libraryList.SelectedItem is ListItemObject listItem && listItem.Data is Song item)
                 {
                     // Passes the currently selected song into the editor; nothing opens when the
                     // selection is empty or is not a song.
-                    SongEditorDialog ed = new SongEditorDialog(0, item, true, bjp, this, OnNewSong);
+                    SongEditorDialog ed = new SongEditorDialog(0, item, true, ConnectionHandler, this, OnNewSong);
                     void onClosed(object? s, EventArgs a)
                     {
                         // Detaches itself first so the editor can be released and the close work
@@ -107,7 +97,7 @@ namespace MobileSheetsCompanion
             if (ParentWindow.TryGetTarget(out var window))
             {
                 List<Song> songs = new List<Song>();
-                foreach (var item in cl.SelectedItems)
+                foreach (var item in libraryList.SelectedItems)
                 {
                     if (item is ListItemObject listItem && listItem.Data is Song s)
                         songs.Add(s);
@@ -118,17 +108,17 @@ namespace MobileSheetsCompanion
                 // one it shows that title alone. This branch expects at least one selected song.
                 if (songs.Count > 1)
                 {
-                    dialog = new ConfirmDeleteDialog(songs, true, StringLoader.Get(j.a(80633), songs.Count + j.a(80608) + StringLoader.Get(j.a(80542))), bjw.Ldm, songs => "\t" + ((Song)songs).Title);
+                    dialog = new ConfirmDeleteDialog(songs, true, StringLoader.Get(j.a(80633), songs.Count + j.a(80608) + StringLoader.Get(j.a(80542))), libraryManager.Ldm, songs => "\t" + ((Song)songs).Title);
                 }
                 else
-                    dialog = new ConfirmDeleteDialog(songs[0], true, StringLoader.Get(j.a(80633), songs[0].Title), bjw.Ldm, songs => ((Song)songs).Title);
+                    dialog = new ConfirmDeleteDialog(songs[0], true, StringLoader.Get(j.a(80633), songs[0].Title), libraryManager.Ldm, songs => ((Song)songs).Title);
 
                 bool result = await dialog.ShowDialog<bool>(window);
                 if (result)
                 {
                     bool deleteFiles = dialog.DeleteFiles; 
                     List<string> filesToDelete = new List<string>();
-                    bjn.BeginTransaction();
+                    libraryManager.Ldm.BeginTransaction();
                     foreach (var song in songs)
                     {
                         // Copies the file lists before removal, since RemoveSong may change the
@@ -139,7 +129,7 @@ namespace MobileSheetsCompanion
                         {
                             // A failure on one song shows a message and skips it, but the other
                             // songs still go through inside the same transaction.
-                            bjn.RemoveSong(song, dialog.DeleteFiles, dialog.DeleteAudioFiles, true);
+                            libraryManager.Ldm.RemoveSong(song, dialog.DeleteFiles, dialog.DeleteAudioFiles, true);
                         }
                         catch (Exception x)
                         {
@@ -164,20 +154,20 @@ namespace MobileSheetsCompanion
                     }
                     // The transaction is closed before any device deletion, so the local database
                     // is committed first even if a device call then fails.
-                    bjn.EndTransaction(true);
+                    libraryManager.Ldm.EndTransaction(true);
 
                     if (filesToDelete.Count > 0)
-                        await bjp.DeleteFiles(filesToDelete);
+                        await ConnectionHandler.DeleteFiles(filesToDelete);
 
                     TaskProgress progress = new TaskProgress(MobileSheetsPro.StringLoader.Get(j.a(80519)), 1, this, true);
 
                     // Pushes the queued changes from the removal to the tablet before the list is
                     // redrawn.
-                    await bjp.SendCachedCommands(progress);
+                    await ConnectionHandler.SendCachedCommands(progress);
 
                     RefreshList(true);
 
-                    TabInfo[] tabs = bjz.Tabs;
+                    TabInfo[] tabs = TabListManager.Tabs;
                     // Only the tab on screen refreshes at once; the others are marked and refresh
                     // when they are shown, which avoids reloading hidden lists.
                     for(int i = 0; i < tabs.Length; ++i)
@@ -199,7 +189,7 @@ namespace MobileSheetsCompanion
 
         async void onDisconnect(object sender, RoutedEventArgs e)
         {
-            await bjp.Disconnect();
+            await ConnectionHandler.Disconnect();
 
             bkr.Clear();
 
@@ -220,10 +210,10 @@ namespace MobileSheetsCompanion
             cf.Value = 0;
             // Runs ah on the UI thread and waits for it before the tabs are told about the
             // disconnect.
-            await Dispatcher.UIThread.InvokeAsync(ah);
-            if(bjz != null && bjz.Tabs != null)
+            await Dispatcher.UIThread.InvokeAsync(ResetViews);
+            if(TabListManager != null && TabListManager.Tabs != null)
             {
-                TabInfo[] tabs = bjz.Tabs;
+                TabInfo[] tabs = TabListManager.Tabs;
                 for (int i = 0; i < tabs.Length; ++i)
                 {
                     TabInfo tab = tabs[i];
@@ -238,14 +228,14 @@ namespace MobileSheetsCompanion
             if (ParentWindow.TryGetTarget(out var window))
             {
                 var sel = new List<Song>();
-                var selected = cl.SelectedItems;
+                var selected = libraryList.SelectedItems;
                 foreach (var item in selected)
                 {
                     if (item is ListItemObject listItem && listItem.Data is Song s)
                         sel.Add(s);
                 }
 
-                BatchEditDialog dialog = new BatchEditDialog(bjp, sel);
+                BatchEditDialog dialog = new BatchEditDialog(ConnectionHandler, sel);
                 var result = await dialog.ShowDialog<bool>(window);
                 // The editors refresh only when the dialog was confirmed and something actually
                 // changed.

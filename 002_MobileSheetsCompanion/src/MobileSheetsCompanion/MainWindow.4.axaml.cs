@@ -15,9 +15,9 @@ using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.TaskProgress;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.TaskProgress;
 
 
 
@@ -188,25 +188,25 @@ public partial class MainWindow : UserControl, TaskManager, ProgressListener, Fi
 		}
 
       
-        if (mtabs != null)
+        if (TabListManager != null)
         {
 	        // Turns the -1 auto marker back into 14 before applying it to the tab lists.
 	        double selectedSize = LibraryConfig.GridTextSize == -1 ? 14 : LibraryConfig.GridTextSize;
             
-	        TabInfo[] tabInfoList = mtabs.Tabs;
+	        TabInfo[] tabInfoList = TabListManager.Tabs;
             foreach(var info in tabInfoList)
             {
                 // Tabs that have no Tab object yet are skipped and keep their current size.
                 if (info.Tab != null)
                 {
-                    info.Tab.PrimaryList.FontSize = selectedSize;
-                    info.Tab.SecondaryList.FontSize = selectedSize;
-                    info.Tab.TertiaryList.FontSize = selectedSize;
+                    info.Tab.groupList2.FontSize = selectedSize;
+                    info.Tab.songList2.FontSize = selectedSize;
+                    info.Tab.allSongsList.FontSize = selectedSize;
                 }
             }	
         }
         
-        var dataUtils = new PreferenceDocument(Key.PREFERENCES);
+        var dataUtils = new PreferenceDocument(PreferenceKey.PREFERENCES);
         if (dataUtils.Open(true))
         {
             // The custom size is saved on every change, even when a preset was picked, so the
@@ -216,36 +216,36 @@ public partial class MainWindow : UserControl, TaskManager, ProgressListener, Fi
             dataUtils.Commit();
 		}
 		
-        settings_pane.LtAutoChecked = LibraryConfig.GridTextSize == -1;
-        settings_pane.Lt10Checked = LibraryConfig.GridTextSize == 10;
-        settings_pane.Lt11Checked = LibraryConfig.GridTextSize == 11;
-        settings_pane.Lt12Checked = LibraryConfig.GridTextSize == 12;
-        settings_pane.Lt13Checked = LibraryConfig.GridTextSize == 13;
-        settings_pane.Lt14Checked = LibraryConfig.GridTextSize == 14;
-        settings_pane.Lt15Checked = LibraryConfig.GridTextSize == 15;
-        settings_pane.Lt16Checked = LibraryConfig.GridTextSize == 16;
+        PrimarySettings.LtAutoChecked = LibraryConfig.GridTextSize == -1;
+        PrimarySettings.Lt10Checked = LibraryConfig.GridTextSize == 10;
+        PrimarySettings.Lt11Checked = LibraryConfig.GridTextSize == 11;
+        PrimarySettings.Lt12Checked = LibraryConfig.GridTextSize == 12;
+        PrimarySettings.Lt13Checked = LibraryConfig.GridTextSize == 13;
+        PrimarySettings.Lt14Checked = LibraryConfig.GridTextSize == 14;
+        PrimarySettings.Lt15Checked = LibraryConfig.GridTextSize == 15;
+        PrimarySettings.Lt16Checked = LibraryConfig.GridTextSize == 16;
         // Custom is checked only when the stored size matches no preset, e.g. a custom 20, while a
         // custom 12 checks the 12 item.
-        settings_pane.LtCustomChecked = !settings_pane.LtAutoChecked && 
-			!settings_pane.Lt10Checked && 
-            !settings_pane.Lt11Checked &&
-            !settings_pane.Lt12Checked &&
-            !settings_pane.Lt13Checked &&
-            !settings_pane.Lt14Checked &&
-            !settings_pane.Lt15Checked &&
-            !settings_pane.Lt16Checked;
+        PrimarySettings.LtCustomChecked = !PrimarySettings.LtAutoChecked && 
+			!PrimarySettings.Lt10Checked && 
+            !PrimarySettings.Lt11Checked &&
+            !PrimarySettings.Lt12Checked &&
+            !PrimarySettings.Lt13Checked &&
+            !PrimarySettings.Lt14Checked &&
+            !PrimarySettings.Lt15Checked &&
+            !PrimarySettings.Lt16Checked;
         
 		// The checked flags are set directly, so each one raises its own change notification to
 		// refresh the menu.
-		settings_pane.onPropertyChanged("LtAutoChecked");
-        settings_pane.onPropertyChanged("Lt10Checked");
-        settings_pane.onPropertyChanged("Lt11Checked");
-        settings_pane.onPropertyChanged("Lt12Checked");
-        settings_pane.onPropertyChanged("Lt13Checked");
-        settings_pane.onPropertyChanged("Lt14Checked");
-        settings_pane.onPropertyChanged("Lt15Checked");
-        settings_pane.onPropertyChanged("Lt16Checked");
-        settings_pane.onPropertyChanged("LtCustomChecked");
+		PrimarySettings.onPropertyChanged("LtAutoChecked");
+        PrimarySettings.onPropertyChanged("Lt10Checked");
+        PrimarySettings.onPropertyChanged("Lt11Checked");
+        PrimarySettings.onPropertyChanged("Lt12Checked");
+        PrimarySettings.onPropertyChanged("Lt13Checked");
+        PrimarySettings.onPropertyChanged("Lt14Checked");
+        PrimarySettings.onPropertyChanged("Lt15Checked");
+        PrimarySettings.onPropertyChanged("Lt16Checked");
+        PrimarySettings.onPropertyChanged("LtCustomChecked");
 	}
     
     private async void Services_OnPointerPressed(object? sender, RoutedEventArgs e)
@@ -282,9 +282,9 @@ public partial class MainWindow : UserControl, TaskManager, ProgressListener, Fi
 		// The pane flag is set before saving, but its change notification is raised only after
 		// WritePreferences finishes.
 		_updatesEnabled = !_updatesEnabled;
-		settings_pane.AutoUpdatesChecked = _updatesEnabled;
+		PrimarySettings.AutoUpdatesChecked = _updatesEnabled;
 		await WritePreferences();
-		settings_pane.onPropertyChanged("AutoUpdatesChecked");
+		PrimarySettings.onPropertyChanged("AutoUpdatesChecked");
 	}
 
     private async void OpenSelectedSong_OnClick(object? sender, RoutedEventArgs e)
@@ -304,10 +304,10 @@ public partial class MainWindow : UserControl, TaskManager, ProgressListener, Fi
     {
         // The new value is the inverse of the pane's current check state, then written back so
         // both agree.
-        CoreConfig.UseQuickImport = !settings_pane.QuickImportChecked;
-        settings_pane.QuickImportChecked = CoreConfig.UseQuickImport;
+        CoreConfig.UseQuickImport = !PrimarySettings.QuickImportChecked;
+        PrimarySettings.QuickImportChecked = CoreConfig.UseQuickImport;
         await WritePreferences();
-        settings_pane.onPropertyChanged("QuickImportChecked");
+        PrimarySettings.onPropertyChanged("QuickImportChecked");
 	}
 
 	async void onRestoreCloudClick(object? sender, RoutedEventArgs e)

@@ -7,15 +7,15 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Platform.Storage;
-using FileImporter;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.TaskProgress;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.TaskProgress;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using Utility;
+using static MobileSheetsCompanion.FileImporter;
 
 namespace MobileSheetsCompanion {
 	public partial class MainWindow : UserControl, TaskManager, ProgressListener, FilterManager.FilterListener, FileImportListener, SongFileRequester {
@@ -79,7 +79,7 @@ namespace MobileSheetsCompanion {
 					List<Song> songs = [];
 					// Only rows whose data is a Song are exported. Section rows and other items
 					// are skipped. An empty selection still starts the task with no songs.
-					foreach ( object? i in this.cl.SelectedItems ) {
+					foreach ( object? i in this.libraryList.SelectedItems ) {
 						if ( ( ( ListItemObject )i )?.Data is Song s ) {
 							songs.Add( s );
 						}
@@ -97,7 +97,7 @@ namespace MobileSheetsCompanion {
 
 		private async void GenerateSets( object? pSender, RoutedEventArgs pArgs ) {
 			if ( ParentWindow.TryGetTarget( out PrimaryWindow? window ) ) {
-				GenerateSongListDialog dialog = new( this.g_appSettings );
+				GenerateSongListDialog dialog = new( this.libraryManager.Ldm );
 				await dialog.ShowDialog( window );
 			}
 		}
@@ -111,19 +111,19 @@ namespace MobileSheetsCompanion {
 		/// </summary>
 		private async void OnRowHeightRclicked(object? sender, RoutedEventArgs e) {
 			if ( sender == this.RH_Auto ) {
-				this.cl.RowHeight = Double.NaN;
+				this.libraryList.RowHeight = Double.NaN;
 			} else if ( sender == this.RH_14 ) {
-				this.cl.RowHeight = 14;
+				this.libraryList.RowHeight = 14;
 			} else if ( sender == this.RH_16 ) {
-				this.cl.RowHeight = 16;
+				this.libraryList.RowHeight = 16;
 			} else if ( sender == this.RH_18 ) {
-				this.cl.RowHeight = 18;
+				this.libraryList.RowHeight = 18;
 			} else if ( sender == this.RH_20 ) {
-				this.cl.RowHeight = 20;
+				this.libraryList.RowHeight = 20;
 			} else if ( sender == this.RH_22 ) {
-				this.cl.RowHeight = 22;
+				this.libraryList.RowHeight = 22;
 			} else if ( sender == this.RH_24 ) {
-				this.cl.RowHeight = 24;
+				this.libraryList.RowHeight = 24;
 			} else if ( sender == this.RH_Custom ) {
 				// The dialog opens on the last custom value, limited to 10–50 in steps of 1.
 				InputNumberDlg dlg = new( StringLoader.Get( Prompts.custom_rowheight ), LibraryConfig.CustomRowHeight, 10, 50, true, 1, Prompts.custom_rowheight_prompt );
@@ -139,25 +139,25 @@ namespace MobileSheetsCompanion {
 				// The custom value is kept apart from the grid height, so the dialog can reopen on
 				// it after a preset is chosen.
 				LibraryConfig.CustomRowHeight = dlg.SelectedValue;
-				this.cl.RowHeight = dlg.SelectedValue;
+				this.libraryList.RowHeight = dlg.SelectedValue;
 			}
 
 			// The grid height has just been set on the main list, so that value is copied to every
 			// tab. Tabs with no content yet are skipped.
-			LibraryConfig.GridRowHeight = this.cl.RowHeight;
-			if ( this.tabManager != null ) {
-				TabInfo[ ] tabs = this.tabManager.Tabs;
+			LibraryConfig.GridRowHeight = this.libraryList.RowHeight;
+			if ( this.TabListManager != null ) {
+				TabInfo[ ] tabs = this.TabListManager.Tabs;
 				for ( int i = 0 ; i < tabs.Length ; i++ ) {
 					TabInfo ti = tabs[ i ];
 					if ( ti.Tab != null ) {
-						ti.Tab.bhp.RowHeight = LibraryConfig.GridRowHeight;
-						ti.Tab.bib.RowHeight = LibraryConfig.GridRowHeight;
-						ti.Tab.bik.RowHeight = LibraryConfig.GridRowHeight;
+						ti.Tab.groupList2.RowHeight = LibraryConfig.GridRowHeight;
+						ti.Tab.songList2.RowHeight = LibraryConfig.GridRowHeight;
+						ti.Tab.allSongsList.RowHeight = LibraryConfig.GridRowHeight;
 					}
 				}
 			}
 			
-			PreferenceDocument mSavedPreferences = new( Unknown.PREFS );
+			PreferenceDocument mSavedPreferences = new( PreferenceKey.PREFERENCES );
 
 			// Preferences are written only if the document opens. Otherwise the new height applies
 			// for this session alone.
@@ -168,34 +168,34 @@ namespace MobileSheetsCompanion {
 				mSavedPreferences.Commit( );
 			}
 
-			this.litem.RhAutoChecked = double.IsNaN( LibraryConfig.GridRowHeight);
-			this.litem.Rh14Checked = LibraryConfig.GridRowHeight == 14;
-			this.litem.Rh16Checked = LibraryConfig.GridRowHeight == 16;
-			this.litem.Rh18Checked = LibraryConfig.GridRowHeight == 18;
-			this.litem.Rh20Checked = LibraryConfig.GridRowHeight == 20;
-			this.litem.Rh22Checked = LibraryConfig.GridRowHeight == 22;
-			this.litem.Rh24Checked = LibraryConfig.GridRowHeight == 24;
+			this.PrimarySettings.RhAutoChecked = double.IsNaN( LibraryConfig.GridRowHeight);
+			this.PrimarySettings.Rh14Checked = LibraryConfig.GridRowHeight == 14;
+			this.PrimarySettings.Rh16Checked = LibraryConfig.GridRowHeight == 16;
+			this.PrimarySettings.Rh18Checked = LibraryConfig.GridRowHeight == 18;
+			this.PrimarySettings.Rh20Checked = LibraryConfig.GridRowHeight == 20;
+			this.PrimarySettings.Rh22Checked = LibraryConfig.GridRowHeight == 22;
+			this.PrimarySettings.Rh24Checked = LibraryConfig.GridRowHeight == 24;
 			// Custom is checked only when no preset matches. This covers custom values and any
 			// stored height outside the preset list. NaN never equals a preset, so RhAutoChecked
 			// stands in for it.
-			this.litem.RhCustomChecked = this.litem.RhAutoChecked == false &&
-										 this.litem.Rh14Checked == false &&
-			                             this.litem.Rh16Checked == false &&
-			                             this.litem.Rh18Checked == false &&
-			                             this.litem.Rh20Checked == false &&
-			                             this.litem.Rh22Checked == false &&
-			                             this.litem.Rh24Checked == false;
+			this.PrimarySettings.RhCustomChecked = this.PrimarySettings.RhAutoChecked == false &&
+										 this.PrimarySettings.Rh14Checked == false &&
+			                             this.PrimarySettings.Rh16Checked == false &&
+			                             this.PrimarySettings.Rh18Checked == false &&
+			                             this.PrimarySettings.Rh20Checked == false &&
+			                             this.PrimarySettings.Rh22Checked == false &&
+			                             this.PrimarySettings.Rh24Checked == false;
 			
 			// The flags are plain assignments, so each needs an explicit change notification
 			// before bound menu items show the new check state.
-			this.litem.onPropertyChanged(nameof(this.litem.RhAutoChecked));
-			this.litem.onPropertyChanged(nameof(this.litem.Rh14Checked));
-			this.litem.onPropertyChanged(nameof(this.litem.Rh16Checked));
-			this.litem.onPropertyChanged(nameof(this.litem.Rh18Checked));
-			this.litem.onPropertyChanged(nameof(this.litem.Rh20Checked));
-			this.litem.onPropertyChanged(nameof(this.litem.Rh22Checked));
-			this.litem.onPropertyChanged(nameof(this.litem.Rh24Checked));
-			this.litem.onPropertyChanged(nameof(this.litem.RhCustomChecked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.RhAutoChecked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.Rh14Checked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.Rh16Checked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.Rh18Checked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.Rh20Checked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.Rh22Checked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.Rh24Checked));
+			this.PrimarySettings.onPropertyChanged(nameof(this.PrimarySettings.RhCustomChecked));
 		}
 		#endregion
 
@@ -203,9 +203,9 @@ namespace MobileSheetsCompanion {
 			if ( ParentWindow.TryGetTarget( out PrimaryWindow? window ) ) {
 				// Only a selected Song can be swapped. With no selection, or a non-song row,
 				// nothing happens.
-				switch ( this.cl.SelectedItem as ListItemObject ) {
+				switch ( this.libraryList.SelectedItem as ListItemObject ) {
 					case { Data: Song s }: {
-						SwapFileManager swapper = new( window, this.p_library, this.g_appSettings );
+						SwapFileManager swapper = new( window, this.ConnectionHandler, this.libraryManager.Ldm );
 						await swapper.StartSwap( s );
 						break;
 					}

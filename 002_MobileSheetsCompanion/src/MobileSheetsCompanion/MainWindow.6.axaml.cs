@@ -9,6 +9,7 @@ using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace MobileSheetsCompanion;
 
@@ -151,7 +152,7 @@ public partial class MainWindow : UserControl, MobileSheetsPro.TaskProgress.Task
                 new Setter(TemplatedControl.PaddingProperty, new Thickness(12, 0, 0, 0)),
                 new Setter(TemplatedControl.FontSizeProperty, 12d),
                 new Setter(Layoutable.MinHeightProperty, 32d),
-                new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<DataGridColumnHeader>(BuildColumnHeaderTemplate))
+                new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<DataGridColumnHeader>(GroupControl.BuildColumnHeaderTemplate))
             },
             Children =
             {

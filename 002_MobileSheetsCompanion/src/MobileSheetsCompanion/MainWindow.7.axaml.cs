@@ -12,9 +12,10 @@ using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.TaskProgress;
+using Path = Avalonia.Controls.Shapes.Path;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.TaskProgress;
 
 namespace MobileSheetsCompanion
 {
@@ -83,7 +84,7 @@ namespace MobileSheetsCompanion
                 nameScope?.Register(contentPresenter.Name, contentPresenter);
                 // The content binding uses Template priority, so a style setter on the presenter
                 // can't override the header content.
-                AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty) { Priority = BindingPriority.Template });
+                AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty));
                 AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty));
 
                 Path sortIcon = new Path();
@@ -154,6 +155,16 @@ namespace MobileSheetsCompanion
                 focusVisualSecondary.SetValue(Shape.StrokeThicknessProperty, 1.0, BindingPriority.Template);
 
                 return border;
+            }
+
+            /// <summary>
+            /// The menu item theme's template content: the menu item tree TemplateFactory builds, its parts
+            /// registered in the template's name scope.
+            /// </summary>
+            public static object ac(IServiceProvider p)
+            {
+                INameScope nameScope = p.GetService(typeof(INameScope)) as INameScope ?? new NameScope();
+                return TemplateFactory.BuildMenuItemTemplate(null, nameScope);
             }
 
             /// <summary>

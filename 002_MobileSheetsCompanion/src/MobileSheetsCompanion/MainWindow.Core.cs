@@ -1,24 +1,168 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml;
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using MobileSheetsCompanion.Dialogs;
+using MobileSheetsCompanion.Editor;
 using MobileSheetsPro;
 using Utility;
 
 namespace MobileSheetsCompanion
 {
+    /// <summary>
+    /// The fields, constructor and the members the other pieces call that no piece defines: one member per object
+    /// the pieces name under several names (ConnectionHandler, libraryManager, TabListManager, PrimarySettings,
+    /// libraryList).
+    /// </summary>
     public partial class MainWindow : UserControl
     {
         public static string _curLanguage = "";
+
+        /// <summary>The tablet protocol version the companion speaks; 5 is the first with downloadable files.</summary>
+        public static int VERSION => TabletConfig.TabletVersion;
+        public const int VERSION_5 = 5;
+
+        private static int dataTransfers;
 
         public WeakReference<PrimaryWindow> ParentWindow { get; set; }
 
         public ConnectionHandler? ConnectionHandler { get; set; }
 
+        /// <summary>The menus' check states (the menu binds to it).</summary>
+        public MenuProperties PrimarySettings { get; } = new MenuProperties();
+
+        public TabManager TabListManager { get; private set; }
+
+        private MobileSheetsCommonApp libraryManager => MobileSheetsCommonApp.Instance;
+
+        /// <summary>The library's filters (the app's one FilterManager).</summary>
+        public FilterManager filterManager => libraryManager.FilterManager;
+
+        // the load or import in progress: its dialog and its steps
+        private ProgressDialog? progressDialog;
+        private TaskProgress? taskProgress;
+
+        // the library list's rows and the library tab's own header
+        private readonly ObservableCollection<ListItemObject> bkr = new ObservableCollection<ListItemObject>();
+        private readonly object bkc;
+
+        // import state: the importer, its stop flag, the song-archive import option, files done
+        private FileImporter bkl;
+        private bool bkj;
+        private int bkk;
+        private int bkm;
+
+        // true once the view is set up, so the USB check does not act while it is being set
+        private bool bkn;
+
+        private bool closing;
+        private bool closed;
+        private int pendingSongOpen = -1;
+        private bool _updatesEnabled;
+        private bool _mPreferencesLoaded;
+        private string? newestRelease;
+        private IStorageFolder? lastFolder;
+        private bool displayPrompts = true;
+        private object _cloudBackupManager;
+        private Action<string> _setProgressTextAction;
+        private Action _advanceProgressAction;
+
         public MainWindow()
         {
             InitializeComponent();
+            bkc = ch.Header;
+            libraryList.ItemsSource = bkr;
+            TabListManager = new TabManager(cg);
+            ce.Click += (_, _) =>
+            {
+                if (ConnectionHandler != null && ConnectionHandler.IsConnected)
+                    onDisconnect(ce, new RoutedEventArgs());
+                else
+                    AndroidConnect();
+            };
+            cj.Click += (_, _) => ShowSortDialog();
+            ck.ItemsSource = ViewUtils.Columns.ConvertAll(column => column.Name);
+            ck.SelectionChanged += (_, _) =>
+            {
+                if (ck.SelectedIndex >= 0 && ck.SelectedIndex != LibraryConfig.SongSortingMethod)
+                    OnSongSortSelected(ck.SelectedIndex, LibraryConfig.SongSortAscending);
+            };
+            Loaded += async (_, _) =>
+            {
+                await LoadAllTabs();
+                LoadPreferences();
+            };
         }
+
+        // DatabaseManager.ProgressListener: each step of opening the library moves the load's progress on
+        public Task CreateStarted() => AdvanceLoadProgress();
+        public Task CreateFinished(bool successful) => AdvanceLoadProgress();
+        public Task UpgradeStarted() => AdvanceLoadProgress();
+        public Task UpgradeFinished(bool successful) => AdvanceLoadProgress();
+        public Task LoadingSongs() => AdvanceLoadProgress();
+
+        /// <summary>The library is open: the load's progress finishes, which shows the library (UpdateProgress).</summary>
+        public async Task LoadingFinished()
+        {
+            await Dispatcher.UIThread.InvokeAsync(() => taskProgress?.UpdateOwner());
+        }
+
+        private async Task AdvanceLoadProgress()
+        {
+            await Dispatcher.UIThread.InvokeAsync(() =>
+            {
+                if (taskProgress == null)
+                    return;
+                taskProgress.Progress++;
+                cf.Value = 100.0 * taskProgress.Progress / taskProgress.Max;
+            });
+        }
+
+        // FileImporter.FileImportListener: the import's steps shown in its progress dialog, its stop flag (bkj)
+        public void UpdateProgress(string fileName, int totalSum) => SetImportMessage(fileName);
+        public void UpdateMsfProgress(string message) => SetImportMessage(message);
+        public void OnCropping(string fileName, int totalSum) => SetImportMessage(fileName);
+        public void Cancel() => bkj = true;
+        public bool IsCanceled() => bkj;
+        // the main window gives imported songs no groups of its own
+        public GroupAddList GetGroupList() => null;
+
+        /// <summary>Saves an imported song with the groups given for the import and those its file names.</summary>
+        public Song AddSongToDatabase(Song song, TextDocument doc, GroupAddList list, GroupAddList pdfGroups)
+        {
+            GroupAddList addList = new GroupAddList();
+            if (list != null)
+                addList.Add(list);
+            if (pdfGroups != null)
+                addList.Add(pdfGroups);
+            return libraryManager.Ldm.AddSong(addList.Albums, addList.Artists, addList.Genres, addList.SourceTypes, addList.Composers,
+                addList.CustomGroups, song.Files, song.AudioFiles, song.Pages, addList.Keys, addList.Signatures, addList.Years,
+                addList.Collections, song);
+        }
+
+        private void SetImportMessage(string message)
+        {
+            Dispatcher.UIThread.Post(() =>
+            {
+                if (progressDialog != null)
+                    progressDialog.Message = message;
+            });
+        }
+
+        // SongFileRequester: a song's file has arrived from the tablet; the editor opens on the one asked for
+        public void OnFileTransferred(Song song, int index) => OpenEditor(song, index);
+
+        // FilterManager.FilterListener: the library list is rebuilt with the new filter
+        public void FilterList(FilterManager manager) => RefreshList();
 
         /// <summary>PrimaryWindow's key presses; no shortcut of the pieces in the build handles one yet.</summary>
         public void OnKeyPressed(object? sender, KeyEventArgs e)
@@ -26,24 +170,286 @@ namespace MobileSheetsCompanion
         }
 
         /// <summary>
-        /// Saves the window state under the names PrimaryWindow restores it from; true lets the window close.
+        /// PrimaryWindow's close request: CloseFunction saves the window state and disconnects. When it has
+        /// started the shutdown of a live connection, that shutdown closes the window; otherwise the window closes now.
         /// </summary>
-        public Task<bool> OnClosing()
+        public async Task<bool> OnClosing()
         {
-            if (ParentWindow.TryGetTarget(out PrimaryWindow parent))
+            return !await CloseFunction();
+        }
+
+        /// <summary>After a live connection was dropped on close: the window exits.</summary>
+        private void Shutdown()
+        {
+            Dispatcher.UIThread.Post(() =>
             {
-                PreferenceDocument appState = new PreferenceDocument(CommonStrings.APP_STATE);
-                if (appState.Open(true))
-                {
-                    appState.PutValue(CommonStrings.PREF_WINDOW_WIDTH, parent.Bounds.Width);
-                    appState.PutValue(CommonStrings.PREF_WINDOW_HEIGHT, parent.Bounds.Height);
-                    appState.PutValue(CommonStrings.PREF_WINDOW_POS_X, parent.Position.X);
-                    appState.PutValue(CommonStrings.PREF_WINDOW_POS_Y, parent.Position.Y);
-                    appState.PutValue(CommonStrings.PREF_WINDOW_MAXIMIZED, parent.WindowState == WindowState.Maximized);
-                    appState.Commit();
-                }
+                if (ParentWindow.TryGetTarget(out PrimaryWindow parent))
+                    parent.CloseAndExit();
+            });
+        }
+
+        // Data transfers with the tablet in progress (the song editor waits for them)
+        public static bool IsDataTransferring => dataTransfers > 0;
+        public static void StartDataTransfer() => Interlocked.Increment(ref dataTransfers);
+        public static void FinishedDataTransfer(Window? owner) => Interlocked.Decrement(ref dataTransfers);
+        public static bool IsDeviceSyncEnabled() => MobileSheetsCommonApp.Instance.MainWindow?.mainWindow?.ConnectionHandler?.IsConnected == true;
+        public static Task<bool> IsAtSongLimit(Window parentWindow) => CheckForLargeLibraryIfDemoMode(parentWindow);
+
+        /// <summary>The library is loaded: its dialog closes, the tabs and list show it and the connected commands are enabled.</summary>
+        private async Task FinishInit()
+        {
+            if (progressDialog != null)
+            {
+                progressDialog.Close();
+                progressDialog = null;
             }
+            await LoadAllTabs();
+            RefreshList();
+            ch.Header = bkc;
+            cg.IsEnabled = true;
+            blh.IsEnabled = true;
+            blc.IsEnabled = true;
+            blb.IsEnabled = true;
+            bky.IsEnabled = true;
+            bkv.IsEnabled = true;
+            bkw.IsEnabled = true;
+            cf.Value = 100;
+        }
+
+        private void EnableDisconnect()
+        {
+            ce.Content = StringLoader.Get("DISCONNECT_BUTTON");
+        }
+
+        /// <summary>A step of a tablet transfer: its text shows in the open progress dialog.</summary>
+        public void SetProgressText(string text)
+        {
+            Dispatcher.UIThread.Post(() =>
+            {
+                if (progressDialog != null)
+                    progressDialog.Message = text;
+            });
+        }
+
+        private void ResetProgress()
+        {
+            cf.Value = 0;
+        }
+
+        private void AdvanceProgress()
+        {
+            cf.Value = Math.Min(cf.Value + 1, cf.Maximum);
+        }
+
+        /// <summary>One tab per visible category, in the saved order (TabManager).</summary>
+        private Task LoadAllTabs()
+        {
+            TabListManager.Initialize(this, ConnectionHandler);
+            return Task.CompletedTask;
+        }
+
+        private Task DoDisplay() => LoadAllTabs();
+
+        /// <summary>Fills the library list with the library's songs, in the chosen sort order.</summary>
+        public void RefreshList(bool restorePosition = false)
+        {
+            object? selected = libraryList.SelectedItem;
+            bkr.Clear();
+            LibraryDataManager? ldm = libraryManager.Ldm;
+            if (ldm == null)
+                return;
+            List<ListItemObject> items = new List<ListItemObject>();
+            foreach (Song song in ldm.Songs)
+                items.Add(new ListItemObject(song.Title, "", song, song.AudioFiles.Count > 0, song.AudioFiles.Count > 1));
+            items.Sort();
+            if (!LibraryConfig.SongSortAscending)
+                items.Reverse();
+            foreach (ListItemObject item in items)
+                bkr.Add(item);
+            if (restorePosition && selected is ListItemObject old)
+                libraryList.SelectedItem = items.Find(i => i.Data == old.Data);
+        }
+
+        /// <summary>After songs were edited: the library list and each tab's lists show the changes.</summary>
+        public void RefreshEditors(Window? owner = null, int index = -1, bool restorePosition = false)
+        {
+            RefreshList(restorePosition);
+            foreach (TabInfo tab in TabListManager.Tabs)
+            {
+                if (tab.Tab == null)
+                    continue;
+                if (cg.SelectedContent == tab.Tab)
+                    tab.Tab.RefreshList(true);
+                else
+                    tab.Tab.NeedsRefresh = true;
+            }
+        }
+
+        /// <summary>A group tab was chosen: a tab marked for refresh reloads its lists.</summary>
+        public void OnTabPressed(int index)
+        {
+            TabInfo tab = TabListManager.GetTab(index);
+            if (tab?.Tab != null && tab.Tab.NeedsRefresh)
+            {
+                tab.Tab.NeedsRefresh = false;
+                tab.Tab.RefreshList(true);
+            }
+        }
+
+        /// <summary>The tab on show was pressed again: its lists reload.</summary>
+        public void OnReselectTab(GroupControl tab)
+        {
+            tab?.RefreshList(false, true);
+        }
+
+        private void OnSongSortSelected(int sortMethod, bool ascending)
+        {
+            LibraryConfig.SongSortingMethod = sortMethod;
+            LibraryConfig.SongSortAscending = ascending;
+            ck.SelectedIndex = sortMethod;
+            RefreshList(true);
+        }
+
+        private void OnSortDialogDone()
+        {
+            RefreshList(true);
+        }
+
+        /// <summary>The editor was closed: what it changed shows in the lists.</summary>
+        private void onEditorClosed(SongEditorDialog editor)
+        {
+            if (editor.SomethingChanged || editor.CollectionsChanged)
+                RefreshEditors();
+        }
+
+        /// <summary>Fetches the song's file from the tablet; OnFileTransferred then opens the editor on it.</summary>
+        private async Task OpenSong(Song song, int fileIndex)
+        {
+            pendingSongOpen = fileIndex;
+            await ConnectionHandler.TransferSong(song, this);
+        }
+
+        /// <summary>The temporary folder files fetched from the tablet are kept in while connected.</summary>
+        private void DeleteTempDirectory(bool recursive)
+        {
+            string temp = Path.Combine(Path.GetTempPath(), "MobileSheetsCompanion");
+            try
+            {
+                if (Directory.Exists(temp))
+                    Directory.Delete(temp, recursive);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>Reads the settings the menus show and the library list's text size and row height.</summary>
+        private void ReadPreferences()
+        {
+            var preferences = new PreferenceDocument(Preferences.SETTINGS_FILE);
+            if (preferences.Open())
+            {
+                _updatesEnabled = preferences.GetBoolean(Preferences.UPDATES_ENABLED, _updatesEnabled);
+                CoreConfig.EnableAdvancedConnectionOptions = preferences.GetBoolean(Preferences.SHOW_ADVANCED, CoreConfig.EnableAdvancedConnectionOptions);
+                CoreConfig.UseQuickImport = preferences.GetBoolean(Preferences.USE_QUICKIMPORT, CoreConfig.UseQuickImport);
+                Settings._autoConnect = preferences.GetBoolean(Preferences.AUTO_CONNECT, Settings._autoConnect);
+                DisplayConfig.ShowPreview = preferences.GetBoolean(Preferences.SHOW_PREVIEW, DisplayConfig.ShowPreview);
+            }
+            var listPreferences = new PreferenceDocument(PreferenceKey.PREFERENCES);
+            if (listPreferences.Open())
+            {
+                LibraryConfig.CustomListTextSize = listPreferences.GetInt(PreferenceKey.LIBRARY_LIST_VIEW_TEXT_SIZE, LibraryConfig.CustomListTextSize);
+                LibraryConfig.GridTextSize = listPreferences.GetInt(PreferenceKey.LIBRARY_GRID_TEXT_SIZE, (int)LibraryConfig.GridTextSize);
+                LibraryConfig.CustomRowHeight = listPreferences.GetInt(Setting.custom_rowheight, LibraryConfig.CustomRowHeight);
+                double rowHeight = listPreferences.GetDouble(Setting.grid_rowheight, double.IsNaN(LibraryConfig.GridRowHeight) ? -1 : LibraryConfig.GridRowHeight);
+                LibraryConfig.GridRowHeight = rowHeight < 0 ? double.NaN : rowHeight;
+            }
+            libraryList.FontSize = LibraryConfig.GridTextSize > 0 ? LibraryConfig.GridTextSize : 14;
+            libraryList.RowHeight = LibraryConfig.GridRowHeight;
+
+            PrimarySettings.AutoUpdatesChecked = _updatesEnabled;
+            PrimarySettings.EnableAdvancedChecked = CoreConfig.EnableAdvancedConnectionOptions;
+            PrimarySettings.QuickImportChecked = CoreConfig.UseQuickImport;
+            PrimarySettings.AutoConnectChecked = Settings._autoConnect;
+            PrimarySettings.ConnectUsbChecked = Settings._syncMode == Settings.ConnectionType.USB;
+            PrimarySettings.LtAutoChecked = LibraryConfig.GridTextSize <= 0;
+            PrimarySettings.Lt10Checked = LibraryConfig.GridTextSize == 10;
+            PrimarySettings.Lt11Checked = LibraryConfig.GridTextSize == 11;
+            PrimarySettings.Lt12Checked = LibraryConfig.GridTextSize == 12;
+            PrimarySettings.Lt13Checked = LibraryConfig.GridTextSize == 13;
+            PrimarySettings.Lt14Checked = LibraryConfig.GridTextSize == 14;
+            PrimarySettings.Lt15Checked = LibraryConfig.GridTextSize == 15;
+            PrimarySettings.Lt16Checked = LibraryConfig.GridTextSize == 16;
+            PrimarySettings.LtCustomChecked = LibraryConfig.GridTextSize > 0 && (LibraryConfig.GridTextSize < 10 || LibraryConfig.GridTextSize > 16);
+            PrimarySettings.RhAutoChecked = double.IsNaN(LibraryConfig.GridRowHeight);
+            PrimarySettings.Rh14Checked = LibraryConfig.GridRowHeight == 14;
+            PrimarySettings.Rh16Checked = LibraryConfig.GridRowHeight == 16;
+            PrimarySettings.Rh18Checked = LibraryConfig.GridRowHeight == 18;
+            PrimarySettings.Rh20Checked = LibraryConfig.GridRowHeight == 20;
+            PrimarySettings.Rh22Checked = LibraryConfig.GridRowHeight == 22;
+            PrimarySettings.Rh24Checked = LibraryConfig.GridRowHeight == 24;
+            PrimarySettings.RhCustomChecked = !double.IsNaN(LibraryConfig.GridRowHeight) && LibraryConfig.GridRowHeight % 2 != 0
+                || LibraryConfig.GridRowHeight < 14 || LibraryConfig.GridRowHeight > 24;
+            PrimarySettings.onPropertyChanged(null);
+            bkn = true;
+        }
+
+        /// <summary>
+        /// Before the library is first loaded: a library whose database is gone but whose backup copy is there
+        /// is loaded from that copy.
+        /// </summary>
+        private Task CheckForBackupDatabase(Window owner)
+        {
+            string path = DatabaseManager.GetDatabasePath();
+            libraryManager.RestoreDatabase = !System.IO.File.Exists(path) && System.IO.File.Exists(path + "-Backup0");
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The set export's progress dialog was cancelled: prompts are shown again.</summary>
+        private Task<bool> MakeSets(ProgressDialog dialog, IStorageFolder folder)
+        {
+            displayPrompts = true;
             return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// The set export's run (SetList_Click starts it on its own thread). The format of a set file is in no
+        /// file of the tree, so no file is written; prompts are shown again.
+        /// </summary>
+        private void RunSetTask()
+        {
+            displayPrompts = true;
+        }
+
+        /// <summary>
+        /// Reads the update feed from the download host (UpdateDialog.FeedUrl): 1 when its newest release is above
+        /// this version, 0 when not, -1 when the feed can't be read.
+        /// </summary>
+        private async Task<int> CheckForNewVersion()
+        {
+            try
+            {
+                using HttpClient client = new HttpClient();
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(await client.GetStringAsync(UpdateDialog.FeedUrl("")));
+                XmlNode? newest = doc.DocumentElement?.SelectSingleNode("update");
+                newestRelease = newest?.Attributes?["note"]?.Value;
+                bool newer = Version.TryParse(newestRelease, out Version? available)
+                    && Version.TryParse(UpdateStatus.CurrentVersion, out Version? current) && available > current;
+                return newer ? 1 : 0;
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+        }
+
+        /// <summary>When the feed's newest release is newer, it is offered (OnUpdateAvailable: UpdateDialog, then the installer's download).</summary>
+        private void DisplayNewVersionMessage()
+        {
+            if (Version.TryParse(newestRelease, out Version? available) && Version.TryParse(UpdateStatus.CurrentVersion, out Version? current)
+                && available > current)
+                OnUpdateAvailable(new ReleaseInfo { Version = newestRelease });
         }
     }
 }

@@ -10,8 +10,8 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.FilterManager;
 using static MobileSheetsPro.TaskProgress;
 using MsBox.Avalonia;
 using MsBox.Avalonia.Enums;
@@ -32,16 +32,16 @@ namespace MobileSheetsCompanion
         /// </summary>
         private async Task DisconnectGracefully()
         {
-            if (bjx != null && !bjx.IsFinished)
+            if (taskProgress != null && !taskProgress.IsFinished)
             {
-                bjx.IsFinished = true;
-                bjx.UpdateOwner();
+                taskProgress.IsFinished = true;
+                taskProgress.UpdateOwner();
             }
-            if (bjy != null)
+            if (progressDialog != null)
             {
-                bjy.Close();
+                progressDialog.Close();
                 // Cleared so StartImport's null check does not close this dialog a second time.
-                bjy = null;
+                progressDialog = null;
             }
 
             if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
@@ -50,13 +50,13 @@ namespace MobileSheetsCompanion
                 await CommonUtils.ShowDialog(parentWin, "", StringLoader.Get("DISCONNECTING_FROM_SYNC_SERVER"));
             }
 
-            await bjp.Disconnect();
+            await ConnectionHandler.Disconnect();
             return;
         }
 
 
 
-        private async Task ConnectCallback()
+        internal async Task ConnectCallback()
         {
             try
             {
@@ -69,30 +69,30 @@ namespace MobileSheetsCompanion
                 ck.SelectedIndex = LibraryConfig.SongSortingMethod;
                 da.IsVisible = false;
 
-                if (bjw.Ldm == null)
+                if (libraryManager.Ldm == null)
                 {
                     // The dialog and progress are created before LoadDatabase so UpdateProgress
-                    // has bjx to update when loading completes.
-                    bjy = new ProgressDialog("", StringLoader.Get("LOADING_DATABASE"));
-                    bjx = new TaskProgress(StringLoader.Get("LOADING_DATABASE"), 5, this, true);
-                    await bjw.LoadDatabase(this);
+                    // has taskProgress to update when loading completes.
+                    progressDialog = new ProgressDialog("", StringLoader.Get("LOADING_DATABASE"));
+                    taskProgress = new TaskProgress(StringLoader.Get("LOADING_DATABASE"), 5, this, true);
+                    await libraryManager.LoadDatabase(this);
 
                     // If the parent window is gone, the dialog is never shown, but the load has
                     // already run.
                     if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
                     {
                         // show the dialog, wait for it to exit
-                        await bjy.ShowDialog(parentWin);
+                        await progressDialog.ShowDialog(parentWin);
                     }
                 }
                 else
                 {
-                    bjy = null;
+                    progressDialog = null;
                     await FinishInit();
 
                     // The label follows the live connection state, not the fact that this callback
                     // ran.
-                    if (bjp.IsConnected)
+                    if (ConnectionHandler.IsConnected)
                         ce.Content = StringLoader.Get("DISCONNECT_BUTTON");
                     else
                         ce.Content = StringLoader.Get("CONNECT_BUTTON");
@@ -107,7 +107,7 @@ namespace MobileSheetsCompanion
             }
         }
 
-        private async Task<bool> CheckForLargeLibraryIfDemoMode(Window parentWindow)
+        private static async Task<bool> CheckForLargeLibraryIfDemoMode(Window parentWindow)
         {
             // The limit is reached at 8 songs, not above it: 7 returns false, 8 returns true. Paid
             // installs are never blocked.
@@ -127,9 +127,9 @@ namespace MobileSheetsCompanion
             {
                 BatchImportDialog form;
                 if (path == null)
-                    form = new BatchImportDialog(bjp);
+                    form = new BatchImportDialog(ConnectionHandler);
                 else
-                    form = new BatchImportDialog(bjp, path);
+                    form = new BatchImportDialog(ConnectionHandler, path);
                 await form.ShowDialog(parentWin);
                 // ResetViews disables cg, so editors are not refreshed if a disconnect happened
                 // while the dialog was open.
@@ -165,14 +165,14 @@ namespace MobileSheetsCompanion
         }
 
         /// <summary>
-        /// Expects bjx to have been set, as ConnectCallback does before LoadDatabase.
+        /// Expects taskProgress to have been set, as ConnectCallback does before LoadDatabase.
         /// </summary>
         public async Task UpdateProgress() // taskmanager
         {
-            bjx.DisplayedText = "";
-            bjx.Progress++;
-            bjx.IsFinished = true;
-            bjx.UpdateOwner();
+            taskProgress.DisplayedText = "";
+            taskProgress.Progress++;
+            taskProgress.IsFinished = true;
+            taskProgress.UpdateOwner();
             await Dispatcher.UIThread.InvokeAsync(FinishInit);
         }
 
@@ -216,18 +216,18 @@ namespace MobileSheetsCompanion
 
             // Finish importing
             // Close dialog
-            if (bjy != null)
+            if (progressDialog != null)
             {
                 try
                 {
-                    // Errors from closing are ignored, and bjy is cleared either way.
-                    await Dispatcher.UIThread.InvokeAsync(() => bjy.Close());
+                    // Errors from closing are ignored, and progressDialog is cleared either way.
+                    await Dispatcher.UIThread.InvokeAsync(() => progressDialog.Close());
                 }
                 catch (Exception)
                 {
                 }
 
-                bjy = null;
+                progressDialog = null;
             }
 
             // End import
@@ -240,7 +240,7 @@ namespace MobileSheetsCompanion
 
         ////////////////////////////////////////
         // Reset views
-        private async void ResetViews()
+        internal async void ResetViews()
         {
             try
             {
@@ -248,7 +248,7 @@ namespace MobileSheetsCompanion
                 // and USB handling below.
                 ch.Header = bkc;
                 bkr.Clear();
-                cl.ItemsSource = null;
+                libraryList.ItemsSource = null;
 
                 // General changes
                 cg.IsEnabled = false;
@@ -273,21 +273,21 @@ namespace MobileSheetsCompanion
                     cg.Items.RemoveAt(1);
                 cg.SelectedIndex = 0;
 
-                if (bjq != null)
-                    bjq.IgnoreRequests = false;
+                if (webServer != null)
+                    webServer.IgnoreRequests = false;
 
                 // Files dropped while disconnected are no longer handled.
                 RemoveHandler(DragDrop.DragEnterEvent, l);
                 RemoveHandler(DragDrop.DropEvent, m);
 
                 // Reset songs/artists/lists
-                bjw.Ldm?.CloseDB();
+                libraryManager.Ldm?.CloseDB();
 
                 // The database is closed before the temp directory is deleted and before Ldm is
                 // cleared.
                 DeleteTempDirectory(true);
 
-                bjw.Ldm = null;
+                libraryManager.Ldm = null;
             }
             catch (Exception)
             {
@@ -296,9 +296,9 @@ namespace MobileSheetsCompanion
             // Refresh tabs
             try
             {
-                if (bjz != null)
+                if (TabListManager != null)
                 {
-                    var tabs = bjz.Tabs;
+                    var tabs = TabListManager.Tabs;
                     for (int i = 0; i < tabs.Length; i++)
                     {
                         var curTab = tabs[i];
@@ -318,8 +318,8 @@ namespace MobileSheetsCompanion
             {
                 // bkn stays false while ConnectUsbChecked is raised and is restored afterwards.
                 bkn = false;
-                bjo.ConnectUsbChecked = false;
-                bjo.onPropertyChanged("ConnectUsbChecked");
+                PrimarySettings.ConnectUsbChecked = false;
+                PrimarySettings.onPropertyChanged("ConnectUsbChecked");
                 bkn = true;
                 // After a USB session ends, the sync mode falls back to Wifi.
                 Settings._syncMode = Settings.ConnectionType.Wifi;

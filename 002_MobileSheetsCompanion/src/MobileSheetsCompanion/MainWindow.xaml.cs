@@ -99,6 +99,14 @@ public partial class MainWindow
 			return accessText;
 		}
 
+		/// <summary>A group header row: the group's name (the group key) in the header's font and colours.</summary>
+		public static Control BuildRowGroupHeaderContent(TemplatedControl parent, INameScope scope)
+		{
+			var groupName = new TextBlock { Padding = new Thickness(5, 1, 5, 1), VerticalAlignment = VerticalAlignment.Center };
+			groupName.Bind(TextBlock.TextProperty, new Binding("Key"));
+			return new Border { Child = groupName, [!Border.BackgroundProperty] = parent[!TemplatedControl.BackgroundProperty] };
+		}
+
 		public static ControlTheme BuildRowGroupHeaderTheme()
 		{
 			var theme = new ControlTheme

@@ -3,13 +3,11 @@
  * Modified to have a movable order and visibility toggle.
  */
 
-using ShiftLibrary;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using MobileSheetsPro;
-using MobileSheetsPro.Pages;
 using System.Collections.Generic;
 
 namespace MobileSheetsCompanion
@@ -178,15 +176,15 @@ namespace MobileSheetsCompanion
                         newTabItem.Header = item.DisplayName;
                         item.Tab = new GroupControl();
 
-                        item.Tab.FilterDataGrid.RowHeight = LibraryConfig.GridRowHeight;
-                        item.Tab.ListDataGrid.RowHeight = LibraryConfig.GridRowHeight;
-                        item.Tab.OtherFilterDataGrid.RowHeight = LibraryConfig.GridRowHeight;
+                        item.Tab.groupList2.RowHeight = LibraryConfig.GridRowHeight;
+                        item.Tab.songList2.RowHeight = LibraryConfig.GridRowHeight;
+                        item.Tab.allSongsList.RowHeight = LibraryConfig.GridRowHeight;
 
                         // A non-positive text size keeps the grids' default font size.
                         if (LibraryConfig.GridTextSize > 0) {
-                            item.Tab.FilterDataGrid.FontSize = LibraryConfig.GridTextSize;
-                            item.Tab.ListDataGrid.FontSize = LibraryConfig.GridTextSize;
-                            item.Tab.OtherFilterDataGrid.FontSize = LibraryConfig.GridTextSize;
+                            item.Tab.groupList2.FontSize = LibraryConfig.GridTextSize;
+                            item.Tab.songList2.FontSize = LibraryConfig.GridTextSize;
+                            item.Tab.allSongsList.FontSize = LibraryConfig.GridTextSize;
                         }
 
                         item.TabItem = newTabItem;

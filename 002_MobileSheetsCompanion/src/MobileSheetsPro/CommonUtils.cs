@@ -9,10 +9,13 @@ namespace MobileSheetsPro;
 public static partial class CommonUtils
 {
     /// <summary>
-    /// Shows a modal message box over window with an OK button and waits until it is closed.
+    /// Shows a modal message box over window with an OK button and waits until it is closed. A window
+    /// already hidden (the main window hides itself while it closes) can't own a dialog: nothing shows.
     /// </summary>
     public static async Task ShowDialog(Window window, string title, string message)
     {
+        if (!window.IsVisible)
+            return;
         var messageBox = MessageBoxEx.Create(title, message);
         messageBox.SetPositiveButton(StringLoader.Get("okText"), null);
         messageBox.HideNegativeButton();

@@ -28,6 +28,10 @@ namespace MobileSheetsPro
         public static bool AutoConnectLast { get; set; } = false;
         public static bool LoadWhatsNewDialog { get; set; } = false;
         public static string DatabaseFile { get; set; } = "MobileSheets.db";
+
+        /// <summary>Extensions (as CommonUtils.GetExtension gives them) of a song archive and of a master set-list backup.</summary>
+        public const string MobileSheetsExtension = "msf";
+        public const string MssExtension = "mss";
         public static string LibraryName { get; set; }
         public static int LibraryCount { get; set; } = 0;
         public static bool RequestAppCenter { get; set; } = true;

@@ -29,6 +29,13 @@ public static class FileUtils
         }
     }
 
+    /// <summary>File-picker types: a master set-list backup, and every importable file with song archives.</summary>
+    public static readonly Avalonia.Platform.Storage.FilePickerFileType MssType = new("Master Setlist Backup") { Patterns = new[] { "*.mss" } };
+    public static readonly Avalonia.Platform.Storage.FilePickerFileType AllSupportedTypesWithMsf = new("Supported Files")
+    {
+        Patterns = new[] { "*.pdf", "*.txt", "*.cho", "*.chopro", "*.pro", "*.abc", "*.png", "*.jpg", "*.jpeg", "*.gif", "*.bmp", "*.tif", "*.tiff", "*.msf", "*.mss" }
+    };
+
     /// <summary>A folder of the given name in the user's home, used when no special folder is available.</summary>
     public static string GetAppFolder(string name)
     {

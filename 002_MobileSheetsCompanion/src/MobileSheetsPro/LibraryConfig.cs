@@ -464,6 +464,9 @@ namespace MobileSheetsPro
         /// <summary>
         /// This can be a string format as returned from Strings.cs.
         /// </summary>
+        /// <summary>The custom group's tab is kept under the key its name is kept under.</summary>
+        public static string CustomGroupNameKey => Strings.prefs_key_customSetlistName;
+
         public static string CustomGroupName
         {
             get

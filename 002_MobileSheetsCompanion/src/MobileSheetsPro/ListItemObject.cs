@@ -46,4 +46,20 @@ public class ListItemObject : BindableObject, IComparable<ListItemObject>
     }
 
     public override string ToString() => Title;
+
+    // The library grid's columns bind these by the property names ViewUtils' column map gives them; a song
+    // row shows its own fields, groups joined, other rows show their title.
+    public string title => Title;
+    public string artist => Join((Data as Song)?.Artists);
+    public string composer => Join((Data as Song)?.Composers);
+    public string genre => Join((Data as Song)?.Genres);
+    public string year => Join((Data as Song)?.Years);
+    public string key => Join((Data as Song)?.Keys);
+    public string timeSig => Join((Data as Song)?.Signatures);
+    public string group => Join((Data as Song)?.CustomGroups);
+
+    private static string Join<T>(List<T>? groups) where T : SongGroup
+    {
+        return groups == null ? "" : string.Join(", ", groups);
+    }
 }

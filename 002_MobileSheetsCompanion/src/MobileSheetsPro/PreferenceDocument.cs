@@ -10,9 +10,6 @@ namespace Utility
     /// </summary>
     public class PreferenceDocument
     {
-        public const string FileWindow = "window";
-        public const string WindowX = "x", WindowY = "y", WindowW = "w", WindowH = "h", WindowMaximize = "maximize";
-
         private readonly string _name;
         private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 

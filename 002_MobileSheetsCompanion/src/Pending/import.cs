@@ -15,17 +15,6 @@ namespace MobileSheetsCompanion.Dialogs
 
 namespace MobileSheetsCompanion
 {
-    // pending: mainA
-    public partial class MainWindow
-    {
-        public static int VERSION = 0;
-        public static int VERSION_5 = 5;
-        public static bool IsDataTransferring { get; private set; }
-        public static void StartDataTransfer() => IsDataTransferring = true;
-        public static void FinishedDataTransfer(object owner) => IsDataTransferring = false;
-        public static bool IsDeviceSyncEnabled() => false;
-        public void RefreshList(bool keepSelection) { }
-    }
 
     // pending: tablet
     public static class ConnectionHandlerPendingEditor

@@ -22,6 +22,29 @@ namespace MobileSheetsCompanion.Dialogs
             InitializeComponent(true);
         }
 
+        /// <summary>
+        /// Opens on the current sort (method, direction); each choice is reported through onSort at once, and
+        /// onTitleFormatChanged when the formatted-title option changes. The song options are the library
+        /// grid's columns.
+        /// </summary>
+        public SortByDialog(int sortOption, bool ascending, Action<int, bool> onSort, Action onTitleFormatChanged) : this()
+        {
+            Mi_SortOption = sortOption;
+            Mi_IsAscended = ascending;
+            Mi_OnSort = onSort;
+            Mi_CallbackAddNotesOption = onTitleFormatChanged;
+            foreach (var column in ViewUtils.Columns)
+                _mi_SongSortOptions.Add(new SortEntry { Name = column.Name });
+            if (sortOption >= 0 && sortOption < _mi_SongSortOptions.Count)
+                _mi_SongSortOptions[sortOption].IsSelected = true;
+            listSortBy.ItemsSource = _mi_SongSortOptions;
+            listSortByField.ItemsSource = _mi_SheetMusicSortOptions;
+            checkAscendingOption.IsChecked = ascending;
+            checkFormatTitleSortingOption.IsChecked = LibraryConfig.UseFormattedTitlesForSorting;
+            checkAscendingOption.IsCheckedChanged += OnAscendChecked;
+            checkFormatTitleSortingOption.IsCheckedChanged += OnFormatTitleCheckedChanged;
+        }
+
         private void btn_Ok_Loaded(object sender, Avalonia.Interactivity.RoutedEventArgs e)
         {
             // Unsubscribes itself from Loaded so focus moves to OK only on the first load, not

@@ -1,0 +1,66 @@
+// The smallest forms of types and members that other owners write and that the family-A MainWindow pieces,
+// TabManager and TabInfo call; each goes when its real one is on main.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using MobileSheetsPro;
+
+namespace MobileSheetsCompanion
+{
+    // pending: mainB
+    public partial class MainWindow
+    {
+        public void OnNewSong(Song song) { }
+        public Task OpenEditor(Song? song) => Task.CompletedTask;
+        private Task Import(List<string> files) => Task.CompletedTask;
+        public Task LoadBatchImportDialog(string path) => Task.CompletedTask;
+        private void ShowImportResults() { }
+        // the drag-and-drop import's handlers
+        private System.EventHandler<Avalonia.Input.DragEventArgs> l = (_, _) => { };
+        private System.EventHandler<Avalonia.Input.DragEventArgs> m = (_, _) => { };
+    }
+
+    // pending: tablet
+    public partial class MainWindow
+    {
+        private Dialogs.TabletConnection webServer = new Dialogs.TabletConnection();
+        private Dialogs.TabletConnection clientManager;
+        private Task g() => Task.CompletedTask;
+        private Task ConnectToTablet(bool usb, string name, System.Net.IPEndPoint ip) => Task.CompletedTask;
+        private void SetCloudAddress(string address) { }
+        private void SetText(string text) { }
+        private Task RequestFile(string path) => Task.CompletedTask;
+        private Task ScanDatabase() => Task.CompletedTask;
+        // the first-run set-up of the connection (creates the ConnectionHandler)
+        private Task LaunchWizard() => Task.CompletedTask;
+        private Task OpenWizard() => Task.CompletedTask;
+    }
+
+}
+
+namespace MobileSheetsCompanion.Dialogs
+{
+    // pending: tablet
+    public class TabletConnection : Window
+    {
+        public bool IgnoreRequests { get; set; }
+        public void AddTablet(int isPaid, string name, System.Net.IPEndPoint ip) { }
+    }
+
+    // pending: import
+    public class BatchImportDialog : Window
+    {
+        public BatchImportDialog(ConnectionHandler handler) { }
+        public BatchImportDialog(ConnectionHandler handler, string path) { }
+    }
+
+}
+
+namespace MobileSheetsPro
+{
+    // pending: import
+    public partial class Song
+    {
+        public void CheckForMultiFileFiles() { }
+    }
+}
