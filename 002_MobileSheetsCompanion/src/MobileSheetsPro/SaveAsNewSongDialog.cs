@@ -21,6 +21,21 @@ public partial class SaveAsNewSongDialog : Window
     {
     }
 
+    /// <summary>
+    /// Saves the song (its file given) as a new song; OK hands the song, the new name, the file
+    /// and the four options to onOkay.
+    /// </summary>
+    public SaveAsNewSongDialog(Song song, SongFile file, FileManager fileManager, Action<Song, string, SongFile, bool, bool, bool, bool> onOkay)
+    {
+        InitializeComponent();
+        this.song = song;
+        songFile = file;
+        parser = fileManager;
+        okayButtonClick = onOkay;
+        Loaded += OnLoaded;
+        Closed += (_, _) => Cleanup();
+    }
+
     public void Cleanup()
     {
         // Undoes the subscriptions made on load, then drops the parser and song references; the

@@ -110,6 +110,12 @@ namespace MobileSheetsCompanion.Editor
             okButton.Click += OnOkClicked;
             cancelButton.Click += (_, _) => CloseAndCleanup(false);
             settingsButton.Click += async (_, _) => await new SongEditorSettingsDialog(this).ShowDialog(this);
+            fieldsButton.Click += async (_, _) =>
+            {
+                if (await new ConfigureFieldsDialog().ShowDialog<bool>(this))
+                    GroupManager.RefreshFieldVisibilities();
+            };
+            saveAsNewButton.Click += HandleSaveAsNewClicked;
             mediaPlayAudioButton.Click += HandlePlayAudioClicked;
             Loaded += OnLoaded;
         }
@@ -488,6 +494,31 @@ namespace MobileSheetsCompanion.Editor
             var dialog = new SelectAudioDialog(songData.Song, Array.Empty<string>());
             if (await dialog.ShowDialog<bool>(this))
                 songData.SomethingChanged = true;
+        }
+
+        /// <summary>
+        /// Saves the song as edited so far as a new song under the name given, with or without its
+        /// fields; the editor then edits the new song and OK adds it to the library.
+        /// </summary>
+        private async void HandleSaveAsNewClicked(object? sender, RoutedEventArgs e)
+        {
+            if (songData.Song.Files.Count == 0)
+                return;
+            var dialog = new SaveAsNewSongDialog(songData.Song, songData.Song.Files[0], new FileManager(MobileSheetsCommonApp.Instance), (song, name, file, copyMetadata, copyAnnotations, load, edit) =>
+            {
+                var copy = new Song();
+                copy.Clone(song, true);
+                copy.Title = name;
+                if (!copyMetadata)
+                {
+                    copy.Keywords = "";
+                    copy.Duration = 0;
+                }
+                var editor = new SongEditorDialog(TYPE_NEW, copy, true, Handler, WindowOwner, OnNewSongAction);
+                editor.Show(Owner as Window ?? this);
+            });
+            dialog.InEditor = true;
+            await dialog.ShowDialog<bool>(this);
         }
 
         private void HandlePlayVideoClicked(object? sender, RoutedEventArgs e)
