@@ -25,7 +25,7 @@ public class GroupControlTests : IDisposable
         _ldm.GetDatabase().ExecSQL($"CREATE TABLE {SetlistSongsTable.Table}({SetlistSongsTable.SetlistId} INTEGER, {SetlistSongsTable.SongId} INTEGER)");
         for (int i = 1; i <= 3; i++)
         {
-            var song = new Song { Id = i, Title = "Song " + i, Duration = 60 * i };
+            var song = new Song { Id = i, Title = "Song " + i, Duration = 60 * i, TableValuesInitialized = true };
             _ldm.Songs.Add(song);
             _ldm.SongMapping.Put(i, song);
         }
@@ -118,6 +118,64 @@ public class GroupControlTests : IDisposable
         Assert.Empty(tab.SelectedGroup.Songs);
         Assert.Empty(SongRows(tab));
         Assert.Contains(TimeUtils.GetDurationAsString(0), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
+    }
+
+    private GroupControl OpenSetlistWithSongs(PrimaryWindow window)
+    {
+        var tab = SetlistTab();
+        var gig = _ldm.AddSetlist("Gig");
+        gig.SortBy = SongGroup.SORT_GROUP_MANUAL;
+        _ldm.AddSongToGroup(gig, _ldm.Songs[0]);
+        _ldm.AddSongToGroup(gig, _ldm.Songs[1]);
+        tab.RefreshList(false, true);
+        Open(tab, "Gig");
+        return tab;
+    }
+
+    private static PrimaryWindow ShownWindow()
+    {
+        var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
+        window.Show();
+        return window;
+    }
+
+    private static void CloseOwned(PrimaryWindow window)
+    {
+        foreach (var owned in window.OwnedWindows.ToList())
+            owned.Close();
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    // L3c: notes on a set-list song open EditNotesDialog for it (the set list's notes table is
+    // hidden, so reading them finds nothing and the dialog starts empty).
+    [AvaloniaFact]
+    public void SetlistSong_NotesOpenEditNotesDialog()
+    {
+        var window = ShownWindow();
+        var tab = OpenSetlistWithSongs(window);
+        var songs = tab.FindControl<DataGrid>("songList2")!;
+        songs.SelectedItem = SongRows(tab)[1];
+        Call(tab, "OpenAddNotesDialog", null, null);
+        Assert.Single(window.OwnedWindows.OfType<EditNotesDialog>());
+        CloseOwned(window);
+    }
+
+    // L3d: edit opens the song editor for one selected song and the batch editor for several.
+    [AvaloniaFact]
+    public void SelectedSongs_EditOpensSongOrBatchEditor()
+    {
+        var window = ShownWindow();
+        var tab = OpenSetlistWithSongs(window);
+        var songs = tab.FindControl<DataGrid>("songList2")!;
+        songs.SelectedItem = SongRows(tab)[0];
+        Call(tab, "OpenEditDialog", null, null);
+        Assert.Single(window.OwnedWindows.OfType<MobileSheetsCompanion.Editor.SongEditorDialog>());
+        CloseOwned(window);
+
+        songs.SelectAll();
+        Call(tab, "OpenEditDialog", null, null);
+        Assert.Single(window.OwnedWindows.OfType<BatchEditDialog>());
+        CloseOwned(window);
     }
 }
 
