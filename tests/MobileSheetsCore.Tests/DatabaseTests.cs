@@ -104,6 +104,7 @@ public class DatabaseTests : IDisposable
 // DB_VERSION and OnCreate runs the schema script, whose statements are hidden (DatabaseCreator.cs:24),
 // so the listener hears CreateStarted and then the code's own failure report, CreateFinished(false);
 // populating then finds no song table and reports false (LoadDatabase's "library_load_failed" message).
+[Collection("Library")]
 public class DatabaseOpenTests
 {
     private class RecordingListener : DatabaseManager.ProgressListener

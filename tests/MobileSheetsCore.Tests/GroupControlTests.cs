@@ -9,8 +9,10 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
+// Tests that put their own library in MobileSheetsCommonApp.Instance.Ldm run one at a time (Library collection).
 // The set-list tab as TabManager builds it (new GroupControl, Initialize with its data manager) on a
 // library whose set-list tables the test creates (the real DDL is hidden) and whose songs it holds in memory.
+[Collection("Library")]
 public class GroupControlTests : IDisposable
 {
     private readonly string _path = Path.Combine(Path.GetTempPath(), "msgroupcontrol-" + Guid.NewGuid().ToString("N") + ".db");

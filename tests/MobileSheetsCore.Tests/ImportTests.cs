@@ -12,6 +12,7 @@ namespace MobileSheetsCore.Tests;
 
 // Importing files (FileImporter as MainWindow and BatchImportDialog run it) and editing a song
 // (SongEditorDialog as MainWindow and GroupControl open it), on files the tests make.
+[Collection("Library")]
 public class ImportTests : IDisposable
 {
     private readonly string _dir = Path.Combine(Path.GetTempPath(), "msimport-" + Guid.NewGuid().ToString("N"));

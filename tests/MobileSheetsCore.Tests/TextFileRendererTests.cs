@@ -8,6 +8,7 @@ using File = System.IO.File;
 
 namespace MobileSheetsCore.Tests;
 
+[Collection("Library")]
 public class TextFileRendererTests
 {
     // The display engine as a page view gets it: the main window's app, initialised with its
