@@ -12,8 +12,8 @@ using MobileSheetsPro;
 namespace MobileSheetsCompanion.Dialogs;
 
 /// <summary>
-/// Lists the songs of a .msb backup and unpacks the chosen ones, through ExtractProgress, into one
-/// folder per song.
+/// Lists the songs of a .msb backup and unpacks them all, through ExtractProgress, into one folder
+/// per song.
 /// </summary>
 /// <remarks>
 /// A backup starts with an index; numbers are big-endian and strings are a 2-byte length and
@@ -53,7 +53,6 @@ public partial class BackupExtractor : Window
         catch (Exception ex)
         {
             error = ex.Message;
-            btnExtract.IsEnabled = false;
             btnExtractAll.IsEnabled = false;
         }
         Loaded += OnLoaded;
@@ -127,28 +126,13 @@ public partial class BackupExtractor : Window
         }
     }
 
-    private async void Extract_Click(object? sender, RoutedEventArgs e)
-    {
-        // Only the songs picked in the list are unpacked.
-        List<Song> chosen = songList.Selection.SelectedIndexes.OrderBy(i => i).Select(i => songs[i]).ToList();
-        if (chosen.Count > 0)
-        {
-            await ExtractSongs(chosen);
-        }
-    }
-
     private async void ExtractAll_Click(object? sender, RoutedEventArgs e)
-    {
-        await ExtractSongs(songs);
-    }
-
-    private async System.Threading.Tasks.Task ExtractSongs(List<Song> chosen)
     {
         string outputDir = txtOutput.Text ?? "";
         Directory.CreateDirectory(outputDir);
         using (FileStream reader = new FileStream(path, FileMode.Open, FileAccess.Read))
         {
-            ExtractProgress progress = new ExtractProgress(reader, chosen, offsets, relocatedOffsets, outputDir, cbAudio.IsChecked == true);
+            ExtractProgress progress = new ExtractProgress(reader, songs, offsets, relocatedOffsets, outputDir, cbAudio.IsChecked == true);
             await progress.ShowDialog(this);
         }
         Close();
