@@ -64,7 +64,18 @@ public class LibraryTests
         Assert.False(formatter.IsTitleOnlyField);
         Assert.Equal("Blue - Miles (Take 2) 100%", formatter.FormatSong(song));
         Assert.True(TitleFormatter().IsTitleOnlyField);
-        Assert.Equal(0, LibraryConfig.Compare("blue", "BLUE"));
-        Assert.True(LibraryConfig.Compare("apple", "Banana") < 0);
+        // A test that starts the app leaves the locale's (case-sensitive) collator set; without one
+        // the compare is ordinal and ignores case.
+        var collator = LibraryConfig.BackupCollator;
+        LibraryConfig.BackupCollator = null;
+        try
+        {
+            Assert.Equal(0, LibraryConfig.Compare("blue", "BLUE"));
+            Assert.True(LibraryConfig.Compare("apple", "Banana") < 0);
+        }
+        finally
+        {
+            LibraryConfig.BackupCollator = collator;
+        }
     }
 }
