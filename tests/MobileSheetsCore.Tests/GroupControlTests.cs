@@ -10,7 +10,7 @@ using Xunit;
 namespace MobileSheetsCore.Tests;
 
 // Tests that put their own library in MobileSheetsCommonApp.Instance.Ldm run one at a time (Library collection).
-// The set-list tab as TabManager builds it (new GroupControl, Initialize with its data manager) on a
+// The set-list tab TabManager builds (a GroupControl initialised with the SetlistDataManager) on a
 // library whose set-list tables the test creates (the real DDL is hidden) and whose songs it holds in memory.
 [Collection("Library")]
 public class GroupControlTests : IDisposable
@@ -45,9 +45,9 @@ public class GroupControlTests : IDisposable
     private static GroupControl SetlistTab()
     {
         var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
-        var tab = new GroupControl();
-        tab.Initialize(window.mainWindow, new ConnectionHandler(window.mainWindow), new SetlistDataManager());
-        return tab;
+        var tabs = new TabManager(new TabControl { Items = { new TabItem() } });
+        tabs.Initialize(window.mainWindow, new ConnectionHandler(window.mainWindow));
+        return tabs.GetTab(TabManager.SETLISTS_INDEX).Tab;
     }
 
     private static object? Call(GroupControl tab, string name, params object?[] args)

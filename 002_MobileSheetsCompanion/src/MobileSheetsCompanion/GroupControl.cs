@@ -65,6 +65,8 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
   {
     InitializeComponent();
     baseDuration = MobileSheetsPro.StringLoader.Get("StrDuration");
+    groupSortSelector.ItemsSource = MobileSheetsPro.StringLoader.GetArray("group_tab_sort_options");
+    songSortSelector.ItemsSource = MobileSheetsPro.StringLoader.GetArray("group_sort_options");
     groupSortSelector.OnClick = () => OnClickSortOptions(groupSortSelector, null);
     songSortSelector.OnClick = () => OnClickSortGroupOptions(songSortSelector, null);
     // Sorting is routed through DataGrid_Sorting so column clicks can be handled by this view.
