@@ -71,7 +71,7 @@ namespace MobileSheetsCompanion
                 CommonUtils.ShowToast(Owner, StringLoader.Get("STR_TOAST_GROUP_EMPTY"), 1000, HorizontalAlignment.Center);
                 return;
             }
-            // RemoveGroupAndSongs runs only if the user confirms the prompt, which names the
+            // RemoveAllSongs runs only if the user confirms the prompt, which names the
             // group.
             await MessageBoxEx.ShowDialog(Owner, "", StringLoader.Get("STR_DELETE_GROUP_PROMPT", [selectedGroup.ToString()]), RemoveAllSongs, null);
         }
@@ -82,8 +82,8 @@ namespace MobileSheetsCompanion
             var selectedGroup = RetrieveFocusedGroup();
             if (selectedGroup == null) return;
             var groupLabel = groupDataManager.GroupLabel;
-            // The dialog starts with the current group name; on confirm the same group object is
-            // renamed and saved.
+            // The dialog starts with the current group name; on confirm a new group of that name
+            // gets the group's songs.
             var nameDialog = new GroupNameDialog(selectedGroup.ToString(), groupLabel, false, true);
             nameDialog.GroupCopiedListener = new GroupNameDialog.OnGroupActionListener(
                 newName =>
