@@ -1,10 +1,12 @@
 using System.Buffers.Binary;
+using System.Reflection;
 using System.Text;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using MobileSheetsCompanion;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.PageOrder;
 using MobileSheetsPro;
@@ -126,6 +128,33 @@ public class DialogsTests
         await WaitFor(() => extractor.IsVisible ? null : extractor);
         Assert.Equal(new[] { "broken.msb" }, Directory.GetFileSystemEntries(dir).Select(Path.GetFileName));
         Directory.Delete(dir, true);
+    }
+
+    // File > Restore From Cloud: the unpaid edition gets the message and no restore dialog; only a
+    // paid one (set here by the test) opens RestoreDialog.
+    [AvaloniaFact]
+    public async Task RestoreFromCloud_OpensOnlyForThePaidEdition()
+    {
+        var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
+        window.Show();
+        var open = typeof(MainWindow).GetMethod("onRestoreCloudClick", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        bool paid = CoreConfig.IsPaid;
+        try
+        {
+            CoreConfig.IsPaid = false;
+            open.Invoke(window.mainWindow, new object?[] { null, null });
+            var message = await WaitFor(() => window.OwnedWindows.OfType<MessageBoxEx>().FirstOrDefault());
+            Assert.Empty(window.OwnedWindows.OfType<RestoreDialog>());
+            message.Close();
+
+            CoreConfig.IsPaid = true;
+            open.Invoke(window.mainWindow, new object?[] { null, null });
+            (await WaitFor(() => window.OwnedWindows.OfType<RestoreDialog>().FirstOrDefault())).Close();
+        }
+        finally
+        {
+            CoreConfig.IsPaid = paid;
+        }
     }
 
     // L1b: the filter manager lists the saved filters and its delete button removes one from
