@@ -19,6 +19,10 @@ public static class HeadlessApp
         return AppBuilder.Configure<MobileSheetsCompanion.App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
     }
 
+    /// <summary>The feed the session's download host serves (a test may list a release in it).</summary>
+    public static string FeedHost = "";
+    public static string UpdateFeed = "<?xml version=\"1.0\"?><updates/>";
+
     // Every main view checks the update feed when it loads (MainWindow.RunOnLoad); for the session the
     // download host is a local one whose feed lists no release, so no check fails or offers an update.
     private static void ServeEmptyUpdateFeed()
@@ -35,11 +39,12 @@ public static class HeadlessApp
             while (listener.IsListening)
             {
                 var context = await listener.GetContextAsync();
-                byte[] body = System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><updates/>");
+                byte[] body = System.Text.Encoding.UTF8.GetBytes(UpdateFeed);
                 await context.Response.OutputStream.WriteAsync(body);
                 context.Response.Close();
             }
         });
-        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", $"http://127.0.0.1:{port}");
+        FeedHost = $"http://127.0.0.1:{port}";
+        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", FeedHost);
     }
 }

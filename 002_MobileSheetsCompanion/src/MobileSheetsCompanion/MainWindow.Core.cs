@@ -90,7 +90,10 @@ namespace MobileSheetsCompanion
                     AndroidConnect();
             };
             cj.Click += (_, _) => ShowSortDialog();
-            ck.ItemsSource = ViewUtils.Columns.ConvertAll(column => column.Name);
+            // the sort methods: the library grid's columns, in their order (as SortByDialog lists them)
+            List<ViewUtils.ColumnData> sortColumns = new List<ViewUtils.ColumnData>(ViewUtils.ColumnMap.Values);
+            sortColumns.Sort();
+            ck.ItemsSource = sortColumns.ConvertAll(column => column.Name);
             ck.SelectionChanged += (_, _) =>
             {
                 if (ck.SelectedIndex >= 0 && ck.SelectedIndex != LibraryConfig.SongSortingMethod)

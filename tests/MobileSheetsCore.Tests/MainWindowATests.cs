@@ -1,0 +1,193 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
+using Avalonia.Threading;
+using MobileSheetsCompanion;
+using MobileSheetsCompanion.Dialogs;
+using MobileSheetsPro;
+using Xunit;
+
+namespace MobileSheetsCore.Tests;
+
+// The main window's family-A jobs from the program's start: PrimaryWindow builds MainWindow, whose view loads
+// (tabs, preferences, the update check); menus are clicked as a user would. The preference files the menus
+// write are put back afterwards.
+public class MainWindowATests : IDisposable
+{
+    private readonly Dictionary<string, string?> _saved = new();
+
+    public MainWindowATests()
+    {
+        foreach (string name in new[] { Preferences.SETTINGS_FILE, PreferenceKey.PREFERENCES, CommonStrings.APP_STATE })
+        {
+            string file = Path.Combine(StorageConfig.AppDir, name);
+            _saved[file] = System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : null;
+        }
+    }
+
+    public void Dispose()
+    {
+        foreach (var (file, text) in _saved)
+        {
+            if (text == null)
+                System.IO.File.Delete(file);
+            else
+                System.IO.File.WriteAllText(file, text);
+        }
+    }
+
+    private static async Task<PrimaryWindow> Start()
+    {
+        var window = new PrimaryWindow();
+        window.Show();
+        for (int i = 0; i < 5; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+        return window;
+    }
+
+    private static void Click(MainWindow view, string nameOrHeader)
+    {
+        MenuItem item = view.FindControl<MenuItem>(nameOrHeader)
+            ?? view.GetLogicalDescendants().OfType<MenuItem>().First(m => nameOrHeader.Equals(m.Header));
+        item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    private static async Task<T> Owned<T>(Window owner) where T : Window
+    {
+        for (int i = 0; i < 250 && !owner.OwnedWindows.OfType<T>().Any(); i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+        return owner.OwnedWindows.OfType<T>().First();
+    }
+
+    [AvaloniaFact]
+    public async Task C1_StartShowsTheLibraryTabItsGridAndOneTabPerShownCategory()
+    {
+        var window = await Start();
+        var tabs = window.mainWindow.FindControl<TabControl>("cg")!;
+        var library = window.mainWindow.FindControl<DataGrid>("libraryList")!;
+        Assert.Same(window.mainWindow.FindControl<TabItem>("ch"), tabs.Items[0]);
+        Assert.Equal(1 + window.mainWindow.TabListManager.DisplayList.Count, tabs.Items.Count);
+        Assert.All(window.mainWindow.TabListManager.DisplayList, tab => Assert.IsType<GroupControl>(tab.TabItem.Content));
+        Assert.Contains(library.Columns, column => ViewUtils.Columns.Exists(c => c.Name.Equals(column.Header)));
+        Assert.False(tabs.IsEnabled);
+        window.Hide();
+    }
+
+    [AvaloniaFact]
+    public void C2_WithNoSavedWindowStateTheWindowStartsAtItsOwnSize()
+    {
+        System.IO.File.Delete(Path.Combine(StorageConfig.AppDir, CommonStrings.APP_STATE));
+        var window = new PrimaryWindow();
+        Assert.Equal(1000, window.Width);
+        Assert.Equal(700, window.Height);
+    }
+
+    [AvaloniaFact]
+    public async Task C3_AboutWhatsNewAndTheLoadTimeCheckOfferingANewerRelease()
+    {
+        HeadlessApp.UpdateFeed = "<?xml version=\"1.0\"?><updates><update note=\"99.0\"><DESCRIPTION><ENTRY>n</ENTRY></DESCRIPTION></update></updates>";
+        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", HeadlessApp.FeedHost);
+        try
+        {
+            var window = await Start();
+            var update = await Owned<UpdateDialog>(window);
+            update.Close();
+            Click(window.mainWindow, "About");
+            (await Owned<AboutWindow>(window)).Close();
+            Click(window.mainWindow, "What's New");
+            (await Owned<WhatsNewDialog>(window)).Close();
+            window.Hide();
+        }
+        finally
+        {
+            HeadlessApp.UpdateFeed = "<?xml version=\"1.0\"?><updates/>";
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task C4_SettingsAndRowHeightAreKeptForTheNextStart()
+    {
+        var first = await Start();
+        bool updates = first.mainWindow.PrimarySettings.AutoUpdatesChecked;
+        Click(first.mainWindow, "Check For Updates");
+        Click(first.mainWindow, "RH_20");
+        Assert.Equal(20, first.mainWindow.FindControl<DataGrid>("libraryList")!.RowHeight);
+        first.Hide();
+
+        var second = await Start();
+        Assert.Equal(!updates, second.mainWindow.PrimarySettings.AutoUpdatesChecked);
+        Assert.Equal(20, second.mainWindow.FindControl<DataGrid>("libraryList")!.RowHeight);
+        Assert.True(second.mainWindow.PrimarySettings.Rh20Checked);
+        second.Hide();
+    }
+
+    [AvaloniaFact]
+    public async Task C4_CustomRowHeightIsTakenFromTheNumberDialogAndACancelChangesNothing()
+    {
+        var window = await Start();
+        var grid = window.mainWindow.FindControl<DataGrid>("libraryList")!;
+        double before = grid.RowHeight;
+        Click(window.mainWindow, "RH_Custom");
+        (await Owned<InputNumberDlg>(window)).Close(false);
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(before, grid.RowHeight);
+
+        Click(window.mainWindow, "RH_Custom");
+        var dialog = await Owned<InputNumberDlg>(window);
+        dialog.FindControl<TextBox>("txtValue")!.Text = "31";
+        Dispatcher.UIThread.RunJobs();
+        dialog.GetLogicalDescendants().OfType<Button>().First(b => b.Content is string s && s == MobileSheetsCompanion.Lang.Resources.okText)
+            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        for (int i = 0; i < 10; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+        Assert.Equal(31, grid.RowHeight);
+        Assert.True(window.mainWindow.PrimarySettings.RhCustomChecked);
+        window.Hide();
+    }
+
+    [AvaloniaFact]
+    public async Task L1_LibraryListShowsTheSongsInTheChosenOrder()
+    {
+        var previous = MobileSheetsCommonApp.Instance.Ldm;
+        bool ascending = LibraryConfig.SongSortAscending;
+        var ldm = new LibraryDataManager(0, null);
+        foreach (string title in new[] { "Banjo", "Aria", "Coda" })
+        {
+            // as the library's load does, each song gets its sort key
+            var song = new Song { Title = title };
+            song.GenerateSortableValue();
+            ldm.Songs.Add(song);
+        }
+        MobileSheetsCommonApp.Instance.Ldm = ldm;
+        try
+        {
+            var window = await Start();
+            var grid = window.mainWindow.FindControl<DataGrid>("libraryList")!;
+            window.mainWindow.RefreshList();
+            Assert.Equal(new[] { "Aria", "Banjo", "Coda" }, grid.ItemsSource!.Cast<ListItemObject>().Select(r => r.title));
+
+            LibraryConfig.SongSortAscending = false;
+            window.mainWindow.FindControl<ComboBox>("ck")!.SelectedIndex = 1;
+            Dispatcher.UIThread.RunJobs();
+            Assert.Equal(1, LibraryConfig.SongSortingMethod);
+            Assert.Equal(new[] { "Coda", "Banjo", "Aria" }, grid.ItemsSource!.Cast<ListItemObject>().Select(r => r.title));
+            window.Hide();
+        }
+        finally
+        {
+            LibraryConfig.SongSortAscending = ascending;
+            MobileSheetsCommonApp.Instance.Ldm = previous;
+        }
+    }
+}
