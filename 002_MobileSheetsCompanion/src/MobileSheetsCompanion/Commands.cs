@@ -29,6 +29,7 @@ namespace MobileSheetsCompanion
         public const int REQUEST_ADDITIONAL_INFO = 29;
         public const int FILE_EXISTS_REQUEST = 33;
         public const int STORAGE_LOCATION_REQUEST = 35;
+        public const int FILES_EXIST_REQUEST = 37;
         public const int FILE_HASH_REQUEST = 40;
         public const int FILE_PAGE_COUNT_REQUEST = 43;
         public const int GET_FILE_COUNT = 47;

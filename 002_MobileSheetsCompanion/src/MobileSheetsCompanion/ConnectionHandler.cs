@@ -25,6 +25,7 @@ namespace MobileSheetsCompanion
         private readonly Dictionary<string, Action<bool>> fileExistsCallbacks = new Dictionary<string, Action<bool>>();
         private readonly Dictionary<string, Func<int, Task>> hashCallbacks = new Dictionary<string, Func<int, Task>>();
         private readonly Dictionary<string, Func<int, Task>> pageCountCallbacks = new Dictionary<string, Func<int, Task>>();
+        private readonly Queue<Func<List<bool>, Task>> filesExistCallbacks = new Queue<Func<List<bool>, Task>>();
         private TrackSendListener? trackSendListener;
 
         public ConnectionHandler(MainWindow owner)
@@ -100,6 +101,25 @@ namespace MobileSheetsCompanion
             return Connector.SendPathRequest(Commands.FILE_EXISTS_REQUEST, path, null);
         }
 
+        /// <summary>Asks the tablet which of the files exist; the answers go to the callback in the same order.</summary>
+        public void CheckIfFilesExists(List<string> paths, Func<List<bool>, Task> callback)
+        {
+            lock (filesExistCallbacks)
+            {
+                filesExistCallbacks.Enqueue(callback);
+            }
+            if (!Connector.SendPathsRequest(Commands.FILES_EXIST_REQUEST, paths))
+            {
+                lock (filesExistCallbacks)
+                {
+                    filesExistCallbacks.Clear();
+                }
+            }
+        }
+
+        /// <summary>How many of the tablet's song files use the file.</summary>
+        public Task<int> GetSongFileCount(string path) => Connector.GetFileCount(path);
+
         public bool GetHashForFile(string path, int seed, Func<int, Task> callback)
         {
             lock (hashCallbacks)
@@ -155,6 +175,22 @@ namespace MobileSheetsCompanion
                 fileExistsCallbacks.Remove(path, out callback);
             }
             callback?.Invoke(exists);
+        }
+
+        public async Task OnFilesExist(List<bool> exist)
+        {
+            Func<List<bool>, Task>? callback = null;
+            lock (filesExistCallbacks)
+            {
+                if (filesExistCallbacks.Count > 0)
+                {
+                    callback = filesExistCallbacks.Dequeue();
+                }
+            }
+            if (callback != null)
+            {
+                await callback(exist);
+            }
         }
 
         public async Task OnFileHash(string path, int hash)

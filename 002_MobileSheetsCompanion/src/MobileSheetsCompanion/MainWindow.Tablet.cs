@@ -1,12 +1,28 @@
 using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
 
 namespace MobileSheetsCompanion
 {
     public partial class MainWindow
     {
+        /// <summary>The list of tablets asking to connect, shown while auto-connect is off.</summary>
+        private TabletConnection? clientManager;
+
         /// <summary>The tablet's music library; null until the tablet has sent it.</summary>
         public List<MusicLibraryEntry>? MusicEntries { get; set; }
+
+        /// <summary>
+        /// Creates the connection to the tablet and the list of tablets that ask to connect, once;
+        /// a rebuilt view keeps the connection PrimaryWindow hands on.
+        /// </summary>
+        public void InitializeTabletConnection()
+        {
+            ConnectionHandler ??= new ConnectionHandler(this);
+            clientManager ??= new TabletConnection(ConnectionHandler, this);
+        }
 
         /// <summary>Asks the tablet for its music library; it arrives in MusicEntries.</summary>
         public void InitializeMusicLibrary()
@@ -15,6 +31,32 @@ namespace MobileSheetsCompanion
             {
                 _ = ConnectionHandler.RequestMusicLibrary();
             }
+        }
+
+        /// <summary>Shows what the connection is doing where the view says it is not connected.</summary>
+        public void SetText(string text)
+        {
+            da.Text = text;
+        }
+
+        /// <summary>Connects to the tablet that asked at the address.</summary>
+        public Task ConnectToTablet(bool isPaid, string name, IPEndPoint ip)
+        {
+            InitializeTabletConnection();
+            ConnectionHandler!.ConnectTo(ip, ip.Port);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Connects to the tablet at the address the user entered (ManualConnectDialog).</summary>
+        public void SetCloudAddress(string address)
+        {
+            if (!IPAddress.TryParse(address, out IPAddress? ip))
+            {
+                return;
+            }
+            Settings._manualTabletIP = new IPEndPoint(ip, Settings._sendPort);
+            InitializeTabletConnection();
+            ConnectionHandler!.ConnectTo(Settings._manualTabletIP, Settings._sendPort);
         }
     }
 }

@@ -8,27 +8,6 @@ public static class FileUtils
         Patterns = new[] { "*.msb" }
     };
 
-    /// <summary>
-    /// A hash of the file's bytes from the seed, the one the tablet gives for its copy of a file
-    /// (SwapFileManager compares the two). 0 when the file can't be read.
-    /// </summary>
-    public static int Hash(string path, int seed = -980477317)
-    {
-        try
-        {
-            int hash = seed;
-            foreach (byte b in System.IO.File.ReadAllBytes(path))
-            {
-                hash = unchecked(hash * 31 + b);
-            }
-            return hash;
-        }
-        catch (Exception)
-        {
-            return 0;
-        }
-    }
-
     /// <summary>File-picker types: a master set-list backup, and every importable file with song archives.</summary>
     public static readonly Avalonia.Platform.Storage.FilePickerFileType MssType = new("Master Setlist Backup") { Patterns = new[] { "*.mss" } };
     public static readonly Avalonia.Platform.Storage.FilePickerFileType AllSupportedTypesWithMsf = new("Supported Files")

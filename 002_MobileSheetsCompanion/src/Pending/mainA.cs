@@ -24,11 +24,7 @@ namespace MobileSheetsCompanion
     public partial class MainWindow
     {
         private Dialogs.TabletConnection webServer = new Dialogs.TabletConnection();
-        private Dialogs.TabletConnection clientManager;
         private Task g() => Task.CompletedTask;
-        private Task ConnectToTablet(bool usb, string name, System.Net.IPEndPoint ip) => Task.CompletedTask;
-        private void SetCloudAddress(string address) { }
-        private void SetText(string text) { }
         private Task RequestFile(string path) => Task.CompletedTask;
         private Task ScanDatabase() => Task.CompletedTask;
         // the first-run set-up of the connection (creates the ConnectionHandler)
@@ -40,13 +36,6 @@ namespace MobileSheetsCompanion
 
 namespace MobileSheetsCompanion.Dialogs
 {
-    // pending: tablet
-    public class TabletConnection : Window
-    {
-        public bool IgnoreRequests { get; set; }
-        public void AddTablet(int isPaid, string name, System.Net.IPEndPoint ip) { }
-    }
-
     // pending: import
     public class BatchImportDialog : Window
     {

@@ -13,7 +13,6 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Platform;
 using Avalonia.Threading;
 using BitMiracle.LibTiff.Classic;
-using MobileSheetsCompanion.ViewModels;
 using MobileSheetsPro;
 using MsBox.Avalonia;
 using MsBox.Avalonia.Enums;
@@ -22,8 +21,8 @@ namespace MobileSheetsCompanion.Dialogs;
 
 public partial class TabletConnection : Window {
     
-    private ObservableCollection<ConnectionRequest> connectionRequests = new ObservableCollection<ConnectionRequest>();
-    private Dictionary<string, ConnectionRequest> requestsByAddress = new Dictionary<string, ConnectionRequest>();
+    private ObservableCollection<TabletConnectionRequest> connectionRequests = new ObservableCollection<TabletConnectionRequest>();
+    private Dictionary<string, TabletConnectionRequest> requestsByAddress = new Dictionary<string, TabletConnectionRequest>();
     private DispatcherTimer? requestTimer;
     private MainWindow windowOwner;
     private ConnectionHandler connector;
@@ -41,8 +40,9 @@ public partial class TabletConnection : Window {
         this.Connector = connector;
         this.WindowOwner = owner;
         this.IgnoreRequests = false;
-        this.TabletGrid.Columns[1].Header = this.TabletGrid.Columns[1].Header.ToString().Replace("hide", "").Replace("icon", "");
-        this.Icon = new WindowIcon(new Avalonia.Media.Imaging.Bitmap(AssetLoader.Open(new Uri(StorageConfig.ResUri + "/icons/tablet-pair.png"))));
+        // The header text is a hidden-string resource (Resources.ipAddress), empty here.
+        this.TabletGrid.Columns[1].Header = this.TabletGrid.Columns[1].Header?.ToString()?.Replace("hide", "").Replace("icon", "");
+        this.Icon = new WindowIcon(new Avalonia.Media.Imaging.Bitmap(AssetLoader.Open(new Uri(StorageConfig.ResUri + "icons/tablet-pair.png"))));
 
         // Subscribe to Loaded event
         Loaded += Window_Loaded;
@@ -114,13 +114,13 @@ public partial class TabletConnection : Window {
                     this.requestTimer.Start();
             }
 
-            ConnectionRequest connectionRequest = null;
+            TabletConnectionRequest connectionRequest = null;
             // Requests are keyed by address only, not port, so a repeated request from the same
             // tablet just refreshes its time, keeping the first name and edition it sent.
             if (this.requestsByAddress.TryGetValue(ip.Address.ToString(), out connectionRequest))
                 connectionRequest.LastRequest = DateTime.Now;
             else {
-                ConnectionRequest connectionRequest1 = new ConnectionRequest(name, ip, isPaid, DateTime.Now);
+                TabletConnectionRequest connectionRequest1 = new TabletConnectionRequest(name, ip, isPaid, DateTime.Now);
                 this.connectionRequests.Add(connectionRequest1);
                 this.requestsByAddress.Add(ip.Address.ToString(), connectionRequest1);
             }
@@ -148,10 +148,8 @@ public partial class TabletConnection : Window {
             return;
         DateTime now = DateTime.Now;
         for (int index = 0; index < this.connectionRequests.Count; ++index) {
-            // TimeSpan.Seconds is only the seconds part (0-59), not the total elapsed time, so a
-            // request 75 seconds old gives 15 here; the test only sees age within the current
-            // minute.
-            int num = (now - this.connectionRequests[index].LastRequest).Seconds;
+            // The whole age in seconds, so a request over a minute old also expires.
+            int num = (int)(now - this.connectionRequests[index].LastRequest).TotalSeconds;
             if (num > 10) {
                 // The dictionary and the list must stay in step: every list entry has exactly one
                 // key, its address text, so remove both together.
@@ -174,7 +172,7 @@ public partial class TabletConnection : Window {
             // Only act when the tap lands on a row's content, not on a header or scroll bar, which
             // have no request as their data.
             if (source.Name == "PART_RowsPresenter" || source.Name == "PART_Root") {
-                var row = source.DataContext as ConnectionRequest;
+                var row = source.DataContext as TabletConnectionRequest;
                 if (row != null) {
                     SelectedTabletIndex = connectionRequests.IndexOf(row);
                     SelectedTabletName = row.Name;
@@ -200,13 +198,13 @@ public partial class TabletConnection : Window {
         // This takes the item's ToString text, while the double-tap path takes the request's Name.
         this.SelectedTabletName = this.TabletGrid.SelectedItem.ToString();
         try {
-            await this.ConnectToTablet((ConnectionRequest) this.TabletGrid.SelectedItem);
+            await this.ConnectToTablet((TabletConnectionRequest) this.TabletGrid.SelectedItem);
         } catch (Exception ex) {
             await CommonUtils.ShowDialog(this, StringLoader.Get("STR_TABLET_CONNECT_ERROR", ex.ToString()));
         }
     }
 
-    private async Task ConnectToTablet(ConnectionRequest row) {
+    private async Task ConnectToTablet(TabletConnectionRequest row) {
         this.IsPaid = row.IsPaid;
         this.WindowOwner.SetText(StringLoader.Get("STR_CLOSE_WINDOW"));
         await this.WindowOwner.ConnectToTablet(row.IsPaid, row.Name, row.IP);
