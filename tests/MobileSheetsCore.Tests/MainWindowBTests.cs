@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Text;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.LogicalTree;
 using Microsoft.Data.Sqlite;
 using MobileSheetsCompanion;
 using MobileSheetsCompanion.Controls;
@@ -162,5 +163,108 @@ public class MainWindowBTests
         Assert.True(result!.ShouldInstall);
         Assert.Same(release, result.Release);
         window.Hide();
+    }
+
+    private static T Field<T>(MainWindow window, string name) =>
+        (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.GetValue(window)!;
+
+    private static void Click(Window dialog, string content) =>
+        dialog.GetLogicalDescendants().OfType<Button>().First(b => (string?)b.Content == content)
+            .RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+
+    // B2: a song book made in the editor is listed and renamed, exported to its book file, and the file
+    // imported back as another book.
+    [AvaloniaFact]
+    public async Task SongBooks_CreateEditExportAndImport()
+    {
+        string folder = Directory.CreateTempSubdirectory().FullName;
+        CoreConfig.ExportPath = folder;
+        var window = new PrimaryWindow();
+        window.Show();
+        MainWindow main = window.mainWindow;
+        var books = main.FindControl<ComboBox>("songBookList")!;
+
+        Call(main, "OnNewSongBookClick", null, null);
+        var editor = Field<SongBookEditorDialog>(main, "songBookEditorDialog");
+        editor.GetLogicalDescendants().OfType<TextBox>().First().Text = "Hymns";
+        Click(editor, "OK");
+        await Task.Delay(50);
+        SongBook book = Assert.Single(books.Items.Cast<SongBook>());
+        Assert.Equal("Hymns", book.Title);
+        book.Songs.Add("Amazing Grace");
+
+        books.SelectedItem = book;
+        Call(main, "OnEditSongBookClick", null, null);
+        editor = Field<SongBookEditorDialog>(main, "songBookEditorDialog");
+        editor.GetLogicalDescendants().OfType<TextBox>().First().Text = "Old Hymns";
+        Click(editor, "OK");
+
+        Task export = (Task)Call(main, "StartSongBookExport", book)!;
+        Click(Field<ExportSongBookDialog>(main, "exportSongBookDialog"), "Export");
+        await export;
+        Assert.True(await Field<Task<bool>>(main, "dialogTask"));
+        string file = Path.Combine(folder, "Old Hymns.json");
+        Assert.Contains("Amazing Grace", System.IO.File.ReadAllText(file));
+
+        var import = new ImportSongBookDialog();
+        import.Show(window);
+        import.GetLogicalDescendants().OfType<TextBox>().First().Text = file;
+        Click(import, "Import");
+        Assert.Equal(new[] { "Old Hymns", "Old Hymns" }, Field<SongBookList>(main, "bjf").Books.Select(b => b.Title));
+        Assert.Equal(new[] { "Amazing Grace" }, Field<SongBookList>(main, "bjf").Books[1].Songs);
+        window.Hide();
+        Directory.Delete(folder, true);
+    }
+
+    // B2: the online source's book is downloaded from the download host and added marked as crowdsourced;
+    // a name the host doesn't serve adds nothing.
+    [AvaloniaFact]
+    public async Task OnlineSongBook_IsDownloadedFromTheDownloadHost()
+    {
+        int port = 19000 + Random.Shared.Next(1000);
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                bool found = context.Request.Url!.AbsolutePath == "/books/Carols.json";
+                byte[] body = Encoding.UTF8.GetBytes(found ? "{\"Title\":\"Carols\",\"Songs\":[\"Silent Night\"]}" : "");
+                context.Response.StatusCode = found ? 200 : 404;
+                context.Response.ContentLength64 = body.Length;
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
+        });
+        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", $"http://127.0.0.1:{port}");
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            MainWindow main = window.mainWindow;
+            foreach (string name in new[] { "Carols", "Missing" })
+            {
+                new OnlineSourceManager(window).DownloadAndImportSongBook(window, main);
+                Window ask = window.OwnedWindows.Last();
+                ask.GetLogicalDescendants().OfType<TextBox>().First().Text = name;
+                Click(ask, "Download");
+                for (int i = 0; i < 100 && window.OwnedWindows.Count == 0; i++)
+                    await Task.Delay(20);
+                foreach (var shown in window.OwnedWindows.ToList())
+                    shown.Close();
+            }
+            SongBook book = Assert.Single(Field<SongBookList>(main, "bjf").Books);
+            Assert.Equal("Carols", book.Title);
+            Assert.True(book.IsCrowdsourced);
+            Assert.Equal(new[] { "Silent Night" }, book.Songs);
+            window.Hide();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", null);
+            listener.Stop();
+        }
     }
 }

@@ -6,7 +6,7 @@ using Avalonia.Interactivity;
 using Avalonia.Threading;
 using MsBox.Avalonia.Enums;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.DatabaseManager;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Material.Icons;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager.Models;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
 
@@ -30,9 +29,9 @@ namespace MobileSheetsCompanion
             {
                 var localCopyWarning = MessageBoxEx.Create(StringLoader.Get(Strings.S_SONG_BOOK_ONLINE),
                         StringLoader.Get(Strings.S_LOCAL_COPY_WARNING))
-                   .SetPositiveButton(StringLoader.Get(Strings.ACCEPT), (_, _) => CreateCopyToBookTask(bookToCopy.ID))
+                   .SetPositiveButton(StringLoader.Get(Strings.ACCEPT), () => CreateCopyToBookTask(bookToCopy.ID))
                    .SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
-                localCopyWarning.Icon = MaterialIconKind.Cloud;
+                localCopyWarning.Icon = CommonUtils.GetIcon(MaterialIconKind.Cloud);
 
                 await localCopyWarning.ShowDialog(owner);
 
@@ -51,7 +50,7 @@ namespace MobileSheetsCompanion
             {
                 // The copy call is not awaited, so the task completes at once while the copy
                 // reports on its own.
-                bjp.CreateCopyToBook(bookId, this);
+                ConnectionHandler.CreateCopyToBook(bookId, this);
                 return Task.CompletedTask;
             });
             copyDialog.SetPositiveButton(StringLoader.Get(Strings.CLOSE), null);

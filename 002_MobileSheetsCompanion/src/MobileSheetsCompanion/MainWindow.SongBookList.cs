@@ -9,12 +9,48 @@ using Avalonia.VisualTree;
 using MobileSheetsPro;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
-using SongBook = MobileSheetsPro.DatabaseManager.Models.SongBook;
+using SongBook = MobileSheetsPro.SongBook;
 
 namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        internal readonly SongBookList bjf = new SongBookList();
+        private SongBookEditorDialog? songBookEditorDialog;
+        private ExportSongBookDialog? exportSongBookDialog;
+        private bool dialogShowing;
+
+        /// <summary>Shows the song books in the song-book list.</summary>
+        internal void RefreshSongBooks()
+        {
+            songBookList.ItemsSource = bjf.Books.ToList();
+        }
+
+        private async void OnNewSongBookClick(object? sender, RoutedEventArgs e)
+        {
+            await CreateNewSongBookTask();
+            RefreshSongBooks();
+        }
+
+        private async void OnEditSongBookClick(object? sender, RoutedEventArgs e)
+        {
+            if (songBookList.SelectedItem is not SongBook book)
+                return;
+            await EditSongBookTask(book);
+            RefreshSongBooks();
+        }
+
+        private async void OnCopySongBookClick(object? sender, RoutedEventArgs e)
+        {
+            if (songBookList.SelectedItem is SongBook book)
+                await CreateCopyToBook(book);
+        }
+
+        private async void OnExportSongBookClick(object? sender, RoutedEventArgs e)
+        {
+            await StartSongBookExport(songBookList.SelectedItem as SongBook);
+        }
+
         public void CreateNewSongBook()
         {
             // Started and not awaited; errors are not observed by the caller.
@@ -105,7 +141,7 @@ namespace MobileSheetsCompanion
         private void StartSongBookExportInternal(SongBook? selectedBook, int options)
         {
             // The task is stored for NetCallbackTask to run; it is not started here.
-            dialogTask = bjp.ExportSongsInBook(selectedBook, options, this);
+            dialogTask = ConnectionHandler.ExportSongsInBook(selectedBook, options, this);
 
             NetCallbackTask = dialogTask;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager.Models;
 using MobileSheetsCompanion.Dialogs;
 
 namespace MobileSheetsCompanion

@@ -7,9 +7,9 @@ using Avalonia.Interactivity;
 using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager.Models;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
+using File = MobileSheetsPro.SongFile;
 
 namespace MobileSheetsCompanion
 {

@@ -12,15 +12,14 @@ using Avalonia.Threading;
 using GroupBox.Avalonia.Controls;
 using Material.Icons.Avalonia;
 using MobileSheetsPro;
-using MobileSheetsPro.DatabaseManager;
-using MobileSheetsPro.DatabaseManager.Models;
-using MobileSheetsPro.FileConverter;
-using MobileSheetsPro.FilterManager;
-using MobileSheetsPro.TaskProgress;
+using static MobileSheetsPro.DatabaseManager;
+using static MobileSheetsPro.FileConverter;
+using static MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.TaskProgress;
 using MobileSheetsCompanion.Controls;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
-using SongBook = MobileSheetsPro.DatabaseManager.Models.SongBook;
+using SongBook = MobileSheetsPro.SongBook;
 
 namespace MobileSheetsCompanion
 {

@@ -119,6 +119,15 @@ namespace MobileSheetsPro
         public static string StoragePath =>
             StorageConfig.StorageDir != null && StorageConfig.StorageDir.Length > 0 ? StorageConfig.StorageDir : StorageConfig.AppDir;
 
+        private static string? _exportPath;
+
+        /// <summary>The folder exports go to (Export in the storage folder unless set).</summary>
+        public static string ExportPath
+        {
+            get => _exportPath ?? System.IO.Path.Combine(StoragePath, "Export");
+            set => _exportPath = value;
+        }
+
         public static string Version
         {
             get

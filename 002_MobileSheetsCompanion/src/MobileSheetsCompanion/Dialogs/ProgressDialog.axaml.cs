@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using MobileSheetsCompanion.Lang;
 
@@ -57,6 +58,55 @@ public partial class ProgressDialog : Window, IProgressDialog
         Closing += Window_Closing;
         Closed += Window_Closed;
         Opened += (_, _) => DynamicResize();
+    }
+
+    /// <summary>
+    /// The form the main window's song-book, favourites and import pieces use: work runs once the dialog opens
+    /// (given a token that Cancel trips). When it ends the dialog closes, unless SetPositiveButton gave it a
+    /// button to close with, which is then enabled.
+    /// </summary>
+    public ProgressDialog(string title, string message, bool isCancelable, Func<CancellationToken, Task> work, bool runOnOpen = true)
+        : this(title, message, isCancelable, (Func<ProgressDialog, Task<bool>>)null)
+    {
+        if (!runOnOpen)
+            return;
+        var cancellation = new CancellationTokenSource();
+        PostCancel = () => { cancellation.Cancel(); return Task.CompletedTask; };
+        Opened += async (_, _) =>
+        {
+            try {
+                await work(cancellation.Token);
+            } catch (Exception exception) {
+                MobileSheetsPro.ExceptionHandler.HandleException(exception);
+            }
+            if (positiveCallback == null && !hasPositiveButton)
+                Close();
+            else
+                ButtonEnabled = true;
+        };
+    }
+
+    private bool hasPositiveButton;
+    private Func<Task>? positiveCallback;
+
+    /// <summary>Turns the dialog's button into the positive one (text and what it runs before closing).</summary>
+    public void SetPositiveButton(string text, Func<Task>? callback)
+    {
+        hasPositiveButton = true;
+        positiveCallback = callback;
+        CancelButton.IsVisible = true;
+        CancelButton.Content = text;
+        CancelButton.Click -= ButtonCancel_Click;
+        CancelButton.Click += async (_, _) => {
+            if (positiveCallback != null)
+                await positiveCallback();
+            Close();
+        };
+    }
+
+    public bool ButtonEnabled {
+        get => CancelButton.IsEnabled;
+        set => CancelButton.IsEnabled = value;
     }
 
     public Window Dialog {
