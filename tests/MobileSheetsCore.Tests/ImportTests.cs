@@ -166,4 +166,19 @@ public class ImportTests : IDisposable
         Assert.Equal(3, song.Pages.Count);
         Assert.False(await StorageUtils.SwapFileForSong(null, song, ldm, file, 1, Path.Combine(_dir, "gone.txt"), "/x", false));
     }
+
+    // L4b: batch import opened on a folder (MainWindow's entry with a dropped folder) shows the
+    // folder and enables Start; the folder levels map onto the default format, artist then album.
+    [AvaloniaFact]
+    public void Batch_import_opened_on_a_folder_shows_it_and_the_default_format()
+    {
+        var dialog = new MobileSheetsCompanion.Dialogs.BatchImportDialog(null!, _dir);
+        dialog.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(_dir, dialog.FindControl<TextBox>("txtPaths")!.Text);
+        Assert.True(dialog.FindControl<Button>("btnStart")!.IsEnabled);
+        Assert.Equal("%ARTIST% / %ALBUM%", dialog.FindControl<TextBox>("txtMetadataFormatStr")!.Text);
+        dialog.Close();
+    }
 }

@@ -332,14 +332,7 @@ namespace MobileSheetsCompanion
             return bytes[preamble.Length..];
         }
 
-        private static void AddNonDuplicates<T>(List<T> source, List<T> target)
-        {
-            foreach (T item in source)
-            {
-                if (!target.Contains(item))
-                    target.Add(item);
-            }
-        }
+        private static void AddNonDuplicates<T>(List<T> source, List<T> target) => CommonUtils.AddNonDuplicates(source, target);
 
         /// <summary>Reads on until the 4-byte marker has been passed.</summary>
         private static void FindIdentifier(FileInputStream stream, uint identifier)

@@ -108,7 +108,7 @@ namespace MobileSheetsCompanion
 
     public async void OnOpenOrderBatchImportDialog(object sender, RoutedEventArgs e)
     {
-      await LoadBatchImportDialog(null);
+      await ShowBatchImport(null);
     }
 
     public async void OnOpenTabConfigDialog(object sender, RoutedEventArgs e)

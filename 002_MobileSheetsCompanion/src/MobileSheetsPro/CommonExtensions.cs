@@ -11,6 +11,9 @@ namespace MobileSheetsPro;
 /// </summary>
 public static class CommonExtensions
 {
+    /// <summary>The folder levels a batch import maps onto fields: artist, then album.</summary>
+    public const string DEFAULT_METADATA_FORMAT_STR = MetadataFormatField.ARTIST_FNAME + "/" + MetadataFormatField.ALBUM_FNAME;
+
     /// <summary>
     /// Compares two strings with the given compare info.
     /// </summary>

@@ -8,6 +8,22 @@ namespace MobileSheetsPro;
 
 public static partial class CommonUtils
 {
+    public const string EMPTY_STR = "";
+
+    /// <summary>Joins the picked folders in the batch import's path box and a typed keyword or custom
+    /// value onto the one a file gave (keywords are read back split on ',').</summary>
+    public const string FOLDER_SEPARATOR = ", ";
+
+    /// <summary>Adds to target each item of source it does not already hold.</summary>
+    public static void AddNonDuplicates<T>(List<T> source, List<T> target)
+    {
+        foreach (T item in source)
+        {
+            if (!target.Contains(item))
+                target.Add(item);
+        }
+    }
+
     /// <summary>
     /// Shows a modal message box over window with an OK button and waits until it is closed. A window
     /// already hidden (the main window hides itself while it closes) can't own a dialog: nothing shows.

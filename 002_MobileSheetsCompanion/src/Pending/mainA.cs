@@ -34,17 +34,6 @@ namespace MobileSheetsCompanion
 
 }
 
-namespace MobileSheetsCompanion.Dialogs
-{
-    // pending: import
-    public class BatchImportDialog : Window
-    {
-        public BatchImportDialog(ConnectionHandler handler) { }
-        public BatchImportDialog(ConnectionHandler handler, string path) { }
-    }
-
-}
-
 namespace MobileSheetsPro
 {
     // pending: import

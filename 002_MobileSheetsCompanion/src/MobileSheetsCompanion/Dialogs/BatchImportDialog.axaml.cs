@@ -15,6 +15,7 @@ using Avalonia.Threading;
 using Material.Icons;
 using MobileSheetsPro;
 using Utility;
+using Key = MobileSheetsPro.Key;
 
 namespace MobileSheetsCompanion.Dialogs;
 
@@ -95,7 +96,7 @@ public partial class BatchImportDialog : Window, TrackSendListener
         
         InitializeComponent();
         _handler = handler;
-        Icon = CommonUtils.GetIcon(MaterialIconKind.FolderImport);
+        Icon = CommonUtils.GetIcon(MaterialIconKind.FolderDownload);
         Title = StringLoader.Get("TITLE_BATCH_IMPORT");
         Loaded += OnLoad;
     }
@@ -596,7 +597,7 @@ public partial class BatchImportDialog : Window, TrackSendListener
     /// Puts the song's existing groups first in existingList, then appends the chosen ones it does
     /// not already contain.
     /// </summary>
-    private void AddDefaultMetadata<T>(List<T> currentList, T[]? addedList, List<T> existingList) where T : SongGroup
+    private void AddDefaultMetadata<T>(List<T> currentList, List<T>? addedList, List<T> existingList) where T : SongGroup
     {
         if (addedList != null)
             existingList.AddRange(addedList);
