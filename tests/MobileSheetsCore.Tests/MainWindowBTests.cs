@@ -8,6 +8,7 @@ using Microsoft.Data.Sqlite;
 using MobileSheetsCompanion;
 using MobileSheetsCompanion.Controls;
 using MobileSheetsCompanion.Dialogs;
+using MobileSheetsCompanion.Editor;
 using MobileSheetsPro;
 using Xunit;
 
@@ -165,7 +166,7 @@ public class MainWindowBTests
         window.Hide();
     }
 
-    private static T Field<T>(MainWindow window, string name) =>
+    private static T Field<T>(MainWindow window, string name) where T : class =>
         (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.GetValue(window)!;
 
     private static void Click(Window dialog, string content) =>
@@ -266,5 +267,25 @@ public class MainWindowBTests
             Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", null);
             listener.Stop();
         }
+    }
+
+    // The song editor family B opens: a new song from a file opens in the editor (kept in songEditorDialog),
+    // and closing it clears that, so the next one can open.
+    [AvaloniaFact]
+    public void SongEditor_OpensANewSongFromAFileAndClearsOnClose()
+    {
+        string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Blue.txt");
+        System.IO.File.WriteAllText(file, "Blue");
+        var window = new PrimaryWindow();
+        window.Show();
+        MainWindow main = window.mainWindow;
+
+        Task opened = main.OpenEditor(file);
+        Assert.False(opened.IsFaulted, opened.Exception?.ToString());
+        var editor = Field<SongEditorDialog>(main, "songEditorDialog");
+        Assert.True(editor.IsVisible);
+        editor.Close();
+        Assert.Null(typeof(MainWindow).GetField("songEditorDialog", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(main));
+        window.Hide();
     }
 }

@@ -8,6 +8,23 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        private SongEditorDialog? songEditorDialog;
+
+        /// <summary>Family B's names for the library's songs, its filter and the holder of the song shown in detail.</summary>
+        private LibraryDataManager? bjb => libraryManager.Ldm;
+        private FilterManager bjg => filterManager;
+        private readonly SongOverview bjo = new SongOverview();
+
+        /// <summary>A song the editor made joins the library's songs (the list is built from them).</summary>
+        private void AddSong(Song song)
+        {
+            if (bjb != null && !bjb.Songs.Contains(song))
+                bjb.Songs.Add(song);
+        }
+
+        /// <summary>The lists show the filtered songs again.</summary>
+        private void nkg() => RefreshEditors();
+
         /// <summary>
         /// Event handler for when new song created from Song Editor
         /// </summary>
@@ -42,7 +59,7 @@ namespace MobileSheetsCompanion
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                 return;
 
-            songEditorDialog = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, song, bjp, this, OnEditSong);
+            songEditorDialog = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, song, ConnectionHandler, this, OnEditSong);
             songEditorDialog.Closed += SongCloseHandler;
             await songEditorDialog.ShowDialog(owner);
         }
@@ -74,7 +91,7 @@ namespace MobileSheetsCompanion
                 return;
             }
 
-            songEditorDialog = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, song, userBook, bjp, this, editFromBook, OnEditSong);
+            songEditorDialog = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, song, userBook, ConnectionHandler, this, editFromBook, OnEditSong);
             songEditorDialog.Closed += SongCloseHandler;
             await songEditorDialog.ShowDialog(owner);
         }
@@ -84,7 +101,7 @@ namespace MobileSheetsCompanion
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                 return;
 
-            songEditorDialog = new SongEditorDialog(SongEditorDialog.TYPE_NEW, songSource, bjp, this, OnNewSong);
+            songEditorDialog = new SongEditorDialog(SongEditorDialog.TYPE_NEW, songSource, ConnectionHandler, this, OnNewSong);
             songEditorDialog.Closed += SongCloseHandler;
             await songEditorDialog.ShowDialog(owner);
         }

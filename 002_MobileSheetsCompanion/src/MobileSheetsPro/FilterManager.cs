@@ -62,6 +62,9 @@ public class FilterManager
             Listener?.FilterList(this);
     }
 
+    /// <summary>Runs the filter again for the state given (the main window's list after a song was added).</summary>
+    public void Update(FilterState state) => UpdateControls(true);
+
     /// <summary>Whether a shown title passes the filter (no filter lets everything through).</summary>
     public bool Matches(string title)
     {

@@ -173,6 +173,9 @@ namespace MobileSheetsPro
             return Songs[index];
         }
 
+        /// <summary>The song with the ID, or null (IDs outside the library's, like the editor's temporary negative ones, find none).</summary>
+        public Song? Get(long id) => id > 0 && id <= int.MaxValue ? SongMapping.Get((int)id) : null;
+
         public Song GetSong(int id)
         {
             return SongMapping.Get(id);

@@ -10,8 +10,6 @@ namespace MobileSheetsCompanion
     // pending: mainB
     public partial class MainWindow
     {
-        public void OnNewSong(Song song) { }
-        public Task OpenEditor(Song? song) => Task.CompletedTask;
         private Task Import(List<string> files) => Task.CompletedTask;
         public Task LoadBatchImportDialog(string path) => Task.CompletedTask;
         private void ShowImportResults() { }

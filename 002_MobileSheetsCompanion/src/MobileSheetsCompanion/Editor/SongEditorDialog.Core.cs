@@ -75,6 +75,18 @@ namespace MobileSheetsCompanion.Editor
         {
         }
 
+        /// <summary>Edits a song shown in a song book (userBook; editFromBook when opened from the book).</summary>
+        public SongEditorDialog(int type, Song? song, SongBook? userBook, ConnectionHandler? handler, MainWindow? owner, bool editFromBook, Action<Song>? onSaved)
+            : this(type, song, handler, owner, onSaved)
+        {
+        }
+
+        /// <summary>A new song made of the one file given.</summary>
+        public SongEditorDialog(int type, string songSource, ConnectionHandler? handler, MainWindow? owner, Action<Song>? onSaved)
+            : this(type, new List<string> { songSource }, handler, owner, onSaved)
+        {
+        }
+
         /// <summary>Edits the song, or with isCopy saves the edit as a new song.</summary>
         public SongEditorDialog(int type, Song? song, bool isCopy, ConnectionHandler? handler, MainWindow? owner, Action<Song>? onSaved)
             : this(type, song, isCopy, new List<string>(), handler, owner, onSaved, null)

@@ -1,0 +1,7 @@
+namespace MobileSheetsPro;
+
+/// <summary>The song the main window shows in detail (family B's overview); the editor points it at the saved song.</summary>
+public class SongOverview
+{
+    public Song? Song { get; set; }
+}
