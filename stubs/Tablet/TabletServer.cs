@@ -52,10 +52,10 @@ public class TabletServer : IDisposable
 
     public string FilesFolder => Path.Combine(folder, "files");
 
-    /// <summary>Takes connections on the Wi-Fi port and the USB port.</summary>
-    public void Start(int wifiPort, int usbPort)
+    /// <summary>Takes connections on the ports: the Wi-Fi port and the USB port.</summary>
+    public void Start(params int[] ports)
     {
-        foreach (int port in new[] { wifiPort, usbPort })
+        foreach (int port in ports)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();

@@ -29,11 +29,25 @@ public class TabletTests : IDisposable
     private readonly string storageDir = StorageConfig.StorageDir;
     private readonly List<string> sortIgnoreWords = LibraryConfig.SortIgnoreWords.ToList();
 
+    private readonly int sendPort = Settings._sendPort;
+    private readonly int broadcastPort = Settings._broadcastPort;
+
+    /// <summary>
+    /// The tablet listens on a free port, which the settings name as the tablet's port, and the
+    /// companion listens for discovery on another, so runs side by side don't meet.
+    /// </summary>
     public TabletTests()
     {
         Directory.CreateDirectory(folder);
+        using (var tcp = new TcpListener(IPAddress.Loopback, 0))
+        using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+        {
+            tcp.Start();
+            Settings._sendPort = ((IPEndPoint)tcp.LocalEndpoint).Port;
+            Settings._broadcastPort = ((IPEndPoint)udp.Client.LocalEndPoint!).Port;
+        }
         tablet = new TabletServer(folder);
-        tablet.Start(Settings._sendPort, Commands.USB_PORT);
+        tablet.Start(Settings._sendPort);
         Settings._syncMode = Settings.ConnectionType.Wifi;
     }
 
@@ -49,6 +63,8 @@ public class TabletTests : IDisposable
         }
         tablet.Dispose();
         Settings._syncMode = Settings.ConnectionType.Wifi;
+        Settings._sendPort = sendPort;
+        Settings._broadcastPort = broadcastPort;
         StorageConfig.StorageDir = storageDir;
         LibraryConfig.SortIgnoreWords.Clear();
         LibraryConfig.SortIgnoreWords.AddRange(sortIgnoreWords);
@@ -154,11 +170,28 @@ public class TabletTests : IDisposable
     [AvaloniaFact]
     public async Task Usb_RunsTheBridgeAndConnectsOnLoopback()
     {
+        tablet.Start(Commands.USB_PORT);
         SocketConnector.AdbProgram = Path.Combine(AppContext.BaseDirectory, "adb");
         Settings._syncMode = Settings.ConnectionType.USB;
         ConnectionHandler handler = await Handler();
         await handler.Connector.StartWifiBroadcast();
         Assert.True(await WaitFor(() => handler.IsConnected && tablet.Received.Count(c => c == Commands.REQUEST_TABLET_VERSION) >= 2));
+    }
+
+    // T1: the main view starts listening; the tablet's discovery datagram puts it in the list of
+    // tablets asking to connect.
+    [AvaloniaFact]
+    public async Task Discovery_ListsTheTabletAskingToConnect()
+    {
+        Settings._autoConnect = false;
+        await Handler();
+        _ = tablet.BroadcastLoop(Settings._broadcastPort, Settings._sendPort);
+        Assert.True(await WaitFor(() => OpenDialogs().OfType<TabletConnection>().Any()));
+        var rows = (IEnumerable<TabletConnectionRequest>)OpenDialogs().OfType<TabletConnection>().Single().FindControl<DataGrid>("TabletGrid")!.ItemsSource!;
+        TabletConnectionRequest row = Assert.Single(rows);
+        Assert.Equal("Stand-in tablet", row.Name);
+        Assert.Equal(Settings._sendPort, row.IP.Port);
+        Assert.False(row.IsPaid);
     }
 
     // T3: the library database arrives, is saved with its .bak beside it.

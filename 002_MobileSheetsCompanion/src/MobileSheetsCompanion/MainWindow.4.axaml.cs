@@ -261,10 +261,10 @@ public partial class MainWindow : UserControl, TaskManager, ProgressListener, Fi
 
 		    // Requests are ignored and the server closed while the address dialog is open;
 		    // failures while closing are swallowed.
-		    webServer.IgnoreRequests = true;
+		    clientManager.IgnoreRequests = true;
 		    try
 		    {
-			    webServer.Close();
+			    clientManager.Close();
 		    }
 		    catch (Exception ex)
 		    {

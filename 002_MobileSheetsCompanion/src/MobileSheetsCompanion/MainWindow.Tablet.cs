@@ -24,6 +24,29 @@ namespace MobileSheetsCompanion
             clientManager ??= new TabletConnection(ConnectionHandler, this);
         }
 
+        /// <summary>
+        /// Starts looking for the tablet: over Wi-Fi the connector listens for its discovery
+        /// datagrams, over USB it runs the debug bridge and connects on loopback.
+        /// </summary>
+        private async Task g()
+        {
+            InitializeTabletConnection();
+            await ConnectionHandler!.Connector.StartWifiBroadcast();
+        }
+
+        /// <summary>The first-run set-up of the connection: creates it and starts looking for the tablet.</summary>
+        private Task LaunchWizard() => g();
+
+        /// <summary>The set-up from the menu: the connection looks for the tablet again.</summary>
+        private async Task OpenWizard()
+        {
+            if (ConnectionHandler != null && !ConnectionHandler.IsConnected)
+            {
+                ConnectionHandler.Connector.CloseBroadcast();
+            }
+            await g();
+        }
+
         /// <summary>Asks the tablet for its music library; it arrives in MusicEntries.</summary>
         public void InitializeMusicLibrary()
         {

@@ -273,8 +273,8 @@ namespace MobileSheetsCompanion
                     cg.Items.RemoveAt(1);
                 cg.SelectedIndex = 0;
 
-                if (webServer != null)
-                    webServer.IgnoreRequests = false;
+                if (clientManager != null)
+                    clientManager.IgnoreRequests = false;
 
                 // Files dropped while disconnected are no longer handled.
                 RemoveHandler(DragDrop.DragEnterEvent, l);

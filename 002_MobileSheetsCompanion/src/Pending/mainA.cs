@@ -21,13 +21,8 @@ namespace MobileSheetsCompanion
     // pending: tablet
     public partial class MainWindow
     {
-        private Dialogs.TabletConnection webServer = new Dialogs.TabletConnection();
-        private Task g() => Task.CompletedTask;
         private Task RequestFile(string path) => Task.CompletedTask;
         private Task ScanDatabase() => Task.CompletedTask;
-        // the first-run set-up of the connection (creates the ConnectionHandler)
-        private Task LaunchWizard() => Task.CompletedTask;
-        private Task OpenWizard() => Task.CompletedTask;
     }
 
 }
