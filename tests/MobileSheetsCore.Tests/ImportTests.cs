@@ -181,4 +181,27 @@ public class ImportTests : IDisposable
         Assert.Equal("%ARTIST% / %ALBUM%", dialog.FindControl<TextBox>("txtMetadataFormatStr")!.Text);
         dialog.Close();
     }
+
+    // L2a: a song's MIDI command is stored and read back among the commands listened for, each
+    // value in its own field.
+    [Fact]
+    public void A_stored_midi_command_is_read_back_with_its_values()
+    {
+        _ldm.GetDatabase().ExecSQL($"CREATE TABLE {MidiCommandTable.Table}({MidiCommandTable.Id} INTEGER PRIMARY KEY, {MidiCommandTable.SongId} INTEGER, " +
+            $"{MidiCommandTable.CommandType} INTEGER, {MidiCommandTable.MSB} INTEGER, {MidiCommandTable.LSB} INTEGER, {MidiCommandTable.ChangeMode} INTEGER, " +
+            $"{MidiCommandTable.Channel} INTEGER, {MidiCommandTable.String} INTEGER, {MidiCommandTable.Contents} INTEGER, {MidiCommandTable.KorgFilter} INTEGER, " +
+            $"{MidiCommandTable.CustomField} INTEGER, {MidiCommandTable.LoadOnRecv} INTEGER, {MidiCommandTable.InputPort} TEXT, {MidiCommandTable.Label} TEXT)");
+        var song = new Song { Id = 7, Title = "Words" };
+        _ldm.SongMapping.Put(song.Id, song);
+        var stored = new MidiCommand("Patch", -1, MidiCommand.COMMAND_TYPE_PATCH_SELECT, 1, 2, 3, 4, 5, 6, false, true, true, false, true, "In", "");
+
+        Assert.True(_ldm.AddMidiCommand(stored, song));
+        _ldm.ListenCommands[0].Clear();
+        _ldm.ReadMidiListenCommands();
+
+        MidiCommand read = Assert.Single(_ldm.ListenCommands[0]);
+        Assert.Equal((stored.Id, "Patch", 1, 2, 3, 4, 5, 6, true, false, "In"),
+            (read.Id, read.Label, read.Cable, read.Channel, read.MSB, read.LSB, read.Value, read.CustomField, read.SendMsb, read.SendLsb, read.InputPort));
+        Assert.Same(song, _ldm.MidiMap[read]);
+    }
 }

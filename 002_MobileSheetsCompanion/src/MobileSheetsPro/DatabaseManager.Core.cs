@@ -296,7 +296,60 @@ namespace MobileSheetsPro
 
         public virtual bool AddSongAnnotations(Song song, AnnotationLayerList agl, int page) => false;
 
-        public virtual bool AddMidiCommand(MidiCommand cmd, Song song) => false;
+        /// <summary>
+        /// Stores a MIDI command of the song under the columns ReadMidiListenCommands reads (its
+        /// system-exclusive bytes in their own table, a batch's commands in theirs) and takes the
+        /// new row's id.
+        /// </summary>
+        public virtual bool AddMidiCommand(MidiCommand cmd, Song song)
+        {
+            var values = new ContentValues();
+            values.Put(MidiCommandTable.SongId, song.Id);
+            values.Put(MidiCommandTable.CommandType, cmd.Type);
+            values.Put(MidiCommandTable.MSB, cmd.Cable);
+            values.Put(MidiCommandTable.LSB, cmd.LSB);
+            values.Put(MidiCommandTable.ChangeMode, cmd.MSB);
+            values.Put(MidiCommandTable.Channel, cmd.Channel);
+            values.Put(MidiCommandTable.String, cmd.Value);
+            values.Put(MidiCommandTable.Contents, cmd.CustomField);
+            values.Put(MidiCommandTable.KorgFilter, cmd.SendMsb ? 1 : 0);
+            values.Put(MidiCommandTable.CustomField, cmd.SendLsb ? 1 : 0);
+            values.Put(MidiCommandTable.LoadOnRecv, cmd.LoadOnRecv ? 1 : 0);
+            values.Put(MidiCommandTable.InputPort, cmd.InputPort);
+            values.Put(MidiCommandTable.Label, cmd.Label);
+            long id = _db.Insert(MidiCommandTable.Table, null, values);
+            if (id < 0)
+                return false;
+            cmd.Id = (int)id;
+            if (cmd.SysBytes != null)
+            {
+                var sysex = new ContentValues();
+                sysex.Put("CommandParentId", cmd.Id);
+                sysex.Put("Data", cmd.SysBytes);
+                _db.Insert(TableNames.MidiSysex, null, sysex);
+            }
+            if (cmd.Commands != null)
+            {
+                foreach (MidiCommand sub in cmd.Commands)
+                {
+                    var batch = new ContentValues();
+                    batch.Put("CommandParentId", cmd.Id);
+                    batch.Put("Type", sub.Type);
+                    batch.Put("Value1", sub.Cable);
+                    batch.Put("Value2", sub.Channel);
+                    batch.Put("CC1SelectedOption", sub.MSB);
+                    batch.Put("CC2SelectedOption", sub.LSB);
+                    batch.Put("CC3SelectedOption", sub.Value);
+                    batch.Put("CC4SelectedOption", sub.CustomField);
+                    batch.Put("ScrollData", sub.SendMsb ? 1 : 0);
+                    batch.Put("UseSmartMidi", sub.SendLsb ? 1 : 0);
+                    batch.Put("MidiSongName", sub.SendValue ? 1 : 0);
+                    batch.Put("MidiSortType", sub.Label);
+                    _db.Insert(TableNames.BatchMidiCommands, null, batch);
+                }
+            }
+            return true;
+        }
 
         /// <summary>Stores a smart button of the song.</summary>
         protected void AddSmartButton(Song song, SmartButton button)

@@ -1571,7 +1571,7 @@ namespace MobileSheetsPro
                                 byte[] systemExclusive = GetMidiSysex(cursor.GetInt(0));
                                 if (systemExclusive != null)
                                 {
-                                    command = new MidiCommand(label, cmdId, cursor.GetInt(2), cursor.GetInt(3),
+                                    command = new MidiCommand(label, cmdId, cursor.GetInt(2), cursor.GetInt(5),
                                             systemExclusive, false, true, cursor.GetString(12), "");
                                 }
                                 else continue;
@@ -1579,13 +1579,13 @@ namespace MobileSheetsPro
                             else if (type == 7)
                             {
                                 var commands = GetBatchCommands(cmdId);
-                                command = new MidiCommand(label, cmdId, cursor.GetInt(2), cursor.GetInt(3),
+                                command = new MidiCommand(label, cmdId, cursor.GetInt(2), cursor.GetInt(5),
                                         commands, false, true, cursor.GetString(12), "");
                             }
                             else
                             {
-                                command = new MidiCommand(label, cmdId, type, cursor.GetInt(2), cursor.GetInt(3), cursor.GetInt(4),
-                                        cursor.GetInt(5), cursor.GetInt(6), cursor.GetInt(7), false,
+                                command = new MidiCommand(label, cmdId, type, cursor.GetInt(2), cursor.GetInt(5), cursor.GetInt(4),
+                                        cursor.GetInt(3), cursor.GetInt(6), cursor.GetInt(7), false,
                                         true, cursor.GetInt(9) > 0, cursor.GetInt(10) > 0,
                                         cursor.GetInt(11) > 0, cursor.GetString(12), "");
                             }
