@@ -81,13 +81,20 @@ namespace MobileSheetsCompanion
             InitializeComponent();
             bkc = ch.Header;
             libraryList.ItemsSource = bkr;
+            libraryList.ColumnHeaderTheme = CreateColumnHeaderTheme();
             TabListManager = new TabManager(cg);
             ce.Click += (_, _) =>
             {
                 if (ConnectionHandler != null && ConnectionHandler.IsConnected)
+                {
                     onDisconnect(ce, new RoutedEventArgs());
+                }
                 else
+                {
+                    // the first connect of a session makes the connection it goes through
+                    ConnectionHandler ??= new ConnectionHandler(this);
                     AndroidConnect();
+                }
             };
             cj.Click += (_, _) => ShowSortDialog();
             // the sort methods: the library grid's columns, in their order (as SortByDialog lists them)
