@@ -122,6 +122,23 @@ public class GroupControlTests : IDisposable
         Assert.Contains(TimeUtils.GetDurationAsString(0), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
     }
 
+    // L3b reorder: a song dragged onto another row (or given a position) moves there, in the group
+    // and in the rows' order numbers; a drop past the end goes to the last place.
+    [AvaloniaFact]
+    public void SongsInGroup_DragReorders()
+    {
+        var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
+        var tab = OpenSetlistWithSongs(window);
+        _ldm.AddSongToGroup(tab.SelectedGroup!, _ldm.Songs[2]);
+        tab.RefreshList(false);
+        var grid = tab.FindControl<DataGrid>("songList2")!;
+        tab.OnItemMoved(grid, 0, 99);
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { 2, 3, 1 }, tab.SelectedGroup!.Songs.Select(s => s.Id));
+        Assert.Equal(new[] { "Song 2", "Song 3", "Song 1" }, SongRows(tab).Select(r => r.Title));
+        Assert.Equal(new[] { 0, 1, 2 }, SongRows(tab).Select(r => r.RelativeIndex));
+    }
+
     private GroupControl OpenSetlistWithSongs(PrimaryWindow window)
     {
         var tab = SetlistTab();
