@@ -13,6 +13,7 @@ namespace MobileSheetsCore.Tests;
 // The main window's family-A jobs from the program's start: PrimaryWindow builds MainWindow, whose view loads
 // (tabs, preferences, the update check); menus are clicked as a user would. The preference files the menus
 // write are put back afterwards.
+[Collection("Library")]
 public class MainWindowATests : IDisposable
 {
     private readonly Dictionary<string, string?> _saved = new();
