@@ -191,4 +191,21 @@ public class MainWindowATests : IDisposable
             MobileSheetsCommonApp.Instance.Ldm = previous;
         }
     }
+
+    // A song opened from the tablet whose entries name one tablet file twice: once the first copy has arrived,
+    // the other entry shares it; an entry of another file stays waiting for its own transfer.
+    [Fact]
+    public void O1_EntriesOfOneTabletFileShareTheCopyThatArrived()
+    {
+        var song = new Song { Title = "Medley" };
+        song.Files.Add(new SongFile("/tablet/medley.pdf", 0, 1, "", 1, 0, 0, 0) { LocalPath = "/tmp/medley.pdf", TransferComplete = true });
+        song.Files.Add(new SongFile("/tablet/medley.pdf", 0, 1, "", 1, 0, 0, 0));
+        song.Files.Add(new SongFile("/tablet/coda.pdf", 0, 1, "", 1, 0, 0, 0));
+
+        song.CheckForMultiFileFiles();
+
+        Assert.True(song.Files[1].TransferComplete);
+        Assert.Equal("/tmp/medley.pdf", song.Files[1].LocalPath);
+        Assert.False(song.Files[2].TransferComplete);
+    }
 }

@@ -162,7 +162,7 @@ namespace MobileSheetsCompanion
                 // The view index is used directly as the file index, so it must be less than the
                 // file count.
                 SongFile toRequest = song.Files[viewIndex];
-                await RequestFile(toRequest.LocalPath);
+                await RunProgram(toRequest.LocalPath);
                 toRequest = null;
             }
         }

@@ -45,7 +45,7 @@ namespace MobileSheetsCompanion
       if (ConnectionHandler == null)
         await LaunchWizard();
       else if (ConnectionHandler.IsConnected)
-        await ScanDatabase();
+        await ConnectCallback();
     }
 
     public async Task WritePreferences()

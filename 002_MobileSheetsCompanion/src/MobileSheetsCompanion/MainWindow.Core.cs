@@ -159,6 +159,50 @@ namespace MobileSheetsCompanion
                 addList.Collections, song);
         }
 
+        /// <summary>
+        /// Imports the files picked or dropped: an importer for this view, then StartImport runs through them
+        /// once the import's progress dialog is open (it closes the dialog and shows the results).
+        /// </summary>
+        private async Task Import(List<string> files)
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow owner))
+                return;
+            bkl = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, ConnectionHandler, owner);
+            bkj = false;
+            bkm = 0;
+            progressDialog = new ProgressDialog("", StringLoader.Get("TEXT_IMPORTING_FILE"));
+            progressDialog.Opened += (_, _) => StartImport(files);
+            await progressDialog.ShowDialog(owner);
+        }
+
+        /// <summary>The import is done: what the importer reported shows, and the library list takes the new songs.</summary>
+        private async Task ShowImportResults()
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow owner))
+                return;
+            if (bkl.StatusBuffer.Length > 0)
+                await new ImportResultsDialog(bkl.StatusBuffer.ToString()).ShowDialog(owner);
+            RefreshList();
+        }
+
+        // the drag-and-drop import, handled while connected (FinishInit adds it, ResetViews removes it)
+        private void l(object? sender, DragEventArgs e)
+        {
+            e.DragEffects = e.Data.Contains(DataFormats.Files) ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        private async void m(object? sender, DragEventArgs e)
+        {
+            var dropped = e.Data.GetFiles();
+            if (dropped == null)
+                return;
+            List<string> files = new List<string>();
+            foreach (var item in dropped)
+                files.Add(CommonUtils.LocalPath(item));
+            if (files.Count > 0)
+                await Import(files);
+        }
+
         private void SetImportMessage(string message)
         {
             Dispatcher.UIThread.Post(() =>
@@ -224,6 +268,9 @@ namespace MobileSheetsCompanion
             bkv.IsEnabled = true;
             bkw.IsEnabled = true;
             cf.Value = 100;
+            DragDrop.SetAllowDrop(this, true);
+            AddHandler(DragDrop.DragEnterEvent, l);
+            AddHandler(DragDrop.DropEvent, m);
         }
 
         private void EnableDisconnect()

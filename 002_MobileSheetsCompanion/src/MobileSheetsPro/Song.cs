@@ -115,6 +115,28 @@ public partial class Song : SortableBase
         SharpenLevel = sharpenLevel;
     }
 
+    /// <summary>
+    /// Files of the song that name the same tablet file (one file used by several of its entries) share the copy
+    /// already fetched: an entry not yet transferred takes the local path of the one that arrived.
+    /// </summary>
+    public void CheckForMultiFileFiles()
+    {
+        lock (Files)
+        {
+            foreach (SongFile file in Files)
+            {
+                if (file.TransferComplete)
+                    continue;
+                SongFile? arrived = Files.Find(other => other.TransferComplete && other.AndroidPath == file.AndroidPath);
+                if (arrived != null)
+                {
+                    file.LocalPath = arrived.LocalPath;
+                    file.TransferComplete = true;
+                }
+            }
+        }
+    }
+
     public void AddAlbum(Album album) => AddGroup(Albums, album);
     public void AddArtist(Artist artist) => AddGroup(Artists, artist);
     public void AddGenre(Genre genre) => AddGroup(Genres, genre);
