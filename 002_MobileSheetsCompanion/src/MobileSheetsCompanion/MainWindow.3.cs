@@ -201,6 +201,7 @@ namespace MobileSheetsCompanion
             blh.IsEnabled = false;
             blc.IsEnabled = false;
             blb.IsEnabled = false;
+            BackupItem.IsEnabled = false;
             bky.IsEnabled = false;
             bkv.IsEnabled = false;
             bkw.IsEnabled = false;

@@ -264,6 +264,7 @@ namespace MobileSheetsCompanion
             blh.IsEnabled = true;
             blc.IsEnabled = true;
             blb.IsEnabled = true;
+            BackupItem.IsEnabled = true;
             bky.IsEnabled = true;
             bkv.IsEnabled = true;
             bkw.IsEnabled = true;

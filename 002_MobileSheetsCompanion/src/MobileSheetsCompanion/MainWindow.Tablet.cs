@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
+using Avalonia.Interactivity;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
 
@@ -45,6 +46,21 @@ namespace MobileSheetsCompanion
                 ConnectionHandler.Connector.CloseBroadcast();
             }
             await g();
+        }
+
+        /// <summary>
+        /// Opens the tablet's backup; the connection hands the backup's parts to the dialog while
+        /// it is shown.
+        /// </summary>
+        async void onBackup(object sender, RoutedEventArgs e)
+        {
+            if (ConnectionHandler != null && ParentWindow.TryGetTarget(out var window))
+            {
+                var dialog = new BackupDialog(ConnectionHandler, window);
+                ConnectionHandler.BackupDialog = dialog;
+                await dialog.ShowDialog(window);
+                ConnectionHandler.BackupDialog = null;
+            }
         }
 
         /// <summary>Asks the tablet for its music library; it arrives in MusicEntries.</summary>
