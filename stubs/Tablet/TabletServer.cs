@@ -403,55 +403,74 @@ public class TabletServer : IDisposable
     }
 
     /// <summary>
-    /// 23: the backup, a stream of the folder's files in the .msb layout (the magic key, the
-    /// version code, then each file's path relative to the folder, its length and its bytes).
-    /// Audio is left out unless asked for; the set lists ride in library.db.
+    /// 23: the backup, a stream in the .msb layout BackupExtractor reads: the index (version code,
+    /// magic key, one entry per song of songs.txt with its files' paths and the offset of its first
+    /// file entry, no relocated files), then per song each file as a long size and its bytes (a
+    /// blank page is size 0). The stand-in keeps no song's tracks, so no song lists audio; the set
+    /// lists ride in library.db.
     /// </summary>
     private void SendBackup(bool includeAudio, bool includeSetLists)
     {
         try
         {
-            List<string> files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories)
-                .Where(f => includeAudio || !Path.GetRelativePath(folder, f).StartsWith("audio"))
-                .OrderBy(f => f, StringComparer.Ordinal).ToList();
-            long total = files.Sum(f => new FileInfo(f).Length);
-            long sent = 0;
-            byte[] header = Payload(data =>
+            string index = Path.Combine(folder, "songs.txt");
+            List<List<string>> songs = File.Exists(index)
+                ? File.ReadAllLines(index).Select(line => line.Split('\t')).Where(parts => parts.Length > 1 && int.TryParse(parts[0], out _))
+                    .Select(parts => parts.Skip(1).ToList()).ToList()
+                : new List<List<string>>();
+            List<byte[]> contents = songs.SelectMany(paths => paths)
+                .Select(path => path.Length == 0 ? Array.Empty<byte>() : File.ReadAllBytes(LocalPath(path))).ToList();
+            byte[] Index(long start) => Payload(data =>
             {
-                WriteLong(data, MobileSheetsCompanion.Dialogs.BackupDialog.MAGIC_KEY);
                 WriteInt(data, MobileSheetsCompanion.Dialogs.BackupDialog.BACKUP_VERSION_6_CODE);
+                WriteLong(data, MobileSheetsCompanion.Dialogs.BackupDialog.MAGIC_KEY);
+                WriteInt(data, songs.Count);
+                int file = 0;
+                foreach (List<string> paths in songs)
+                {
+                    WriteString(data, Title(paths));
+                    WriteInt(data, paths.Count);
+                    foreach (string path in paths) WriteString(data, path);
+                    WriteInt(data, 0);
+                    WriteLong(data, start);
+                    for (int i = 0; i < paths.Count; i++, file++) start += 8 + contents[file].Length;
+                }
+                WriteInt(data, 0);
             });
+            byte[] header = Index(Index(0).Length);
+            long total = header.Length + contents.Sum(bytes => 8L + bytes.Length);
+            long sent = header.Length;
             SendBackupData(total, header);
-            foreach (string file in files)
+            int next = 0;
+            foreach (List<string> paths in songs)
             {
-                if (backupCancelled) return;
-                string relative = Path.GetRelativePath(folder, file);
-                byte[] bytes = File.ReadAllBytes(file);
-                Send(BACKUP_TRANSFER, Payload(data =>
-                {
-                    WriteInt(data, BACKUP_NEW_FILE);
-                    WriteString(data, relative);
-                    WriteString(data, Path.GetFileName(file));
-                    WriteInt(data, bytes.Length);
-                }));
-                SendBackupData(total - sent, Payload(data =>
-                {
-                    WriteString(data, relative);
-                    WriteLong(data, bytes.Length);
-                }));
-                for (int offset = 0; offset < bytes.Length; offset += 65536)
+                foreach (string path in paths)
                 {
                     if (backupCancelled) return;
-                    int length = Math.Min(65536, bytes.Length - offset);
-                    SendBackupData(total - sent - offset, bytes.AsSpan(offset, length).ToArray());
+                    byte[] bytes = contents[next++];
+                    Send(BACKUP_TRANSFER, Payload(data =>
+                    {
+                        WriteInt(data, BACKUP_NEW_FILE);
+                        WriteString(data, path);
+                        WriteString(data, Title(paths));
+                        WriteInt(data, bytes.Length);
+                    }));
+                    SendBackupData(total - sent, Payload(data => WriteLong(data, bytes.Length)));
+                    sent += 8;
+                    for (int offset = 0; offset < bytes.Length; offset += 65536)
+                    {
+                        if (backupCancelled) return;
+                        int length = Math.Min(65536, bytes.Length - offset);
+                        SendBackupData(total - sent - offset, bytes.AsSpan(offset, length).ToArray());
+                    }
+                    sent += bytes.Length;
+                    double percent = (double)sent / total;
+                    Send(BACKUP_TRANSFER, Payload(data =>
+                    {
+                        WriteInt(data, BACKUP_PERCENT);
+                        WriteDouble(data, percent);
+                    }));
                 }
-                sent += bytes.Length;
-                double percent = total == 0 ? 1.0 : (double)sent / total;
-                Send(BACKUP_TRANSFER, Payload(data =>
-                {
-                    WriteInt(data, BACKUP_PERCENT);
-                    WriteDouble(data, percent);
-                }));
             }
             if (!backupCancelled)
             {
@@ -576,6 +595,10 @@ public class TabletServer : IDisposable
     }
 
     // ------------------ the folder ---------------------//
+
+    /// <summary>A song's title in the backup: its first file's name without extension.</summary>
+    private static string Title(List<string> paths) =>
+        Path.GetFileNameWithoutExtension(paths.FirstOrDefault(path => path.Length > 0) ?? "");
 
     /// <summary>The song's files from songs.txt: id, then the paths, tab-separated.</summary>
     public List<string> SongFiles(int songId)

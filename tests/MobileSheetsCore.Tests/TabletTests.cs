@@ -377,7 +377,8 @@ public class TabletTests : IDisposable
     public async Task Backup_WritesTheTabletsBackupWithProgress()
     {
         ConnectionHandler handler = await Connected();
-        TabletFile("one.txt", new string('x', 200000));
+        string one = TabletFile("one.txt", new string('x', 200000));
+        File.WriteAllText(Path.Combine(folder, "songs.txt"), $"1\t{one}\n");
         string target = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".msb");
         try
         {
@@ -388,7 +389,8 @@ public class TabletTests : IDisposable
             Assert.True(await WaitFor(() => progress.Value == 100));
             byte[] written = File.ReadAllBytes(target);
             Assert.True(written.Length > 200000);
-            Assert.Equal(BackupDialog.MAGIC_KEY, System.Buffers.Binary.BinaryPrimitives.ReadInt64BigEndian(written));
+            var extractor = new BackupExtractor(target);
+            Assert.Equal(new[] { "one" }, extractor.FindControl<ListBox>("songList")!.ItemsSource!.Cast<string>());
         }
         finally
         {
@@ -402,6 +404,7 @@ public class TabletTests : IDisposable
     {
         ConnectionHandler handler = await Connected();
         File.CreateSymbolicLink(Path.Combine(folder, "broken"), Path.Combine(folder, "nowhere"));
+        File.WriteAllText(Path.Combine(folder, "songs.txt"), $"1\t{Path.Combine(folder, "broken")}\n");
         string target = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".msb");
         BackupDialog dialog = await Backup(handler, target);
         dialog.btnStart_Click(null, new Avalonia.Interactivity.RoutedEventArgs());
