@@ -29,6 +29,8 @@ namespace MobileSheetsCompanion.Lang {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(j.a(117560), typeof(Resources).Assembly);
+                    // The resource compiler keeps one spelling of keys that differ only in case ("collections", "COLLECTIONS").
+                    temp.IgnoreCase = true;
                     resourceMan = temp;
                 }
                 return resourceMan;
