@@ -289,3 +289,25 @@ public class MainWindowBTests
         window.Hide();
     }
 }
+
+// B3 favourites: the run reaches the library's favourites collection and stops there, at the collection's name
+// (the favourites alias is a hidden language string, Lang/Resources.5.Designer.cs:242): nothing is added and the
+// run's error is reported (the window is not shown, so its message box returns at once).
+[Collection("Library")]
+public class MainWindowFavoritesTests
+{
+    [AvaloniaFact]
+    public async Task Favorites_StopsAtTheHiddenFavoritesName()
+    {
+        var window = new PrimaryWindow();
+        MainWindow main = window.mainWindow;
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(MainWindow).GetField("favorites", flags)!.SetValue(main, new List<long> { 1, 2 });
+        typeof(MainWindow).GetField("dialogProgress", flags)!.SetValue(main, new ProgressDialog("", ""));
+
+        await (Task)typeof(MainWindow).GetMethod("ProcessFavorites", flags)!.Invoke(main, null)!;
+        var result = (BatchOperationResult)typeof(MainWindow).GetField("batchOperationResult", flags)!.GetValue(main)!;
+        Assert.Equal((0, 0), (result.FavoriteAdded, result.FavoriteSkipped));
+        Assert.Equal(1, ((ProgressDialog)typeof(MainWindow).GetField("dialogProgress", flags)!.GetValue(main)!).Progress);
+    }
+}

@@ -50,6 +50,33 @@ namespace MobileSheetsCompanion
 
         public Task SendCachedCommands(TaskProgress? progress) => Connector.SendCachedCommands(progress, true);
 
+        /// <summary>
+        /// Adds the songs to the favourites collection (named by the favourites alias), counting on mainWindow's batch
+        /// result the songs added and the ones already in it; the library's cached commands then go to a connected tablet.
+        /// </summary>
+        public async Task BatchSetFavorite(List<long> songIds, MainWindow mainWindow)
+        {
+            var library = MobileSheetsCommonApp.Instance.Ldm;
+            var result = mainWindow.batchOperationResult ??= new BatchOperationResult();
+            string alias = CommonUtils.GetFavoritesAlias();
+            var favorites = library.FindOrCreateGroups<Collection>(new List<string> { alias }, SongGroup.GROUP_ID_COLLECTION, true)[0];
+            foreach (long id in songIds)
+            {
+                Song? song = library.Get(id);
+                if (song == null)
+                    continue;
+                if (favorites.Songs.Contains(song))
+                {
+                    result.FavoriteSkipped++;
+                    result.FavoriteSongs.Add((song, song.Title, alias));
+                }
+                else if (library.AddSongToGroup(favorites, song))
+                    result.FavoriteAdded++;
+            }
+            if (IsConnected)
+                await SendCachedCommands(null);
+        }
+
         public Task DeleteFiles(List<string> files) => Connector.DeleteSongFiles(files);
 
         public Task SendSongUpdate(string filePath, string destinationName, List<Song> songs) =>

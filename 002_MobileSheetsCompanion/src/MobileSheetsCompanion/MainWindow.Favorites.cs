@@ -14,6 +14,15 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // The favourites run: its progress dialog, its counts, the songs it skipped (the ignored-songs filter's
+        // items), the tablet it writes through and the refresh its start step can run.
+        private ProgressDialog dialogProgress;
+        internal BatchOperationResult? batchOperationResult;
+        private readonly IgnoredSongFilter bdd = new IgnoredSongFilter();
+        private ConnectionHandler bjp => ConnectionHandler ??= new ConnectionHandler(this);
+        private void ac() => RefreshList();
+        private Task CancelAction() => Task.CompletedTask;
+
         /// <summary>
         /// Updates the progress dialog before favorites are processed.
         /// </summary>
@@ -21,15 +30,18 @@ namespace MobileSheetsCompanion
         {
             // This method writes progress state on bjx and must run on the UI thread; the caller
             // dispatches it.
-            bjx.DisplayedText = StringLoader.Get(Strings.S_GATHERING_DATA);
+            dialogProgress.DisplayedText = StringLoader.Get(Strings.S_GATHERING_DATA);
             // Advances the progress one step for the data-gathering phase.
-            bjx.Progress++;
-            bjx.UpdateOwner();
+            dialogProgress.Progress++;
+            dialogProgress.UpdateOwner();
 
             // ac runs only when a refresh is wanted; ProcessFavorites passes true to skip it.
             if (!skipRefresh)
                 await Dispatcher.UIThread.InvokeAsync(ac);
         }
+
+        // The main menu's OPTION_FAVORITES_ADD (MainWindow.cs, not yet in the build) opens the same run.
+        private void OnFavoritesAddClick(object? sender, RoutedEventArgs e) => ExecuteActionToggleFavorites();
 
         private async void ExecuteActionToggleFavorites()
         {
@@ -44,7 +56,7 @@ namespace MobileSheetsCompanion
         }
 
         // Add all saved songs to favorites
-        private async void ConfirmActionToggleFavorites(object? sender, RoutedEventArgs args)
+        private async Task ConfirmActionToggleFavorites()
         {
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                 return;
@@ -60,10 +72,10 @@ namespace MobileSheetsCompanion
                 await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_EXECUTE_FAVORITES_UNSAVED_ADD), StringLoader.Get(Strings.NOTE), ButtonEnum.Ok);
             }
             
-            var progressDialog = new ProgressDialog(StringLoader.Get(Strings.S_BATCH_PROCESSING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, _ => ProcessFavorites());
-            progressDialog.SetPositiveButton(StringLoader.Get(Strings.CLOSE), null);
+            dialogProgress = new ProgressDialog(StringLoader.Get(Strings.S_BATCH_PROCESSING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, _ => ProcessFavorites());
+            dialogProgress.SetPositiveButton(StringLoader.Get(Strings.CLOSE), null);
 
-            bool cancelled = await progressDialog.ShowDialog<bool>(owner);
+            bool cancelled = await dialogProgress.ShowDialog<bool>(owner);
 
             // Restored before filtering, so the filter runs against the original setting.
             bjx.LocalData = previousLocalData;
@@ -71,7 +83,7 @@ namespace MobileSheetsCompanion
             // A re-filter is needed only when cancelled, since the list then holds partial
             // results.
             if (cancelled)
-                bjg.FilterData(bjx);
+                bjg.Update(bjx);
 
             RefreshList();
         }

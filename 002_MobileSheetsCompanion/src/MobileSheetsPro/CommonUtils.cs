@@ -43,6 +43,13 @@ public static partial class CommonUtils
     /// </summary>
     public static Task ShowDialog(Window window, string message) => ShowDialog(window, "", message);
 
+    /// <summary>The same message box with a title; the buttons asked for are the OK one it always has.</summary>
+    public static Task ShowDialog(Window window, string message, string title, MsBox.Avalonia.Enums.ButtonEnum buttons) =>
+        ShowDialog(window, title, message);
+
+    /// <summary>The name the library gives its favourites (the language resource's).</summary>
+    public static string GetFavoritesAlias() => MobileSheetsCompanion.Lang.Resources.favorites;
+
     /// <summary>Whether the change log pops up after an update when the user never chose.</summary>
     public static bool DefaultChangelogPrompt() => true;
 

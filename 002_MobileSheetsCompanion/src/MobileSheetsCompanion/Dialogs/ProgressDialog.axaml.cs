@@ -227,6 +227,18 @@ public partial class ProgressDialog : Window, IProgressDialog
         base.Close();
     }
 
+    /// <summary>The text the next UpdateOwner shows (the favourites run writes it off the dialog's own calls).</summary>
+    public string DisplayedText { get; set; } = "";
+
+    /// <summary>The step the next UpdateOwner shows.</summary>
+    public int Progress { get; set; }
+
+    /// <summary>Shows the text and step written on DisplayedText and Progress.</summary>
+    public void UpdateOwner() {
+        Message = DisplayedText;
+        SetProgress(Progress);
+    }
+
     public string Message  {
         get {
             return MessageText.Text;
