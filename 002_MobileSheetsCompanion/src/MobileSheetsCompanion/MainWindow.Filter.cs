@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
@@ -8,6 +9,13 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        /// <summary>Asked before the filter's songs go to the database; it is given the step that runs the transfer.</summary>
+        public event Action<EventHandler<RoutedEventArgs>>? ExportBeforeTransferCheck;
+
+        // the library the filter's songs are transferred into (bjd) and the songs it takes them from (bjr)
+        private LibraryDataManager? bjd => libraryManager.Ldm;
+        private SongDataAdapter bjr => bjk;
+
         private void ExecuteActionTransferToDB()
         {
             // The transfer is offered only through this check, which is given the confirm handler
@@ -22,7 +30,7 @@ namespace MobileSheetsCompanion
 
             dialogProgress = new ProgressDialog(StringLoader.Get(Strings.TRANSFER_FILTER), StringLoader.Get(Strings.TRANSFERRING), true, _ => bjd.TransferAllFilterToDBBackTask(bjr, bjx, this));
             // Cancel is disabled for the transfer to the database.
-            dialogProgress.EnableCancel = false;
+            dialogProgress.ButtonEnabled = false;
             await dialogProgress.ShowDialog(owner);
         }
 

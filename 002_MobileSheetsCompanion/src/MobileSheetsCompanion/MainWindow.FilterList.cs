@@ -1,14 +1,38 @@
 using System;
+using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.VisualTree;
 using MobileSheetsPro;
 using MobileSheetsCompanion;
+using MobileSheetsCompanion.Dialogs;
 
 namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // the filter's variables prompt is up; the view is dimmed behind a prompt
+        private bool hasIncludeExcludeVariableDialog;
+        private bool dim;
+
+        /// <summary>Family B's main menu is the window's (PrimaryWindow.MainMenuSelected).</summary>
+        private PrimaryWindow? mainMenu => ParentWindow.TryGetTarget(out PrimaryWindow? window) ? window : null;
+
+        private Task ShowFilterSelector()
+        {
+            dim = false;
+            filterSelector2.IsVisible = true;
+            return Task.CompletedTask;
+        }
+
+        private Task HideFilterSelector()
+        {
+            dim = false;
+            hasIncludeExcludeVariableDialog = false;
+            filterSelector2.IsVisible = false;
+            return Task.CompletedTask;
+        }
+
         /// <summary>
         /// Shows dialog for include/exclude variables on specified filter
         /// </summary>
@@ -61,9 +85,9 @@ namespace MobileSheetsCompanion
                 InvalidateMeasure();
 
                 var builder = MessageBoxEx.Create(StringLoader.Get(Strings.ATTENTION), StringLoader.Get(Strings.S_NO_INFO_PRESENT_PROMPT, filterTitle))
-                    .SetPositiveButton(StringLoader.Get(Strings.YES_PROMPT), (_, _) => ShowFilterSelector())
-                    .SetNegativeButton(StringLoader.Get(Strings.CANCEL), (_, _) => HideFilterSelector());
-                builder.ShowDialog(bll, false);
+                    .SetPositiveButton(StringLoader.Get(Strings.YES_PROMPT), () => ShowFilterSelector())
+                    .SetNegativeButton(StringLoader.Get(Strings.CANCEL), () => HideFilterSelector());
+                _ = builder.ShowDialog(mainMenu);
             }
         }
 

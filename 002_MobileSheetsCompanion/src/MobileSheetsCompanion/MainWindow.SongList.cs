@@ -9,12 +9,108 @@ using Avalonia.Threading;
 using MobileSheetsPro;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsCompanion.Editor;
+using SongBook = MobileSheetsPro.SongBook;
 using File = MobileSheetsPro.SongFile;
 
 namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // Family B's song list: the songs (bjk: the library's, and what the filter displays of them; bjy and bjj
+        // are its names for finding and for the sorted walk, songDataList what it displays), the filter's own copy
+        // (bjh), the sorted songs the tree is built from (songHexagonalDataList, which bll names as the tree's
+        // source), the tree's sections, the selection by song id, and the list they act on (songList: libraryList).
+        private SongDataAdapter? songData;
+        private SongDataAdapter bjk
+        {
+            get
+            {
+                if (songData == null)
+                {
+                    songData = new SongDataAdapter(() => bjb?.Songs ?? new List<Song>());
+                    bjx.Data = songData;
+                }
+                return songData;
+            }
+        }
+        private SongDataAdapter bjy => bjk;
+        private SongDataAdapter bjj => bjk;
+        private List<Song> songDataList => bjk.GetDisplayedData();
+        private readonly SongDataAdapter bjh = new SongDataAdapter(() => MobileSheetsCommonApp.Instance.Ldm?.Songs ?? new List<Song>());
+        private readonly SongHexagonalDataList songHexagonalDataList = new SongHexagonalDataList();
+        private SongHexagonalDataList bll => songHexagonalDataList;
+        private readonly SongTreeDataList songTreeDataList = new SongTreeDataList();
+        private readonly HashSet<int> selectedList = new HashSet<int>();
+        private SongListView? songListView;
+        private SongListView songList => songListView ??= new SongListView(libraryList);
+        private LibraryDataManager? bjn => libraryManager.Ldm;
+
+        public int SelectedCount { get; private set; }
+        private int currentHex;
+        // the list is shown in sections, one per first letter
+        private bool dividers = true;
+        private int defaultScrollPosition = -1;
+        private bool previousFilterState;
+        private SongTree? selectedSection;
+        private int selectedMenuSelectorIndex = -1;
+        private bool selectingSongMenu;
+        private SongBook? selectedBook;
+        private bool messageBoxHasFocus;
+        private bool deselectingAllByTouch;
+        private int nextEdit;
+        // the file to reparse and the type its selector lists
+        private SongFile selectedFile;
+        private int reparseFilter = FilePath.FILE_TYPE_INVALID;
+
+        // the letter classes the toggles select (capitals, lower case, digits, symbols)
+        private readonly List<char> alphabet = Enumerable.Range('A', 26).Select(c => (char)c).ToList();
+        private readonly List<char> asciiLower = Enumerable.Range('a', 26).Select(c => (char)c).ToList();
+        private readonly List<char> asciiDigits = new List<char> { '0' };
+        private readonly List<char> asciiSymbols = " !\"#$%&'()*+,-./:;<=>?@[\\]^_`{|}~".ToList();
+
+        /// <summary>Hands the selection and the songs the list displays to a selection step; the count follows.</summary>
+        private void SelectDisplayedContent(Action<ICollection<int>, List<Song>> select)
+        {
+            select(selectedList, bjk.GetDisplayedData());
+            SelectedCount = selectedList.Count;
+        }
+
+        /// <summary>Every check follows the selection: the tree's songs and sections, and the library list's rows.</summary>
+        private void UpdateSongSelectionChecks()
+        {
+            foreach (SongTree section in songTreeDataList.ChildrenList)
+            {
+                foreach (SongItem item in section.Children)
+                    item.IsSelected = selectedList.Contains(item.Song.Id);
+                section.IsSelected = section.Children.Count > 0 && section.Children.TrueForAll(item => item.IsSelected);
+            }
+            SelectedCount = selectedList.Count;
+            libraryList.SelectedItems.Clear();
+            foreach (ListItemObject row in bkr)
+            {
+                if (row.Data is Song song && selectedList.Contains(song.Id))
+                    libraryList.SelectedItems.Add(row);
+            }
+        }
+
+        /// <summary>The selection follows the letter toggles: the songs of the checked classes are selected, no others.</summary>
+        private void UpdateSortSelectionCheck()
+        {
+            SelectAll(false);
+            SelectBySort(true);
+            UpdateSongSelectionChecks();
+        }
+
+        /// <summary>A section's properties: its songs in the batch editor.</summary>
+        private async void OpenSectionProperties(SongTree section)
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                return;
+            var dialog = new BatchEditDialog(ConnectionHandler, section.Children.ConvertAll(item => item.Song));
+            if (await dialog.ShowDialog<bool>(owner) && (dialog.SomethingChanged || dialog.CollectionsChanged))
+                RefreshEditors();
+        }
+
         /// <summary>
         /// Called when song data has been retrieved from the library database.
         /// </summary>
@@ -144,7 +240,7 @@ namespace MobileSheetsCompanion
                 item = listItem;
 
             // Look for opened song fragment
-            SongData? data = clickedItem as SongData;
+            Song? data = clickedItem as Song;
             
             // Hidden selection, double tap will open editor
             if (selectedList.Count == 0)
@@ -166,12 +262,12 @@ namespace MobileSheetsCompanion
                     if (item == null)
                     {
                         song = bjy.FindFirst(s =>
-                           s.Index == data!.Index);
+                           s.Id == data!.Id);
                     }
                     else
                     {
                         song = bjy.FindFirst(s =>
-                            s.Index == item.Song.Index);
+                            s.Id == item.Song.Id);
                     }
                     _ = OpenEditor(song);
                         
@@ -196,25 +292,27 @@ namespace MobileSheetsCompanion
                     messageBoxHasFocus = true;
                         
                     var builder = MessageBoxEx.Create(StringLoader.Get(Strings.ATTENTION), StringLoader.Get(Strings.S_EDIT_MODE_PRECONDITION));
-                    builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), (_, _) =>
+                    builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), () =>
                     {
                         messageBoxHasFocus = false;
                         Song? song;
                         if (item == null)
                         {
                             song = bjy.FindFirst(s =>
-                                s.Index == data!.Index);
+                                s.Id == data!.Id);
                         }
                         else
                         {
                             song = bjy.FindFirst(s =>
-                                s.Index == item.Song.Index);
+                                s.Id == item.Song.Id);
                         }
                         _ = OpenEditor(song);
+                        return Task.CompletedTask;
                     });
-                    builder.SetNegativeButton(StringLoader.Get(Strings.CANCEL), (_, _) =>
+                    builder.SetNegativeButton(StringLoader.Get(Strings.CANCEL), () =>
                     {
                         messageBoxHasFocus = false;
+                        return Task.CompletedTask;
                     });
                     await builder.ShowDialog(owner);
                 });
@@ -269,7 +367,7 @@ namespace MobileSheetsCompanion
             if (properSelection)
             {
                 // Null when the song has no database entry.
-                nextEditedSong = bjy.FindFirst(s => s.Index == selectedSongIndex);
+                nextEditedSong = bjy.FindFirst(s => s.Id == selectedSongIndex);
             }
 
             // Open editor. If song has not been saved to the database, this will return null.
@@ -281,7 +379,7 @@ namespace MobileSheetsCompanion
             else if (songEditorDialog == null && ParentWindow.TryGetTarget(out PrimaryWindow? owner))
             {
                 var builder = MessageBoxEx.Create(StringLoader.Get(Strings.YES_EDIT_SONG_PROPERTIES), StringLoader.Get(Strings.NO_SELECTION_EDIT));
-                builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), OpenSongEditor);
+                builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), () => { OpenSongEditor(bjo.Song); return Task.CompletedTask; });
                 builder.SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
 
                 _ = Dispatcher.UIThread.InvokeAsync(async () =>

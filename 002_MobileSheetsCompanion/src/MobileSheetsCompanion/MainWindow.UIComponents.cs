@@ -1,4 +1,9 @@
 using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Animation;
+using Avalonia.Media;
+using Avalonia.Styling;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
@@ -9,6 +14,44 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // the status line under the loading status: its place when shown and when hidden; the fades in progress
+        private readonly Thickness sub_status_show = new Thickness(12, 0, 0, 0);
+        private readonly Thickness sub_status_hide = new Thickness(12, -20, 0, 0);
+        private bool loadingFadingIn;
+        private bool loadingFadingOut;
+        private readonly IBrush black = Brushes.Black;
+
+        // the song shown in detail (bjo) as the overview shows it; whether the open-storage option shows
+        public SongOverview? SelectedSongOverview { get; private set; }
+        private SongOverview selectedSongOverview => bjo;
+        private bool showOpenStorageDirectory;
+
+        /// <summary>The loading status fades out over two seconds, then is cleared (OnLoadingStatusFadeOut).</summary>
+        private async void StartFadeOut()
+        {
+            loadingFadingOut = true;
+            var fade = new Animation
+            {
+                Duration = TimeSpan.FromSeconds(2),
+                Children =
+                {
+                    new KeyFrame { Cue = new Cue(0), Setters = { new Setter(OpacityProperty, 1d) } },
+                    new KeyFrame { Cue = new Cue(1), Setters = { new Setter(OpacityProperty, 0d) } }
+                }
+            };
+            await fade.RunAsync(loadingStatus);
+            OnLoadingStatusFadeOut(loadingStatus, EventArgs.Empty);
+        }
+
+        /// <summary>The ignored-songs box: ticked, the list shows the songs a batch run left out; unticked, all of them.</summary>
+        private void CheckIgnoredSongsFilterActive(object? sender, RoutedEventArgs args)
+        {
+            if (checkShowIgnored.IsChecked == true)
+                OnFilterFinish(bdd.Items.Values.Select(item => item.Song).ToList());
+            else
+                OnFilterFinish(bjk.GetData());
+        }
+
         public async Task StartLoadingComponent(int duration, int color, string text, bool subComponent = false)
         {
             await Dispatcher.UIThread.InvokeAsync(() =>
@@ -72,7 +115,7 @@ namespace MobileSheetsCompanion
         }
         private void OnOptionOpenStorageDirectory(object? sender, EventArgs e)
         {
-            showOpenStorageDirectory = optionOpenStorageDirectory.Visible;
+            showOpenStorageDirectory = optionOpenStorageDirectory.IsVisible;
         }
 
         public void OnBatchProcessingCompleted()

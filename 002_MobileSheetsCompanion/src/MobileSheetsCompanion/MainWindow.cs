@@ -374,16 +374,16 @@ namespace MobileSheetsCompanion
 
                     // selectedList stores song indexes, not list positions.
                     if (selected)
-                        selectedList.Add(songDataItem.Song.Index);
+                        selectedList.Add(songDataItem.Song.Id);
                     else
-                        selectedList.Remove(songDataItem.Song.Index);
+                        selectedList.Remove(songDataItem.Song.Id);
 
                     SelectedCount = selectedList.Count;
 
                     // The song model's Selected flag is updated only when bjs is set.
                     if (bjs != null)
                     {
-                        Song? song = bjk.Get(songDataItem.Song.Index);
+                        Song? song = bjk.Get(songDataItem.Song.Id);
 
                         if (song != null)
                             song.Selected = selected;

@@ -22,4 +22,14 @@ public class IgnoredSongFilter
         foreach (var item in items)
             Items[item.Id] = (item.Song, item.Title, item.Reason);
     }
+
+    // how many different values of each filter kind the left-out songs hold
+    public int GetTagCount() => Count("2");
+    public int GetArtistsCount() => Count("3");
+    public int GetGenresCount() => Count("4");
+    public int GetTimeSignaturesCount() => Count("5");
+    public int GetKeySignaturesCount() => Count("7");
+    public int GetLanguagesCount() => Count("11");
+
+    private int Count(string filterPath) => Items.Values.SelectMany(item => FilterMenu.GetValues(item.Song, filterPath)).Distinct().Count();
 }

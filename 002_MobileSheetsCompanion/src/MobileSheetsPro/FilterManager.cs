@@ -65,6 +65,22 @@ public class FilterManager
     /// <summary>Runs the filter again for the state given (the main window's list after a song was added).</summary>
     public void Update(FilterState state) => UpdateControls(true);
 
+    /// <summary>The data filters switched on (tags, duplicates, history, favourites).</summary>
+    public bool TagFilter { get; private set; }
+    public bool DuplicatesFilter { get; private set; }
+    public bool HistoryFilter { get; private set; }
+    public bool FavoritesFilter { get; private set; }
+
+    /// <summary>Takes the data filters switched on and refilters the listener's list.</summary>
+    public void UpdateDataFilters(bool tag, bool duplicates, bool history, bool favorites)
+    {
+        TagFilter = tag;
+        DuplicatesFilter = duplicates;
+        HistoryFilter = history;
+        FavoritesFilter = favorites;
+        UpdateControls(true);
+    }
+
     /// <summary>Whether a shown title passes the filter (no filter lets everything through).</summary>
     public bool Matches(string title)
     {

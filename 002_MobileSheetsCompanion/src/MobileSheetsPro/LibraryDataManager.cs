@@ -2399,6 +2399,29 @@ namespace MobileSheetsPro
         }
 
         /// <summary>
+        /// The filter's transfer to the database: the songs the list shows that the library does not hold yet
+        /// (no id) are added to it; the list is then rebuilt.
+        /// </summary>
+        public async Task TransferAllFilterToDBBackTask(SongDataAdapter songs, FilterState state, MobileSheetsCompanion.MainWindow window)
+        {
+            List<Song> unsaved = songs.GetDisplayedData().FindAll(song => song.Id < 0);
+            await Task.Run(() =>
+            {
+                foreach (Song song in unsaved)
+                    AddSong(song);
+            });
+            state.LocalData = 0;
+            await Avalonia.Threading.Dispatcher.UIThread.InvokeAsync(() => window.RefreshList());
+        }
+
+        /// <summary>The first song whose files include this file (FindSongsUsingFile on its path), or null.</summary>
+        public Song? FindSongUsingFilePath(SongFile file)
+        {
+            List<Song> songs = FindSongsUsingFile(file.Path);
+            return songs.Count > 0 ? songs[0] : null;
+        }
+
+        /// <summary>
         /// Looks up songs by the stored file path. The directory is kept in the pattern, with
         /// slashes changed to underscores, and a (char)1 prefix is added for the RegexLike matcher.
         /// </summary>

@@ -37,6 +37,8 @@ namespace MobileSheetsPro
         public int FixedWidth { get; set; } // For OpenSong Song Render and HTML
         public int FixedHeight { get; set; }
         public bool NeedsUpdates {  get; set; }
+        /// <summary>The song the file belongs to, when known.</summary>
+        public Song? Parent { get; set; }
         /// <summary>
         /// Passes 0 for both file size and last modified, so HasChanged is true for any nonzero
         /// date until LastModified is set.
