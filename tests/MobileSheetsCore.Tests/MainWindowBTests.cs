@@ -311,3 +311,72 @@ public class MainWindowFavoritesTests
         Assert.Equal(1, ((ProgressDialog)typeof(MainWindow).GetField("dialogProgress", flags)!.GetValue(main)!).Progress);
     }
 }
+
+// B7 and B1's selection by letter class: family B's song list over songs held in memory (the library loads empty,
+// its schema being hidden), through MainWindow as PrimaryWindow builds it.
+[Collection("Library")]
+public class MainWindowSongListTests
+{
+    private static T Field<T>(MainWindow main, string name) =>
+        (T)typeof(MainWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(main)!;
+
+    private static List<string> Rows(MainWindow main) =>
+        main.FindControl<DataGrid>("libraryList")!.ItemsSource!.Cast<ListItemObject>().Select(row => row.title).ToList();
+
+    private static Song Add(LibraryDataManager ldm, int id, string title)
+    {
+        var song = new Song { Id = id, Title = title };
+        // as the library's load does, each song gets its sort key
+        song.GenerateSortableValue();
+        ldm.Songs.Add(song);
+        return song;
+    }
+
+    // The filter's result is what the library list shows and the tree is built from (a section per letter, the
+    // letter bar beside it); a tree item opens the editor; the ignored-songs box shows the songs a batch left
+    // out; a song's file opens in the reparse selector.
+    [AvaloniaFact]
+    public async Task B7_FilterAndTreeActOnTheLibraryList()
+    {
+        var previous = MobileSheetsCommonApp.Instance.Ldm;
+        var ldm = new LibraryDataManager(0, null);
+        Song banjo = Add(ldm, 1, "Banjo"), bolero = Add(ldm, 2, "Bolero"), coda = Add(ldm, 3, "Coda"), aria = Add(ldm, 4, "Aria");
+        MobileSheetsCommonApp.Instance.Ldm = ldm;
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            MainWindow main = window.mainWindow;
+
+            main.OnFilterFinish(new List<Song> { coda, banjo, bolero });
+            Assert.Equal(new[] { "Banjo", "Bolero", "Coda" }, Rows(main));
+            main.OnSongProcessingCompleted();
+            var sections = Field<SongTreeDataList>(main, "songTreeDataList").ChildrenList;
+            Assert.Equal(new[] { 'B', 'C' }, sections.Select(section => section.Key));
+            Assert.Equal(new[] { 'B', 'C' }, main.FindControl<SongAlphabetList>("alphabetList")!.ItemsSource!.Cast<char>());
+
+            main.OpenSongEditor(sections[0].Children[1]);
+            Assert.Equal("Bolero", Field<SongEditorDialog>(main, "songEditorDialog").Song.Title);
+            Field<SongEditorDialog>(main, "songEditorDialog").Close();
+
+            Field<IgnoredSongFilter>(main, "bdd").InsertIgnoredSongFilterItems(new[] { (4, aria, "Aria", "") });
+            main.ViewIgnoredSongs();
+            Assert.Equal(new[] { "Aria" }, Rows(main));
+            Assert.True(main.FindControl<CheckBox>("checkShowIgnored")!.IsChecked);
+
+            var file = new SongFile("/songs/coda.pdf", 0, FilePath.FILE_TYPE_PDF, "1", 1, 0, -1, -1) { Parent = coda };
+            coda.Files.Add(file);
+            typeof(MainWindow).GetField("selectedFile", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(main, file);
+            main.ReparseFile();
+            await Task.Delay(50);
+            var selector = main.FindControl<EditFileSelect>("reparseEditFileSelect")!;
+            Assert.True(selector.HasProperSelection);
+            Assert.Equal("coda.pdf", selector.SelectedItem);
+            window.Hide();
+        }
+        finally
+        {
+            MobileSheetsCommonApp.Instance.Ldm = previous;
+        }
+    }
+}

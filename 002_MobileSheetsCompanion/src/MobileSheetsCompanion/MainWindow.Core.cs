@@ -308,7 +308,7 @@ namespace MobileSheetsCompanion
 
         private Task DoDisplay() => LoadAllTabs();
 
-        /// <summary>Fills the library list with the library's songs, in the chosen sort order.</summary>
+        /// <summary>Fills the library list with the library's songs the filter lets through (bjk), in the chosen sort order.</summary>
         public void RefreshList(bool restorePosition = false)
         {
             object? selected = libraryList.SelectedItem;
@@ -317,7 +317,7 @@ namespace MobileSheetsCompanion
             if (ldm == null)
                 return;
             List<ListItemObject> items = new List<ListItemObject>();
-            foreach (Song song in ldm.Songs)
+            foreach (Song song in bjk.GetDisplayedData())
                 items.Add(new ListItemObject(song.Title, "", song, song.AudioFiles.Count > 0, song.AudioFiles.Count > 1));
             items.Sort();
             if (!LibraryConfig.SongSortAscending)
