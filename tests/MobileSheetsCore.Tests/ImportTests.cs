@@ -147,6 +147,56 @@ public class ImportTests : IDisposable
         editor.Close();
     }
 
+    // L2b: batch edit from the library list on the songs selected there: the field ticked and
+    // typed is written to each song (the test creates the song table the hidden DDL holds).
+    [AvaloniaFact]
+    public async Task Batch_edit_writes_the_ticked_field_to_each_selected_song()
+    {
+        _ldm.GetDatabase().ExecSQL($"CREATE TABLE {SongTable.Table}(_id INTEGER PRIMARY KEY, {SongTable.Title}, {SongTable.CustomSortTitle}, {SongTable.Difficulty}, " +
+            $"{SongTable.Keywords}, {SongTable.CustomText1}, {SongTable.CustomText2}, {SongTable.VerticalScrollZoom}, {SongTable.OrientationLock}, {SongTable.Sharpen}, " +
+            $"{SongTable.SharpenLevel}, {SongTable.Duration}, {SongTable.Rating}, {SongTable.AutoStartAudio}, {SongTable.SongId}, {SongTable.LastModified})");
+        var songs = new[] { new Song { Id = 1, Title = "Alpha", Keywords = "old" }, new Song { Id = 2, Title = "Beta" } };
+        foreach (Song song in songs)
+        {
+            song.TableValuesInitialized = true;
+            song.GenerateSortableValue();
+            _ldm.Songs.Add(song);
+            _ldm.SongMapping.Put(song.Id, song);
+            var row = new ContentValues();
+            row.Put("_id", song.Id);
+            _ldm.GetDatabase().Insert(SongTable.Table, null, row);
+        }
+        var window = new PrimaryWindow();
+        window.Show();
+        await Until(() => window.mainWindow.ConnectionHandler);
+        window.mainWindow.RefreshList();
+        var grid = window.mainWindow.FindControl<DataGrid>("libraryList")!;
+        foreach (var row in grid.ItemsSource!)
+            grid.SelectedItems.Add(row);
+        typeof(MainWindow).GetMethod("onBatchEdit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(window.mainWindow, new object?[] { null, null });
+        var dialog = await Until(() => window.OwnedWindows.OfType<MobileSheetsCompanion.Dialogs.BatchEditDialog>().FirstOrDefault(d => d.IsLoaded));
+        dialog.FindControl<CheckBox>("ToggleKeywords")!.IsChecked = true;
+        dialog.FindControl<TextBox>("TxtKeywords")!.Text = "batch";
+
+        Click(dialog.FindControl<Button>("OkBtn")!);
+        await Until(() => dialog.IsVisible ? null : dialog);
+
+        Assert.Equal(new[] { "batch", "batch" }, songs.Select(s => s.Keywords));
+        foreach (var owned in window.OwnedWindows.ToList())
+            owned.Close();
+        window.Hide();
+    }
+
+    private static async Task<T> Until<T>(Func<T?> found) where T : class
+    {
+        for (int i = 0; i < 250 && found() == null; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+        return found()!;
+    }
+
     // L4c: a swap puts the new file in place of the song's file: its size, hash and page order follow.
     [Fact]
     public async Task Swapping_a_file_takes_the_new_files_size_hash_and_pages()

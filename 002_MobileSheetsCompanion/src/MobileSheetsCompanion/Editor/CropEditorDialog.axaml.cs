@@ -58,10 +58,17 @@ public partial class CropEditorDialog : Window, DisplayEngine.PageTurnListener, 
 		try
 		{
 			// Index of the song in the source list; used as the starting song when the copy is
-			// loaded, so it must be computed before cloning.
-			int selectedAt = originalSetlist.GetSongs().IndexOf(cropSong);
+			// loaded, so it must be computed before cloning. A sorted list is built first when none
+			// is cached yet (as OK does), e.g. for the one-song list the song editor passes.
+			List<Song> songs = originalSetlist.GetSongs();
+			if (songs == null)
+			{
+				originalSetlist.CreateSortedList(commonApp.TitleFormatter);
+				songs = originalSetlist.GetSongs();
+			}
+			int selectedAt = songs.IndexOf(cropSong);
 			if(!originalSetlist.Ascending && originalSetlist.SortBy == 0)
-				selectedAt = originalSetlist.GetSongs().Count - 1 - selectedAt;  // real setlist display is reversed, so calculate index differently
+				selectedAt = songs.Count - 1 - selectedAt;  // real setlist display is reversed, so calculate index differently
 
 			// All edits go to a clone, so the source set list stays untouched until OK copies the
 			// bounds back, and Cancel or Back discards them.

@@ -128,7 +128,6 @@ namespace MobileSheetsCompanion.Editor
                     GroupManager.RefreshFieldVisibilities();
             };
             saveAsNewButton.Click += HandleSaveAsNewClicked;
-            mediaPlayAudioButton.Click += HandlePlayAudioClicked;
             Loaded += OnLoaded;
         }
 

@@ -134,6 +134,10 @@ namespace MobileSheetsCompanion.Editor
 
             filesList.SelectionChanged += OnListFiles_SelChanged;                      
             display.AddHandler(InputElement.PointerPressedEvent, OnMouseLeftButtonDown, RoutingStrategies.Tunnel);
+            // Files dropped on the editor are added to the song.
+            DragDrop.SetAllowDrop(this, true);
+            AddHandler(DragDrop.DragOverEvent, (_, e) => HandleFileDragOver(e));
+            AddHandler(DragDrop.DropEvent, (_, e) => HandleFileDragDrop(e));
         }
 
         /// <summary>
