@@ -5,6 +5,9 @@ namespace GroupBox.Avalonia.Controls;
 
 public class GroupBoxToggleButton : ToggleButton
 {
+    // drawn with the toggle button's theme
+    protected override System.Type StyleKeyOverride => typeof(ToggleButton);
+
     public void Check() => IsChecked = true;
 
     public void Uncheck() => IsChecked = false;

@@ -205,6 +205,7 @@ namespace MobileSheetsCompanion
             bky.IsEnabled = false;
             bkv.IsEnabled = false;
             bkw.IsEnabled = false;
+            checkShowBatchResults.IsEnabled = false;
 
             da.IsVisible = true;
 

@@ -268,6 +268,7 @@ namespace MobileSheetsCompanion
             bky.IsEnabled = true;
             bkv.IsEnabled = true;
             bkw.IsEnabled = true;
+            checkShowBatchResults.IsEnabled = true;
             cf.Value = 100;
             DragDrop.SetAllowDrop(this, true);
             AddHandler(DragDrop.DragEnterEvent, l);

@@ -260,6 +260,7 @@ namespace MobileSheetsCompanion
                 bky.IsEnabled = false;
                 bkv.IsEnabled = false;
                 bkw.IsEnabled = false;
+                checkShowBatchResults.IsEnabled = false;
                 cj.IsEnabled = false;
                 ck.IsVisible = false;
                 cz.IsVisible = false;
