@@ -5,6 +5,7 @@ using Avalonia.Threading;
 using MobileSheetsCompanion;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
+using MobileSheetsPro.Utils;
 using Xunit;
 
 namespace MobileSheetsCore.Tests;
@@ -195,6 +196,27 @@ public class GroupControlTests : IDisposable
         Call(tab, "OpenEditDialog", null, null);
         Assert.Single(window.OwnedWindows.OfType<BatchEditDialog>());
         CloseOwned(window);
+    }
+
+    // L3c, the group list's set-list mapping CSV: a row's song goes into its set list (an unknown one
+    // is made) with its section list counted; the export writes the mapped songs into the library's
+    // set lists. A CSV without the Setlist column gives no data.
+    [AvaloniaFact]
+    public void GroupList_MappingCsvImportExport()
+    {
+        var gig = _ldm.AddSetlist("Gig");
+        var tab = SetlistTab();
+        string csv = Path.Combine(Path.GetTempPath(), "msmapping-" + Guid.NewGuid().ToString("N") + ".csv");
+        System.IO.File.WriteAllText(csv, "Setlist,Title,Artist,Song Key,Tempo,Section List\r\nGig,Song 2,,,,Intro:30\r\nTour,Song 3,,,,\r\n");
+        Assert.Equal(1, Call(tab, "AddSongsToGroups", CsvReaderService.GetCsvData(csv)!.GetDataPoints()));
+        tab.FindControl<Button>("btnExportMapping")!.RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { 2 }, gig.Songs.Select(s => s.Id));
+        Assert.Equal(new[] { 3 }, _ldm.Setlists.Single(s => s.Name == "Tour").Songs.Select(s => s.Id));
+
+        System.IO.File.WriteAllText(csv, "Title,Section List\r\nSong 2,Intro\r\n");
+        Assert.Null(CsvReaderService.GetCsvData(csv));
+        System.IO.File.Delete(csv);
     }
 }
 

@@ -8,8 +8,8 @@ public partial class App : Application
 {
     public static new App? Current => Application.Current as App;
 
-    /// <summary>The services views ask for (GroupControl: IFileService, IExternalEditorService); none is registered yet.</summary>
-    public IServiceProvider? Services { get; set; }
+    /// <summary>The services views ask for (GroupControl: IFileService, IExternalEditorService); the file service is registered, no editor.</summary>
+    public IServiceProvider? Services { get; set; } = MobileSheetsPro.FileService.CreateServices();
 
     public override void Initialize() => AvaloniaXamlLoader.Load(this);
 

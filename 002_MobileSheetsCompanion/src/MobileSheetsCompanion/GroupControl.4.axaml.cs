@@ -10,7 +10,7 @@ using Avalonia.Platform.Storage;
 using Avalonia.Styling;
 using Avalonia.Threading;
 using MobileSheetsPro;
-using MobileSheetsPro.FilterManager;
+using static MobileSheetsPro.FilterManager;
 using MobileSheetsPro.Models;
 using MobileSheetsPro.Utils;
 using System;
@@ -31,20 +31,20 @@ namespace MobileSheetsCompanion
         private DataPointFilter<CustomType>[] selectedGroups = Array.Empty<DataPointFilter<CustomType>>();
         private int _debounceId;
 
-        private readonly TextBox _searchBox;
-        private readonly ListBox _itemList;
-        private readonly ComboBox _cbSelectMode;
-        private readonly Button _btnCreate;
-        private readonly Button _btnRename;
-        private readonly Button _btnDelete;
-        private readonly Button _btnShowGroups;
-        private readonly Button _btnSetMapping;
-        private readonly Button _btnExportMapping;
+        private TextBox _searchBox;
+        private ListBox _itemList;
+        private ComboBox _cbSelectMode;
+        private Button _btnCreate;
+        private Button _btnRename;
+        private Button _btnDelete;
+        private Button _btnShowGroups;
+        private Button _btnSetMapping;
+        private Button _btnExportMapping;
 
 
-        public GroupControl()
+        /// <summary>The group list's own initialisation, run by the constructor.</summary>
+        private void InitializeGroupList()
         {
-            InitializeComponent();
             _searchBox = this.FindControl<TextBox>("SearchBox")!;
             _itemList = this.FindControl<ListBox>("ItemList")!;
             _cbSelectMode = this.FindControl<ComboBox>("cbSelectMode")!;
@@ -137,7 +137,7 @@ namespace MobileSheetsCompanion
                                 // Every text field goes through EscapeCsv. Null song fields become
                                 // empty columns rather than being left out, so every row keeps six
                                 // columns.
-                                rows.Add($"{EscapeCsv(group.Name)},{EscapeCsv(song.Title ?? "")},{EscapeCsv(song.Artist ?? "")},{EscapeCsv(song.Key ?? "")},{EscapeCsv(song.Tempo ?? "")},{EscapeCsv(SectionListGeneratorExtensions.GetRandomCustomSectionListName())}");
+                                rows.Add($"{EscapeCsv(group.Name)},{EscapeCsv(song.Title ?? "")},{EscapeCsv(song.ArtistsStr ?? "")},{EscapeCsv(song.KeysStr ?? "")},{EscapeCsv(song.TemposStr ?? "")},{EscapeCsv(SectionListGeneratorExtensions.GetRandomCustomSectionListName())}");
                             }
                         }
                     }
@@ -257,6 +257,8 @@ namespace MobileSheetsCompanion
         {
             filterState.Groups = selectedGroups;
         }
+
+        private void NotifyOthers() => FilterEvents.NotifyObservers(this);
 
         private async Task OnCreateAsync()
         {

@@ -71,6 +71,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     songSortSelector.OnClick = () => OnClickSortGroupOptions(songSortSelector, null);
     // Sorting is routed through DataGrid_Sorting so column clicks can be handled by this view.
     allSongsList.Sorting += DataGrid_Sorting;
+    InitializeGroupList();
   }
 
   public void Initialize(MobileSheetsCompanion.MainWindow owner, ConnectionHandler handler, GroupDataManager manager)

@@ -1,4 +1,6 @@
 using MobileSheetsCompanion.Dialogs;
+using MobileSheetsPro.Models;
+using MobileSheetsPro.Utils;
 
 namespace MobileSheetsPro;
 
@@ -7,7 +9,7 @@ namespace MobileSheetsPro;
 /// import, the filters switched on (tags, duplicates, history, favourites, each saved with SaveFilterStates), the
 /// duration and modified-date intervals and sort order picked in the filter menu, and the count of songs shown.
 /// </summary>
-public class FilterState
+public class FilterState : IFilterState
 {
     private const string PREF_KEY_FILTER_TAG = "PREF_KEY_FILTER_TAG";
     private const string PREF_KEY_FILTER_DUPLICATES = "PREF_KEY_FILTER_DUPLICATES";
@@ -79,4 +81,10 @@ public class FilterState
 
     /// <summary>Runs the manager's filter again for this state.</summary>
     public void Update(FilterManager manager) => manager.Update(this);
+
+    /// <summary>The groups selected in a group list and how the filter combines them; a group list writes them (FilterEvents).</summary>
+    public DataPointFilter<CustomType>[] Groups { get; set; } = Array.Empty<DataPointFilter<CustomType>>();
+    public SelectMode SelectMode { get; set; }
+
+    public FilterState() => FilterEvents.Observe(this);
 }
