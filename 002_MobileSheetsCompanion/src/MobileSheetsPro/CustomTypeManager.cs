@@ -203,11 +203,13 @@ namespace MobileSheetsPro.Utils
         /// <summary>The text typed in GroupNameDialog, with the prompt as its message; null when cancelled.</summary>
         public static async Task<string?> InputText(string title, string prompt, string? defaultValue = null)
         {
-            string? text = null;
-            var dialog = new GroupNameDialog(defaultValue ?? "", title, false, false) { NewGroupListener = name => text = name };
+            var text = new TaskCompletionSource<string?>();
+            var dialog = new GroupNameDialog(defaultValue ?? "", title, false, false) { NewGroupListener = name => text.TrySetResult(name) };
             dialog.DisplayCustomMessage(prompt);
-            await dialog.ShowDialog(MobileSheetsCommonApp.Instance.MainWindow);
-            return text;
+            // OK closes the dialog before it hands over the name, so closing gives null only after that.
+            dialog.Closed += (_, _) => Avalonia.Threading.Dispatcher.UIThread.Post(() => text.TrySetResult(null));
+            _ = dialog.ShowDialog(MobileSheetsCommonApp.Instance.MainWindow);
+            return await text.Task;
         }
     }
 
