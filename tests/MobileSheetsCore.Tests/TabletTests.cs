@@ -178,6 +178,18 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => handler.IsConnected && tablet.Received.Count(c => c == Commands.REQUEST_TABLET_VERSION) >= 2));
     }
 
+    // T2 over USB, fault: the bridge program can't run, so after its message the USB help shows and nothing connects.
+    [AvaloniaFact]
+    public async Task Usb_BridgeMissing_ShowsTheUsbHelp()
+    {
+        SocketConnector.AdbProgram = Path.Combine(folder, "no-adb");
+        Settings._syncMode = Settings.ConnectionType.USB;
+        ConnectionHandler handler = await Handler();
+        _ = handler.Connector.StartWifiBroadcast();
+        Assert.True(await WaitFor(() => Shown<MobileSheetsCompanion.Dialogs.UsbHelpDialog>()));
+        Assert.False(handler.IsConnected);
+    }
+
     // T1: the main view starts listening; the tablet's discovery datagram puts it in the list of
     // tablets asking to connect.
     [AvaloniaFact]
