@@ -199,19 +199,20 @@ public class GroupControlTests : IDisposable
     }
 
     // L3c, the group list's set-list mapping CSV: a row's song goes into its set list (an unknown one
-    // is made) with its section list counted; the export writes the mapped songs into the library's
-    // set lists. A CSV without the Setlist column gives no data.
+    // is made; one already there stays once) with its section list counted; the export writes the
+    // mapped songs into the library's set lists. A CSV without the Setlist column gives no data.
     [AvaloniaFact]
     public void GroupList_MappingCsvImportExport()
     {
         var gig = _ldm.AddSetlist("Gig");
+        _ldm.AddSongToGroup(gig, _ldm.Songs[0]);
         var tab = SetlistTab();
         string csv = Path.Combine(Path.GetTempPath(), "msmapping-" + Guid.NewGuid().ToString("N") + ".csv");
-        System.IO.File.WriteAllText(csv, "Setlist,Title,Artist,Song Key,Tempo,Section List\r\nGig,Song 2,,,,Intro:30\r\nTour,Song 3,,,,\r\n");
-        Assert.Equal(1, Call(tab, "AddSongsToGroups", CsvReaderService.GetCsvData(csv)!.GetDataPoints()));
+        System.IO.File.WriteAllText(csv, "Setlist,Title,Artist,Song Key,Tempo,Section List\r\nGig,Song 1,,,,Outro\r\nGig,Song 2,,,,Intro:30\r\nTour,Song 3,,,,\r\n");
+        Assert.Equal(2, Call(tab, "AddSongsToGroups", CsvReaderService.GetCsvData(csv)!.GetDataPoints()));
         tab.FindControl<Button>("btnExportMapping")!.RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
         Dispatcher.UIThread.RunJobs();
-        Assert.Equal(new[] { 2 }, gig.Songs.Select(s => s.Id));
+        Assert.Equal(new[] { 1, 2 }, gig.Songs.Select(s => s.Id));
         Assert.Equal(new[] { 3 }, _ldm.Setlists.Single(s => s.Name == "Tour").Songs.Select(s => s.Id));
 
         System.IO.File.WriteAllText(csv, "Title,Section List\r\nSong 2,Intro\r\n");

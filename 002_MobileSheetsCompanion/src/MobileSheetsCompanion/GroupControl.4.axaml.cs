@@ -425,7 +425,7 @@ namespace MobileSheetsCompanion
                     var song = datum.Fab;
                     if (song.Id != 0)
                     {
-                        customType!.Songs.Add(song.Title.ToLower(), song);
+                        customType!.Songs.TryAdd(song.Title.ToLower(), song);
                     }
 
                     if (listLib is null)
