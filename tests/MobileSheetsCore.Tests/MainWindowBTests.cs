@@ -380,3 +380,123 @@ public class MainWindowSongListTests
         }
     }
 }
+
+// B1 export and B5 drag-and-drop import, on songs held in the app's library (Ldm) as the program's list shows them.
+// The start's own message box is among the window's owned windows; the tests look at what comes after it.
+[Collection("Library")]
+public class MainWindowBExportImportTests
+{
+    private static async Task Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 200 && !done(); i++)
+        {
+            await Task.Delay(20);
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        }
+    }
+
+    private static List<string?> Toasts(Window window) =>
+        window.OwnedWindows.OfType<ToastWindow>().Select(t => t.FindControl<TextBlock>("MessageText")!.Text).ToList();
+
+    // B1: the main menu's export copies the listed songs' files into the export folder, an entry each in the
+    // export's report (its summary text, S_EXPORT_SUMMARY, has no resource, so the report stays blank and its
+    // dialog doesn't show), and its toast tells of the success; to a folder that can't be written nothing is copied
+    // and the toast tells of the failure.
+    [AvaloniaFact]
+    public async Task MainMenu_ExportsTheSongsFilesToTheExportFolder()
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        string source = Path.Combine(dir, "Blue.pdf");
+        System.IO.File.WriteAllText(source, "pdf");
+        var song = new Song { Title = "Blue" };
+        song.Files.Add(new SongFile("/tablet/Blue.pdf", 0, 1, "", 1, 0, 0, 0) { LocalPath = source });
+        var ldm = new LibraryDataManager(0, null);
+        ldm.Songs.Add(song);
+        var previous = MobileSheetsCommonApp.Instance.Ldm;
+        string exportPath = CoreConfig.ExportPath;
+        MobileSheetsCommonApp.Instance.Ldm = ldm;
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            var status = (DialogStatus)typeof(MainWindow).GetField("dialogStatus", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window.mainWindow)!;
+            CoreConfig.ExportPath = Path.Combine(dir, "out");
+            window.mainWindow.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_FILES_DEVICE);
+            await Pump(() => Toasts(window).Contains("export_success"));
+            Assert.Equal("pdf", System.IO.File.ReadAllText(Path.Combine(dir, "out", "Blue.pdf")));
+            Assert.Equal(1, status.StatusEntryCount);
+
+            CoreConfig.ExportPath = Path.Combine(source, "out");
+            window.mainWindow.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_FILES_DEVICE);
+            await Pump(() => Toasts(window).Contains("export_failed"));
+            Assert.Contains("export_failed", Toasts(window));
+            Assert.Equal(1, status.StatusEntryCount);
+            window.Hide();
+        }
+        finally
+        {
+            CoreConfig.ExportPath = exportPath;
+            MobileSheetsCommonApp.Instance.Ldm = previous;
+            Directory.Delete(dir, true);
+        }
+    }
+
+    // a dropped file as the desktop's drop hands it over (Avalonia's own file item)
+    private static Avalonia.Platform.Storage.IStorageItem DroppedFile(string path) =>
+        (Avalonia.Platform.Storage.IStorageItem)Activator.CreateInstance(
+            typeof(Avalonia.Platform.Storage.IStorageFile).Assembly.GetType("Avalonia.Platform.Storage.FileIO.BclStorageFile")!,
+            BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { new FileInfo(path) }, null)!;
+
+    // B5: a file dropped on the main view whose name a library song's file has makes SwapOrCreateDialog ask about
+    // it; a new song goes on to the file's type, which the hidden extension table doesn't give (FilePath.cs:33), so
+    // no editor or import dialog opens.
+    [AvaloniaFact]
+    public async Task Drop_AFileASongUses_AsksToSwapOrCreate()
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        string dropped = Path.Combine(dir, "Blue.pdf");
+        System.IO.File.WriteAllText(dropped, "pdf");
+        var ldm = new LibraryDataManager(0, null);
+        Assert.True(ldm.GetDatabase().OpenOrCreateDatabase(Path.Combine(dir, "library.db"), DatabaseManager.DB_VERSION));
+        ldm.GetDatabase().ExecSQL($"CREATE TABLE {SongTable.Table}({SongTable.Id} INTEGER PRIMARY KEY)");
+        ldm.GetDatabase().ExecSQL($"CREATE TABLE {SongFileTable.Table}({SongFileTable.SongId} INTEGER, {SongFileTable.Name} TEXT, {SongFileTable.FileName} TEXT)");
+        var row = new ContentValues();
+        row.Put(SongTable.Id, 1);
+        ldm.GetDatabase().Insert(SongTable.Table, null, row);
+        row = new ContentValues();
+        row.Put(SongFileTable.SongId, 1);
+        row.Put(SongFileTable.Name, "/tablet/Blue.pdf");
+        row.Put(SongFileTable.FileName, "/tablet/Blue.pdf");
+        ldm.GetDatabase().Insert(SongFileTable.Table, null, row);
+        var song = new Song { Id = 1, Title = "Blue", TableValuesInitialized = true };
+        ldm.Songs.Add(song);
+        ldm.SongMapping.Put(1, song);
+        var previous = MobileSheetsCommonApp.Instance.Ldm;
+        MobileSheetsCommonApp.Instance.Ldm = ldm;
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            await Pump(() => false);
+            var before = window.OwnedWindows.ToList();
+            var data = new Avalonia.Input.DataObject();
+            data.Set(Avalonia.Input.DataFormats.Files, new[] { DroppedFile(dropped) });
+            var drop = new Avalonia.Input.DragEventArgs(Avalonia.Input.DragDrop.DropEvent, data, window.mainWindow, new Avalonia.Point(), Avalonia.Input.KeyModifiers.None);
+            typeof(MainWindow).GetMethod("m", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(window.mainWindow, new object?[] { null, drop });
+
+            await Pump(() => window.OwnedWindows.Except(before).Any());
+            var ask = Assert.IsType<SwapOrCreateDialog>(Assert.Single(window.OwnedWindows.Except(before)));
+            ask.GetLogicalDescendants().OfType<Button>().First(b => b.IsDefault).RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+            Assert.Equal(SwapOrCreateDialog.ACTION_CREATE, ask.SelectedAction);
+            await Pump(() => false);
+            Assert.Empty(window.OwnedWindows.Except(before));
+            window.Hide();
+        }
+        finally
+        {
+            MobileSheetsCommonApp.Instance.Ldm = previous;
+            ldm.CloseDB();
+            Directory.Delete(dir, true);
+        }
+    }
+}

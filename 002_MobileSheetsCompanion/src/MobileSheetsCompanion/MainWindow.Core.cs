@@ -185,7 +185,7 @@ namespace MobileSheetsCompanion
             RefreshList();
         }
 
-        // the drag-and-drop import, handled while connected (FinishInit adds it, ResetViews removes it)
+        // the drag-and-drop import (family B's ImportFiles), handled while connected (FinishInit adds it, ResetViews removes it)
         private void l(object? sender, DragEventArgs e)
         {
             e.DragEffects = e.Data.Contains(DataFormats.Files) ? DragDropEffects.Copy : DragDropEffects.None;
@@ -200,7 +200,7 @@ namespace MobileSheetsCompanion
             foreach (var item in dropped)
                 files.Add(CommonUtils.LocalPath(item));
             if (files.Count > 0)
-                await Import(files);
+                await ImportFiles(files);
         }
 
         private void SetImportMessage(string message)

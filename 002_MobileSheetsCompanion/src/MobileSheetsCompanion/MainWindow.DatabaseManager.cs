@@ -63,7 +63,7 @@ namespace MobileSheetsCompanion
             });
         }
 
-        private void StartToast(string message)
+        internal void StartToast(string message)
         {
             Dispatcher.UIThread.Post(() => CommonUtils.ShowToast(ParentWindow.TryGetTarget(out PrimaryWindow? owner) ? owner : null, message));
         }

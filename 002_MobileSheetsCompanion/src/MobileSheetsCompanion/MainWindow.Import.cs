@@ -13,6 +13,19 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // the import's and export's report, the songs and skipped files counted over the imports, whether the
+        // import's progress dialog is open, the quick import's mode
+        private readonly DialogStatus dialogStatus = new DialogStatus();
+        private int totalSongsImported;
+        private int totalFilesSkipped;
+        private bool fileImportDialogShowing;
+        private int bko;
+
+        // archives dropped with the files: a zip goes to the import dialog, a set-list archive (the master
+        // set-list backup the menu's set-list import takes) is imported at once
+        private const string file_ext_zip = "zip";
+        private const string file_ext_msczip = CoreConfig.MssExtension;
+
         /// <summary>
         /// Entry point for file imports.
         /// </summary>
@@ -171,7 +184,7 @@ namespace MobileSheetsCompanion
                     {
                         // One Freehand file can expand into several song files, and all of them
                         // land in the same group.
-                        var newSongFiles = FileUtils.ConvertFreehandFile(f);
+                        var newSongFiles = FreehandFileUtils.ConvertFreehandFile(f);
 
                         if (currentGroup.Count > 0)
                         {
@@ -263,7 +276,7 @@ namespace MobileSheetsCompanion
                     else if (Directory.Exists(f))
                     {
                         // Batch import multiple songs from directory
-                        await LoadBatchImportDialog(f);
+                        await ShowBatchImport(f);
                         // A dropped folder hands the whole import to batch import. Any files
                         // before or after it in this drop are abandoned.
                         return;
@@ -372,9 +385,7 @@ namespace MobileSheetsCompanion
                     // Empty groups were removed above, so this check is only a guard.
                     if (importGroup.Count > 0)
                     {
-                        if (LibraryConfig.AssociateAudioAutomatically)
-                            OutputSongPathsToAudioDirectory(importGroup[0], importGroup);
-
+                        // The editor associates matching audio itself (SongManager.ImportMatchingAudio).
                         // Each group opens its own non-modal editor, so several can be open at
                         // once. The 1 is passed straight to the constructor.
                         var songEditor = new SongEditorDialog(1, importGroup, bjp, this, OnNewSong);
@@ -388,17 +399,6 @@ namespace MobileSheetsCompanion
             }
             
             owner = null;
-        }
-
-        public async Task LoadBatchImportDialog(string path)
-        {
-            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
-                return;
-
-            // The third argument is passed as true, alongside the continue-to-background label.
-            dialogProgress = new ProgressDialog(StringLoader.Get(Strings.IMPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true,
-                _ => FileImporter.BatchImportDirectory(path, bjp, this));
-            await dialogProgress.ShowDialog(owner);
         }
 
         private async void OnBatchImportFinished()
@@ -488,9 +488,7 @@ namespace MobileSheetsCompanion
             // stay in the summary.
             totalSongsImported += dialogStatus.StatusEntryCount;
             totalFilesSkipped += dialogStatus.SkipCount;
-            
-            if (LibraryConfig.AssociateAudioAutomatically)
-                AssociateImportedAudioFiles(totalSongsImported);
+            // The importer associates matching audio itself (FileImporter.cs:264).
 
             // The flag is cleared before the UI work is queued, so a second completion does not
             // show results twice.

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
@@ -10,6 +12,47 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
+        // the export the menu set up (its songs, destination and kind)
+        private FilesTransfer dialogFiles;
+
+        /// <summary>A path for display: longer than maxLength, its start (its end for right-to-left text) gives way to "..".</summary>
+        private static string PathDotDot(string path, int maxLength, bool rtl)
+        {
+            if (path.Length <= maxLength)
+                return path;
+            return rtl ? path.Substring(0, maxLength) + ".." : ".." + path.Substring(path.Length - maxLength);
+        }
+
+        /// <summary>Exports the library database into the folder given, as a database file task.</summary>
+        private void ExportDatabase(string path)
+        {
+            ExecuteTask(new FilesTransfer(FilesTransfer.ACTION_EXPORT_DB, path));
+        }
+
+        /// <summary>Asks for the folder the export set up goes to, then runs it.</summary>
+        private void OpenDestinationForDialogWithFile(int action)
+        {
+            var chooser = new ExportCustomFolderChooser(this, dialogFiles, false);
+            chooser.PathSelectedCallback = ExportCustomFolderChosen;
+            chooser.CreateChooser(action);
+            chooser.Show();
+        }
+
+        /// <summary>
+        /// Publishes the selected song book to the cloud service; the service can't be had (stubs/SongBookCloud
+        /// refuses every publish), so its message shows.
+        /// </summary>
+        private async void PublishSongBookTask(CancellationToken cancelToken)
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                return;
+            var book = songBookList.SelectedItem as SongBook;
+            bool published = await SongBookCloud.PublishService.Publish(book?.Title ?? "", book?.Songs ?? new List<string>(), cancelToken);
+            if (!published)
+                await CommonUtils.ShowDialog(owner, SongBookCloud.PublishService.RefusedMessage);
+            OnPublishSongBookFinished();
+        }
+
         /// <summary>
         /// Export selected files using export dialog.
         /// </summary>
@@ -25,7 +68,7 @@ namespace MobileSheetsCompanion
             {
                 // The cancel token from the progress dialog is passed to the export. The export
                 // covers the currently displayed songs, not only the selected ones.
-                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => bjt.TransferFilesExport(cancelToken, bjk.GetDisplayedData()));
+                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => dialogFiles.TransferFilesExport(cancelToken, bjk.GetDisplayedData()));
                 await dialogProgress.ShowDialog(owner);
             }
         }

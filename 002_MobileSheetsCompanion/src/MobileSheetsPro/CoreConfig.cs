@@ -128,6 +128,14 @@ namespace MobileSheetsPro
             set => _exportPath = value;
         }
 
+        /// <summary>Where the exports to a chosen folder (files, audio) and the zip and database exports start: the export folder.</summary>
+        public static string ExportStoragePath1 => ExportPath;
+        public static string ExportStoragePath2 => ExportPath;
+        public static string ExportZipPath => ExportPath;
+
+        /// <summary>The storage folder with a trailing separator, as song file names are appended to it.</summary>
+        public static string SongStoragePath => StoragePath + System.IO.Path.DirectorySeparatorChar;
+
         public static string Version
         {
             get

@@ -1,4 +1,6 @@
+using System.IO.Compression;
 using Avalonia.Controls;
+using Avalonia.Threading;
 using Microsoft.Data.Sqlite;
 
 namespace MobileSheetsPro;
@@ -36,10 +38,112 @@ public class FilesTransfer
         PathSelection = pathSelection;
     }
 
-    /// <summary>Runs the action; true when it succeeded.</summary>
+    // the export's listener (the main window), and whether files already at the destination are replaced
+    private readonly MobileSheetsCompanion.MainWindow? _listener;
+    private readonly bool _overwrite;
+
+    /// <summary>What an export takes: CAT_BOTH the songs' files and audio, CAT_AUDIO their audio only.</summary>
+    public int Category { get; }
+    /// <summary>The export goes into one zip file in PathSelection.</summary>
+    public bool Zip { get; }
+    /// <summary>PathSelection is chosen by the user (ExportCustomFolderChooser) before the export runs.</summary>
+    public bool CustomFolder { get; }
+    public List<Song>? Songs { get; set; }
+    public bool ExportSongs { get; set; }
+
+    /// <summary>An export of songs' files to pathSelection, reporting to listener; deleteSource is not used by the desktop.</summary>
+    public FilesTransfer(int action, int category, string? pathSelection, bool overwrite, bool zip, bool customFolder, bool deleteSource,
+        MobileSheetsCompanion.MainWindow listener) : this(action, pathSelection)
+    {
+        Category = category;
+        _overwrite = overwrite;
+        Zip = zip;
+        CustomFolder = customFolder;
+        _listener = listener;
+        ShowToastCallback = listener.StartToast;
+    }
+
+    /// <summary>Runs the action; true when it succeeded. The database export copies the library database into PathSelection.</summary>
     public bool Process()
     {
+        if (Action == ACTION_EXPORT_DB && PathSelection != null)
+        {
+            try
+            {
+                string database = DatabaseManager.GetDatabasePath();
+                Directory.CreateDirectory(PathSelection);
+                System.IO.File.Copy(database, Path.Combine(PathSelection, Path.GetFileName(database)), true);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
         return false;
+    }
+
+    /// <summary>
+    /// Copies the songs' files (by Category) into PathSelection, or into one zip there, telling the listener of
+    /// each file and of the end; a destination that can't be written ends it unsuccessfully.
+    /// </summary>
+    public async Task TransferFilesExport(CancellationToken cancelToken, List<Song> songs)
+    {
+        var files = new List<FilePath>();
+        foreach (Song song in songs)
+        {
+            if (Category != CAT_AUDIO)
+                files.AddRange(song.Files);
+            files.AddRange(song.AudioFiles);
+        }
+        bool success;
+        try
+        {
+            success = await Task.Run(() =>
+            {
+                Directory.CreateDirectory(PathSelection!);
+                ZipArchive? zip = null;
+                string zipPath = Path.Combine(PathSelection!, "Export_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".zip");
+                if (Zip)
+                    zip = ZipFile.Open(zipPath, ZipArchiveMode.Create);
+                using (zip)
+                {
+                    foreach (FilePath file in files)
+                    {
+                        if (cancelToken.IsCancellationRequested)
+                            return false;
+                        if (!System.IO.File.Exists(file.Path))
+                            continue;
+                        if (zip != null)
+                        {
+                            zip.CreateEntryFromFile(file.Path, file.Name);
+                            Dispatcher.UIThread.Post(() => _listener?.OnZipStatusUpdate(file.Path, zipPath));
+                        }
+                        else
+                        {
+                            string dest = Path.Combine(PathSelection!, file.Name);
+                            if (!_overwrite && System.IO.File.Exists(dest))
+                                continue;
+                            System.IO.File.Copy(file.Path, dest, _overwrite);
+                            Dispatcher.UIThread.Post(() => _listener?.OnExportStatusUpdate(file.Path, dest));
+                        }
+                    }
+                }
+                return true;
+            });
+        }
+        catch (Exception)
+        {
+            success = false;
+        }
+        await Dispatcher.UIThread.InvokeAsync(() =>
+        {
+            if (Zip)
+                _listener?.OnZipTaskFinished(success);
+            else
+                _listener?.OnExportTaskFinished(success);
+        });
+        PublishResult(success);
     }
 
     /// <summary>Tells the user how the action ended.</summary>

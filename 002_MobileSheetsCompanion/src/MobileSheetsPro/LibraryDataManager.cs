@@ -2423,7 +2423,8 @@ namespace MobileSheetsPro
 
         /// <summary>
         /// Looks up songs by the stored file path. The directory is kept in the pattern, with
-        /// slashes changed to underscores, and a (char)1 prefix is added for the RegexLike matcher.
+        /// slashes changed to underscores (LIKE's one-character wildcard), and a % prefix lets
+        /// any leading folder match.
         /// </summary>
         public List<Song> FindSongsUsingFile(string fileName)
         {
@@ -2431,7 +2432,8 @@ namespace MobileSheetsPro
             // include the dir so there isn't a potential match issue, use underscores instead of forward slashes
             string shortName = RemoveStorageDirFromPath(fileName);
             shortName = shortName.Replace('\\', '_').Replace('/', '_');
-            object[] whereArgs = new object[] { ((char)1) + shortName };
+            // Mended: the prefix was (char)1, which plain LIKE takes literally, so no stored path matched.
+            object[] whereArgs = new object[] { "%" + shortName };
             using (Cursor cursor = _db.Query(
                     SongTable.Table + "," + SongFileTable.Table,
                     new[] { SongFileTable.SongId, SongFileTable.Name },
@@ -2488,7 +2490,8 @@ namespace MobileSheetsPro
             // include the dir so there isn't a potential match issue, use underscores instead of forward slashes
             string shortName = RemoveStorageDirFromPath(fileName);
             shortName = shortName.Replace('\\', '_').Replace('/', '_');
-            object[] whereArgs = new object[] { ((char)1) + shortName };
+            // Mended: the prefix was (char)1, which plain LIKE takes literally, so no stored path matched.
+            object[] whereArgs = new object[] { "%" + shortName };
             using (Cursor cursor = _db.Query(
                     SongTable.Table + "," + SongAudioFileTable.Table,
                     new[] { SongAudioFileTable.SongId, SongAudioFileTable.Name },

@@ -7,6 +7,9 @@ namespace MobileSheetsPro;
 /// </summary>
 public static class StringLoader
 {
+    /// <summary>Whether the interface language is written right to left.</summary>
+    public static bool supportsRtl => System.Globalization.CultureInfo.CurrentUICulture.TextInfo.IsRightToLeft;
+
     /// <summary>
     /// Returns the string with the specified key.
     /// </summary>

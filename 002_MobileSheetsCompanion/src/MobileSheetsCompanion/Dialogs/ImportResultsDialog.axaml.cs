@@ -40,6 +40,11 @@ public partial class ImportResultsDialog : Window
         Loaded += OnWindowOpened;
     }
 
+    public void SetTitle(string title)
+    {
+        Title = title;
+    }
+
     /// <summary>
     /// Any close through OK returns true to the awaiting caller.
     /// </summary>
