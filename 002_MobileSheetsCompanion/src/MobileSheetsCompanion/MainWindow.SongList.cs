@@ -42,7 +42,7 @@ namespace MobileSheetsCompanion
         private readonly SongTreeDataList songTreeDataList = new SongTreeDataList();
         private readonly HashSet<int> selectedList = new HashSet<int>();
         private SongListView? songListView;
-        private SongListView songList => songListView ??= new SongListView(libraryList);
+        private SongListView songList => songListView ??= new SongListView(libraryList, songTreeDataList);
         private LibraryDataManager? bjn => libraryManager.Ldm;
 
         public int SelectedCount { get; private set; }
