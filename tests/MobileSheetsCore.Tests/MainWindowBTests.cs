@@ -379,6 +379,45 @@ public class MainWindowSongListTests
             MobileSheetsCommonApp.Instance.Ldm = previous;
         }
     }
+
+    // B1's selection from the Library menu: by the letter classes the toggles check (capitals, then digits too),
+    // then none; checking every class selects every song. The library list's selected rows follow.
+    [AvaloniaFact]
+    public void B1_SelectsByTheCheckedLetterClasses()
+    {
+        var previous = MobileSheetsCommonApp.Instance.Ldm;
+        var ldm = new LibraryDataManager(0, null);
+        foreach (var (id, title) in new[] { (1, "Alpha"), (2, "beta"), (3, "7 Years"), (4, "#1 Hit"), (5, "Bravo") })
+            Add(ldm, id, title);
+        MobileSheetsCommonApp.Instance.Ldm = ldm;
+        try
+        {
+            var window = new PrimaryWindow();
+            window.Show();
+            MainWindow main = window.mainWindow;
+            main.OnFilterFinish(ldm.Songs);
+            main.OnSongProcessingCompleted();
+            var grid = main.FindControl<DataGrid>("libraryList")!;
+            List<string> Selected() => grid.SelectedItems.Cast<ListItemObject>().Select(row => row.title).OrderBy(t => t, StringComparer.Ordinal).ToList();
+
+            main.FindControl<GroupBox.Avalonia.Controls.GroupBoxToggleButton>("toggleCapital")!.IsChecked = true;
+            main.MainMenuOptionSelected(PrimaryWindow.OPTION_SORT_BY_CAPITALS);
+            Assert.Equal(new[] { "Alpha", "Bravo" }, Selected());
+            main.FindControl<GroupBox.Avalonia.Controls.GroupBoxToggleButton>("toggleDigits")!.IsChecked = true;
+            main.MainMenuOptionSelected(PrimaryWindow.OPTION_SORT_BY_CAPITALS);
+            Assert.Equal(new[] { "7 Years", "Alpha", "Bravo" }, Selected());
+            main.MainMenuOptionSelected(PrimaryWindow.OPTION_SELECT_NONE);
+            Assert.Empty(Selected());
+            main.MainMenuOptionSelected(PrimaryWindow.OPTION_CHECK_ALL);
+            Assert.Equal(5, Selected().Count);
+            Assert.Equal(5, main.SelectedCount);
+            window.Hide();
+        }
+        finally
+        {
+            MobileSheetsCommonApp.Instance.Ldm = previous;
+        }
+    }
 }
 
 // B1 export and B5 drag-and-drop import, on songs held in the app's library (Ldm) as the program's list shows them.
