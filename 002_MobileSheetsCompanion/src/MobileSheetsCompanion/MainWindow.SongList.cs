@@ -117,9 +117,9 @@ namespace MobileSheetsCompanion
         public void OnSongDataLoaded(List<Song> songData, bool databaseModified)
         {
             viewPlaylistLabel.IsVisible = true;
-            // The label content is used as the format string, so after the first call the
-            // placeholder is gone and later counts are not inserted.
-            viewPlaylistLabel.Content = string.Format(viewPlaylistLabel.Content!.ToString()!, bjx.DisplaySongsCount);
+            // The label's first content is its format, kept in Tag, so each call shows the current count.
+            viewPlaylistLabel.Tag ??= viewPlaylistLabel.Content;
+            viewPlaylistLabel.Content = string.Format(viewPlaylistLabel.Tag!.ToString()!, bjx.DisplaySongsCount);
         }
 
         public async void OnSongProcessingCompleted()
