@@ -385,7 +385,9 @@ namespace MobileSheetsCompanion
                     // Empty groups were removed above, so this check is only a guard.
                     if (importGroup.Count > 0)
                     {
-                        // The editor associates matching audio itself (SongManager.ImportMatchingAudio).
+                        if (LibraryConfig.AssociateAudioAutomatically)
+                            OutputSongPathsToAudioDirectory(importGroup[0], importGroup);
+
                         // Each group opens its own non-modal editor, so several can be open at
                         // once. The 1 is passed straight to the constructor.
                         var songEditor = new SongEditorDialog(1, importGroup, bjp, this, OnNewSong);
@@ -399,6 +401,35 @@ namespace MobileSheetsCompanion
             }
             
             owner = null;
+        }
+
+        public async Task LoadBatchImportDialog(string path)
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                return;
+
+            // The third argument is passed as true, alongside the continue-to-background label.
+            dialogProgress = new ProgressDialog(StringLoader.Get(Strings.IMPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true,
+                _ => FileImporter.BatchImportDirectory(path, bjp, this));
+            await dialogProgress.ShowDialog(owner);
+        }
+
+        /// <summary>
+        /// Audio for the song an editor is about to make of these paths (songPath, the first, and the rest): the
+        /// editor opened next on them associates it, SongManager.AddFile running ImportMatchingAudio on each path
+        /// it takes in (the audio in its folder whose name begins the file's), so nothing is left to do here.
+        /// </summary>
+        private void OutputSongPathsToAudioDirectory(string songPath, List<string> songPaths)
+        {
+        }
+
+        /// <summary>
+        /// Audio for the songs an import made (songCount so far): the importer associates it as it makes each
+        /// song (FileImporter's AddSongFilesToSong, the audio of the same name beside its files), so nothing is
+        /// left to do here.
+        /// </summary>
+        private void AssociateImportedAudioFiles(int songCount)
+        {
         }
 
         private async void OnBatchImportFinished()
@@ -488,7 +519,9 @@ namespace MobileSheetsCompanion
             // stay in the summary.
             totalSongsImported += dialogStatus.StatusEntryCount;
             totalFilesSkipped += dialogStatus.SkipCount;
-            // The importer associates matching audio itself (FileImporter.cs:264).
+            
+            if (LibraryConfig.AssociateAudioAutomatically)
+                AssociateImportedAudioFiles(totalSongsImported);
 
             // The flag is cleared before the UI work is queued, so a second completion does not
             // show results twice.

@@ -25,6 +25,324 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl, TaskManager, ProgressListener, FilterListener, FileImporter.FileImportListener, SongFileRequester
     {
+        // Handler for drag and drop
+        private async void ProcessImportFilesAlt(List<string> files)
+        {
+            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
+                return;
+
+            try
+            {
+                // Group 0 collects song-type files and group 1 collects archives, folders and
+                // unknown items. Later lists are added only when more than one list exists, and
+                // they stay empty and are removed afterwards.
+                var importGroups = new List<List<string>>();
+                importGroups.Add(new List<string>());
+                bool receivedSongFile = false;
+                bool receivedSetListFile = false;
+                bool receivedFolder = false;
+                bool swapApplyToAll = false;
+                int swapActionToAll = -1;
+                bool swapAutoCropToAll = false;
+
+                foreach (string f in files)
+                {
+                    // The type is computed before the duplicate check, but it is used only after
+                    // that check.
+                    int fileType = FilePath.DetermineFileType(f);
+                    
+                    // Check if importing file would create a duplicate
+                    List<Song> duplicates = bjn.FindSongsUsingFile(CommonUtils.GetFileName(f));
+                    if (duplicates.Count > 0)
+                    {
+                        // Ask user if they want to swap the file instead
+                        if (!swapApplyToAll)
+                        {
+                            var dialog = new SwapOrCreateDialog(CommonUtils.GetFileName(f));
+                            bool result = await dialog.ShowDialog<bool>(owner);
+
+                            if (result)
+                            {
+                                swapAutoCropToAll = dialog.AutoCrop;
+                                swapActionToAll = dialog.SelectedAction;
+                                swapApplyToAll = dialog.ApplyToAll;
+                            }
+                            else
+                            {
+                                // Unlike the menu import, cancelling here skips only this file and
+                                // the loop continues.
+                                continue;
+                            }
+
+                            dialog = null;
+                        }
+                    
+                        // Swap file
+                        if (swapActionToAll == SwapOrCreateDialog.ACTION_SWAP)
+                        {
+                            int selectedDuplicateIndex = 0;
+                            if (duplicates.Count > 1)
+                            {
+                                // Pick which file to swap
+                                var selectDuplicateDialog = new Dialogs.SwapSelectFileDialog();
+                                // The title key is passed as a plain string here, not as a Strings
+                                // constant.
+                                selectDuplicateDialog.Title = StringLoader.Get("S_SWAP_FILE");
+                                selectDuplicateDialog.Populate(duplicates);
+                            
+                                bool result = await selectDuplicateDialog.ShowDialog<bool>(owner);
+                            
+                                if (result)
+                                {
+                                    selectedDuplicateIndex = selectDuplicateDialog.SelectedIndex;
+                                }
+                                else
+                                {
+                                    continue;
+                                }
+
+                                selectDuplicateDialog = null;
+                            }
+
+                            var swapFileManager = new SwapFileManager(owner, bjp, bjn);
+                            swapFileManager.ShowFileConflict = false;
+                            Song selectedSong = duplicates[selectedDuplicateIndex];
+
+                            int selectedFileIndex = -1;
+                            for (int i = 0; i < selectedSong.Files.Count; i++)
+                            {
+                                if (selectedSong.Files[i].Name.Equals(CommonUtils.GetFileName(f), StringComparison.OrdinalIgnoreCase))
+                                {
+                                    selectedFileIndex = i;
+                                    break;
+                                }
+                            }
+
+                            // If selected file no longer exists, ask or skip by default
+                            if (selectedFileIndex < 0)
+                            {
+                                var fileDoesntExistDialog = MessageBoxEx.Create(StringLoader.Get(Strings.ATTENTION), 
+                                        StringLoader.Get(Strings.S_FILE_NO_LONGER_EXISTS, CommonUtils.GetFileName(f), selectedSong.Title))
+                                    .SetPositiveButton(StringLoader.Get(Strings.CREATE_NEW), null)
+                                    .SetNegativeButton(StringLoader.Get(Strings.SKIP), null);
+                                await fileDoesntExistDialog.ShowDialog(owner);
+                                
+                                if (fileDoesntExistDialog.Result == MessageBoxEx.DialogResult.Negative || fileDoesntExistDialog.Result == MessageBoxEx.DialogResult.None)
+                                {
+                                    continue;
+                                }
+                                
+                                fileDoesntExistDialog = null;
+                            }
+                            else
+                            {
+                                await swapFileManager.StartSwap(duplicates[selectedDuplicateIndex], selectedFileIndex, f, swapAutoCropToAll);
+                            }
+                            
+                            swapFileManager = null;
+                            selectedSong = null;
+
+                            // Swapped files, and files whose swap was skipped or refused, never
+                            // reach grouping.
+                            continue;
+                        }
+                        else if (swapActionToAll == SwapOrCreateDialog.ACTION_SKIP)
+                        {
+                            continue;
+                        }
+                    }
+
+                    // Determine file type
+                    if (fileType != FilePath.FILE_TYPE_INVALID)
+                    {
+                        if (fileType == FilePath.FILE_TYPE_SONG || fileType == FilePath.FILE_TYPE_PDF || fileType == FilePath.FILE_TYPE_IMAGE ||
+                            fileType == FilePath.FILE_TYPE_NOMEDIA || fileType == FilePath.FILE_TYPE_UNKNOWN)
+                        {
+                            // All song-type files share group 0, so a drop of several PDFs becomes
+                            // one song.
+                            if (importGroups.Count > 1)
+                            {
+                                importGroups.Add(new List<string>());
+                            }
+                        
+                            importGroups[0].Add(f);
+                        }
+                        else if (fileType == FilePath.FILE_TYPE_FREEHAND)
+                        {
+                            var newSongFiles = FreehandFileUtils.ConvertFreehandFile(f);
+
+                            if (importGroups.Count > 1)
+                            {
+                                importGroups.Add(new List<string>());
+                            }
+                        
+                            importGroups[0].AddRange(newSongFiles);
+                        }
+                        else if (fileType == FilePath.FILE_TYPE_OPENSONG)
+                        {
+                            var newSongFile = FileUtils.ConvertOpenSong(f);
+
+                            if (newSongFile != null)
+                            {
+                                if (importGroups.Count > 1)
+                                {
+                                    importGroups.Add(new List<string>());
+                                }
+                            
+                                importGroups[0].Add(newSongFile);
+                            }
+                        }
+                        else if (fileType == FilePath.FILE_TYPE_WORD)
+                        {
+                            var convertedFile = await FileUtils.ConvertWordToPdf(owner, f);
+
+                            if (convertedFile != null)
+                            {
+                                if (importGroups.Count > 1)
+                                {
+                                    importGroups.Add(new List<string>());
+                                }
+                            
+                                importGroups[0].Add(convertedFile);
+                            }
+                        }
+                        else if (fileType == FilePath.FILE_TYPE_MSZIP)
+                        {
+                            receivedSetListFile = true;
+
+                            if (importGroups.Count > 1)
+                            {
+                                importGroups.Add(new List<string>());
+                            }
+                        
+                            // Group 1 exists only after a list has been added, so on the first
+                            // archive this index is out of range. The error reaches the catch at
+                            // the end of the method.
+                            importGroups[1].Add(f);
+                        }
+                        else
+                        {
+                            // Remaining known types are placed in group 0 together with song
+                            // files.
+                            importGroups[0].Add(f);
+                        }
+                    }
+                    else
+                    {
+                        if (Directory.Exists(f))
+                        {
+                            receivedFolder = true;
+                        
+                            if (importGroups.Count > 1)
+                            {
+                                importGroups.Add(new List<string>());
+                            }
+                        
+                            importGroups[1].Add(f);
+                        }
+                        else
+                        {
+                            // Files with no recognised type are treated as song files for the
+                            // direct importer.
+                            receivedSongFile = true;
+                        
+                            if (importGroups.Count > 1)
+                            {
+                                importGroups.Add(new List<string>());
+                            }
+                        
+                            importGroups[1].Add(f);
+                        }
+                    }
+                }
+
+                // Remove empty lists
+                for (int i = 0; i < importGroups.Count; i++)
+                {
+                    if (importGroups[i].Count == 0)
+                        importGroups.RemoveAt(i--);
+                }
+
+                // If any files cannot generate a song, run import dialog
+                bool onlySongFiles = !receivedSetListFile && !receivedFolder;
+                // Set lists or folders always open the import dialog. Quick import opens it only
+                // when more than one group remains.
+                if (receivedSetListFile || receivedFolder || (CoreConfig.UseQuickImport && importGroups.Count > 1))
+                {
+                    var importFiles = new List<string>();
+                    foreach (var group in importGroups)
+                        importFiles.AddRange(group);
+
+                    var importDialog = new ImportDialog(importFiles, bjp);
+                    // The song-only top controls are hidden when neither set lists nor folders
+                    // were dropped.
+                    if (onlySongFiles)
+                    {
+                        importDialog.HideTopComponents();
+                    }
+                    bool result = await importDialog.ShowDialog<bool>(owner);
+
+                    if (result)
+                    {
+                        var importer = new FileImporter(this, importDialog.TitleType, importDialog.AutoCrop, importDialog.ExtractPdfTitle, bjp, owner);
+                        importer.AvoidDuplicates = importDialog.DuplicateBehavior == ImportDialog.DUPLICATE_BEHAVIOR_IGNORE;
+                        StartImport(importer, importDialog.Paths, importDialog.Groups);
+
+                        importer = null;
+                    }
+                    else
+                    {
+                        RefreshEditors();
+                    }
+                    
+                    importDialog = null;
+                }
+                else
+                {
+                    if (receivedSongFile)
+                    {
+                        List<string> songFiles = new List<string>();
+                        foreach (var importGroup in importGroups)
+                            songFiles.AddRange(importGroup);
+                        
+                        // Song files skip the dialog and take their titles from file metadata.
+                        var importer = new FileImporter(this, FileImporter.TITLE_METADATA, false, LibraryConfig.ExtractPdfMetadata, bjp, owner);
+                        StartImport(importer, songFiles, new GroupAddList());
+                        
+                        songFiles = null;
+                        importer = null;
+                    }
+                    else
+                    {
+                        // Open first group in song editor
+                        foreach (var importGroup in importGroups)
+                        {
+                            if (importGroup.Count > 0)
+                            {
+                                if (LibraryConfig.AssociateAudioAutomatically)
+                                    OutputSongPathsToAudioDirectory(importGroup[0], importGroup);
+
+                                // Each group opens a non-modal editor, as in the menu import.
+                                var songEditor = new SongEditorDialog(SongEditorDialog.TYPE_NEW, importGroup, bjp, this, OnNewSong);
+                                songEditor.Closed += SongCloseHandler;
+                                songEditor.Show(owner);
+
+                                songEditor = null;
+                            }
+                        }
+                    }
+                }
+                
+                owner = null;
+            }
+            catch (Exception ex)
+            {
+                // owner may have been cleared to null above, but an error thrown before that point
+                // still has it.
+                await CommonUtils.ShowDialog(owner, ex.ToString());
+            }
+        }
+
         /// <summary>
         /// Launches export folder chooser.
         /// </summary>
@@ -66,6 +384,11 @@ namespace MobileSheetsCompanion
 
             SelectedBookOverview = selectedBookOverview;
         }
+
+        // the menu's delete and modify-data options act on the selected songs as the Songs menu's delete and
+        // batch edit do
+        private void ExecuteActionDeletePlaylistSelection() => onDeleteSongs(this, new RoutedEventArgs());
+        private void ExecuteActionModifyMetadataSelection() => onBatchEdit(this, new RoutedEventArgs());
 
         // the library whose songs carry the Selected flag (bjb), once it is loaded
         private LibraryDataManager? bjs => bjb;
@@ -291,10 +614,10 @@ namespace MobileSheetsCompanion
                     OpenDestinationForDialogWithFile(FilesTransfer.ACTION_TO_FOLDER);
                     return;
                 case PrimaryWindow.OPTION_DELETE_SONG_SELECTION:
-                    onDeleteSongs(this, new RoutedEventArgs());
+                    ExecuteActionDeletePlaylistSelection();
                     return;
                 case PrimaryWindow.OPTION_MODIFY_DATA_SELECTION:
-                    onBatchEdit(this, new RoutedEventArgs());
+                    ExecuteActionModifyMetadataSelection();
                     return;
                 case PrimaryWindow.OPTION_SONG_BOOK_ADD_SELECTED:
                     AddSelectedSongsToBook();

@@ -19,6 +19,13 @@ public class FilePath {
     public const int FILE_TYPE_TIFF = 8;
     public const int FILE_TYPE_OPENSONG = 10;
     public const int FILE_TYPE_ABC = 11;
+    // The kinds the drop handler (MainWindow.ProcessImportFilesAlt) also names: song files, files kept from the
+    // media scan, files of no known kind and set-list archives. No extension in FILTER maps to them, so
+    // DetermineFileType never gives them.
+    public const int FILE_TYPE_SONG = 12;
+    public const int FILE_TYPE_NOMEDIA = 13;
+    public const int FILE_TYPE_UNKNOWN = 14;
+    public const int FILE_TYPE_MSZIP = 15;
 
     //There's only one path type currently, the loaded music files, so we can just store the path as a String.  
     protected string _path;
