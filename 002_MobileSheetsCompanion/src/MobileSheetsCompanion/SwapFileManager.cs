@@ -48,6 +48,9 @@ namespace MobileSheetsCompanion
             set { _showFileConflict = value; }
         }
 
+        /// <summary>Told the path the swapped-in file took, or null when the swap did not happen.</summary>
+        public Action<string?>? OnCompleteCallback { get; set; }
+
         public SwapFileManager(Window owner, ConnectionHandler handler, LibraryDataManager ldm) 
         {
             _ownerWeakRef = new System.WeakReference<Window>(owner);
@@ -90,6 +93,8 @@ namespace MobileSheetsCompanion
 
             if (newFile != null)
                 CheckSwapFileOutputPath(song, file, newFile);
+            else
+                OnCompleteCallback?.Invoke(null);
         }
         
         private async Task<bool> ExploreForFileAsync(Song song)
@@ -338,10 +343,12 @@ namespace MobileSheetsCompanion
                     //cannot wait for response since it runs on ConnectionHandler thread
                     Thread.Sleep(250);
                     _conHandler.SendSong(song, new List<string>());
+                    OnCompleteCallback?.Invoke(dstPath);
                 }
                 else
                 {
                     await CommonUtils.ShowDialog(owner, StringLoader.Get("STR_ERROR_NO_FILE_OPEN_TEXT"));
+                    OnCompleteCallback?.Invoke(null);
                 }
             });
         }

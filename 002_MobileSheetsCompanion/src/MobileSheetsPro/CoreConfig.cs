@@ -135,6 +135,8 @@ namespace MobileSheetsPro
 
         /// <summary>The storage folder with a trailing separator, as song file names are appended to it.</summary>
         public static string SongStoragePath => StoragePath + System.IO.Path.DirectorySeparatorChar;
+        /// <summary>Where a song's audio is stored: with its files (the editor's output path is the same for both).</summary>
+        public static string SongAudioStoragePath => SongStoragePath;
 
         public static string Version
         {

@@ -131,6 +131,20 @@ public class FilePath {
         return System.IO.Path.Combine(StorageConfig.CacheDir, "pages", id + "_" + System.IO.Path.ChangeExtension(name, type));
     }
 
+    /// <summary>
+    /// The path a file chosen for a song takes in the storage folder given (ending in a separator): its name
+    /// there, or with conflictAvoidance, when a file there has that name, the name with the first free number
+    /// added ("name (1).pdf"). Null when no file was chosen.
+    /// </summary>
+    public static Task<string?> PathFromTagRelative(Avalonia.Controls.Window owner, string? path, string storagePath, bool isSong, bool isAudio, bool conflictAvoidance) {
+        if (string.IsNullOrEmpty(path))
+            return Task.FromResult<string?>(null);
+        string newPath = storagePath + CommonUtils.GetFileName(path);
+        for (int i = 1; conflictAvoidance && (System.IO.File.Exists(newPath) || System.IO.Directory.Exists(newPath)); i++)
+            newPath = storagePath + System.IO.Path.GetFileNameWithoutExtension(path) + " (" + i + ")" + System.IO.Path.GetExtension(path);
+        return Task.FromResult<string?>(newPath);
+    }
+
     public FilePath(string path, int source, int fileType) {
         _path = path;
         _source = source;

@@ -26,6 +26,8 @@ namespace MobileSheetsCompanion.Editor
         public const int TYPE_EDIT = 0;
         /// <summary>A new song from files.</summary>
         public const int TYPE_NEW = 1;
+        /// <summary>The requester the editor's file list asks MainWindow.RequestAddPath for a file with: a swap of one of its files.</summary>
+        public const int EDITOR_REQUESTER = 1;
 
         private readonly int _type;
         private SongManager songData;
