@@ -78,7 +78,7 @@ public partial class ImportDialog : Window
             extractPdfTitle = document.GetBoolean("ExtractPdfMetadata", true);
         }
 
-        cbDuplicateBehavior.ItemsSource = CommonUtils.GetTextBlockList(StringLoader.GetList("duplicate_behavior"));
+        cbDuplicateBehavior.ItemsSource = CommonUtils.GetTextBlockList(StringLoader.GetList("duplicate_behaviors"));
         cbImportTitleType.ItemsSource = CommonUtils.GetTextBlockList(StringLoader.GetList("title_type"));
         lblAddCustomGroup.Text = LibraryConfig.CustomGroupName;
         lbFilePaths.ItemsSource = Paths;
