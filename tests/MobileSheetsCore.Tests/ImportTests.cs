@@ -2,6 +2,7 @@ using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using MobileSheetsCompanion;
 using MobileSheetsCompanion.Editor;
 using MobileSheetsPro;
@@ -253,5 +254,40 @@ public class ImportTests : IDisposable
         Assert.Equal((stored.Id, "Patch", 1, 2, 3, 4, 5, 6, true, false, "In"),
             (read.Id, read.Label, read.Cable, read.Channel, read.MSB, read.LSB, read.Value, read.CustomField, read.SendMsb, read.SendLsb, read.InputPort));
         Assert.Same(song, _ldm.MidiMap[read]);
+    }
+
+    // P2b: the editor's Combine opens CombineFilesDialog on the song's files; the two checked there are merged
+    // by FileCombiner into one PDF of their pages, which the song then takes as a file; a file's type is told by
+    // its extension (hidden, FilePath.cs:33), so the editor's add reports it and the song keeps its two files.
+    [AvaloniaFact]
+    public async Task Editor_combine_merges_the_checked_files_into_one_pdf()
+    {
+        Song song = TextSong();
+        string second = Make("More.txt", "Line three");
+        song.AddFile(new SongFile(second, 1, FilePath.FILE_TYPE_TEXT, "1", 10, 0, 1, 0, -1, -1) { LocalPath = second }, false);
+        var window = new PrimaryWindow();
+        window.Show();
+        var editor = new SongEditorDialog(SongEditorDialog.TYPE_EDIT, song, false, (ConnectionHandler?)null, window.mainWindow, null);
+        editor.Show(window);
+        Dispatcher.UIThread.RunJobs();
+
+        Click(Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(editor).OfType<Button>().First(b => "Combine".Equals(b.Content)));
+        var picker = await Until(() => editor.OwnedWindows.OfType<MobileSheetsCompanion.Dialogs.CombineFilesDialog>().FirstOrDefault());
+        foreach (var check in picker.GetVisualDescendants().OfType<CheckBox>())
+            check.IsChecked = true;
+        Click(picker.FindControl<Button>("okButton")!);
+        string? combined = null;
+        for (int i = 0; i < 600 && combined == null; i++)
+        {
+            await Task.Delay(25);
+            Dispatcher.UIThread.RunJobs();
+            combined = Directory.GetFiles(StorageConfig.CacheDir, "Words.pdf", SearchOption.AllDirectories).FirstOrDefault();
+        }
+
+        Assert.Equal(2, PdfSharp.Pdf.IO.PdfReader.Open(combined!, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+        Assert.Equal(2, song.Files.Count);
+        editor.Close();
+        window.Hide();
+        System.IO.File.Delete(combined!);
     }
 }

@@ -662,6 +662,27 @@ namespace MobileSheetsCompanion.Editor
         {
         }
 
+        /// <summary>
+        /// Combine: CombineFilesDialog picks two or more of the song's files and FileCombiner merges them into one
+        /// PDF, which the song then takes as a file of its own; a file that can't be combined is named.
+        /// </summary>
+        private async void combineFiles_Click(object? sender, RoutedEventArgs e)
+        {
+            Song song = songData.Song;
+            List<int>? chosen = null;
+            await new CombineFilesDialog(song, files => chosen = files).ShowDialog(this);
+            if (chosen == null)
+                return;
+            var combiner = new FileCombiner(song, chosen, song.Files.Select(file => file.LocalPath).ToList(), false,
+                async (done, _) =>
+                {
+                    done.EndCombine(true);
+                    await AddDroppedFile(done.OutputPath);
+                },
+                async (_, file) => await CommonUtils.ShowDialog(this, StringLoader.Get("StrErrorCombineFile", file.Name)));
+            await combiner.Start();
+        }
+
         public void OnFileTransferred(Song song, int index)
         {
             previewRefreshPending = true;
