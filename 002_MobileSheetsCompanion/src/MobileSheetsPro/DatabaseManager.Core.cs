@@ -58,8 +58,11 @@ namespace MobileSheetsPro
         /// <summary>The name of the layer made for a page that has none.</summary>
         protected const string LayerStr = "Layer";
 
-        /// <summary>Matches a stored path against a pattern argument.</summary>
-        protected const string RegexLike = " LIKE ?";
+        /// <summary>
+        /// Matches a stored path against a pattern argument: LIKE, where a (char)1 in the pattern (the prefix
+        /// FindSongsUsingFile gives) stands for any leading text.
+        /// </summary>
+        protected const string RegexLike = " LIKE replace(?, char(1), '%')";
 
         protected SQLiteDatabase _db;
         protected ProgressListener _listener;

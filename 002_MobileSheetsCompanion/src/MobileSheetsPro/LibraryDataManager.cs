@@ -2423,8 +2423,7 @@ namespace MobileSheetsPro
 
         /// <summary>
         /// Looks up songs by the stored file path. The directory is kept in the pattern, with
-        /// slashes changed to underscores (LIKE's one-character wildcard), and a % prefix lets
-        /// any leading folder match.
+        /// slashes changed to underscores, and a (char)1 prefix is added for the RegexLike matcher.
         /// </summary>
         public List<Song> FindSongsUsingFile(string fileName)
         {
@@ -2432,8 +2431,7 @@ namespace MobileSheetsPro
             // include the dir so there isn't a potential match issue, use underscores instead of forward slashes
             string shortName = RemoveStorageDirFromPath(fileName);
             shortName = shortName.Replace('\\', '_').Replace('/', '_');
-            // Mended: the prefix was (char)1, which plain LIKE takes literally, so no stored path matched.
-            object[] whereArgs = new object[] { "%" + shortName };
+            object[] whereArgs = new object[] { ((char)1) + shortName };
             using (Cursor cursor = _db.Query(
                     SongTable.Table + "," + SongFileTable.Table,
                     new[] { SongFileTable.SongId, SongFileTable.Name },
@@ -2490,8 +2488,7 @@ namespace MobileSheetsPro
             // include the dir so there isn't a potential match issue, use underscores instead of forward slashes
             string shortName = RemoveStorageDirFromPath(fileName);
             shortName = shortName.Replace('\\', '_').Replace('/', '_');
-            // Mended: the prefix was (char)1, which plain LIKE takes literally, so no stored path matched.
-            object[] whereArgs = new object[] { "%" + shortName };
+            object[] whereArgs = new object[] { ((char)1) + shortName };
             using (Cursor cursor = _db.Query(
                     SongTable.Table + "," + SongAudioFileTable.Table,
                     new[] { SongAudioFileTable.SongId, SongAudioFileTable.Name },
