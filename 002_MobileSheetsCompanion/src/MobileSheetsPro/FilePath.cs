@@ -97,7 +97,6 @@ public class FilePath {
     public const string TYPE_PNG = "png";
     public const string TYPE_PDF = "pdf";
 
-    /// <summary>The extensions (with their dot) that map to the type given.</summary>
     /// <summary>Whether path, resolved, lies inside directory (a name with ".." can lead out of it).</summary>
     public static bool IsPathInDirectory(string path, string directory) {
         string dir = System.IO.Path.GetFullPath(directory);
@@ -106,6 +105,7 @@ public class FilePath {
         return System.IO.Path.GetFullPath(path).StartsWith(dir, StringComparison.Ordinal);
     }
 
+    /// <summary>The extensions (with their dot) that map to the type given.</summary>
     public static List<string> ExtensionsOfType(int type) {
         var list = new List<string>();
         foreach (var entry in FILTER) {
