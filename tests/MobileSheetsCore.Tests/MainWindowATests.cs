@@ -192,6 +192,32 @@ public class MainWindowATests : IDisposable
         }
     }
 
+    // With a library loaded and no song selected, Songs > Delete Songs does nothing (it ended the program);
+    // Add to Collection/Setlist follow the tab control, enabled only while a library is loaded.
+    [AvaloniaFact]
+    public async Task S1_SongCommandsWithNoSongSelectedLeaveTheProgramRunning()
+    {
+        var previous = MobileSheetsCommonApp.Instance.Ldm;
+        MobileSheetsCommonApp.Instance.Ldm = new LibraryDataManager(0, null);
+        try
+        {
+            var window = await Start();
+            var view = window.mainWindow;
+            var addToCollection = view.GetLogicalDescendants().OfType<MenuItem>().First(m => "Add to Collection...".Equals(m.Header));
+            Assert.False(addToCollection.IsEnabled);
+            view.FindControl<TabControl>("cg")!.IsEnabled = true;
+            Assert.True(addToCollection.IsEnabled);
+
+            Click(view, "bkv");
+            Assert.Empty(window.OwnedWindows.OfType<ConfirmDeleteDialog>());
+            window.Hide();
+        }
+        finally
+        {
+            MobileSheetsCommonApp.Instance.Ldm = previous;
+        }
+    }
+
     // A song opened from the tablet whose entries name one tablet file twice: once the first copy has arrived,
     // the other entry shares it; an entry of another file stays waiting for its own transfer.
     [Fact]

@@ -103,9 +103,13 @@ namespace MobileSheetsCompanion
                         songs.Add(s);
                 }
 
+                // As with the other song commands, nothing happens when no song is selected.
+                if (songs.Count == 0)
+                    return;
+
                 ConfirmDeleteDialog dialog;
                 // With several songs the prompt shows a count and lists each title indented; with
-                // one it shows that title alone. This branch expects at least one selected song.
+                // one it shows that title alone.
                 if (songs.Count > 1)
                 {
                     dialog = new ConfirmDeleteDialog(songs, true, StringLoader.Get(j.a(80633), songs.Count + j.a(80608) + StringLoader.Get(j.a(80542))), libraryManager.Ldm, songs => "\t" + ((Song)songs).Title);
