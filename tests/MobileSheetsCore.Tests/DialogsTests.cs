@@ -144,6 +144,7 @@ public class DialogsTests
             CoreConfig.IsPaid = false;
             open.Invoke(window.mainWindow, new object?[] { null, null });
             var message = await WaitFor(() => window.OwnedWindows.OfType<MessageBoxEx>().FirstOrDefault());
+            Assert.Equal("Restore From Cloud", message.Title);
             Assert.Empty(window.OwnedWindows.OfType<RestoreDialog>());
             message.Close();
 

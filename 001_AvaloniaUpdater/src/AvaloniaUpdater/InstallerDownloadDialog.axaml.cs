@@ -166,7 +166,7 @@ namespace AvaloniaUpdater
             }
             catch (Exception e)
             {
-                await CommonUtils.ShowDialog(this, StringLoader.Get("unable_run_installer_title"), StringLoader.Get("unable_run_installer_msg", _dataFolder + Path.DirectorySeparatorChar + _instName));
+                await CommonUtils.ShowDialog(this, StringLoader.Get("unable_run_installer_msg", _dataFolder + Path.DirectorySeparatorChar + _instName), StringLoader.Get("unable_run_installer_title"));
                 Close(false);
             }
         }

@@ -47,7 +47,7 @@ namespace MobileSheetsCompanion
             if (ParentWindow.TryGetTarget(out PrimaryWindow parentWin))
             {
                 // Awaited, so Disconnect runs only after this notice returns.
-                await CommonUtils.ShowDialog(parentWin, "", StringLoader.Get("DISCONNECTING_FROM_SYNC_SERVER"));
+                await CommonUtils.ShowDialog(parentWin, StringLoader.Get("DISCONNECTING_FROM_SYNC_SERVER"));
             }
 
             await ConnectionHandler.Disconnect();

@@ -102,7 +102,7 @@ namespace MobileSheetsCompanion
             if (song.Files.Count == 0)
             {
                 // An empty song cannot be swapped, so StartSwap stops before indexing Files.
-                await CommonUtils.ShowDialog(owner, "Error", "Song contains no files.");
+                await CommonUtils.ShowDialog(owner, "Song contains no files.", "Error");
                 return false;
             }
 

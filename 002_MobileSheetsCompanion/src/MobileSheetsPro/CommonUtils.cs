@@ -25,10 +25,11 @@ public static partial class CommonUtils
     }
 
     /// <summary>
-    /// Shows a modal message box over window with an OK button and waits until it is closed. A window
-    /// already hidden (the main window hides itself while it closes) can't own a dialog: nothing shows.
+    /// Shows a modal message box over window with an OK button and waits until it is closed; the message
+    /// comes before the title, as its callers give them. A window already hidden (the main window hides
+    /// itself while it closes) can't own a dialog: nothing shows.
     /// </summary>
-    public static async Task ShowDialog(Window window, string title, string message)
+    public static async Task ShowDialog(Window window, string message, string title)
     {
         if (!window.IsVisible)
             return;
@@ -41,11 +42,11 @@ public static partial class CommonUtils
     /// <summary>
     /// The same message box with no title.
     /// </summary>
-    public static Task ShowDialog(Window window, string message) => ShowDialog(window, "", message);
+    public static Task ShowDialog(Window window, string message) => ShowDialog(window, message, "");
 
     /// <summary>The same message box with a title; the buttons asked for are the OK one it always has.</summary>
     public static Task ShowDialog(Window window, string message, string title, MsBox.Avalonia.Enums.ButtonEnum buttons) =>
-        ShowDialog(window, title, message);
+        ShowDialog(window, message, title);
 
     /// <summary>The name the library gives its favourites (the language resource's).</summary>
     public static string GetFavoritesAlias() => MobileSheetsCompanion.Lang.Resources.favorites;
@@ -401,7 +402,7 @@ public static partial class CommonUtils
         {
             var window = (Avalonia.Application.Current?.ApplicationLifetime as Avalonia.Controls.ApplicationLifetimes.IClassicDesktopStyleApplicationLifetime)?.MainWindow;
             if (window != null)
-                await ShowDialog(window, "", message);
+                await ShowDialog(window, message);
         });
     }
 

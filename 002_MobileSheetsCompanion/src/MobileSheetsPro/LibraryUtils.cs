@@ -74,7 +74,7 @@ namespace MobileSheetsPro
                         string prevName = selectedGroup.ToString();
                         if (!ldm.RenameGroup(selectedGroup, newName))
                         {
-                            await CommonUtils.ShowDialog(window, "",
+                            await CommonUtils.ShowDialog(window,
                                 StringLoader.Get("str_error_playlist_rename", prevName, newName));
                         }
                         if (refreshRunnable != null) refreshRunnable();
@@ -187,7 +187,7 @@ namespace MobileSheetsPro
                 if (!result)
                 {
                     // The error dialog waits until the transaction is closed.
-                    await CommonUtils.ShowDialog(owner, "", string.Format(StringLoader.Get("str_error_delete_groups"), errorGroups.ToString()));
+                    await CommonUtils.ShowDialog(owner, string.Format(StringLoader.Get("str_error_delete_groups"), errorGroups.ToString()));
                 }
             }
             catch (Exception ex)

@@ -64,8 +64,8 @@ public partial class BackupExtractor : Window
         // A file that is not a backup, or is cut short, is reported and nothing is unpacked.
         if (error != null)
         {
-            await CommonUtils.ShowDialog(this, StringLoader.Get(StrConstants.ErrorFileExtraction),
-                StringLoader.Get(StrConstants.ErrorFileExtractionDetails, error));
+            await CommonUtils.ShowDialog(this, StringLoader.Get(StrConstants.ErrorFileExtractionDetails, error),
+                StringLoader.Get(StrConstants.ErrorFileExtraction));
             Close();
         }
     }

@@ -217,8 +217,8 @@ namespace MobileSheetsCompanion.Dialogs
             }
             catch (Exception)
             {
-                await CommonUtils.ShowDialog(this, StringLoader.Get("ERROR_UPDATE"), 
-                    StringLoader.Get("Update_downloaded_Location_0", appDir + Path.DirectorySeparatorChar + fileName));
+                await CommonUtils.ShowDialog(this, StringLoader.Get("Update_downloaded_Location_0", appDir + Path.DirectorySeparatorChar + fileName),
+                    StringLoader.Get("ERROR_UPDATE"));
 
                 Close(false);
             }
