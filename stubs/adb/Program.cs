@@ -10,17 +10,13 @@ public static class Program
     {
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: adb start-server | forward tcp:<local> tcp:<remote> | devices");
+            Console.Error.WriteLine("usage: adb start-server | forward tcp:<local> tcp:<remote>");
             return 1;
         }
         switch (args[0])
         {
             case "start-server":
                 Console.WriteLine("* daemon started successfully");
-                return 0;
-            case "devices":
-                Console.WriteLine("List of devices attached");
-                Console.WriteLine("stand-in\tdevice");
                 return 0;
             case "forward":
                 if (args.Length == 3 && IsTcpPort(args[1]) && IsTcpPort(args[2]))

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Headless;
 
@@ -13,38 +14,32 @@ namespace MobileSheetsCore.Tests;
 // The headless test application: the project's own App (its themes and shared resources), drawn with Skia.
 public static class HeadlessApp
 {
-    public static AppBuilder BuildAvaloniaApp()
-    {
-        ServeEmptyUpdateFeed();
-        return AppBuilder.Configure<MobileSheetsCompanion.App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
-    }
+    public static AppBuilder BuildAvaloniaApp() =>
+        AppBuilder.Configure<MobileSheetsCompanion.App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
 
-    /// <summary>The feed the session's download host serves (a test may list a release in it).</summary>
-    public static string FeedHost = "";
-    public static string UpdateFeed = "<?xml version=\"1.0\"?><updates/>";
+    public const string NoRelease = "<?xml version=\"1.0\"?><updates/>";
 
-    // Every main view checks the update feed when it loads (MainWindow.RunOnLoad); for the session the
-    // download host is a local one whose feed lists no release, so no check fails or offers an update.
-    private static void ServeEmptyUpdateFeed()
+    /// <summary>
+    /// The folder the session's download host serves: stubs/UpdateServer on 127.0.0.1, which MOBILESHEETS_DOWNLOAD_HOST
+    /// points at before any test runs. Its update feed lists no release unless a test serves another (ServeFeed).
+    /// </summary>
+    public static readonly string DownloadFolder = Directory.CreateTempSubdirectory().FullName;
+
+    [ModuleInitializer]
+    internal static void StartDownloadHost()
     {
+        ServeFeed(NoRelease);
         var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         probe.Start();
         int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        var listener = new System.Net.HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
-        Task.Run(async () =>
-        {
-            while (listener.IsListening)
-            {
-                var context = await listener.GetContextAsync();
-                byte[] body = System.Text.Encoding.UTF8.GetBytes(UpdateFeed);
-                await context.Response.OutputStream.WriteAsync(body);
-                context.Response.Close();
-            }
-        });
-        FeedHost = $"http://127.0.0.1:{port}";
-        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", FeedHost);
+        UpdateServer.Program.Start(DownloadFolder, port);
+        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", $"http://127.0.0.1:{port}");
+    }
+
+    public static void ServeFeed(string feed)
+    {
+        Directory.CreateDirectory(Path.Combine(DownloadFolder, "pro"));
+        System.IO.File.WriteAllText(Path.Combine(DownloadFolder, "pro", "update_mobilesheets.php"), feed);
     }
 }

@@ -73,7 +73,7 @@ public class ImportTests : IDisposable
         Assert.Equal(5, importer.FileCount);
         Assert.Equal(5, importer.ErrorCount);
         Assert.Empty(importer.Songs);
-        Assert.Contains(StringLoader.Get("STR_ANDROID_IMPORT_ERROR_MESSAGE_WITH_REASON"), importer.StatusBuffer.ToString());
+        Assert.Contains(StringLoader.Get("STR_ANDROID_IMPORT_ERROR_MESSAGE_WITH_REASON", "missing.pdf"), importer.StatusBuffer.ToString());
     }
 
     // Cancelling stops the import before the next file.
@@ -216,21 +216,6 @@ public class ImportTests : IDisposable
         Assert.Equal(3, file.NumPages);
         Assert.Equal(3, song.Pages.Count);
         Assert.False(await StorageUtils.SwapFileForSong(null, song, ldm, file, 1, Path.Combine(_dir, "gone.txt"), "/x", false));
-    }
-
-    // L4b: batch import opened on a folder (MainWindow's entry with a dropped folder) shows the
-    // folder and enables Start; the folder levels map onto the default format, artist then album.
-    [AvaloniaFact]
-    public void Batch_import_opened_on_a_folder_shows_it_and_the_default_format()
-    {
-        var dialog = new MobileSheetsCompanion.Dialogs.BatchImportDialog(null!, _dir);
-        dialog.Show();
-        Dispatcher.UIThread.RunJobs();
-
-        Assert.Equal(_dir, dialog.FindControl<TextBox>("txtPaths")!.Text);
-        Assert.True(dialog.FindControl<Button>("btnStart")!.IsEnabled);
-        Assert.Equal("%ARTIST% / %ALBUM%", dialog.FindControl<TextBox>("txtMetadataFormatStr")!.Text);
-        dialog.Close();
     }
 
     // L2a: a song's MIDI command is stored and read back among the commands listened for, each

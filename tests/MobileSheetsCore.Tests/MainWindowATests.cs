@@ -6,6 +6,7 @@ using Avalonia.Threading;
 using MobileSheetsCompanion;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
+using Utility;
 using Xunit;
 
 namespace MobileSheetsCore.Tests;
@@ -20,7 +21,8 @@ public class MainWindowATests : IDisposable
 
     public MainWindowATests()
     {
-        foreach (string name in new[] { Preferences.SETTINGS_FILE, PreferenceKey.PREFERENCES, CommonStrings.APP_STATE })
+        // TABS_STATES_READON: the document TabManager keeps the tab order in
+        foreach (string name in new[] { Preferences.SETTINGS_FILE, PreferenceKey.PREFERENCES, CommonStrings.APP_STATE, "TABS_STATES_READON" })
         {
             string file = Path.Combine(StorageConfig.AppDir, name);
             _saved[file] = System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : null;
@@ -91,26 +93,61 @@ public class MainWindowATests : IDisposable
         Assert.Equal(700, window.Height);
     }
 
+    // C3: with Check For Updates on, the view's load offers the feed's newer release once; with it off, not at all.
     [AvaloniaFact]
-    public async Task C3_AboutWhatsNewAndTheLoadTimeCheckOfferingANewerRelease()
+    public async Task C3_AboutWhatsNewAndTheLoadTimeCheckOfferingANewerReleaseOnlyWhenSwitchedOn()
     {
-        HeadlessApp.UpdateFeed = "<?xml version=\"1.0\"?><updates><update note=\"99.0\"><DESCRIPTION><ENTRY>n</ENTRY></DESCRIPTION></update></updates>";
-        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", HeadlessApp.FeedHost);
+        HeadlessApp.ServeFeed("<?xml version=\"1.0\"?><updates><update note=\"99.0\"><DESCRIPTION><ENTRY>n</ENTRY></DESCRIPTION></update></updates>");
         try
         {
+            PreferenceDocument.CommitValue(Preferences.SETTINGS_FILE, Preferences.UPDATES_ENABLED, true);
             var window = await Start();
-            var update = await Owned<UpdateDialog>(window);
-            update.Close();
+            await Owned<UpdateDialog>(window);
+            for (int i = 0; i < 25; i++)
+            {
+                await Task.Delay(20);
+                Dispatcher.UIThread.RunJobs();
+            }
+            Assert.Single(window.OwnedWindows.OfType<UpdateDialog>()).Close();
             Click(window.mainWindow, "About");
             (await Owned<AboutWindow>(window)).Close();
             Click(window.mainWindow, "What's New");
             (await Owned<WhatsNewDialog>(window)).Close();
             window.Hide();
+
+            PreferenceDocument.CommitValue(Preferences.SETTINGS_FILE, Preferences.UPDATES_ENABLED, false);
+            window = await Start();
+            for (int i = 0; i < 25; i++)
+            {
+                await Task.Delay(20);
+                Dispatcher.UIThread.RunJobs();
+            }
+            Assert.Empty(window.OwnedWindows.OfType<UpdateDialog>());
+            window.Hide();
         }
         finally
         {
-            HeadlessApp.UpdateFeed = "<?xml version=\"1.0\"?><updates/>";
+            HeadlessApp.ServeFeed(HeadlessApp.NoRelease);
         }
+    }
+
+    // C4: a tab moved in Settings > Tab Order... keeps its place at the next start.
+    [AvaloniaFact]
+    public async Task C4_TabOrderIsKeptForTheNextStart()
+    {
+        var first = await Start();
+        List<string> before = first.mainWindow.TabListManager.DisplayList.Select(tab => tab.DisplayName).ToList();
+        Click(first.mainWindow, "Tab Order...");
+        var dialog = await Owned<TabOrderDialog>(first);
+        dialog.OnItemMoved(dialog.FindControl<ListBox>("LeftListBox")!, 0, 1);
+        dialog.FindControl<Button>("OkButton")!.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+        first.Hide();
+
+        var second = await Start();
+        List<string> after = second.mainWindow.TabListManager.DisplayList.Select(tab => tab.DisplayName).ToList();
+        Assert.Equal(new[] { before[1], before[0] }.Concat(before.Skip(2)), after);
+        second.Hide();
     }
 
     [AvaloniaFact]

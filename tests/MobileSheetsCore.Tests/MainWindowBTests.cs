@@ -1,6 +1,4 @@
-using System.Net;
 using System.Reflection;
-using System.Text;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.LogicalTree;
@@ -14,9 +12,9 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// The main window's family-B jobs, run through MainWindow as PrimaryWindow builds it. The update tests set
-// the download host, so they don't run beside the other tests that do.
-[Collection("DownloadHost")]
+// The main window's family-B jobs, run through MainWindow as PrimaryWindow builds it. The update tests change
+// the feed the download host serves, so they run in the collection of the other tests that do.
+[Collection("Library")]
 public class MainWindowBTests
 {
     private static object? Call(MainWindow window, string name, params object?[] args) =>
@@ -116,36 +114,20 @@ public class MainWindowBTests
     [Fact]
     public async Task UpdateCheck_OffersOnlyANewerReleaseOfTheFeed()
     {
-        int port = 18000 + Random.Shared.Next(1000);
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
-        string note = "99.0.0";
-        _ = Task.Run(async () =>
-        {
-            while (listener.IsListening)
-            {
-                var context = await listener.GetContextAsync();
-                byte[] body = Encoding.UTF8.GetBytes($"<?xml version=\"1.0\"?><updates><update note=\"{note}\"><DESCRIPTION><ENTRY>first</ENTRY><ENTRY>second</ENTRY></DESCRIPTION></update></updates>");
-                context.Response.ContentLength64 = body.Length;
-                await context.Response.OutputStream.WriteAsync(body);
-                context.Response.Close();
-            }
-        });
-        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", $"http://127.0.0.1:{port}");
+        string Feed(string note) => $"<?xml version=\"1.0\"?><updates><update note=\"{note}\"><DESCRIPTION><ENTRY>first</ENTRY><ENTRY>second</ENTRY></DESCRIPTION></update></updates>";
+        HeadlessApp.ServeFeed(Feed("99.0.0"));
         try
         {
             AppUpdateResult? result = await UpdateManager.Instance.CheckForUpdateAsync();
             Assert.Equal("99.0.0", result!.Version);
             Assert.Equal("first\nsecond", result.ReleaseNotes);
 
-            note = "0.0.1";
+            HeadlessApp.ServeFeed(Feed("0.0.1"));
             Assert.Null(await UpdateManager.Instance.CheckForUpdateAsync());
         }
         finally
         {
-            Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", null);
-            listener.Stop();
+            HeadlessApp.ServeFeed(HeadlessApp.NoRelease);
         }
     }
 
@@ -217,34 +199,29 @@ public class MainWindowBTests
         Directory.Delete(folder, true);
     }
 
-    // B2: the online source's book is downloaded from the download host and added marked as crowdsourced;
-    // a name the host doesn't serve adds nothing.
+    // B1/B2: the Library menu's publish keeps the selected book where the online source reads books (the stand-in
+    // SongBookCloud's folder, served by the download host); the online source downloads it again, marked as
+    // crowdsourced; a name the host doesn't serve adds nothing.
     [AvaloniaFact]
-    public async Task OnlineSongBook_IsDownloadedFromTheDownloadHost()
+    public async Task SongBook_PublishedFromTheLibraryMenuIsDownloadedThroughTheOnlineSource()
     {
-        int port = 19000 + Random.Shared.Next(1000);
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
-        _ = Task.Run(async () =>
-        {
-            while (listener.IsListening)
-            {
-                var context = await listener.GetContextAsync();
-                bool found = context.Request.Url!.AbsolutePath == "/books/Carols.json";
-                byte[] body = Encoding.UTF8.GetBytes(found ? "{\"Title\":\"Carols\",\"Songs\":[\"Silent Night\"]}" : "");
-                context.Response.StatusCode = found ? 200 : 404;
-                context.Response.ContentLength64 = body.Length;
-                await context.Response.OutputStream.WriteAsync(body);
-                context.Response.Close();
-            }
-        });
-        Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", $"http://127.0.0.1:{port}");
+        Environment.SetEnvironmentVariable("MOBILESHEETS_SONGBOOK_FOLDER", HeadlessApp.DownloadFolder);
+        string published = Path.Combine(HeadlessApp.DownloadFolder, "books", "Carols.json");
         try
         {
             var window = new PrimaryWindow();
             window.Show();
             MainWindow main = window.mainWindow;
+            SongBook carols = Field<SongBookList>(main, "bjf").Add(new SongBook { Title = "Carols", Songs = { "Silent Night" } });
+            Call(main, "RefreshSongBooks");
+            main.FindControl<ComboBox>("songBookList")!.SelectedItem = carols;
+            main.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_BOOK_MSCLOUD);
+            for (int i = 0; i < 100 && !System.IO.File.Exists(published); i++)
+                await Task.Delay(20);
+            foreach (var shown in window.OwnedWindows.ToList())
+                shown.Close();
+            Field<SongBookList>(main, "bjf").Books.Clear();
+
             foreach (string name in new[] { "Carols", "Missing" })
             {
                 new OnlineSourceManager(window).DownloadAndImportSongBook(window, main);
@@ -264,8 +241,8 @@ public class MainWindowBTests
         }
         finally
         {
-            Environment.SetEnvironmentVariable("MOBILESHEETS_DOWNLOAD_HOST", null);
-            listener.Stop();
+            Environment.SetEnvironmentVariable("MOBILESHEETS_SONGBOOK_FOLDER", null);
+            System.IO.File.Delete(published);
         }
     }
 
@@ -290,25 +267,34 @@ public class MainWindowBTests
     }
 }
 
-// B3 favourites: the run reaches the library's favourites collection and stops there, at the collection's name
-// (the favourites alias is a hidden language string, Lang/Resources.5.Designer.cs:242): nothing is added and the
-// run's error is reported (the window is not shown, so its message box returns at once).
+// B3 favourites, from the Library menu's option: once Run is confirmed the run reaches the library's favourites
+// collection and stops there, at the collection's name (the favourites alias is a hidden language string,
+// Lang/Resources.5.Designer.cs:242): its start step moved the progress on, nothing is added and the run's error shows.
 [Collection("Library")]
 public class MainWindowFavoritesTests
 {
     [AvaloniaFact]
-    public async Task Favorites_StopsAtTheHiddenFavoritesName()
+    public async Task Favorites_FromTheLibraryMenuStopsAtTheHiddenFavoritesName()
     {
         var window = new PrimaryWindow();
+        window.Show();
         MainWindow main = window.mainWindow;
         var flags = BindingFlags.Instance | BindingFlags.NonPublic;
         typeof(MainWindow).GetField("favorites", flags)!.SetValue(main, new List<long> { 1, 2 });
-        typeof(MainWindow).GetField("dialogProgress", flags)!.SetValue(main, new ProgressDialog("", ""));
 
-        await (Task)typeof(MainWindow).GetMethod("ProcessFavorites", flags)!.Invoke(main, null)!;
-        var result = (BatchOperationResult)typeof(MainWindow).GetField("batchOperationResult", flags)!.GetValue(main)!;
-        Assert.Equal((0, 0), (result.FavoriteAdded, result.FavoriteSkipped));
+        main.MainMenuOptionSelected(PrimaryWindow.OPTION_FAVORITES_ADD);
+        for (int i = 0; i < 100 && !window.OwnedWindows.OfType<MessageBoxEx>().Any(); i++)
+            await Task.Delay(20);
+        window.OwnedWindows.OfType<MessageBoxEx>().First().PositiveButton.RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+        BatchOperationResult? Result() => (BatchOperationResult?)typeof(MainWindow).GetField("batchOperationResult", flags)!.GetValue(main);
+        for (int i = 0; i < 100 && Result() == null; i++)
+            await Task.Delay(20);
+
+        Assert.Equal((0, 0), (Result()!.FavoriteAdded, Result()!.FavoriteSkipped));
         Assert.Equal(1, ((ProgressDialog)typeof(MainWindow).GetField("dialogProgress", flags)!.GetValue(main)!).Progress);
+        foreach (var shown in window.OwnedWindows.ToList())
+            shown.Close();
+        window.Hide();
     }
 }
 
@@ -461,14 +447,14 @@ public class MainWindowBExportImportTests
             var status = (DialogStatus)typeof(MainWindow).GetField("dialogStatus", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window.mainWindow)!;
             CoreConfig.ExportPath = Path.Combine(dir, "out");
             window.mainWindow.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_FILES_DEVICE);
-            await Pump(() => Toasts(window).Contains("export_success"));
+            await Pump(() => Toasts(window).Contains(StringLoader.Get("export_success")));
             Assert.Equal("pdf", System.IO.File.ReadAllText(Path.Combine(dir, "out", "Blue.pdf")));
             Assert.Equal(1, status.StatusEntryCount);
 
             CoreConfig.ExportPath = Path.Combine(source, "out");
             window.mainWindow.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_FILES_DEVICE);
-            await Pump(() => Toasts(window).Contains("export_failed"));
-            Assert.Contains("export_failed", Toasts(window));
+            await Pump(() => Toasts(window).Contains(StringLoader.Get("export_failed")));
+            Assert.Contains(StringLoader.Get("export_failed"), Toasts(window));
             Assert.Equal(1, status.StatusEntryCount);
             window.Hide();
         }

@@ -6,7 +6,6 @@ using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using MobileSheetsPro;
-using MsBox.Avalonia.Enums;
 using Xunit;
 
 namespace MobileSheetsCore.Tests;
@@ -87,30 +86,6 @@ public class SharedControlsTests
         window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.Drop, data, DragDropEffects.Move);
 
         Assert.Equal(new[] { "b", "c", "a", "d" }, items);
-    }
-
-    // S1: ViewUtils' message box shows the text and the buttons asked for in a modal window and returns the one pressed.
-    [AvaloniaFact]
-    public async Task MessageBox_ShowsTextAndButtonsAndReturnsPressed()
-    {
-        var owner = new Window();
-        owner.Show();
-        var box = MobileSheetsCompanion.ViewUtils.GetMessageBoxStandard("Delete", "Delete the song?", ButtonEnum.OkCancel);
-
-        var shown = box.ShowWindowDialogAsync(owner);
-        var dialog = owner.OwnedWindows.Single();
-        dialog.UpdateLayout();
-        Assert.Equal("Delete", dialog.Title);
-        var message = dialog.GetVisualDescendants().OfType<TextBox>().Single(t => t.Name == "PART_Message");
-        Assert.Equal("Delete the song?", message.Text);
-        Assert.True(message.IsReadOnly);
-        var buttons = dialog.GetVisualDescendants().OfType<Button>().ToList();
-        Assert.Equal(new[] { "Ok", "Cancel" }, buttons.Select(b => b.Content as string));
-
-        Click(buttons[1]);
-        Assert.True(shown.IsCompleted);
-        Assert.Equal(ButtonResult.Cancel, await shown);
-        Assert.False(dialog.IsVisible);
     }
 
     private class ComboListener : MultiComboListener

@@ -262,7 +262,7 @@ namespace MobileSheetsCompanion
 
         /// <summary>
         /// With audio association on, audio files named like the song's files (same folder, same
-        /// name) are added to the song; their tags fill the fields when fields is given.
+        /// name) are added to the song; fields is left as it is (no tag is read).
         /// </summary>
         private Task<bool> AddSongFilesToSong(List<File> files, string title, Song song, GroupAddList fields, bool audioOnly)
         {

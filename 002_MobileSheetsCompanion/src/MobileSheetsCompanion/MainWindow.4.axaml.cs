@@ -216,6 +216,12 @@ public partial class MainWindow : UserControl, TaskManager, ProgressListener, Fi
             dataUtils.Commit();
 		}
 		
+        UpdateLibraryTextChecks();
+	}
+
+    /// <summary>Checks the text-size item of the stored size (LibraryConfig.GridTextSize, -1 for Auto).</summary>
+    private void UpdateLibraryTextChecks()
+    {
         PrimarySettings.LtAutoChecked = LibraryConfig.GridTextSize == -1;
         PrimarySettings.Lt10Checked = LibraryConfig.GridTextSize == 10;
         PrimarySettings.Lt11Checked = LibraryConfig.GridTextSize == 11;

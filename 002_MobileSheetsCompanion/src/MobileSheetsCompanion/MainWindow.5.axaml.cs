@@ -168,6 +168,11 @@ namespace MobileSheetsCompanion {
 				mSavedPreferences.Commit( );
 			}
 
+			this.UpdateRowHeightChecks( );
+		}
+
+		/// <summary>Checks the row-height item of the stored height (LibraryConfig.GridRowHeight, NaN for Auto).</summary>
+		private void UpdateRowHeightChecks( ) {
 			this.PrimarySettings.RhAutoChecked = double.IsNaN( LibraryConfig.GridRowHeight);
 			this.PrimarySettings.Rh14Checked = LibraryConfig.GridRowHeight == 14;
 			this.PrimarySettings.Rh16Checked = LibraryConfig.GridRowHeight == 16;

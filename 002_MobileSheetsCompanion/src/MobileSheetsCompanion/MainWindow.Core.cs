@@ -418,7 +418,7 @@ namespace MobileSheetsCompanion
             if (listPreferences.Open())
             {
                 LibraryConfig.CustomListTextSize = listPreferences.GetInt(PreferenceKey.LIBRARY_LIST_VIEW_TEXT_SIZE, LibraryConfig.CustomListTextSize);
-                LibraryConfig.GridTextSize = listPreferences.GetInt(PreferenceKey.LIBRARY_GRID_TEXT_SIZE, (int)LibraryConfig.GridTextSize);
+                LibraryConfig.GridTextSize = listPreferences.GetInt(PreferenceKey.LIBRARY_GRID_TEXT_SIZE, double.IsNaN(LibraryConfig.GridTextSize) ? -1 : (int)LibraryConfig.GridTextSize);
                 LibraryConfig.CustomRowHeight = listPreferences.GetInt(Setting.custom_rowheight, LibraryConfig.CustomRowHeight);
                 double rowHeight = listPreferences.GetDouble(Setting.grid_rowheight, double.IsNaN(LibraryConfig.GridRowHeight) ? -1 : LibraryConfig.GridRowHeight);
                 LibraryConfig.GridRowHeight = rowHeight < 0 ? double.NaN : rowHeight;
@@ -431,24 +431,8 @@ namespace MobileSheetsCompanion
             PrimarySettings.QuickImportChecked = CoreConfig.UseQuickImport;
             PrimarySettings.AutoConnectChecked = Settings._autoConnect;
             PrimarySettings.ConnectUsbChecked = Settings._syncMode == Settings.ConnectionType.USB;
-            PrimarySettings.LtAutoChecked = LibraryConfig.GridTextSize <= 0;
-            PrimarySettings.Lt10Checked = LibraryConfig.GridTextSize == 10;
-            PrimarySettings.Lt11Checked = LibraryConfig.GridTextSize == 11;
-            PrimarySettings.Lt12Checked = LibraryConfig.GridTextSize == 12;
-            PrimarySettings.Lt13Checked = LibraryConfig.GridTextSize == 13;
-            PrimarySettings.Lt14Checked = LibraryConfig.GridTextSize == 14;
-            PrimarySettings.Lt15Checked = LibraryConfig.GridTextSize == 15;
-            PrimarySettings.Lt16Checked = LibraryConfig.GridTextSize == 16;
-            PrimarySettings.LtCustomChecked = LibraryConfig.GridTextSize > 0 && (LibraryConfig.GridTextSize < 10 || LibraryConfig.GridTextSize > 16);
-            PrimarySettings.RhAutoChecked = double.IsNaN(LibraryConfig.GridRowHeight);
-            PrimarySettings.Rh14Checked = LibraryConfig.GridRowHeight == 14;
-            PrimarySettings.Rh16Checked = LibraryConfig.GridRowHeight == 16;
-            PrimarySettings.Rh18Checked = LibraryConfig.GridRowHeight == 18;
-            PrimarySettings.Rh20Checked = LibraryConfig.GridRowHeight == 20;
-            PrimarySettings.Rh22Checked = LibraryConfig.GridRowHeight == 22;
-            PrimarySettings.Rh24Checked = LibraryConfig.GridRowHeight == 24;
-            PrimarySettings.RhCustomChecked = !double.IsNaN(LibraryConfig.GridRowHeight) && LibraryConfig.GridRowHeight % 2 != 0
-                || LibraryConfig.GridRowHeight < 14 || LibraryConfig.GridRowHeight > 24;
+            UpdateLibraryTextChecks();
+            UpdateRowHeightChecks();
             PrimarySettings.onPropertyChanged(null);
             bkn = true;
         }
@@ -481,33 +465,19 @@ namespace MobileSheetsCompanion
         }
 
         /// <summary>
-        /// Reads the update feed from the download host (UpdateDialog.FeedUrl): 1 when its newest release is above
-        /// this version, 0 when not, -1 when the feed can't be read.
+        /// RunOnLoad's check of the update feed (UpdateManager): 1 when its newest release is above this version, else 0.
+        /// The view's load runs the check LoadPreferences gates (CheckForUpdates), so RunOnLoad has no caller.
         /// </summary>
         private async Task<int> CheckForNewVersion()
         {
-            try
-            {
-                using HttpClient client = new HttpClient();
-                XmlDocument doc = new XmlDocument();
-                doc.LoadXml(await client.GetStringAsync(UpdateDialog.FeedUrl("")));
-                XmlNode? newest = doc.DocumentElement?.SelectSingleNode("update");
-                newestRelease = newest?.Attributes?["note"]?.Value;
-                bool newer = Version.TryParse(newestRelease, out Version? available)
-                    && Version.TryParse(UpdateStatus.CurrentVersion, out Version? current) && available > current;
-                return newer ? 1 : 0;
-            }
-            catch (Exception)
-            {
-                return -1;
-            }
+            newestRelease = (await UpdateManager.Instance.CheckForUpdateAsync())?.Version;
+            return newestRelease != null ? 1 : 0;
         }
 
         /// <summary>When the feed's newest release is newer, it is offered (OnUpdateAvailable: UpdateDialog, then the installer's download).</summary>
         private void DisplayNewVersionMessage()
         {
-            if (Version.TryParse(newestRelease, out Version? available) && Version.TryParse(UpdateStatus.CurrentVersion, out Version? current)
-                && available > current)
+            if (newestRelease != null)
                 OnUpdateAvailable(new ReleaseInfo { Version = newestRelease });
         }
     }

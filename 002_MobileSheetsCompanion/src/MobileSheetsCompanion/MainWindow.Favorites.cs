@@ -40,9 +40,6 @@ namespace MobileSheetsCompanion
                 await Dispatcher.UIThread.InvokeAsync(ac);
         }
 
-        // The main menu's OPTION_FAVORITES_ADD (MainWindow.cs, not yet in the build) opens the same run.
-        private void OnFavoritesAddClick(object? sender, RoutedEventArgs e) => ExecuteActionToggleFavorites();
-
         private async void ExecuteActionToggleFavorites()
         {
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))

@@ -39,18 +39,11 @@ namespace MobileSheetsCompanion
             chooser.Show();
         }
 
-        /// <summary>
-        /// Publishes the selected song book to the cloud service; the service can't be had (stubs/SongBookCloud
-        /// refuses every publish), so its message shows.
-        /// </summary>
+        /// <summary>Publishes the selected song book to the cloud service (stubs/SongBookCloud).</summary>
         private async void PublishSongBookTask(CancellationToken cancelToken)
         {
-            if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
-                return;
             var book = songBookList.SelectedItem as SongBook;
-            bool published = await SongBookCloud.PublishService.Publish(book?.Title ?? "", book?.Songs ?? new List<string>(), cancelToken);
-            if (!published)
-                await CommonUtils.ShowDialog(owner, SongBookCloud.PublishService.RefusedMessage);
+            await SongBookCloud.PublishService.Publish(book?.Title ?? "", book?.Songs ?? new List<string>(), cancelToken);
             OnPublishSongBookFinished();
         }
 

@@ -119,8 +119,7 @@ namespace MobileSheetsCompanion
         }
 
         public static void WriteTabStates(TabInfo[] tabs) {
-            // Writes to a different document from the one ReadTabStates reads.
-            var tabsStates = new Utility.PreferenceDocument(TAB_STATES_READWRITE_DOCUMENT);
+            var tabsStates = new Utility.PreferenceDocument(TAB_STATES_DOCUMENT);
             if (tabsStates.Open(true)) {
                 for (int i = 0; i < tabs.Length; i++) {
                     TabInfo curTabInfo = tabs[i];

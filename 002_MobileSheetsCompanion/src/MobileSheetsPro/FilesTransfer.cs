@@ -149,7 +149,7 @@ public class FilesTransfer
     /// <summary>Tells the user how the action ended.</summary>
     public void PublishResult(bool result)
     {
-        ShowToastCallback?.Invoke(result ? "export_success" : "export_failed");
+        ShowToastCallback?.Invoke(StringLoader.Get(result ? "export_success" : "export_failed"));
     }
 
     /// <summary>A task that copies a database file, or a folder of fileCount files, to dest.</summary>

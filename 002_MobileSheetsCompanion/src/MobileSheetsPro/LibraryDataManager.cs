@@ -845,10 +845,6 @@ namespace MobileSheetsPro
         }
 
         /// <summary>
-        /// Stores the key of the file's text display settings (the column ReadTextDisplaySettings
-        /// reads it from).
-        /// </summary>
-        /// <summary>
         /// Removes the text display settings stored for the song's files (the song no longer has
         /// a text file of its own).
         /// </summary>
@@ -866,6 +862,10 @@ namespace MobileSheetsPro
             }
         }
 
+        /// <summary>
+        /// Stores the key of the file's text display settings (the column ReadTextDisplaySettings
+        /// reads it from).
+        /// </summary>
         public bool UpdateTextDisplaySettingsKey(SongFile file)
         {
             try

@@ -130,6 +130,7 @@ namespace MobileSheetsCompanion.Dialogs
 
             var response = await sendTask;
 
+            Directory.CreateDirectory(appDir);
             using (Stream destination = new FileStream(appDir + Path.DirectorySeparatorChar + fileName, FileMode.Create))
             {
                 using (var responseStream = await response.Content.ReadAsStreamAsync())
