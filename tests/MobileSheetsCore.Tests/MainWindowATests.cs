@@ -112,7 +112,9 @@ public class MainWindowATests : IDisposable
             Click(window.mainWindow, "About");
             (await Owned<AboutWindow>(window)).Close();
             Click(window.mainWindow, "What's New");
-            (await Owned<WhatsNewDialog>(window)).Close();
+            var whatsNew = await Owned<WhatsNewDialog>(window);
+            Assert.NotEmpty(whatsNew.FindControl<TreeView>("NotesTree")!.ItemsSource!.Cast<Node>());
+            whatsNew.Close();
             window.Hide();
 
             PreferenceDocument.CommitValue(Preferences.SETTINGS_FILE, Preferences.UPDATES_ENABLED, false);

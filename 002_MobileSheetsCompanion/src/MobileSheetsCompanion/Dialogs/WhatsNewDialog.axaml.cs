@@ -30,10 +30,10 @@ namespace MobileSheetsCompanion.Dialogs
                 // An empty code leaves no folder prefix and loads the default resource.
                 if (langCode.Length > 0)
                 {
-                    langCode = "/lang-" + langCode;
+                    langCode = "lang-" + langCode + "/";
                 }
 
-                using (var stream = AssetLoader.Open(new Uri(StorageConfig.ResUri + langCode + "/Release_Notes_140.xml")))
+                using (var stream = AssetLoader.Open(new Uri(StorageConfig.ResUri + langCode + "Release_Notes_140.xml")))
                 {
                     doc.Load(stream);
                 }
