@@ -235,7 +235,7 @@ namespace MobileSheetsCompanion.Dialogs
 
                 foreach (Process currentProcess in Processes)
                 {
-                    if (currentProcess.ProcessName.Equals("MobileSheetsCompanion") && currentProcess.MainModule.FileName.Contains(location))
+                    if (currentProcess.Id != Environment.ProcessId && currentProcess.ProcessName.Equals("MobileSheetsCompanion") && currentProcess.MainModule.FileName.Contains(location))
                     {
                         currentProcess.Kill();
                     }
