@@ -74,7 +74,7 @@ namespace CompiledAvaloniaXaml
             AddCanvasStyle("PART_progressCanvas3", 3340000L, true, -122d, -2d, 81d, 193d, 345d, 427d, 567d, 598d);
             AddCanvasStyle("PART_progressCanvas4", 5010000L, true, -128d, -8d, 75d, 187d, 339d, 421d, 567d, 592d);
             AddCanvasStyle("PART_progressCanvas5", 6680000L, true, -134d, -14d, 69d, 181d, 331d, 415d, 561d, 586d);
-            AddCanvasStyle("PART_progressCanvas1", 8350000L, true, -140d, -20d, 63d, 175d, 325d, 409d, 555d, 580d);
+            AddCanvasStyle("PART_progressCanvas6", 8350000L, true, -140d, -20d, 63d, 175d, 325d, 409d, 555d, 580d);
 
             // Rings with class progress_st_2 hide this canvas; progress_st_3 shows it.
             var hiddenCanvasStyle = CreatePartStyle("progress_st_2", typeof(Canvas), "PART_progressCanvas1");
