@@ -422,6 +422,9 @@ public class TabletTests : IDisposable
         dialog.btnStart_Click(null, new Avalonia.Interactivity.RoutedEventArgs());
         Assert.True(await WaitFor(() => dialog.OwnedWindows.Any(w => w.IsVisible)));
         Assert.False(File.Exists(target));
+        // Dismissing the message closes the dialog: no backup is left running to cancel.
+        dialog.OwnedWindows.First(w => w.IsVisible).Close();
+        Assert.True(await WaitFor(() => !dialog.IsVisible));
     }
 
     // T8: the music library lists the tablet's music folder.

@@ -179,6 +179,8 @@ public partial class BackupDialog : Window
     /// after it was dismissed.
     /// </summary>
     public async Task BackupFailed() {
+        transferInProgress = false;
+        btnStart.IsEnabled = true;
         writer!.Close();
         fs!.Close();
         writer.Dispose();
@@ -266,6 +268,8 @@ public partial class BackupDialog : Window
             await handler!.RequestBackup(needAudio, needSongs);
         }
         catch (Exception exc) {
+            transferInProgress = false;
+            btnStart.IsEnabled = true;
             await CommonUtils.ShowDialog(this, "S2227" + exc.ToString());
         }
     }
@@ -290,10 +294,11 @@ public partial class BackupDialog : Window
     }
 
     /// <summary>
-    /// Closes the local file before telling the connection to cancel, so chunks arriving meanwhile
-    /// are not written after disposal; the flag is then cleared and the partial file removed.
+    /// Clears the flag and closes the local file before telling the connection to cancel, so chunks
+    /// arriving meanwhile are not written after disposal; the partial file is then removed.
     /// </summary>
     private async Task ConfirmCancelBackup() {
+        transferInProgress = false;
         writer!.Close();
         fs!.Close();
         writer.Dispose();
