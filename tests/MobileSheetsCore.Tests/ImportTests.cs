@@ -149,7 +149,8 @@ public class ImportTests : IDisposable
     }
 
     // L2b: batch edit from the library list on the songs selected there: the field ticked and
-    // typed is written to each song (the test creates the song table the hidden DDL holds).
+    // typed, and a duration typed inline, are written to each song (the test creates the song
+    // table the hidden DDL holds).
     [AvaloniaFact]
     public async Task Batch_edit_writes_the_ticked_field_to_each_selected_song()
     {
@@ -178,11 +179,16 @@ public class ImportTests : IDisposable
         var dialog = await Until(() => window.OwnedWindows.OfType<MobileSheetsCompanion.Dialogs.BatchEditDialog>().FirstOrDefault(d => d.IsLoaded));
         dialog.FindControl<CheckBox>("ToggleKeywords")!.IsChecked = true;
         dialog.FindControl<TextBox>("TxtKeywords")!.Text = "batch";
+        // A duration typed in the inline editor (opened by a right click) and taken with its OK.
+        typeof(MobileSheetsCompanion.Dialogs.BatchEditDialog).GetMethod("EditDurationOn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(dialog, null);
+        dialog.FindControl<TextBox>("DEdit")!.Text = "3:25";
+        Click(dialog.FindControl<Button>("ButtonOk")!);
 
         Click(dialog.FindControl<Button>("OkBtn")!);
         await Until(() => dialog.IsVisible ? null : dialog);
 
         Assert.Equal(new[] { "batch", "batch" }, songs.Select(s => s.Keywords));
+        Assert.Equal(new[] { 205, 205 }, songs.Select(s => s.Duration));
         foreach (var owned in window.OwnedWindows.ToList())
             owned.Close();
         window.Hide();

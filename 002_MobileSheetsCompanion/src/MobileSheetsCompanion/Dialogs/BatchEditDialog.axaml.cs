@@ -841,6 +841,12 @@ public partial class BatchEditDialog : Window
         // Pending commands are sent to the connected device once all songs are written.
         await _connectionHandler.Connector.SendCachedCommands(null, true);
 
+        if (!success)
+        {
+            CommonUtils.ShowToast(this, msgTxt: StringLoader.Get("STR_ERROR"), halign: Avalonia.Layout.HorizontalAlignment.Center);
+            return;
+        }
+
         Close(true);
     }
 
@@ -916,6 +922,7 @@ public partial class BatchEditDialog : Window
                 {
                     _cachedDuration = TimeUtils.ConvertDurationToSeconds(DEdit.Text ?? "");
                     EditDuration.Text = TimeUtils.GetDurationAsString(_cachedDuration);
+                    ToggleDuration.IsChecked = true;
                     SomethingChanged = true;
                 }
             }
