@@ -1,13 +1,14 @@
 namespace MobileSheetsPro;
 
 /// <summary>
-/// Names of the companion's settings documents and keys. Each value is spelled like its name.
+/// Names of the companion's settings documents and keys, each value spelled like its name; and the
+/// batch import's file-filter wildcard with the regular expression it stands for.
 /// </summary>
 public static class Preferences
 {
     public const string AUTO_CONNECT = "AUTO_CONNECT";
-    public const string FILTER_WILDCARD = "FILTER_WILDCARD";
-    public const string FILTER_WILDCARD_REDUX = "FILTER_WILDCARD_REDUX";
+    public const string FILTER_WILDCARD = "*";
+    public const string FILTER_WILDCARD_REDUX = ".*";
     public const string SETTINGS_FILE = "SETTINGS_FILE";
     public const string SHOW_ADVANCED = "SHOW_ADVANCED";
     public const string SHOW_PREVIEW = "SHOW_PREVIEW";

@@ -229,7 +229,7 @@ public partial class BatchImportDialog : Window, TrackSendListener
             // then turned back into its regex form.
             _filterString = Regex.Escape(_filterString);
             // Wildcard behavior
-            _filterString = _filterString.Replace(Preferences.FILTER_WILDCARD,Preferences.FILTER_WILDCARD_REDUX);
+            _filterString = _filterString.Replace(Regex.Escape(Preferences.FILTER_WILDCARD),Preferences.FILTER_WILDCARD_REDUX);
             try
             {
                 _fileFilterRegexp = new Regex(_filterString, RegexOptions.IgnoreCase);
