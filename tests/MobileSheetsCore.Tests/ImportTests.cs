@@ -264,8 +264,12 @@ public class ImportTests : IDisposable
 
         Click(Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(editor).OfType<Button>().First(b => "Combine".Equals(b.Content)));
         var picker = await Until(() => editor.OwnedWindows.OfType<MobileSheetsCompanion.Dialogs.CombineFilesDialog>().FirstOrDefault());
-        foreach (var check in picker.GetVisualDescendants().OfType<CheckBox>())
-            check.IsChecked = true;
+        var checks = picker.GetVisualDescendants().OfType<CheckBox>().ToList();
+        var buttons = picker.GetVisualDescendants().OfType<Button>().ToList();
+        Click(buttons.First(b => StringLoader.Get("StrDeselectAll").Equals(b.Content)));
+        Assert.All(checks, check => Assert.False(check.IsChecked));
+        Click(buttons.First(b => StringLoader.Get("StrSelectAll").Equals(b.Content)));
+        Assert.All(checks, check => Assert.True(check.IsChecked));
         Click(picker.FindControl<Button>("okButton")!);
         string? combined = null;
         for (int i = 0; i < 600 && combined == null; i++)

@@ -68,7 +68,7 @@ namespace MobileSheetsCompanion.Dialogs
             selectAllButton.Content = MobileSheetsPro.StringLoader.Get("StrSelectAll");
             selectAllButton.Height = 32;
             selectAllButton.MinWidth = 120;
-            selectAllButton.Click += DeselectAllButton_Click;
+            selectAllButton.Click += SelectAllButton_Click;
             buttonPanel.Children.Add(selectAllButton);
 
             var deselectAllButton = new Button();
@@ -77,7 +77,7 @@ namespace MobileSheetsCompanion.Dialogs
             deselectAllButton.Height = 32;
             deselectAllButton.MinWidth = 120;
             deselectAllButton.Margin = new Thickness(20, 0, 0, 0);
-            deselectAllButton.Click += SelectAllButton_Click;
+            deselectAllButton.Click += DeselectAllButton_Click;
             buttonPanel.Children.Add(deselectAllButton);
 
             buttonPanel.HorizontalAlignment = global::Avalonia.Layout.HorizontalAlignment.Center;
