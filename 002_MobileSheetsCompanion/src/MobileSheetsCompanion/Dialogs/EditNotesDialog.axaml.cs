@@ -371,12 +371,12 @@ namespace MobileSheetsCompanion.Dialogs
                 // setlist tab always forces a setlist save even with no edits.
                 if (this.editingSongNotes)
                 {
-                    this.notes.Notes = this.notes.Notes.Replace("<span", "<serif").Replace("</span>", "<serif");
+                    this.notes.Notes = this.notes.Notes.Replace("<span", "<serif").Replace("</span>", "</serif>");
                 }
                 else
                 {
                     this.setlistNotesChanged = true;
-                    this.setlistSongNotes.Notes = this.setlistSongNotes.Notes.Replace("<span", "<serif").Replace("</span>", "<serif");
+                    this.setlistSongNotes.Notes = this.setlistSongNotes.Notes.Replace("<span", "<serif").Replace("</span>", "</serif>");
                 }
 
                 //only updte the song notes if they were changed
