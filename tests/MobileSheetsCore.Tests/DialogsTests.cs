@@ -39,8 +39,8 @@ public class DialogsTests
     }
 
     // L5a: GenerateSongSets opens the dialog on the library; each line is built from the checked
-    // fields joined by the separator, in the chosen order, and Copy puts the whole list on the
-    // clipboard. With no field checked a line falls back to the title.
+    // fields joined by the separator, in the chosen order and direction, and Copy puts the whole
+    // list on the clipboard. With no field checked a line falls back to the title.
     [AvaloniaFact]
     public async Task GenerateSongList_BuildsTheLinesFromTheCheckedFieldsAndCopiesThem()
     {
@@ -63,6 +63,8 @@ public class DialogsTests
 
         dialog.FindControl<ComboBox>("cbSortBy")!.SelectedIndex = 1;
         Assert.Equal("Alpha | Ant" + nl + "Beta | Bee" + nl, output.Text);
+        dialog.FindControl<CheckBox>("cbDescending")!.IsChecked = true;
+        Assert.Equal("Beta | Bee" + nl + "Alpha | Ant" + nl, output.Text);
 
         Click(dialog.GetVisualDescendants().OfType<Button>().First(b => Equals(b.Content, MobileSheetsCompanion.Lang.Resources.copy)));
         Assert.Equal(output.Text, await TopLevel.GetTopLevel(dialog)!.Clipboard!.GetTextAsync());

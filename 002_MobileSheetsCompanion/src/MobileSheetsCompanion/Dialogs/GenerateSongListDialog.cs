@@ -227,8 +227,7 @@ public partial class GenerateSongListDialog : Window
         switch (_sortByIndex)
         {
             case ComboBoxIndex.Artists:
-                // Every case multiplies by -1 when descending, except the date, MIDI, id and
-                // duration cases below. Those always sort ascending.
+                // Every case multiplies by -1 when descending.
                 return string.Compare(song1.ArtistsStr, song2.ArtistsStr, StringComparison.Ordinal) * (_ascending ? 1 : -1);
             case ComboBoxIndex.Genres:
                 return string.Compare(song1.GenresStr, song2.GenresStr, StringComparison.Ordinal) * (_ascending ? 1 : -1);
@@ -261,15 +260,15 @@ public partial class GenerateSongListDialog : Window
             case ComboBoxIndex.Collections:
                 return string.Compare(song1.CollectionsStr, song2.CollectionsStr, StringComparison.Ordinal) * (_ascending ? 1 : -1);
             case ComboBoxIndex.DateCreated:
-                return song1.DateCreated.CompareTo(song2.DateCreated);
+                return song1.DateCreated.CompareTo(song2.DateCreated) * (_ascending ? 1 : -1);
             case ComboBoxIndex.LastModified:
-                return song1.LastModified.CompareTo(song2.LastModified);
+                return song1.LastModified.CompareTo(song2.LastModified) * (_ascending ? 1 : -1);
             case ComboBoxIndex.MidiCommands:
-                return MidiCommandsTxt(song1).CompareTo(MidiCommandsTxt(song2));
+                return MidiCommandsTxt(song1).CompareTo(MidiCommandsTxt(song2)) * (_ascending ? 1 : -1);
             case ComboBoxIndex.SongId:
-                return song1.SongId.CompareTo(song2.SongId);
+                return song1.SongId.CompareTo(song2.SongId) * (_ascending ? 1 : -1);
             case ComboBoxIndex.Duration:
-                return song1.Duration.CompareTo(song2.Duration);
+                return song1.Duration.CompareTo(song2.Duration) * (_ascending ? 1 : -1);
             default:
                 return 0;
         }
@@ -300,13 +299,18 @@ public partial class GenerateSongListDialog : Window
     List<Song>? GetSortedSongList(List<Song> inputSongList)
     {
         // The input is taken to be in title order already. Title has no case in CompareSongs, so a
-        // descending title sort returns 0 for every pair and changes nothing.
+        // descending title sort reverses a copy of the input.
         if (_sortByIndex == ComboBoxIndex.Title && _ascending)
         {
             return inputSongList; // No need to sort
         }
         // Convert to List and sort
         List<Song> sortedList = new(inputSongList);
+        if (_sortByIndex == ComboBoxIndex.Title)
+        {
+            sortedList.Reverse();
+            return sortedList;
+        }
         sortedList.Sort(CompareSongs);
         return sortedList;
     }
@@ -385,7 +389,7 @@ public partial class GenerateSongListDialog : Window
                 // dialog's checkbox only for this sort and then put back, leaving the group's own
                 // setting as it was.
                 var ascending = setlist.Ascending;
-                setlist.Ascending = cbDescending.IsChecked == true;
+                setlist.Ascending = cbDescending.IsChecked != true;
                 setlist.SortAlpha(MobileSheetsCommonApp.Instance.TitleFormatter);
                 setlist.Ascending = ascending;
                 songList = setlist.SortedList;
@@ -1086,9 +1090,9 @@ public partial class GenerateSongListDialog : Window
     private void CbDescending_OnCheckedChanged(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
     {
         SaveDefaultSettings("cbDescending", cbDescending.IsChecked ?? false);
-        // The field is named ascending, but it is true when Descending is checked. CompareSongs
-        // multiplies by 1 in that case, so the flag's meaning must not change here alone.
-        _ascending = cbDescending.IsChecked == true;
+        // The field is true when Descending is not checked. CompareSongs multiplies by 1 in that
+        // case, so the flag's meaning must not change here alone.
+        _ascending = cbDescending.IsChecked != true;
         DisplayOutput();
     }
 
