@@ -20,7 +20,7 @@ public partial class NotesPopupDialog : Window
 
     /// <summary>
     /// Shows text at textSize with alignment 1 (left), 2 (right) or otherwise centred, over the
-    /// whole main window; a duration above 0 hides it after that many seconds.
+    /// whole main window; a duration above 0 closes it after that many seconds.
     /// </summary>
     public NotesPopupDialog(string text, int duration, int textSize, int textAlignment)
     {
@@ -88,9 +88,9 @@ public partial class NotesPopupDialog : Window
 
         if (duration > 0)
         {
-            // Duration is in seconds, so 5 gives 5000 ms. Hide leaves the window open, so the
-            // Closed handler and OnDialogClose do not run on timeout.
-            closeWindow = new DelayedTask(1000 * duration, Hide);
+            // Duration is in seconds, so 5 gives 5000 ms. Closing the window on timeout runs
+            // the Closed handler and OnDialogClose.
+            closeWindow = new DelayedTask(1000 * duration, Close);
             closeWindow.Execute();
         }
     }
