@@ -185,7 +185,15 @@ public partial class ProgressDialog : Window, IProgressDialog
         bool cancel = !allowClose;
 
         if (!cancel && confirmOnClose && postCancel != null) {
-            cancel = !await postCancel(this);
+            e.Cancel = true;
+
+            if (await postCancel(this)) {
+                postCancel = null;
+                wasCancelled = true;
+                Close();
+            }
+
+            return;
         }
 
         if (cancel) {
