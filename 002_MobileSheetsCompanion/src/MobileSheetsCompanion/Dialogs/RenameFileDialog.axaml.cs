@@ -119,7 +119,8 @@ public partial class RenameFileDialog : Window
 		catch (Exception)
 		{
 			CommonUtils.ShowToast(this, "str_error_no_directory", 3000, HorizontalAlignment.Center);
-			Hide();
+			isClosing = true;
+			Close(false);
 			return;
 		}
 
