@@ -797,6 +797,7 @@ public class SongManager
                 await CommonUtils.ShowDialog(_parent, StringLoader.Get("SONG_UPDATE_FAILED"));
                 IsSaving = false;
                 if (Cleaning) Cleanup();
+                return false;
             }
             else
             {
@@ -938,7 +939,7 @@ public class SongManager
             int hash = FileUtils.Hash(inputFile);
             // New audio gets id -1 (not yet stored), a default volume of 0.75, and a start-to-end
             // range given by startPos and endPos.
-            AudioFile audioFile = new AudioFile(-1, audioTitle, inputFile, source, file.Length, date, startPos, endPos, fullDuration, 0.75, artist, 0, 1, hash);
+            AudioFile audioFile = new AudioFile(-1, audioTitle, outputPath, source, file.Length, date, startPos, endPos, fullDuration, 0.75, artist, 0, 1, hash);
             audioFile.IsFromTablet = false;
             audioFile.LocalPath = inputFile;
             _song.AudioFiles.Add(audioFile);
@@ -1404,8 +1405,8 @@ public class SongManager
     }
 
     /// <summary>
-    /// Adds source items missing from dest. The first time an item has the same text as an existing
-    /// entry, the whole method returns. Any items after it in source are not added.
+    /// Adds source items missing from dest. An item with the same text as an existing entry is
+    /// skipped. Items after it in source are still considered.
     /// </summary>
     public static void AddNonDuplicatesByValue<T>(List<T> source, List<T> dest) where T : SongGroup
     {
@@ -1414,14 +1415,16 @@ public class SongManager
         {
             if (!dest.Contains(item))
             {
+                bool duplicate = false;
                 foreach (var t in dest)
                 {
                     if (t.ToString().Equals(item.ToString()))
                     {
-                        return;    
+                        duplicate = true;
+                        break;    
                     }
                 }
-                dest.Add(item);
+                if (!duplicate) dest.Add(item);
             }
         }
     }
