@@ -66,7 +66,7 @@ namespace MobileSheetsCompanion
 			// own remembered choice.
 			if ((isAudio && audioActionPreset && ProcessAllUserActions) || (!isAudio && fileActionPreset && ProcessAllUserActions))
 			{
-				await HandleMsfUserAction(Mode, fileName, new File(newPath), songsDup, isAudio, offset, input);
+				await HandleMsfUserAction(isAudio ? ActionMsf : Mode, fileName, new File(newPath), songsDup, isAudio, offset, input);
 				return ImportedFile;
 			}
 			// The prompt builds dialogs, so it has to run on the Avalonia UI thread; ImportedFile
