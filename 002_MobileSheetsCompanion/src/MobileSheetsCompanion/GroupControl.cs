@@ -526,6 +526,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     groupList.AddRange(data.Objects);
     // Date sorts bind the plain list with no DataGridCollectionView, so no section headers appear
     // and the alphabet list is left untouched.
+    groupList2.ItemsSource = null;
     groupList2.ItemsSource = groupList;
     groupList2.SelectedIndex = -1;
     return data.Objects.Count;
