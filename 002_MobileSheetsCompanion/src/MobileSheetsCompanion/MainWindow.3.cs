@@ -149,6 +149,9 @@ namespace MobileSheetsCompanion
                                 if (f.FlaggedForDeletion)
                                     filesToDelete.Add(f.AndroidPath);
                             }
+                        }
+                        if (dialog.DeleteAudioFiles)
+                        {
                             foreach (var f in audiofiles)
                             {
                                 if (f.FlaggedForDeletion)
