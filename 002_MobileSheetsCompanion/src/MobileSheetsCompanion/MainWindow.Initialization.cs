@@ -137,35 +137,43 @@ namespace MobileSheetsCompanion
                     if (File.Exists(TagsConfig.CustomTagsPath))
                     {
                         XmlDocument tagsXml = new XmlDocument();
-                        tagsXml.Load(TagsConfig.CustomTagsPath);
-                        // Tags with unrecognised entries are not applied; the user is told
-                        // instead.
-                        if (!TagsConfig.HasUnrecognizedTags(tagsXml))
+                        try
                         {
-                            _ = TagsConfig.ApplyTagsFromXml(tagsXml, TagsConfig.CustomTagsPath);
-                        }
-                        else
-                        {
-                            await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_MISMATCHED_TAG_FORMAT), StringLoader.Get(Strings.ERROR));
-                        }
+                            tagsXml.Load(TagsConfig.CustomTagsPath);
+                            // Tags with unrecognised entries are not applied; the user is told
+                            // instead.
+                            bool tagsRecognized = !TagsConfig.HasUnrecognizedTags(tagsXml);
+                            if (tagsRecognized)
+                            {
+                                _ = TagsConfig.ApplyTagsFromXml(tagsXml, TagsConfig.CustomTagsPath);
+                            }
+                            else
+                            {
+                                await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_MISMATCHED_TAG_FORMAT), StringLoader.Get(Strings.ERROR));
+                            }
 
-                        // Overwrite pre-existing if loaded version was imported or created
-                        bool savePreviousTags = false;
-                        if (!TagsConfig.HasPreviousTags)
-                        {
-                            savePreviousTags = true;
-                        }
-                        else if (bjx.HasImportTagsFile)
-                        {
-                            await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_TAGS_FILE_FOUND));
-                            TagsConfig.TagsXml = tagsXml;
-                            TagsConfig.TagsPath = TagsConfig.CustomTagsPath;
-                            savePreviousTags = true;
-                        }
+                            // Overwrite pre-existing if loaded version was imported or created
+                            bool savePreviousTags = false;
+                            if (!TagsConfig.HasPreviousTags)
+                            {
+                                savePreviousTags = true;
+                            }
+                            else if (bjx.HasImportTagsFile && tagsRecognized)
+                            {
+                                await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_TAGS_FILE_FOUND));
+                                TagsConfig.TagsXml = tagsXml;
+                                TagsConfig.TagsPath = TagsConfig.CustomTagsPath;
+                                savePreviousTags = true;
+                            }
 
-                        if (savePreviousTags)
+                            if (savePreviousTags)
+                            {
+                                TagsConfig.SavePreviousTags();
+                            }
+                        }
+                        catch (Exception e) when (e is XmlException || e is IOException || e is UnauthorizedAccessException)
                         {
-                            TagsConfig.SavePreviousTags();
+                            Logger.LogError("MainWindow.OnDBTaskFinished", $"Unable to load custom tags: {e.Message}");
                         }
                     }
                     else
