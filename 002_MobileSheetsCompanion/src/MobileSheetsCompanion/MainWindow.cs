@@ -210,14 +210,11 @@ namespace MobileSheetsCompanion
                         {
                             receivedSetListFile = true;
 
-                            if (importGroups.Count > 1)
+                            if (importGroups.Count < 2)
                             {
                                 importGroups.Add(new List<string>());
                             }
                         
-                            // Group 1 exists only after a list has been added, so on the first
-                            // archive this index is out of range. The error reaches the catch at
-                            // the end of the method.
                             importGroups[1].Add(f);
                         }
                         else
@@ -233,7 +230,7 @@ namespace MobileSheetsCompanion
                         {
                             receivedFolder = true;
                         
-                            if (importGroups.Count > 1)
+                            if (importGroups.Count < 2)
                             {
                                 importGroups.Add(new List<string>());
                             }
@@ -246,7 +243,7 @@ namespace MobileSheetsCompanion
                             // direct importer.
                             receivedSongFile = true;
                         
-                            if (importGroups.Count > 1)
+                            if (importGroups.Count < 2)
                             {
                                 importGroups.Add(new List<string>());
                             }
