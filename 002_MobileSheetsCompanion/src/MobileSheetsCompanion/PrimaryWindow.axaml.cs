@@ -127,9 +127,9 @@ public partial class PrimaryWindow : Window
             else
             {
                 // Shrink a window taller than the primary screen to fit it.
-                if (MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary != null && Bounds.Height >= MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary.Bounds.Height)
+                if (MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary != null && Bounds.Height >= MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary.Bounds.Height / MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary.Scaling)
                 {
-                    Height = MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary.Bounds.Height;
+                    Height = MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary.Bounds.Height / MobileSheetsCommonApp.Instance.MainWindow.Screens.Primary.Scaling;
                 }
             }
 
