@@ -46,6 +46,8 @@ namespace MobileSheetsCompanion
                     int bufferSize = totalDataSize - totalRead > buffer.Length ? buffer.Length : totalDataSize - totalRead;
                     while (count < bufferSize && (bytesRead = networkStream.Read(buffer, count, (bufferSize - count))) >= 0)
                     {
+                        if (bytesRead == 0)
+                            throw new EndOfStreamException();
                         count += bytesRead;
                     }
 
@@ -315,6 +317,9 @@ namespace MobileSheetsCompanion
                                                 cancelPacket = null;
                                             }
                                         }
+
+                                        if (bytesRead == 0)
+                                            throw new EndOfStreamException();
                                     }
 
                                     if (count > 0)
