@@ -230,6 +230,7 @@ namespace MobileSheetsCompanion
 					progress.Progress++;
 					progress.UpdateOwner();
 					Flush();
+					progress.IsFinished = true;
 				}
 				catch (Exception ex)
 				{
