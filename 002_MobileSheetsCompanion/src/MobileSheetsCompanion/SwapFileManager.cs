@@ -99,6 +99,10 @@ namespace MobileSheetsCompanion
         
         private async Task<bool> ExploreForFileAsync(Song song)
         {
+            // Song table values must be loaded before Files is read.
+            if (!song.TableValuesInitialized)
+                _ldm.InitializeSong(song, false);
+
             if (song.Files.Count == 0)
             {
                 // An empty song cannot be swapped, so StartSwap stops before indexing Files.
