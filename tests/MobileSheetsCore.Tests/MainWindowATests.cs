@@ -22,7 +22,7 @@ public class MainWindowATests : IDisposable
     public MainWindowATests()
     {
         // TABS_STATES_READON: the document TabManager keeps the tab order in
-        foreach (string name in new[] { Preferences.SETTINGS_FILE, PreferenceKey.PREFERENCES, CommonStrings.APP_STATE, "TABS_STATES_READON" })
+        foreach (string name in new[] { Preferences.SETTINGS_FILE, PreferenceKey.PREFERENCES, CommonStrings.APP_STATE, "TABS_STATES_READON", "column_prefs.on" })
         {
             string file = Path.Combine(StorageConfig.AppDir, name);
             _saved[file] = System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : null;
@@ -149,6 +149,30 @@ public class MainWindowATests : IDisposable
         var second = await Start();
         List<string> after = second.mainWindow.TabListManager.DisplayList.Select(tab => tab.DisplayName).ToList();
         Assert.Equal(new[] { before[1], before[0] }.Concat(before.Skip(2)), after);
+        second.Hide();
+    }
+
+    // A library column dragged two places on moves there, the ones it passed step back, and the
+    // order is kept for the next start.
+    [AvaloniaFact]
+    public async Task ColumnOrderDraggedInTheLibraryIsKeptForTheNextStart()
+    {
+        List<string> Headers(PrimaryWindow window) => window.mainWindow.FindControl<DataGrid>("libraryList")!.Columns
+            .OrderBy(c => c.DisplayIndex).Select(c => c.Header?.ToString() ?? "").ToList();
+        var first = await Start();
+        var grid = first.mainWindow.FindControl<DataGrid>("libraryList")!;
+        List<string> before = Headers(first);
+        DataGridColumn dragged = grid.Columns.First(c => c.DisplayIndex == 0);
+        var handlers = typeof(ViewUtils);
+        handlers.GetMethod("DataGrid_ColumnReordering", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!
+            .Invoke(null, new object[] { grid, new DataGridColumnReorderingEventArgs(dragged) });
+        dragged.DisplayIndex = 2;
+        handlers.GetMethod("DataGrid_ColumnReordered", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!
+            .Invoke(null, new object[] { grid, new DataGridColumnEventArgs(dragged) });
+        first.Hide();
+
+        var second = await Start();
+        Assert.Equal(new[] { before[1], before[2], before[0] }.Concat(before.Skip(3)), Headers(second));
         second.Hide();
     }
 

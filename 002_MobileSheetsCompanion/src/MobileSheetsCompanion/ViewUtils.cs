@@ -297,33 +297,23 @@ namespace MobileSheetsCompanion
             int originIndex = currentIndex;
             int destIndex = e.Column.DisplayIndex;
 
-            ColumnData originColumn = null;
-            ColumnData destColumn = null;
-
-            // Only the two ColumnData entries at the old and new positions swap their Index
-            // values. This relies on Index matching the display position of visible columns.
-            foreach(ColumnData columnData in Columns)
+            // The Index values held by the displayed columns are handed out again in the grid's
+            // new display order, so hidden columns keep their own Index values.
+            List<ColumnData> displayed = new List<ColumnData>();
+            foreach (DataGridColumn column in grid.Columns.OrderBy(c => c.DisplayIndex))
             {
-                if(columnData.Index == originIndex && columnData.Visible)
+                if (column.Tag is DataHolder holder && holder.Data != null && holder.Data.TryGetTarget(out ColumnData data))
                 {
-                    originColumn = columnData;
-                } else if(columnData.Index == destIndex && columnData.Visible)
-                {
-                    destColumn = columnData;
-                }
-
-                if(originColumn != null && destColumn != null)
-                {
-                    break;
+                    displayed.Add(data);
                 }
             }
 
-            if (originColumn != null && destColumn != null)
+            List<int> slots = displayed.Select(d => d.Index).OrderBy(i => i).ToList();
+            for (int i = 0; i < displayed.Count; i++)
             {
-                //swap the columns
-                originColumn.Index = destIndex;
-                destColumn.Index = originIndex;
+                displayed[i].Index = slots[i];
             }
+            Columns.Sort();
 
             //write the preference file
             UpdatePreferenceFile();
