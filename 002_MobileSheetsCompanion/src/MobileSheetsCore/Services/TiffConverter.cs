@@ -46,7 +46,8 @@ public class TiffConverter
                     // Read the TIFF image data
                     int[] raster = new int[width * height];
                     // Fills the raster as packed ABGR ints, with the bottom row first.
-                    tiff.ReadRGBAImage(width, height, raster);
+                    if (!tiff.ReadRGBAImage(width, height, raster))
+                        return "Could not read TIFF image data";
 
                     // Convert the TIFF raster to SKBitmap
                     for (int j = 0; j < height; j++)
