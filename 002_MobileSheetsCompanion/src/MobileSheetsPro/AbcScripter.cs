@@ -182,9 +182,9 @@ public class AbcScripter{
         string abcContent = path;
 
 		path = cacheDir + "/" + Guid.NewGuid() + "/" + name;
-		// Cache key is source path plus width, height and margin run together as text; scale is
-		// not part of it, so a different scale reuses an earlier render.
-		string mapName = abcContent + width + height + margin;
+		// Cache key is source path plus width, height, margin, scale and page-size mode run
+		// together as text.
+		string mapName = abcContent + width + height + margin + scale + usePageSizeMode;
 		
         try {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -211,7 +211,7 @@ public class AbcScripter{
             // Strips the "%%" from textfont directives so the engine does not read them as such.
             abc = abc.Replace("%%textfont", "textfont");
 
-			String[] lines = abc.Split(new Char[] {'\n', '\r'});
+			String[] lines = abc.Replace("\r\n", "\n").Split(new Char[] {'\n', '\r'});
 			try {
                 using (var ostream = new FileOutputStream(path))
                 {
@@ -465,23 +465,25 @@ public class AbcScripter{
 
                         if (oTitle.Length > 0) {
                             string tmp = oStyle.ToString();
+                            string title = oTitle.ToString();
 
-                            // The title font name is read from just after a fixed offset into the
-                            // title div and trimmed.
-                            int hIndex = tmp.IndexOf("<div id=\"icpopSongTitle\"");
+                            // The title font name is read from the text of the title div in the
+                            // title block and trimmed.
+                            int hIndex = title.IndexOf("<div id=\"icpopSongTitle\"");
                             if (hIndex >= 0) {
-                                int hClose = tmp.IndexOf("</div>", hIndex + 12);
-                                setScore = CommonUtils.SubstringEx(tmp, hIndex + 12, hClose).Trim();
+                                int hStart = title.IndexOf(">", hIndex) + 1;
+                                int hClose = title.IndexOf("</div>", hStart);
+                                setScore = CommonUtils.SubstringEx(title, hStart, hClose).Trim();
                             }
 
-                            // The offset of 7 lands just past "src: ur", so the captured text
-                            // starts at "l(data:"; the embedded font is written to
-                            // score-lyrics.ttf only when that file is missing, so a font already
-                            // in the cache is kept.
-                            hIndex = tmp.IndexOf("src: url(data:font/truetype;charset=utf-8;base64,");
+                            // The captured text starts just past the base64 prefix; the embedded
+                            // font is written to score-lyrics.ttf only when that file is missing,
+                            // so a font already in the cache is kept.
+                            string fontPrefix = "src: url(data:font/truetype;charset=utf-8;base64,";
+                            hIndex = tmp.IndexOf(fontPrefix);
                             if (hIndex >= 0) {
-                                int hClose = tmp.IndexOf(");", hIndex + 7);
-                                string src = CommonUtils.SubstringEx(tmp, hIndex + 7, hClose);
+                                int hClose = tmp.IndexOf(");", hIndex + fontPrefix.Length);
+                                string src = CommonUtils.SubstringEx(tmp, hIndex + fontPrefix.Length, hClose);
                                 
                                 // Convert base64 to ttf
                                 byte[] bytes = Convert.FromBase64String(src);
@@ -506,7 +508,7 @@ public class AbcScripter{
                     // Page 0 uses the unnumbered name, matching how the log parser wrote the first
                     // file.
                     string[] results = new string[counter];
-                    results[0] = cacheDir + "/" + abcOut;
+                    results[0] = cacheDir + "/" + abcName + ".svg";
                     for (int i = 1; i < counter; i++) { //dont count the first one since it doesn't have an index extension
                         results[i] = cacheDir + "/" + abcName + i + ".svg";
                     }
