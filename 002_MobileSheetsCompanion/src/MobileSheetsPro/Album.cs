@@ -139,6 +139,7 @@ public class Album : SongGroup, System.IComparable<Album>
             return;
         _sort_cache = SortableBase.GetSortableValue(nonSortable);
         _sort_previousName = nonSortable;
+        _sort_previousSortIgnore = LibraryConfig.EnableSortIgnore;
         _sort_previousNormalizeCharacters = LibraryConfig.NormalizeCharacters;
     }
 
