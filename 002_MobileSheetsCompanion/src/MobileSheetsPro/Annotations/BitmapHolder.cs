@@ -150,7 +150,9 @@ public class BitmapHolder
                     // decoded bitmap as it is.
                     if (dpi != bmp.Width || dpi2 != bmp.Height)
                     {
-                        return bmp = bmp.Resize(new SKImageInfo(dpi, dpi2), SKFilterQuality.High);
+                        var scaled = bmp.Resize(new SKImageInfo(dpi, dpi2), SKFilterQuality.High);
+                        bmp.Dispose();
+                        return scaled;
                     }
                     else return bmp;
                 }
