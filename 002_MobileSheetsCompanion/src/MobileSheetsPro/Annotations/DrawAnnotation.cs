@@ -244,7 +244,7 @@ public abstract class DrawAnnotation : Annotation
                 return;
             }
             this._lineWidth = value;
-            if(PenMode == PEN_MODE_DASH_ROUNDED || PenMode == PEN_MODE_DASH)
+            if(_paint != null && (PenMode == PEN_MODE_DASH_ROUNDED || PenMode == PEN_MODE_DASH))
             {
                 // The dash length follows the paint's stroke width and the last scale, so dashes
                 // keep their proportion when the view is zoomed.
