@@ -1496,7 +1496,7 @@ namespace MobileSheetsPro.Annotations
                 // flags to be current.
                 if (segment.IsValid)
                 {
-                    if (counter + (2 + segment.NumPoints) < buf.Length)
+                    if (counter + (2 + segment.NumPoints) <= buf.Length)
                     {
                         buf[counter++] = segment.NumPoints;
                         buf[counter++] = segment.Size;
