@@ -113,6 +113,7 @@ public class Artist : SongGroup, System.IComparable<Artist>
             _sort_previousNormalizeCharacters == LibraryConfig.NormalizeCharacters) return;
         _sort_cache = SortableBase.GetSortableValue(nonSortable);
         _sort_previousName = nonSortable;
+        _sort_previousSortIgnore = LibraryConfig.EnableSortIgnore;
         _sort_previousNormalizeCharacters = LibraryConfig.NormalizeCharacters;
     }
 
