@@ -500,7 +500,7 @@ namespace MobileSheetsPro
             {
                 if (TextBox.Margin.Right == 0)
                 {
-                    TextBox.Margin = new Avalonia.Thickness(0, 0, 10, 0);
+                    TextBox.Margin = new Avalonia.Thickness(TextBox.Margin.Left, TextBox.Margin.Top, 10, TextBox.Margin.Bottom);
                 }
             }
             else
