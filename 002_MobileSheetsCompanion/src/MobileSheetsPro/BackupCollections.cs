@@ -213,7 +213,7 @@ namespace MobileSheetsPro
       clone._autoStart = _autoStart;
       clone._countIn = _countIn;
       clone._measureCount = _measureCount;
-      clone._tempos = _tempos;
+      clone._tempos = _tempos != null ? new List<int>(_tempos) : null;
       clone._autoTurn = _autoTurn;
 
       return clone;
@@ -802,9 +802,10 @@ namespace MobileSheetsPro
     private string m_genosAscii = null;
     public bool IsMatch(byte[] bytes, int hash, string inputPort)
     {
-      // Only SysEx and batch commands take part in byte matching. A batch with null m_sysBytes is
-      // rejected here before its sub-commands are consulted.
-      if ((m_type != MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE) && (m_type != MidiCommand.COMMAND_TYPE_BATCH_COMMAND) || (m_sysBytes == null))
+      // Only SysEx and batch commands take part in byte matching. A SysEx command with null
+      // m_sysBytes is rejected here.
+      if ((m_type != MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE) && (m_type != MidiCommand.COMMAND_TYPE_BATCH_COMMAND) ||
+          ((m_type == MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE) && (m_sysBytes == null)))
       {
         return false;
       }
@@ -943,6 +944,9 @@ namespace MobileSheetsPro
       {
         m_sysBytes = new byte[cmd.SysBytes.Length];
         Buffer.BlockCopy(cmd.SysBytes, 0, m_sysBytes, 0, cmd.SysBytes.Length);
+        m_sysexHash = 0;
+        m_checkedIfGenosResponse = false;
+        m_genosAscii = null;
       }
     }
 
