@@ -526,6 +526,7 @@ public partial class ChordGrid : TextLine
           }
 
           string argument = builder.ToString();
+          cellsPerLine = CommonUtils.SafeParseInt(argument, 16);
           if (argument.Contains("x"))
           {
             string[] parts = argument.Split("x");
