@@ -178,7 +178,7 @@ namespace MobileSheetsPro
                     // A stored Right or Bottom of 0 is read as "not set" and widened to the last
                     // document pixel. For example, a 1000×1400 document gives Right 999 and Bottom
                     // 1399.
-                    if (info.Bounds != null)
+                    if (info?.Bounds != null)
                     {
                         if (info.Bounds.Right == 0)
                         {
