@@ -85,7 +85,7 @@ public class CsvParser
         { COLUMN_SETLISTS_NAME, COLUMN_SETLISTS},
         { COLUMN_COLLECTIONS_NAME, COLUMN_COLLECTIONS},
         { "song names", COLUMN_PAGES},
-        { "song name", COLUMN_SOURCE_TYPES},
+        { "song name", COLUMN_TITLE},
         { LibraryConfig.HideInSearchName.ToLower(), COLUMN_CUSTOM_GROUPS},
 
     };
