@@ -745,7 +745,7 @@ public abstract partial class DatabaseManager
             // on a case basis. The reading key is in the format SONG_LIST_POSITION_KEY + songId.
             _db.Delete(DbColumnNames.APP_SETTINGS_TABLE, DbColumnNames.APP_SETTING_NAME + " in (\""
                     + Constants.SONG_LIST_POSITION_KEY + "\" || " +
-                    DbColumnNames.SONG_ID + ")", songStr);
+                    "?)", songStr);
             
             origSong.ClearData();
             
@@ -1163,14 +1163,13 @@ public abstract partial class DatabaseManager
             string path = files[i];
             var file = new File(path);
             // values is not cleared between iterations, so each update carries only these two
-            // columns, and each row is selected by MAP_TO_SONG_ID, so every file row of that song
-            // id is overwritten with this path.
+            // columns, and each row is selected by FILE_ID, so only that file row gets this path.
             values.Put(DbColumnNames.FILE_PATH, RemoveStorageDirFromPath(path)); // OpenSong toolset prepends song dir, so remove that
             // LastModified comes from the file at the new path, and files and fileIds must match
             // by index.
             values.Put(DbColumnNames.FILE_LAST_MODIFIED, file.LastModified);
             success &= _db.Update(DbColumnNames.FILE_TABLE, values, 
-                DbColumnNames.MAP_TO_SONG_ID + "=?", 
+                DbColumnNames.FILE_ID + "=?", 
                 new object[]{fileIds[i]}) >= 0;
         }
         return success;
