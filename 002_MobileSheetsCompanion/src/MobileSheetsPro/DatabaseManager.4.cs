@@ -109,7 +109,10 @@ namespace MobileSheetsPro
 
                 foreach (var link in song.Links)
                 {
-                    AddLink(link);
+                    if (!AddLink(link))
+                    {
+                        throw new InvalidOperationException();
+                    }
                 }
                 
                 UpdateLastModified(song);
