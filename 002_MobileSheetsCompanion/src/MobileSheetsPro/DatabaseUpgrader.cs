@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -827,7 +828,7 @@ namespace MobileSheetsPro {
 			if (oldVersion < 27) {
 				try {
 					var modifierMusic = (float)DisplayConfig.Density;
-					db.ExecSQL(j.a(52496) + modifierMusic);
+					db.ExecSQL(j.a(52496) + modifierMusic.ToString(CultureInfo.InvariantCulture));
 				} catch (Exception) {
 				}
 			}
@@ -1209,6 +1210,7 @@ namespace MobileSheetsPro {
 		/// </summary>
 		protected static void MoveNotes(SQLiteDatabase db) {
 			db.BeginTransaction();
+			try {
 			using (Cursor c = db.Query(j.a(64527), new string[] { j.a(64517), j.a(64574), j.a(64568) },
 																	null, null, null, null, null)) {
 				if (c.MoveToFirst()) {
@@ -1236,7 +1238,9 @@ namespace MobileSheetsPro {
 			}
 			db.ExecSQL(j.a(63809));
 			db.SetTransactionSuccessful();
-			db.EndTransaction();
+			} finally {
+				db.EndTransaction();
+			}
 		}
 
 		/// <summary>
@@ -1344,7 +1348,7 @@ namespace MobileSheetsPro {
 					firstDecline = true;
 				}
 			}
-			var modifierMusic = DisplayConfig.Density;
+			var modifierMusic = DisplayConfig.Density.ToString(CultureInfo.InvariantCulture);
 
 			if (firstDecline) {
 				try {
