@@ -208,7 +208,7 @@ namespace MobileSheetsPro
             {
                 inputBox.ClearSelections();
 
-                inputBox.SetItems(CreateList(Groups), items);
+                inputBox.SetItems(CreateList(GetCurrentList()), items);
 
                 if (refresh_listener != null)
                     await refresh_listener(group, index);
