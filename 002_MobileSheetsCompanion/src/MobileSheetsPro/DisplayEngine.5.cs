@@ -170,7 +170,7 @@ namespace MobileSheetsPro
                         }
                         else if ((wholeSong || pageInfo.File == file) && pageInfo.IsZoomedOrPanned)
                         {
-                            DataHolder holder = GetDataHolderForPage(CurrentPage);
+                            DataHolder holder = GetDataHolderForPage(pageNum);
                             ResetPageInfo(pageInfo);
                             ResetDataHolder(holder);
                             changedPages.Add(pageInfo);
@@ -205,7 +205,7 @@ namespace MobileSheetsPro
                             }
                             else if (pageInfo.IsZoomedOrPanned)
                             {
-                                DataHolder holder = GetDataHolderForPage(CurrentPage);
+                                DataHolder holder = GetDataHolderForPage(pageNum);
                                 ResetPageInfo(pageInfo);
                                 ResetDataHolder(holder);
                                 changed = true;
