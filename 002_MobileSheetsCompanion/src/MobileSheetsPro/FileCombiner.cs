@@ -788,7 +788,7 @@ namespace MobileSheetsPro
 								MobileSheetsCommonApp.Instance.Ldm.ReadAnnotations(Song, new string[] { Song.Id.ToString() }, MusicFontManager.Instance);
                                 foreach(var page in Song.Pages)
                                 {
-                                    if (page.Annotations != null)
+                                    if (page?.Annotations != null)
                                     {
                                         foreach (var layer in page.Annotations.Layers)
                                         {
