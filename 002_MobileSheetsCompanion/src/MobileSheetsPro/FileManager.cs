@@ -155,8 +155,8 @@ namespace MobileSheetsPro {
          } else if (page.File.IsImage) {
             string path = page.File.Path;
             try {
-               using (FileStream stream = new FileStream(path, FileMode.Open)) {
-                  WriteableBitmap bitmap = WriteableBitmap.Decode(stream);
+               using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
+                  using WriteableBitmap bitmap = WriteableBitmap.Decode(stream);
                   using (bitmap.Lock()) {
                      if (page.Rotation == 90 || page.Rotation == 270) {
                         result.X = bitmap.PixelSize.Height;
