@@ -59,14 +59,14 @@ public class FileInputStream : FileStream
     }
 
     /// <summary>
-    /// A 2-byte big-endian length followed by that many bytes decoded as UTF-8. A length of zero or
-    /// below gives an empty string.
+    /// A 2-byte big-endian length followed by that many bytes decoded as UTF-8. A length of zero
+    /// gives an empty string.
     /// </summary>
     public string ReadUTF()
     {
         Read(scratch, 0, 2);
         Array.Reverse(scratch, 0, 2);
-        short length = BitConverter.ToInt16(scratch, 0);
+        ushort length = BitConverter.ToUInt16(scratch, 0);
         String str = "";
         if (length > 0)
         {
@@ -91,11 +91,11 @@ public class FileInputStream : FileStream
 public class FileOutputStream : FileStream
 {
     /// <summary>
-    /// OpenOrCreate does not truncate, so writing fewer bytes than the existing file holds leaves
-    /// its old tail in place.
+    /// Create truncates an existing file, so writing fewer bytes than it held leaves no old tail
+    /// in place.
     /// </summary>
     public FileOutputStream(string path)
-        :base(path, FileMode.OpenOrCreate, FileAccess.Write)
+        :base(path, FileMode.Create, FileAccess.Write)
     {
     }
 }
