@@ -357,7 +357,7 @@ namespace MobileSheetsPro
         /// </summary>
         public static bool AreEqual(string str1, string str2)
         {
-            if (_useLanguageSortingRules)
+            if (_useLanguageSortingRules && _backupCollator != null)
             {
                 return _backupCollator.AreEqual(str1, str2);
             }
