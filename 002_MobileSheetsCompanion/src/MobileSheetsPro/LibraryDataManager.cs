@@ -2248,7 +2248,7 @@ namespace MobileSheetsPro
                         var songIdArgs = new object[] { song.Id };
                         var values = new ContentValues();
                         values.Put(SongTable.LastPage, page);
-                        _db.Update(SongTable.Table, values, SongTable.SongId + "=?", songIdArgs);
+                        _db.Update(SongTable.Table, values, SongTable.Id + "=?", songIdArgs);
                         _db.SetTransactionSuccessful();
                         success = true;
                     }
@@ -2686,7 +2686,7 @@ namespace MobileSheetsPro
             var values = new ContentValues();
             values.Put(SongTable.OrientationLock, orientation);
             var success = _db.Update(SongTable.Table, values,
-                        SongTable.SongId + "=?", songIdArgs) > 0;
+                        SongTable.Id + "=?", songIdArgs) > 0;
             if (success) UpdateLastModified(song);
             return success;
         }
@@ -3961,9 +3961,9 @@ namespace MobileSheetsPro
         }
 
         /// <summary>
-        /// Reads only the first row of the query, which has no ordering. The value comes from that
-        /// row, not from a maximum over all rows. Returns 1 when the table is empty or the value is
-        /// null.
+        /// Reads only the first row of the query, which is ordered by song number descending, so
+        /// the value is the maximum over all rows. Returns 1 when the table is empty or the value
+        /// is null.
         /// </summary>
         public int GetNextSongId()
         {
@@ -3971,7 +3971,7 @@ namespace MobileSheetsPro
                     SongTable.Table,
                     new[] { SongTable.SongId },
                     null,
-                    null, null, null, null))
+                    null, null, null, SongTable.SongId + " DESC"))
             {
                 var maxNum = 1;
                 if (cursor.MoveToFirst())
