@@ -23,9 +23,9 @@ public class ListBoxDragHandler : IDragHandler
         
         if (sourceListBox is not null)
         {
-            // ??= keeps the first list recorded for the current drag. The value is cleared only
-            // when a drag ends in Execute or Drop.
-            CurrentDndSourceListBox ??= sourceListBox;
+            // Each new drag records its own source list. The value is cleared when a drag
+            // ends in Execute or Drop.
+            CurrentDndSourceListBox = sourceListBox;
         }
     }
 
