@@ -346,6 +346,11 @@ public class CustomPageOrder
                     try
                     {
                         int pageNumber = int.Parse(dashSplit[0].Trim()) - 1;
+                        if (pageNumber < 0)
+                        {
+                            valid = false;
+                            return;
+                        }
                         this.pages.Add(pageNumber);
                     }
                     catch (Exception e)
