@@ -70,7 +70,7 @@ namespace MobileSheetsPro
             if (updateSvg)
             {
                 Svg?.Dispose();
-                Svg = global::Svg.Skia.SKSvg.CreateFromSvgDocument(Document);
+                RebuildSvg();
             }
         }
 
@@ -82,7 +82,7 @@ namespace MobileSheetsPro
         {
             Document.Width = new SvgUnit(type, (float)value);
             Svg?.Dispose();
-            Svg = global::Svg.Skia.SKSvg.CreateFromSvgDocument(Document);
+            RebuildSvg();
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace MobileSheetsPro
         {
             Document.Height = new SvgUnit(type, (float)value);
             Svg?.Dispose();
-            Svg = global::Svg.Skia.SKSvg.CreateFromSvgDocument(Document);
+            RebuildSvg();
         }
 
         /// <summary>
@@ -105,7 +105,19 @@ namespace MobileSheetsPro
             Document.Width = new SvgUnit(type, (float)width);
             Document.Height = new SvgUnit(type, (float)height);
             Svg?.Dispose();
-            Svg = global::Svg.Skia.SKSvg.CreateFromSvgDocument(Document);
+            RebuildSvg();
+        }
+
+        private void RebuildSvg()
+        {
+            if (_fonts == null)
+            {
+                Svg = global::Svg.Skia.SKSvg.CreateFromSvgDocument(Document);
+                return;
+            }
+            Svg = new global::Svg.Skia.SKSvg();
+            Svg.Settings.TypefaceProviders.Insert(0, this);
+            Svg.FromSvgDocument(Document);
         }
 
         /// <summary>
@@ -165,7 +177,7 @@ namespace MobileSheetsPro
                 else if (family.Equals("ChordText") || family.Equals("ChordLetterText"))
                 {
                     string bold = "";
-                    string italic = "";
+                    string italic = "Normal";
                     // The suffix in bold picks the style variant, and the word in italic picks the
                     // bundled file. For example, bold and upright loads
                     // "Fonts/chordNormal_eng.ttf" with variant "Fonts/chordBold".
