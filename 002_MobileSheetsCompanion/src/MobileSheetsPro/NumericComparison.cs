@@ -89,6 +89,20 @@ namespace MobileSheetsPro
         }
 
         /// <summary>
+        /// Returns the index just past the run starting at marker, counting every character in it.
+        /// </summary>
+        private static int GetRunEnd(string s, int strLength, int marker)
+        {
+            bool digit = Char.IsDigit(s[marker]);
+            marker++;
+            while (marker < strLength && Char.IsDigit(s[marker]) == digit)
+            {
+                marker++;
+            }
+            return marker;
+        }
+
+        /// <summary>
         /// Expects a non-empty string of ASCII digits, optionally led by '-'.
         /// </summary>
         public static int ParseInt(string s)
@@ -162,11 +176,11 @@ namespace MobileSheetsPro
             {
                 String thisChunk = GetChunk(sValue1, s1Length, thisMarker);
                 int thisChunkLength = thisChunk.Length;
-                thisMarker += thisChunkLength;
+                thisMarker = GetRunEnd(sValue1, s1Length, thisMarker);
 
                 String thatChunk = GetChunk(sValue2, s2Length, thatMarker);
                 int thatChunkLength = thatChunk.Length;
-                thatMarker += thatChunkLength;
+                thatMarker = GetRunEnd(sValue2, s2Length, thatMarker);
 
                 if (thisChunkLength == 0 && thatChunkLength == 0)
                     continue;
