@@ -1310,7 +1310,7 @@ namespace MobileSheetsPro
 
                         // Text-scaled files size each annotation from its own stored source page
                         // size, which replaces the crop-based document size computed above.
-                        if (currentPageInfo.File != null && currentPageInfo.File.UseTextScaling)
+                        if (currentPageInfo?.File != null && currentPageInfo.File.UseTextScaling)
                         {
                             docWidth = annot.SourcePageWidth * PageData.SourceScaleX;
                             docHeight = annot.SourcePageHeight * PageData.SourceScaleY;
