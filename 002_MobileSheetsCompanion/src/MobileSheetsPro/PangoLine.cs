@@ -409,7 +409,7 @@ public class PangoLine
                         {
                             t = SKFontManager.Default.MatchFamily("DejaVu Sans");
                         }
-                        if (!t.ContainsGlyphs(ch))
+                        if (t == null || !t.ContainsGlyphs(ch))
                         {
                             t = SKFontManager.Default.MatchFamily("Arial Unicode MS",
                                 new SKFontStyle(orig2.FontWeight, orig2.FontWidth, orig2.FontSlant));
@@ -418,7 +418,7 @@ public class PangoLine
                                 t = SKFontManager.Default.MatchFamily("Arial Unicode MS");
                             }
 
-                            if (!t.ContainsGlyphs(ch))
+                            if (t == null || !t.ContainsGlyphs(ch))
                             {
                                 // A null typeface leaves the paint's current typeface in place, so
                                 // this element joins the current run.
@@ -541,6 +541,11 @@ public class PangoLine
             else
             {
                 last = true;
+            }
+
+            if (txt.Length == 0 && !last)
+            {
+                continue;
             }
 
             // When the range falls outside the current span, the characters counted so far are
@@ -761,15 +766,15 @@ public class PangoLine
             CheckForChanges();
         }
 
-        // An index past the end is clamped to the last character, so the text is inserted before
-        // that last character and not appended.
+        // An index at or past the end is clamped to the line length, so the text is appended to
+        // the last span.
         if (index >= _indexMap.Length)
         {
-            index = _indexMap.Length - 1;
+            index = _indexMap.Length;
         }
 
-        var span = GetSpanForIndex(index);
-        var spanIndex = _indexMap[index];
+        var spanIndex = index < _indexMap.Length ? _indexMap[index] : Spans.Count - 1;
+        var span = Spans[spanIndex];
         var startFinal = (spanIndex > 0 ? _endMap[spanIndex - 1] : 0);
         var fragStart = index - startFinal;
         var txt = span.Text;
