@@ -104,7 +104,7 @@ namespace MobileSheetsPro
                         // On a failed tag the '<' is kept as literal text and scanning resumes
                         // just after it, so "a < b" survives as text.
                         state.pos = old + 1;
-                        state.builder.Append(c); // not a tag after all
+                        state.curWord.Append(c); // not a tag after all
                         continue;
                     }
                     else
@@ -339,7 +339,7 @@ namespace MobileSheetsPro
                         c = s.c();
                 }
                 // A tag name that reaches the end of the line without '>' fails the whole tag.
-                if (s.AtEnd()) return false;
+                if (s.AtEnd()) { s.curWord.Clear(); return false; }
 
                 PangoSpanElement ps;
 
@@ -376,10 +376,13 @@ namespace MobileSheetsPro
                     case "u": ps.TextUnderline = PangoSpan.Underline.Single; break;
                 }
 
-                // The element is pushed before its attributes are read, so a failure there still
-                // leaves it on the stack even though the caller writes the '<' as text.
+                // The element is pushed before its attributes are read; a failure there removes it
+                // again, since the caller writes the '<' as text.
                 s.spanStack.Push(ps);
-                return ParseSpanAttributes(s, ps);
+                if (ParseSpanAttributes(s, ps)) return true;
+                s.spanStack.Pop();
+                s.curWord.Clear();
+                return false;
             }
         }
 
@@ -529,11 +532,11 @@ namespace MobileSheetsPro
                     case PangoSpan.ELEM_STRIKETHROUGH: ps.Strikethrough = attrValue.Equals(PangoSpan.TRUE); break;
                     default: break;
                 }
-                // A bare strikethrough ends attribute parsing at once, so any attributes written
-                // after it in the same tag are not read.
+                // A bare strikethrough takes no value, so parsing moves on to any attributes
+                // written after it in the same tag.
                 if (needsClosure)
                 {
-                    return true;
+                    continue;
                 }
             }
             return true;
