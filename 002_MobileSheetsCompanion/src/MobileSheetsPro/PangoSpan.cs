@@ -1754,7 +1754,7 @@ namespace MobileSheetsPro
 			// caller's typeface lacked.
 			_needsFallback = !typeface.ContainsGlyphs( _text );
 			if( !_needsFallback && _runs != null )
-				_runs?.Clear();
+				_runs = null;
 
 			if( _needsFallback || !typeface.ContainsGlyphs( _text ) )
 			{
