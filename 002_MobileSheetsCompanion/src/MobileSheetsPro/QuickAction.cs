@@ -72,7 +72,7 @@ public class QuickAction
         // Remove handlers from MenuItems
         int index = 0;
         // A presenter is recorded only once OnFlyoutOpened has run.
-        if (trackedFlyoutPresenter.TryGetTarget(out var theData))
+        if (trackedFlyoutPresenter != null && trackedFlyoutPresenter.TryGetTarget(out var theData))
         {
             var containers = theData.GetRealizedContainers();
             foreach (var child in containers)
@@ -324,6 +324,7 @@ public class QuickAction
         theFlyout.Placement = mode;
         try
         {
+            theFlyout.Opened += OnFlyoutOpened;
             theFlyout.ShowAt(anchor);
         }
         catch (Exception exception)
@@ -340,6 +341,7 @@ public class QuickAction
         theFlyout.VerticalOffset = offset.Top;
         try
         {
+            theFlyout.Opened += OnFlyoutOpened;
             theFlyout.ShowAt(anchor);
         }
         catch (Exception exception)
@@ -354,8 +356,8 @@ public class QuickAction
         theFlyout.Placement = PlacementMode.Bottom;
         try
         {
-            // The handler is attached before ShowAt so it sees this opening. It is the only Show
-            // overload that hooks the pointer handlers.
+            // The handler is attached before ShowAt so it sees this opening. Every Show
+            // overload hooks the pointer handlers.
             theFlyout.Opened += OnFlyoutOpened;
             theFlyout.ShowAt(anchor);    
         }
@@ -412,6 +414,7 @@ public class QuickAction
         {
             theFlyout.HorizontalOffset = x;
             theFlyout.VerticalOffset = y;
+            theFlyout.Opened += OnFlyoutOpened;
             theFlyout.ShowAt(anchor);
         }
         catch (Exception exception)
