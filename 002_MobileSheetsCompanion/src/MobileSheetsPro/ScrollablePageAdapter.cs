@@ -18,7 +18,7 @@ namespace MobileSheetsPro
 
 		public override bool CanGotoNextPage(bool isTouch)
 		{
-			return _displayEngine.CurrentPage + 1 < _displayEngine.TotalPages - 1;
+			return _displayEngine.CurrentPage + 1 < _displayEngine.TotalPages;
 		}
 
 		public override bool CanGotoPreviousPage(bool isTouch)
