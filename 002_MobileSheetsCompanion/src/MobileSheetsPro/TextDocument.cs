@@ -175,8 +175,11 @@ namespace MobileSheetsPro
 
         protected virtual void CreateSettings()
         {
-            _settings?.Cleanup();
-            _settings = new DocumentSettings();
+            lock (_pages)
+            {
+                _settings?.Cleanup();
+                _settings = new DocumentSettings();
+            }
         }
 
         protected virtual void InitializeSettings(int pageWidth, int pageHeight, TextDisplaySettings displaySettings)
@@ -805,7 +808,7 @@ namespace MobileSheetsPro
                         return Encoding.GetEncoding(28591);
 
                     case 3:
-                        // GBK
+                        // UTF-16BE (TextConfig.ENCODING_UTF16BE)
                         try
                         {
                             return Encoding.GetEncoding(1201);
@@ -818,7 +821,7 @@ namespace MobileSheetsPro
                         }
 
                     case 4:
-                        // Big5
+                        // UTF-16LE (TextConfig.ENCODING_UTF16LE)
                         try
                         {
                             return Encoding.GetEncoding(1200);
@@ -1423,6 +1426,7 @@ namespace MobileSheetsPro
             {
                 StringBuilder curText = new StringBuilder(span.Text);
                 lyrics.Add(curText);
+                i = 0;
 
                 int len = span.Length;
 
