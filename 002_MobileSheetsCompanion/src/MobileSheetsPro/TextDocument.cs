@@ -711,9 +711,8 @@ namespace MobileSheetsPro
                 }
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                System.IO.File.AppendAllText("/tmp/dbg.txt", ex.ToString() + "\n");
                 return false;
             }
         }
