@@ -74,9 +74,9 @@ public class MainWindowATests : IDisposable
     public async Task C1_StartShowsTheLibraryTabItsGridAndOneTabPerShownCategory()
     {
         var window = await Start();
-        var tabs = window.mainWindow.FindControl<TabControl>("cg")!;
+        var tabs = window.mainWindow.FindControl<TabControl>("tabControl")!;
         var library = window.mainWindow.FindControl<DataGrid>("libraryList")!;
-        Assert.Same(window.mainWindow.FindControl<TabItem>("ch"), tabs.Items[0]);
+        Assert.Same(window.mainWindow.FindControl<TabItem>("libraryTab"), tabs.Items[0]);
         Assert.Equal(1 + window.mainWindow.TabListManager.DisplayList.Count, tabs.Items.Count);
         Assert.All(window.mainWindow.TabListManager.DisplayList, tab => Assert.IsType<GroupControl>(tab.TabItem.Content));
         Assert.Contains(library.Columns, column => ViewUtils.Columns.Exists(c => c.Name.Equals(column.Header)));
@@ -242,7 +242,7 @@ public class MainWindowATests : IDisposable
             Assert.Equal(new[] { "Aria", "Banjo", "Coda" }, grid.ItemsSource!.Cast<ListItemObject>().Select(r => r.title));
 
             LibraryConfig.SongSortAscending = false;
-            window.mainWindow.FindControl<ComboBox>("ck")!.SelectedIndex = 1;
+            window.mainWindow.FindControl<ComboBox>("sortCombo")!.SelectedIndex = 1;
             Dispatcher.UIThread.RunJobs();
             Assert.Equal(1, LibraryConfig.SongSortingMethod);
             Assert.Equal(new[] { "Coda", "Banjo", "Aria" }, grid.ItemsSource!.Cast<ListItemObject>().Select(r => r.title));
@@ -268,10 +268,10 @@ public class MainWindowATests : IDisposable
             var view = window.mainWindow;
             var addToCollection = view.GetLogicalDescendants().OfType<MenuItem>().First(m => "Add to Collection...".Equals(m.Header));
             Assert.False(addToCollection.IsEnabled);
-            view.FindControl<TabControl>("cg")!.IsEnabled = true;
+            view.FindControl<TabControl>("tabControl")!.IsEnabled = true;
             Assert.True(addToCollection.IsEnabled);
 
-            Click(view, "bkv");
+            Click(view, "DeleteSongsItem");
             Assert.Empty(window.OwnedWindows.OfType<ConfirmDeleteDialog>());
             window.Hide();
         }

@@ -193,8 +193,8 @@ public class MainWindowBTests
         import.Show(window);
         import.GetLogicalDescendants().OfType<TextBox>().First().Text = file;
         Click(import, "Import");
-        Assert.Equal(new[] { "Old Hymns", "Old Hymns" }, Field<SongBookList>(main, "bjf").Books.Select(b => b.Title));
-        Assert.Equal(new[] { "Amazing Grace" }, Field<SongBookList>(main, "bjf").Books[1].Songs);
+        Assert.Equal(new[] { "Old Hymns", "Old Hymns" }, Field<SongBookList>(main, "songBooks").Books.Select(b => b.Title));
+        Assert.Equal(new[] { "Amazing Grace" }, Field<SongBookList>(main, "songBooks").Books[1].Songs);
         window.Hide();
         Directory.Delete(folder, true);
     }
@@ -212,7 +212,7 @@ public class MainWindowBTests
             var window = new PrimaryWindow();
             window.Show();
             MainWindow main = window.mainWindow;
-            SongBook carols = Field<SongBookList>(main, "bjf").Add(new SongBook { Title = "Carols", Songs = { "Silent Night" } });
+            SongBook carols = Field<SongBookList>(main, "songBooks").Add(new SongBook { Title = "Carols", Songs = { "Silent Night" } });
             Call(main, "RefreshSongBooks");
             main.FindControl<ComboBox>("songBookList")!.SelectedItem = carols;
             main.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_BOOK_MSCLOUD);
@@ -220,7 +220,7 @@ public class MainWindowBTests
                 await Task.Delay(20);
             foreach (var shown in window.OwnedWindows.ToList())
                 shown.Close();
-            Field<SongBookList>(main, "bjf").Books.Clear();
+            Field<SongBookList>(main, "songBooks").Books.Clear();
 
             foreach (string name in new[] { "Carols", "Missing" })
             {
@@ -233,7 +233,7 @@ public class MainWindowBTests
                 foreach (var shown in window.OwnedWindows.ToList())
                     shown.Close();
             }
-            SongBook book = Assert.Single(Field<SongBookList>(main, "bjf").Books);
+            SongBook book = Assert.Single(Field<SongBookList>(main, "songBooks").Books);
             Assert.Equal("Carols", book.Title);
             Assert.True(book.IsCrowdsourced);
             Assert.Equal(new[] { "Silent Night" }, book.Songs);
@@ -345,7 +345,7 @@ public class MainWindowSongListTests
             Assert.Equal("Bolero", Field<SongEditorDialog>(main, "songEditorDialog").Song.Title);
             Field<SongEditorDialog>(main, "songEditorDialog").Close();
 
-            Field<IgnoredSongFilter>(main, "bdd").InsertIgnoredSongFilterItems(new[] { (4, aria, "Aria", "") });
+            Field<IgnoredSongFilter>(main, "ignoredSongFilter").InsertIgnoredSongFilterItems(new[] { (4, aria, "Aria", "") });
             main.ViewIgnoredSongs();
             Assert.Equal(new[] { "Aria" }, Rows(main));
             Assert.True(main.FindControl<CheckBox>("checkShowIgnored")!.IsChecked);
@@ -507,7 +507,7 @@ public class MainWindowBExportImportTests
             var data = new Avalonia.Input.DataObject();
             data.Set(Avalonia.Input.DataFormats.Files, new[] { DroppedFile(dropped) });
             var drop = new Avalonia.Input.DragEventArgs(Avalonia.Input.DragDrop.DropEvent, data, window.mainWindow, new Avalonia.Point(), Avalonia.Input.KeyModifiers.None);
-            typeof(MainWindow).GetMethod("m", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(window.mainWindow, new object?[] { null, drop });
+            typeof(MainWindow).GetMethod("OnImportDrop", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(window.mainWindow, new object?[] { null, drop });
 
             await Pump(() => window.OwnedWindows.Except(before).Any());
             var ask = Assert.IsType<SwapOrCreateDialog>(Assert.Single(window.OwnedWindows.Except(before)));

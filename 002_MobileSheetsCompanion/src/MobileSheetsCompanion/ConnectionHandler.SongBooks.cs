@@ -13,10 +13,10 @@ namespace MobileSheetsCompanion
             /// <summary>Adds a local (not crowdsourced) copy of the book to the main window's song books.</summary>
             public void CreateCopyToBook(long bookId, MainWindow mainWindow)
             {
-                SongBook? source = mainWindow.bjf.Get(bookId);
+                SongBook? source = mainWindow.songBooks.Get(bookId);
                 if (source == null)
                     return;
-                mainWindow.bjf.Add(new SongBook { Title = source.Title, Songs = new(source.Songs) });
+                mainWindow.songBooks.Add(new SongBook { Title = source.Title, Songs = new(source.Songs) });
                 mainWindow.RefreshSongBooks();
             }
 

@@ -48,10 +48,10 @@ namespace MobileSheetsCompanion
 
       foreach (var sel in libraryList.SelectedItems)
       {
-        var lvo = sel as ListItemObject;
+        var listItem = sel as ListItemObject;
         // The first selected row that is not a song ends the whole loop, skipping later rows and
         // the command send below.
-        if (!(lvo?.Data is Song song))
+        if (!(listItem?.Data is Song song))
           return;
         if (!libraryManager.Ldm.AddSongToGroup(group, song))
         {
@@ -88,7 +88,7 @@ namespace MobileSheetsCompanion
       var list = libraryManager.Ldm.Setlists[dialog.SelectedIndex];
       foreach (var sel in libraryList.SelectedItems)
       {
-        if (!(sel is ListItemObject lvo) || !(lvo.Data is Song song))
+        if (!(sel is ListItemObject listItem) || !(listItem.Data is Song song))
           return;
         if (!libraryManager.Ldm.AddSongToGroup(list, song))
         {
@@ -133,7 +133,7 @@ namespace MobileSheetsCompanion
       {
         // Tab control index 0 is not part of DisplayList, so the selection is shifted down by one.
         // An out-of-range result falls back to the first tab.
-        var selIndex = cg.SelectedIndex - 1;
+        var selIndex = tabControl.SelectedIndex - 1;
         var selTab = TabListManager.DisplayList[selIndex < 0 || selIndex >= TabListManager.DisplayList.Count ? 0 : selIndex];
 
         // The selected tab is captured before repopulating because the rebuild can reorder
@@ -145,7 +145,7 @@ namespace MobileSheetsCompanion
         {
           var newIndex = TabListManager.DisplayList.IndexOf(selTab);
           if (newIndex >= 0)
-            cg.SelectedIndex = newIndex + 1;
+            tabControl.SelectedIndex = newIndex + 1;
         }
       }
     }

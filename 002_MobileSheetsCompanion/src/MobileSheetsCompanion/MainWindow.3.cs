@@ -25,14 +25,14 @@ namespace MobileSheetsCompanion
             await ConnectionHandler.Disconnect();
             if (Settings._syncMode == Settings.ConnectionType.Wifi)
                 ConnectionHandler.Connector.CloseBroadcast();
-            await g();
+            await StartTabletSearch();
         }
 
         async void onAndroidConnect(object _, RoutedEventArgs ___)
         {
             // Ignores the toggle until the window is ready, so the checkbox does not flip while it
             // is being set up.
-            if (!bkn)
+            if (!viewReady)
                 return;
 
             // Flips the USB flag by hand and raises the change so the bound checkbox follows the
@@ -52,7 +52,7 @@ namespace MobileSheetsCompanion
                 ConnectionHandler.Connector.CloseBroadcast();
             // Maps the checkbox to the mode: checked gives value 1, unchecked gives 0.
             Settings._syncMode = (Settings.ConnectionType)(PrimarySettings.ConnectUsbChecked ? 1 : 0);
-            await g();
+            await StartTabletSearch();
             PreferenceDocument prefs = new PreferenceDocument(j.a(80598));
             // Saves the mode only when the preference file opens, so the choice is kept across
             // launches; if it does not open, only this session changes.
@@ -63,8 +63,8 @@ namespace MobileSheetsCompanion
             }
 
             // Exactly one of these two controls is enabled, matching the active mode.
-            ble.IsEnabled = Settings._syncMode == Settings.ConnectionType.USB;
-            bli.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
+            ConnectUsbItem.IsEnabled = Settings._syncMode == Settings.ConnectionType.USB;
+            EnterTabletIpItem.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
         }
 
         async void onAddSong(object sender, RoutedEventArgs e)
@@ -182,7 +182,7 @@ namespace MobileSheetsCompanion
                         TabInfo tab = tabs[i];
                         if(tab.Tab != null && tab.Tab.SelectedGroup != null)
                         {
-                            if (cg.SelectedContent == tab.Tab)
+                            if (tabControl.SelectedContent == tab.Tab)
                                 tab.Tab.RefreshList(true);
                             else
                                 tab.Tab.NeedsRefresh = true;
@@ -198,26 +198,26 @@ namespace MobileSheetsCompanion
         {
             await ConnectionHandler.Disconnect();
 
-            bkr.Clear();
+            libraryRows.Clear();
 
-            cg.IsEnabled = false;
+            tabControl.IsEnabled = false;
 
             // The Wi-Fi control stays usable after disconnecting so the user can reconnect; the
             // song-editing commands are disabled until then.
-            bli.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
-            blh.IsEnabled = false;
-            blc.IsEnabled = false;
-            blb.IsEnabled = false;
+            EnterTabletIpItem.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
+            ImportFilesItem.IsEnabled = false;
+            ImportMasterSetlistItem.IsEnabled = false;
+            BatchImportItem.IsEnabled = false;
             BackupItem.IsEnabled = false;
-            bky.IsEnabled = false;
-            bkv.IsEnabled = false;
-            bkw.IsEnabled = false;
+            AddSongItem.IsEnabled = false;
+            DeleteSongsItem.IsEnabled = false;
+            BatchEditItem.IsEnabled = false;
             checkShowBatchResults.IsEnabled = false;
 
-            da.IsVisible = true;
+            connectionStatus.IsVisible = true;
 
-            cf.Value = 0;
-            // Runs ah on the UI thread and waits for it before the tabs are told about the
+            progressBar.Value = 0;
+            // Runs ResetViews on the UI thread and waits for it before the tabs are told about the
             // disconnect.
             await Dispatcher.UIThread.InvokeAsync(ResetViews);
             if(TabListManager != null && TabListManager.Tabs != null)

@@ -21,14 +21,14 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl, TaskManager, ProgressListener, FilterListener, FileImporter.FileImportListener, SongFileRequester
     {
-        private partial class cc
+        private partial class HeaderAndMenuThemeBuilder
         {
             /// <summary>
             /// Builds the column-header template tree and returns its root Border. Each named part
             /// is registered in the template's name scope when one is supplied, so that styles and
             /// the header control can find it by name.
             /// </summary>
-            public static object aa(IServiceProvider p)
+            public static object BuildColumnHeaderTemplate(IServiceProvider p)
             {
                 // The service provider may not supply a name scope. Every later Register call is
                 // null-conditional for that reason, and the parts are still built without
@@ -161,7 +161,7 @@ namespace MobileSheetsCompanion
             /// The menu item theme's template content: the menu item tree TemplateFactory builds, its parts
             /// registered in the template's name scope.
             /// </summary>
-            public static object ac(IServiceProvider p)
+            public static object BuildMenuItemTemplateContent(IServiceProvider p)
             {
                 INameScope nameScope = p.GetService(typeof(INameScope)) as INameScope ?? new NameScope();
                 return TemplateFactory.BuildMenuItemTemplate(null, nameScope);
@@ -171,7 +171,7 @@ namespace MobileSheetsCompanion
             /// Builds the menu item theme: a fixed 36-pixel height, no border, and 8 pixels of
             /// horizontal padding. The foreground is inherited from the nearest Menu ancestor.
             /// </summary>
-            public unsafe static object ab(IServiceProvider p)
+            public unsafe static object BuildMenuItemTheme(IServiceProvider p)
             {
                 ControlTheme controlTheme = new ControlTheme(typeof(MenuItem));
                 controlTheme.Add(new Setter(Layoutable.HeightProperty, 36.0));
@@ -190,11 +190,11 @@ namespace MobileSheetsCompanion
                 };
                 controlTheme.Add(new Setter(TemplatedControl.ForegroundProperty, foregroundBinding));
 
-                // The template content is built lazily by ac, once per templated item, rather than
+                // The template content is built lazily by BuildMenuItemTemplateContent, once per templated item, rather than
                 // once when the theme is created.
                 ControlTemplate controlTemplate = new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object>)&ac, p)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object>)&BuildMenuItemTemplateContent, p)
                 };
                 controlTheme.Add(new Setter(TemplatedControl.TemplateProperty, controlTemplate));
 

@@ -50,17 +50,17 @@ namespace MobileSheetsCompanion
         private TaskProgress? taskProgress;
 
         // the library list's rows and the library tab's own header
-        private readonly ObservableCollection<ListItemObject> bkr = new ObservableCollection<ListItemObject>();
-        private readonly object bkc;
+        private readonly ObservableCollection<ListItemObject> libraryRows = new ObservableCollection<ListItemObject>();
+        private readonly object libraryTabHeader;
 
         // import state: the importer, its stop flag, the song-archive import option, files done
-        private FileImporter bkl;
-        private bool bkj;
-        private int bkk;
-        private int bkm;
+        private FileImporter fileImporter;
+        private bool importCanceled;
+        private int archiveImportOption;
+        private int importedFileCount;
 
         // true once the view is set up, so the USB check does not act while it is being set
-        private bool bkn;
+        private bool viewReady;
 
         private bool closing;
         private bool closed;
@@ -77,15 +77,15 @@ namespace MobileSheetsCompanion
         public MainWindow()
         {
             InitializeComponent();
-            bkc = ch.Header;
-            libraryList.ItemsSource = bkr;
+            libraryTabHeader = libraryTab.Header;
+            libraryList.ItemsSource = libraryRows;
             libraryList.ColumnHeaderTheme = CreateColumnHeaderTheme();
-            TabListManager = new TabManager(cg);
-            ce.Click += (_, _) =>
+            TabListManager = new TabManager(tabControl);
+            btnConnect.Click += (_, _) =>
             {
                 if (ConnectionHandler != null && ConnectionHandler.IsConnected)
                 {
-                    onDisconnect(ce, new RoutedEventArgs());
+                    onDisconnect(btnConnect, new RoutedEventArgs());
                 }
                 else
                 {
@@ -94,15 +94,15 @@ namespace MobileSheetsCompanion
                     AndroidConnect();
                 }
             };
-            cj.Click += (_, _) => ShowSortDialog();
+            btnSort.Click += (_, _) => ShowSortDialog();
             // the sort methods: the library grid's columns, in their order (as SortByDialog lists them)
             List<ViewUtils.ColumnData> sortColumns = new List<ViewUtils.ColumnData>(ViewUtils.ColumnMap.Values);
             sortColumns.Sort();
-            ck.ItemsSource = sortColumns.ConvertAll(column => column.Name);
-            ck.SelectionChanged += (_, _) =>
+            sortCombo.ItemsSource = sortColumns.ConvertAll(column => column.Name);
+            sortCombo.SelectionChanged += (_, _) =>
             {
-                if (ck.SelectedIndex >= 0 && ck.SelectedIndex != LibraryConfig.SongSortingMethod)
-                    OnSongSortSelected(ck.SelectedIndex, LibraryConfig.SongSortAscending);
+                if (sortCombo.SelectedIndex >= 0 && sortCombo.SelectedIndex != LibraryConfig.SongSortingMethod)
+                    OnSongSortSelected(sortCombo.SelectedIndex, LibraryConfig.SongSortAscending);
             };
             Loaded += async (_, _) =>
             {
@@ -131,16 +131,16 @@ namespace MobileSheetsCompanion
                 if (taskProgress == null)
                     return;
                 taskProgress.Progress++;
-                cf.Value = 100.0 * taskProgress.Progress / taskProgress.Max;
+                progressBar.Value = 100.0 * taskProgress.Progress / taskProgress.Max;
             });
         }
 
-        // FileImporter.FileImportListener: the import's steps shown in its progress dialog, its stop flag (bkj)
+        // FileImporter.FileImportListener: the import's steps shown in its progress dialog, its stop flag (importCanceled)
         public void UpdateProgress(string fileName, int totalSum) => SetImportMessage(fileName);
         public void UpdateMsfProgress(string message) => SetImportMessage(message);
         public void OnCropping(string fileName, int totalSum) => SetImportMessage(fileName);
-        public void Cancel() => bkj = true;
-        public bool IsCanceled() => bkj;
+        public void Cancel() => importCanceled = true;
+        public bool IsCanceled() => importCanceled;
         // the main window gives imported songs no groups of its own
         public GroupAddList GetGroupList() => null;
 
@@ -165,9 +165,9 @@ namespace MobileSheetsCompanion
         {
             if (!ParentWindow.TryGetTarget(out PrimaryWindow owner))
                 return;
-            bkl = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, ConnectionHandler, owner);
-            bkj = false;
-            bkm = 0;
+            fileImporter = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, ConnectionHandler, owner);
+            importCanceled = false;
+            importedFileCount = 0;
             progressDialog = new ProgressDialog("", StringLoader.Get("TEXT_IMPORTING_FILE"));
             progressDialog.Opened += (_, _) => StartImport(files);
             await progressDialog.ShowDialog(owner);
@@ -178,18 +178,18 @@ namespace MobileSheetsCompanion
         {
             if (!ParentWindow.TryGetTarget(out PrimaryWindow owner))
                 return;
-            if (bkl.StatusBuffer.Length > 0)
-                await new ImportResultsDialog(bkl.StatusBuffer.ToString()).ShowDialog(owner);
+            if (fileImporter.StatusBuffer.Length > 0)
+                await new ImportResultsDialog(fileImporter.StatusBuffer.ToString()).ShowDialog(owner);
             RefreshList();
         }
 
         // the drag-and-drop import (family B's ImportFiles), handled while connected (FinishInit adds it, ResetViews removes it)
-        private void l(object? sender, DragEventArgs e)
+        private void OnImportDragEnter(object? sender, DragEventArgs e)
         {
             e.DragEffects = e.Data.Contains(DataFormats.Files) ? DragDropEffects.Copy : DragDropEffects.None;
         }
 
-        private async void m(object? sender, DragEventArgs e)
+        private async void OnImportDrop(object? sender, DragEventArgs e)
         {
             var dropped = e.Data.GetFiles();
             if (dropped == null)
@@ -257,25 +257,25 @@ namespace MobileSheetsCompanion
             }
             await LoadAllTabs();
             RefreshList();
-            ch.Header = bkc;
-            cg.IsEnabled = true;
-            blh.IsEnabled = true;
-            blc.IsEnabled = true;
-            blb.IsEnabled = true;
+            libraryTab.Header = libraryTabHeader;
+            tabControl.IsEnabled = true;
+            ImportFilesItem.IsEnabled = true;
+            ImportMasterSetlistItem.IsEnabled = true;
+            BatchImportItem.IsEnabled = true;
             BackupItem.IsEnabled = true;
-            bky.IsEnabled = true;
-            bkv.IsEnabled = true;
-            bkw.IsEnabled = true;
+            AddSongItem.IsEnabled = true;
+            DeleteSongsItem.IsEnabled = true;
+            BatchEditItem.IsEnabled = true;
             checkShowBatchResults.IsEnabled = true;
-            cf.Value = 100;
+            progressBar.Value = 100;
             DragDrop.SetAllowDrop(this, true);
-            AddHandler(DragDrop.DragEnterEvent, l);
-            AddHandler(DragDrop.DropEvent, m);
+            AddHandler(DragDrop.DragEnterEvent, OnImportDragEnter);
+            AddHandler(DragDrop.DropEvent, OnImportDrop);
         }
 
         private void EnableDisconnect()
         {
-            ce.Content = StringLoader.Get("DISCONNECT_BUTTON");
+            btnConnect.Content = StringLoader.Get("DISCONNECT_BUTTON");
         }
 
         /// <summary>A step of a tablet transfer: its text shows in the open progress dialog.</summary>
@@ -290,12 +290,12 @@ namespace MobileSheetsCompanion
 
         private void ResetProgress()
         {
-            cf.Value = 0;
+            progressBar.Value = 0;
         }
 
         private void AdvanceProgress()
         {
-            cf.Value = Math.Min(cf.Value + 1, cf.Maximum);
+            progressBar.Value = Math.Min(progressBar.Value + 1, progressBar.Maximum);
         }
 
         /// <summary>One tab per visible category, in the saved order (TabManager).</summary>
@@ -307,22 +307,22 @@ namespace MobileSheetsCompanion
 
         private Task DoDisplay() => LoadAllTabs();
 
-        /// <summary>Fills the library list with the library's songs the filter lets through (bjk), in the chosen sort order.</summary>
+        /// <summary>Fills the library list with the library's songs the filter lets through (songDataAdapter), in the chosen sort order.</summary>
         public void RefreshList(bool restorePosition = false)
         {
             object? selected = libraryList.SelectedItem;
-            bkr.Clear();
+            libraryRows.Clear();
             LibraryDataManager? ldm = libraryManager.Ldm;
             if (ldm == null)
                 return;
             List<ListItemObject> items = new List<ListItemObject>();
-            foreach (Song song in bjk.GetDisplayedData())
+            foreach (Song song in songDataAdapter.GetDisplayedData())
                 items.Add(new ListItemObject(song.Title, "", song, song.AudioFiles.Count > 0, song.AudioFiles.Count > 1));
             items.Sort();
             if (!LibraryConfig.SongSortAscending)
                 items.Reverse();
             foreach (ListItemObject item in items)
-                bkr.Add(item);
+                libraryRows.Add(item);
             if (restorePosition && selected is ListItemObject old)
                 libraryList.SelectedItem = items.Find(i => i.Data == old.Data);
         }
@@ -335,7 +335,7 @@ namespace MobileSheetsCompanion
             {
                 if (tab.Tab == null)
                     continue;
-                if (cg.SelectedContent == tab.Tab)
+                if (tabControl.SelectedContent == tab.Tab)
                     tab.Tab.RefreshList(true);
                 else
                     tab.Tab.NeedsRefresh = true;
@@ -363,7 +363,7 @@ namespace MobileSheetsCompanion
         {
             LibraryConfig.SongSortingMethod = sortMethod;
             LibraryConfig.SongSortAscending = ascending;
-            ck.SelectedIndex = sortMethod;
+            sortCombo.SelectedIndex = sortMethod;
             RefreshList(true);
         }
 
@@ -432,7 +432,7 @@ namespace MobileSheetsCompanion
             UpdateLibraryTextChecks();
             UpdateRowHeightChecks();
             PrimarySettings.onPropertyChanged(null);
-            bkn = true;
+            viewReady = true;
         }
 
         /// <summary>

@@ -58,8 +58,8 @@ namespace MobileSheetsCompanion
         {
             Dispatcher.UIThread.Post(() =>
             {
-                cf.Maximum = max;
-                cf.Value = progress;
+                progressBar.Maximum = max;
+                progressBar.Value = progress;
             });
         }
 

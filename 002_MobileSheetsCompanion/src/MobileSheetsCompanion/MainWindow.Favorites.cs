@@ -18,9 +18,9 @@ namespace MobileSheetsCompanion
         // items), the tablet it writes through and the refresh its start step can run.
         private ProgressDialog dialogProgress;
         internal BatchOperationResult? batchOperationResult;
-        private readonly IgnoredSongFilter bdd = new IgnoredSongFilter();
-        private ConnectionHandler bjp => ConnectionHandler ??= new ConnectionHandler(this);
-        private void ac() => RefreshList();
+        private readonly IgnoredSongFilter ignoredSongFilter = new IgnoredSongFilter();
+        private ConnectionHandler connection => ConnectionHandler ??= new ConnectionHandler(this);
+        private void RefreshLibraryList() => RefreshList();
         private Task CancelAction() => Task.CompletedTask;
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace MobileSheetsCompanion
         /// </summary>
         private async Task ProcessFavoritesStart(bool skipRefresh)
         {
-            // This method writes progress state on bjx and must run on the UI thread; the caller
+            // This method writes progress state on filterState and must run on the UI thread; the caller
             // dispatches it.
             dialogProgress.DisplayedText = StringLoader.Get(Strings.S_GATHERING_DATA);
             // Advances the progress one step for the data-gathering phase.
@@ -37,7 +37,7 @@ namespace MobileSheetsCompanion
 
             // ac runs only when a refresh is wanted; ProcessFavorites passes true to skip it.
             if (!skipRefresh)
-                await Dispatcher.UIThread.InvokeAsync(ac);
+                await Dispatcher.UIThread.InvokeAsync(RefreshLibraryList);
         }
 
         private async void ExecuteActionToggleFavorites()
@@ -60,10 +60,10 @@ namespace MobileSheetsCompanion
 
             // LocalData is switched off for the run and restored afterwards, whether the run
             // completes or is cancelled.
-            int previousLocalData = bjx.LocalData;
-            if (bjx.LocalData == 1)
+            int previousLocalData = filterState.LocalData;
+            if (filterState.LocalData == 1)
             {
-                bjx.LocalData = 0;
+                filterState.LocalData = 0;
 
                 // The note tells the user that unsaved songs are not added during this run.
                 await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_EXECUTE_FAVORITES_UNSAVED_ADD), StringLoader.Get(Strings.NOTE), ButtonEnum.Ok);
@@ -75,12 +75,12 @@ namespace MobileSheetsCompanion
             bool cancelled = await dialogProgress.ShowDialog<bool>(owner);
 
             // Restored before filtering, so the filter runs against the original setting.
-            bjx.LocalData = previousLocalData;
-            bjx.DisplayFavoriteSongs = true;
+            filterState.LocalData = previousLocalData;
+            filterState.DisplayFavoriteSongs = true;
             // A re-filter is needed only when cancelled, since the list then holds partial
             // results.
             if (cancelled)
-                bjg.Update(bjx);
+                filterManager.Update(filterState);
 
             RefreshList();
         }
@@ -102,7 +102,7 @@ namespace MobileSheetsCompanion
                 {
                     // Each tuple is flattened so the song ID becomes the key of the ignored-songs
                     // filter entry.
-                    bdd.InsertIgnoredSongFilterItems(songs.Select(f => (f.Item1.ID, f.Item1, f.Item2, f.Item3)));
+                    ignoredSongFilter.InsertIgnoredSongFilterItems(songs.Select(f => (f.Item1.ID, f.Item1, f.Item2, f.Item3)));
                 }
 
                 // Cleared after reading, so the next progress call does not insert the same songs
@@ -110,10 +110,10 @@ namespace MobileSheetsCompanion
                 batchOperationResult.ClearFavoriteData();
             }
 
-            bjx.DisplayAddFavorites = true;
-            bjx.DisplayFavoritesSkipped = true;
+            filterState.DisplayAddFavorites = true;
+            filterState.DisplayFavoritesSkipped = true;
             // The results panel shows only when something was added or skipped.
-            bjx.DisplayBatchProcessingResults = numAdded > 0 || numSkipped > 0;
+            filterState.DisplayBatchProcessingResults = numAdded > 0 || numSkipped > 0;
 
             dialogProgress.UpdateOwner();
         }
@@ -127,7 +127,7 @@ namespace MobileSheetsCompanion
             {
                 // Runs the start step on the UI thread. Passing true skips its refresh callback.
                 await Dispatcher.UIThread.InvokeAsync(() => ProcessFavoritesStart(true));
-                await bjp.BatchSetFavorite(favorites, this);
+                await connection.BatchSetFavorite(favorites, this);
 
                 await Dispatcher.UIThread.InvokeAsync(() => ProcessFavoritesProgress(0));
             }

@@ -12,10 +12,6 @@ namespace MobileSheetsCompanion
         /// <summary>Asked before the filter's songs go to the database; it is given the step that runs the transfer.</summary>
         public event Action<EventHandler<RoutedEventArgs>>? ExportBeforeTransferCheck;
 
-        // the library the filter's songs are transferred into (bjd) and the songs it takes them from (bjr)
-        private LibraryDataManager? bjd => libraryManager.Ldm;
-        private SongDataAdapter bjr => bjk;
-
         private void ExecuteActionTransferToDB()
         {
             // The transfer is offered only through this check, which is given the confirm handler
@@ -28,7 +24,7 @@ namespace MobileSheetsCompanion
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                 return;
 
-            dialogProgress = new ProgressDialog(StringLoader.Get(Strings.TRANSFER_FILTER), StringLoader.Get(Strings.TRANSFERRING), true, _ => bjd.TransferAllFilterToDBBackTask(bjr, bjx, this));
+            dialogProgress = new ProgressDialog(StringLoader.Get(Strings.TRANSFER_FILTER), StringLoader.Get(Strings.TRANSFERRING), true, _ => libraryData.TransferAllFilterToDBBackTask(songDataAdapter, filterState, this));
             // Cancel is disabled for the transfer to the database.
             dialogProgress.ButtonEnabled = false;
             await dialogProgress.ShowDialog(owner);
@@ -41,17 +37,17 @@ namespace MobileSheetsCompanion
         {
             // The four filter states are pushed before saving, so the saved state matches the
             // active filter.
-            bjg.UpdateDataFilters(bjx.Tag, bjx.Duplicates, bjx.History, bjx.Favorites);
+            filterManager.UpdateDataFilters(filterState.Tag, filterState.Duplicates, filterState.History, filterState.Favorites);
 
-            bjx.SaveFilterStates();
-            bjx.DisplayBatchProcessingResults = false;
+            filterState.SaveFilterStates();
+            filterState.DisplayBatchProcessingResults = false;
         }
 
         public void OnNoFiltersActive()
         {
             // A copy of the full data is passed, so later filtering does not change the source
             // list.
-            bjh.SetData(new List<Song>(bjk.GetData()));
+            filterSongData.SetData(new List<Song>(songDataAdapter.GetData()));
         }
 
         public void OnFilterStart(List<List<List<long>>> filterIds)
@@ -63,12 +59,12 @@ namespace MobileSheetsCompanion
         {
             // The filtered list replaces the displayed data before the statistics are recomputed
             // from it.
-            bjk.SetDataFiltered(filteredData);
+            songDataAdapter.SetDataFiltered(filteredData);
 
             // Update statistics
-            bjx.DisplayDBData();
+            filterState.DisplayDBData();
 
-            nkg();
+            RefreshFilteredLists();
         }
 
         public void OnFilterCancelled()

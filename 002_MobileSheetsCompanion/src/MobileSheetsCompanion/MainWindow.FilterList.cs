@@ -44,37 +44,37 @@ namespace MobileSheetsCompanion
             // The first character of the path picks the filter kind. A kind with no data falls
             // through to the prompt below. The "11" check is reached only for paths that start
             // with none of the single digits tested before it.
-            if (filterPath.StartsWith("2") && bdd.GetTagCount() > 0)
+            if (filterPath.StartsWith("2") && ignoredSongFilter.GetTagCount() > 0)
             {
-                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HasProperSelection = filterSelector2.Populate(filterSongData, filterState, ignoredSongFilter, this, filterPath, filterTitle);
                 mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_TAGS_ID);
             }
-            else if (filterPath.StartsWith("3") && bdd.GetArtistsCount() > 0)
+            else if (filterPath.StartsWith("3") && ignoredSongFilter.GetArtistsCount() > 0)
             {
-                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HasProperSelection = filterSelector2.Populate(filterSongData, filterState, ignoredSongFilter, this, filterPath, filterTitle);
                 mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_ARTISTS_ID);
             }
-            else if (filterPath.StartsWith("4") && bdd.GetGenresCount() > 0)
+            else if (filterPath.StartsWith("4") && ignoredSongFilter.GetGenresCount() > 0)
             {
-                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HasProperSelection = filterSelector2.Populate(filterSongData, filterState, ignoredSongFilter, this, filterPath, filterTitle);
                 filterSelector2.HidePitch();
                 mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_GENRES_ID);
             }
-            else if (filterPath.StartsWith("5") && bdd.GetTimeSignaturesCount() > 0)
+            else if (filterPath.StartsWith("5") && ignoredSongFilter.GetTimeSignaturesCount() > 0)
             {
-                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HasProperSelection = filterSelector2.Populate(filterSongData, filterState, ignoredSongFilter, this, filterPath, filterTitle);
                 filterSelector2.HidePitch();
                 mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_TIME_SIGS_ID);
             }
-            else if (filterPath.StartsWith("7") && bdd.GetKeySignaturesCount() > 0)
+            else if (filterPath.StartsWith("7") && ignoredSongFilter.GetKeySignaturesCount() > 0)
             {
-                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HasProperSelection = filterSelector2.Populate(filterSongData, filterState, ignoredSongFilter, this, filterPath, filterTitle);
                 filterSelector2.HidePitch(true);
                 mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_KEY_SIG_ID);
             }
-            else if (filterPath.StartsWith("11") && bdd.GetLanguagesCount() > 0)
+            else if (filterPath.StartsWith("11") && ignoredSongFilter.GetLanguagesCount() > 0)
             {
-                filterSelector2.HasProperSelection = filterSelector2.Populate(bjh, bjx, bdd, this, filterPath, filterTitle);
+                filterSelector2.HasProperSelection = filterSelector2.Populate(filterSongData, filterState, ignoredSongFilter, this, filterPath, filterTitle);
                 filterSelector2.HidePitch();
                 mainMenu.MainMenuSelected(mainMenu.FILTER_SELECTOR_LANGUAGE_ID);
             }
@@ -99,28 +99,28 @@ namespace MobileSheetsCompanion
         {
             // Item callbacks are suppressed while fields are set, so they do not re-trigger filter
             // updates.
-            bll.IgnoreItemSelectedCallback = true;
+            songHexagonalDataList.IgnoreItemSelectedCallback = true;
             switch (filterType)
             {
                 case FilterMenu.FilterType.DurationInterval:
                     // The path's first character is a prefix, and the rest is the interval index,
                     // for example "d3" gives 3.
-                    bjx.DurationInterval = int.Parse(path.Substring(1));
-                    bjx.FormatMinDuration();
-                    bjx.FormatMaxDuration();
+                    filterState.DurationInterval = int.Parse(path.Substring(1));
+                    filterState.FormatMinDuration();
+                    filterState.FormatMaxDuration();
                     break;
                 case FilterMenu.FilterType.ModifiedInterval:
-                    bjx.DateModifiedInterval = int.Parse(path.Substring(1));
-                    bjx.FormatModifiedMinDate();
-                    bjx.FormatModifiedMaxDate();
+                    filterState.DateModifiedInterval = int.Parse(path.Substring(1));
+                    filterState.FormatModifiedMinDate();
+                    filterState.FormatModifiedMaxDate();
                     break;
                 case FilterMenu.FilterType.OrderBestMatch:
                 case FilterMenu.FilterType.SortOrder:
-                    bjx.SortOrderIndex = int.Parse(path.Substring(1));
+                    filterState.SortOrderIndex = int.Parse(path.Substring(1));
                     sortOrderCollapsible.IsExpanded = false;
                     break;
             }
-            bll.IgnoreItemSelectedCallback = false;
+            songHexagonalDataList.IgnoreItemSelectedCallback = false;
         }
     }
 }

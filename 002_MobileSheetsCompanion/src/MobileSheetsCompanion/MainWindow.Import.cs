@@ -19,7 +19,7 @@ namespace MobileSheetsCompanion
         private int totalSongsImported;
         private int totalFilesSkipped;
         private bool fileImportDialogShowing;
-        private int bko;
+        private int quickImportMode;
 
         // archives dropped with the files: a zip goes to the import dialog, a set-list archive (the master
         // set-list backup the menu's set-list import takes) is imported at once
@@ -54,7 +54,7 @@ namespace MobileSheetsCompanion
             foreach (string f in files)
             {
                 // Check if importing file would create a duplicate
-                List<Song> duplicates = bjn.FindSongsUsingFile(CommonUtils.GetFileName(f));
+                List<Song> duplicates = libraryData.FindSongsUsingFile(CommonUtils.GetFileName(f));
                 // Duplicates are matched by file name only, not full path, so a file with the same
                 // name from another folder also counts.
                 if (duplicates.Count > 0)
@@ -109,7 +109,7 @@ namespace MobileSheetsCompanion
                             selectDuplicateDialog = null;
                         }
 
-                        var swapFileManager = new SwapFileManager(owner, bjp, bjn);
+                        var swapFileManager = new SwapFileManager(owner, connection, libraryData);
                         swapFileManager.ShowFileConflict = false;
                         Song selectedSong = duplicates[selectedDuplicateIndex];
 
@@ -330,7 +330,7 @@ namespace MobileSheetsCompanion
                 // starts straight away.
                 if (canSkipDialog)
                 {
-                    var importDialog = new ImportDialog(importFiles, bjp);
+                    var importDialog = new ImportDialog(importFiles, connection);
                     if (!onlySongFiles)
                     {
                         importDialog.HideTopComponents();
@@ -339,7 +339,7 @@ namespace MobileSheetsCompanion
 
                     if (result)
                     {
-                        var importer = new FileImporter(this, importDialog.TitleType, importDialog.AutoCrop, importDialog.ExtractPdfTitle, bjp, owner);
+                        var importer = new FileImporter(this, importDialog.TitleType, importDialog.AutoCrop, importDialog.ExtractPdfTitle, connection, owner);
                         importer.AvoidDuplicates = importDialog.DuplicateBehavior == 1;
                         StartImport(importer, importDialog.Paths, importDialog.Groups);
 
@@ -357,7 +357,7 @@ namespace MobileSheetsCompanion
                 else
                 {
                     // Only zip files, import immediately
-                    var importer = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, bjp, owner);
+                    var importer = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, connection, owner);
                     StartImport(importer, importFiles,  new GroupAddList());
                     
                     importer = null;
@@ -371,7 +371,7 @@ namespace MobileSheetsCompanion
                 foreach (var importGroup in importGroups)
                     songFiles.AddRange(importGroup);
                 
-                var importer = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, bjp, owner);
+                var importer = new FileImporter(this, 0, false, LibraryConfig.ExtractPdfMetadata, connection, owner);
                 StartImport(importer, songFiles, new GroupAddList());
                 
                 songFiles = null;
@@ -390,7 +390,7 @@ namespace MobileSheetsCompanion
 
                         // Each group opens its own non-modal editor, so several can be open at
                         // once. The 1 is passed straight to the constructor.
-                        var songEditor = new SongEditorDialog(1, importGroup, bjp, this, OnNewSong);
+                        var songEditor = new SongEditorDialog(1, importGroup, connection, this, OnNewSong);
                         // Unhooks itself and clears songEditorDialog when the window closes.
                         songEditor.Closed += SongCloseHandler;
                         songEditor.Show(owner);
@@ -410,7 +410,7 @@ namespace MobileSheetsCompanion
 
             // The third argument is passed as true, alongside the continue-to-background label.
             dialogProgress = new ProgressDialog(StringLoader.Get(Strings.IMPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true,
-                _ => FileImporter.BatchImportDirectory(path, bjp, this));
+                _ => FileImporter.BatchImportDirectory(path, connection, this));
             await dialogProgress.ShowDialog(owner);
         }
 
@@ -475,8 +475,8 @@ namespace MobileSheetsCompanion
             {
                 // The mode is stored in a field before the transfer, since the transfer and tag
                 // import read it there.
-                bko = importMode;
-                await bjp.TransferSong(song, this);
+                quickImportMode = importMode;
+                await connection.TransferSong(song, this);
 
                 dialogProgress = new ProgressDialog(StringLoader.Get(Strings.IMPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, _ =>
                 {
@@ -489,7 +489,7 @@ namespace MobileSheetsCompanion
                         {
                             throw new UnauthorizedAccessException(StringLoader.Get(Strings.UNAUTHORIZED_DESTINATION_PATH));
                         }
-                        return ImportFilesDialog.BatchImportTags(song, destinationPath, bjp, this);
+                        return ImportFilesDialog.BatchImportTags(song, destinationPath, connection, this);
                     }
                     catch (Exception ex)
                     {

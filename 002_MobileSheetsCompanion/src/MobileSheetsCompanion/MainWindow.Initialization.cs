@@ -15,7 +15,7 @@ namespace MobileSheetsCompanion
     {
         // status colours: done, working, error, starting
         private readonly IBrush[] loadingColors = { Brushes.Green, Brushes.DarkOrange, Brushes.Red, Brushes.Black };
-        private readonly FilterState bjx = new FilterState();
+        private readonly FilterState filterState = new FilterState();
         private List<long> favorites = new List<long>();
 
         public bool HasActiveLibrary { get; private set; }
@@ -158,7 +158,7 @@ namespace MobileSheetsCompanion
                             {
                                 savePreviousTags = true;
                             }
-                            else if (bjx.HasImportTagsFile && tagsRecognized)
+                            else if (filterState.HasImportTagsFile && tagsRecognized)
                             {
                                 await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_TAGS_FILE_FOUND));
                                 TagsConfig.TagsXml = tagsXml;

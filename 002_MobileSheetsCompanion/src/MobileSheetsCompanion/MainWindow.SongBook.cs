@@ -17,7 +17,7 @@ namespace MobileSheetsCompanion
 
             // A lookup that returns a different instance, or nothing, means the book was deleted
             // or reloaded since the caller captured it.
-            if (bjf.Get(bookToCopy.ID) != bookToCopy)
+            if (songBooks.Get(bookToCopy.ID) != bookToCopy)
             {
                 await CommonUtils.ShowDialog(owner, StringLoader.Get(Strings.S_SONG_BOOK_DELETED), StringLoader.Get(Strings.ERROR));
                 return;

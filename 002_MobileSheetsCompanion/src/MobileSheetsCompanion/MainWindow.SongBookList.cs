@@ -15,7 +15,7 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
-        internal readonly SongBookList bjf = new SongBookList();
+        internal readonly SongBookList songBooks = new SongBookList();
         private SongBookEditorDialog? songBookEditorDialog;
         private ExportSongBookDialog? exportSongBookDialog;
         private bool dialogShowing;
@@ -23,7 +23,7 @@ namespace MobileSheetsCompanion
         /// <summary>Shows the song books in the song-book list.</summary>
         internal void RefreshSongBooks()
         {
-            songBookList.ItemsSource = bjf.Books.ToList();
+            songBookList.ItemsSource = songBooks.Books.ToList();
         }
 
         private async void OnNewSongBookClick(object? sender, RoutedEventArgs e)
@@ -62,7 +62,7 @@ namespace MobileSheetsCompanion
             if (!ParentWindow.TryGetTarget(out PrimaryWindow? owner))
                 return;
 
-            songBookEditorDialog = new SongBookEditorDialog(SongBookEditorDialog.TYPE_NEW, bjf);
+            songBookEditorDialog = new SongBookEditorDialog(SongBookEditorDialog.TYPE_NEW, songBooks);
             songBookEditorDialog.Closed += SongBookCloseHandler;
             // The dialog is kept in a local, because the close handler nulls the field before
             // ShowDialog returns.
@@ -122,8 +122,8 @@ namespace MobileSheetsCompanion
 
             if (forSelectedBook == null)
             {
-                // Without a chosen book the dialog lists every book in bjf.
-                exportSongBookDialog = new ExportSongBookDialog(bjf, StartSongBookExportInternal);
+                // Without a chosen book the dialog lists every book in songBooks.
+                exportSongBookDialog = new ExportSongBookDialog(songBooks, StartSongBookExportInternal);
             }
             else
             {

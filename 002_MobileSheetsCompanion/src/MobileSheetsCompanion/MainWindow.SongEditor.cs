@@ -10,20 +10,19 @@ namespace MobileSheetsCompanion
     {
         private SongEditorDialog? songEditorDialog;
 
-        /// <summary>Family B's names for the library's songs, its filter and the holder of the song shown in detail.</summary>
-        private LibraryDataManager? bjb => libraryManager.Ldm;
-        private FilterManager bjg => filterManager;
-        private readonly SongOverview bjo = new SongOverview();
+        /// <summary>The library whose songs the list shows, and the holder of the song shown in detail.</summary>
+        private LibraryDataManager? libraryData => libraryManager.Ldm;
+        private readonly SongOverview songOverview = new SongOverview();
 
         /// <summary>A song the editor made joins the library's songs (the list is built from them).</summary>
         private void AddSong(Song song)
         {
-            if (bjb != null && !bjb.Songs.Contains(song))
-                bjb.Songs.Add(song);
+            if (libraryData != null && !libraryData.Songs.Contains(song))
+                libraryData.Songs.Add(song);
         }
 
         /// <summary>The lists show the filtered songs again.</summary>
-        private void nkg() => RefreshEditors();
+        private void RefreshFilteredLists() => RefreshEditors();
 
         /// <summary>
         /// Event handler for when new song created from Song Editor
@@ -34,8 +33,8 @@ namespace MobileSheetsCompanion
 
             // The filter is refreshed before the list, so the new song appears under the current
             // filter.
-            bjg.Update(bjx);
-            nkg();
+            filterManager.Update(filterState);
+            RefreshFilteredLists();
             RefreshList();
         }
 
@@ -46,7 +45,7 @@ namespace MobileSheetsCompanion
         {
             // The overview holder is pointed at the saved instance, so the displayed details match
             // the edit.
-            bjo.Song = song;
+            songOverview.Song = song;
             RefreshList();
         }
 
@@ -74,7 +73,7 @@ namespace MobileSheetsCompanion
             if (!editFromBook && userBook == null)
             {
                 // Try to get the full song from the database
-                Song? fullSong = bjb.Get(song.ID);
+                Song? fullSong = libraryData.Get(song.ID);
                 if (fullSong != null)
                 {
                     await OpenEditor(fullSong);
@@ -85,9 +84,9 @@ namespace MobileSheetsCompanion
             // For book songs or when song not found in database, create temp version
             long tempSongId = userBook != null ? (0 - (userBook.ID + song.ID)) : (0 - (song.ID + 1));
             // An existing temporary copy is reopened instead of starting another.
-            if (bjb.Get(tempSongId) != null)
+            if (libraryData.Get(tempSongId) != null)
             {
-                await OpenEditor(bjb.Get(tempSongId));
+                await OpenEditor(libraryData.Get(tempSongId));
                 return;
             }
 

@@ -66,7 +66,7 @@ namespace MobileSheetsCompanion
 
             if (swapFile)
             {
-                var swapFileManager = new SwapFileManager(owner, bjp, bjn);
+                var swapFileManager = new SwapFileManager(owner, connection, libraryData);
                 swapFileManager.ShowFileConflict = conflictAvoidance;
                 // The swap manager reports the resulting path through this callback.
                 swapFileManager.OnCompleteCallback = pathSelectedCallback;

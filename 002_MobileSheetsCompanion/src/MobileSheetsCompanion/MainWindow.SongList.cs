@@ -16,34 +16,30 @@ namespace MobileSheetsCompanion
 {
     public partial class MainWindow : UserControl
     {
-        // Family B's song list: the songs (bjk: the library's, and what the filter displays of them; bjy and bjj
-        // are its names for finding and for the sorted walk, songDataList what it displays), the filter's own copy
-        // (bjh), the sorted songs the tree is built from (songHexagonalDataList, which bll names as the tree's
-        // source), the tree's sections, the selection by song id, and the list they act on (songList: libraryList).
+        // The song list: the songs (songDataAdapter: the library's, and what the filter displays of them;
+        // songDataList what it displays), the filter's own copy (filterSongData), the sorted songs the tree is
+        // built from (songHexagonalDataList), the tree's sections, the selection by song id, and the list they
+        // act on (songList: libraryList).
         private SongDataAdapter? songData;
-        private SongDataAdapter bjk
+        private SongDataAdapter songDataAdapter
         {
             get
             {
                 if (songData == null)
                 {
-                    songData = new SongDataAdapter(() => bjb?.Songs ?? new List<Song>());
-                    bjx.Data = songData;
+                    songData = new SongDataAdapter(() => libraryData?.Songs ?? new List<Song>());
+                    filterState.Data = songData;
                 }
                 return songData;
             }
         }
-        private SongDataAdapter bjy => bjk;
-        private SongDataAdapter bjj => bjk;
-        private List<Song> songDataList => bjk.GetDisplayedData();
-        private readonly SongDataAdapter bjh = new SongDataAdapter(() => MobileSheetsCommonApp.Instance.Ldm?.Songs ?? new List<Song>());
+        private List<Song> songDataList => songDataAdapter.GetDisplayedData();
+        private readonly SongDataAdapter filterSongData = new SongDataAdapter(() => MobileSheetsCommonApp.Instance.Ldm?.Songs ?? new List<Song>());
         private readonly SongHexagonalDataList songHexagonalDataList = new SongHexagonalDataList();
-        private SongHexagonalDataList bll => songHexagonalDataList;
         private readonly SongTreeDataList songTreeDataList = new SongTreeDataList();
         private readonly HashSet<int> selectedList = new HashSet<int>();
         private SongListView? songListView;
         private SongListView songList => songListView ??= new SongListView(libraryList, songTreeDataList);
-        private LibraryDataManager? bjn => libraryManager.Ldm;
 
         public int SelectedCount { get; private set; }
         private int currentHex;
@@ -71,7 +67,7 @@ namespace MobileSheetsCompanion
         /// <summary>Hands the selection and the songs the list displays to a selection step; the count follows.</summary>
         private void SelectDisplayedContent(Action<ICollection<int>, List<Song>> select)
         {
-            select(selectedList, bjk.GetDisplayedData());
+            select(selectedList, songDataAdapter.GetDisplayedData());
             SelectedCount = selectedList.Count;
         }
 
@@ -86,7 +82,7 @@ namespace MobileSheetsCompanion
             }
             SelectedCount = selectedList.Count;
             libraryList.SelectedItems.Clear();
-            foreach (ListItemObject row in bkr)
+            foreach (ListItemObject row in libraryRows)
             {
                 if (row.Data is Song song && selectedList.Contains(song.Id))
                     libraryList.SelectedItems.Add(row);
@@ -119,7 +115,7 @@ namespace MobileSheetsCompanion
             viewPlaylistLabel.IsVisible = true;
             // The label's first content is its format, kept in Tag, so each call shows the current count.
             viewPlaylistLabel.Tag ??= viewPlaylistLabel.Content;
-            viewPlaylistLabel.Content = string.Format(viewPlaylistLabel.Tag!.ToString()!, bjx.DisplaySongsCount);
+            viewPlaylistLabel.Content = string.Format(viewPlaylistLabel.Tag!.ToString()!, filterState.DisplaySongsCount);
         }
 
         public async void OnSongProcessingCompleted()
@@ -146,32 +142,32 @@ namespace MobileSheetsCompanion
             try
             {
                 // An empty library opens the data dialog instead of building the list.
-                if (bjx.DisplaySongsCount == 0)
+                if (filterState.DisplaySongsCount == 0)
                 {
-                    var result = await bjx.GetDataDialog().ShowDialog<bool>(owner);
+                    var result = await filterState.GetDataDialog().ShowDialog<bool>(owner);
 
                     if (result)
                     {
-                        bjx.Update(bjg);
-                        nkg();
+                        filterState.Update(filterManager);
+                        RefreshFilteredLists();
                     }
                 }
                 else
                 {
                     if (dividers)
                     {
-                        using (var gen = bjj.ReverseSortedIterator())
+                        using (var gen = songDataAdapter.ReverseSortedIterator())
                         {
                             songHexagonalDataList.LoadSortedSongsWithSections(gen);
                         }
                         
-                        songTreeDataList.Initialize(bll.GetChildrenList());
+                        songTreeDataList.Initialize(songHexagonalDataList.GetChildrenList());
                         
                         // The alphabet jump bar is built only when there are fewer than 100
                         // sections.
                         if (songTreeDataList.Children.Count < 100)
                         {
-                            alphabetList.Populate(this, bll);
+                            alphabetList.Populate(this, songHexagonalDataList);
                         }
                         else
                         {
@@ -180,12 +176,12 @@ namespace MobileSheetsCompanion
                     }
                     else
                     {
-                        using (var gen = bjj.ReverseSortedData())
+                        using (var gen = songDataAdapter.ReverseSortedData())
                         {
                             songHexagonalDataList.LoadSortedSongs(gen);
                         }
                         
-                        songTreeDataList.Initialize(bll.GetChildrenFromSongDataGenerator(bjk.GetSortedIterator(), bjk.Count));
+                        songTreeDataList.Initialize(songHexagonalDataList.GetChildrenFromSongDataGenerator(songDataAdapter.GetSortedIterator(), songDataAdapter.Count));
                         alphabetList.Clear();
                     }
                 }
@@ -261,12 +257,12 @@ namespace MobileSheetsCompanion
                     Song? song;
                     if (item == null)
                     {
-                        song = bjy.FindFirst(s =>
+                        song = songDataAdapter.FindFirst(s =>
                            s.Id == data!.Id);
                     }
                     else
                     {
-                        song = bjy.FindFirst(s =>
+                        song = songDataAdapter.FindFirst(s =>
                             s.Id == item.Song.Id);
                     }
                     _ = OpenEditor(song);
@@ -298,12 +294,12 @@ namespace MobileSheetsCompanion
                         Song? song;
                         if (item == null)
                         {
-                            song = bjy.FindFirst(s =>
+                            song = songDataAdapter.FindFirst(s =>
                                 s.Id == data!.Id);
                         }
                         else
                         {
-                            song = bjy.FindFirst(s =>
+                            song = songDataAdapter.FindFirst(s =>
                                 s.Id == item.Song.Id);
                         }
                         _ = OpenEditor(song);
@@ -367,7 +363,7 @@ namespace MobileSheetsCompanion
             if (properSelection)
             {
                 // Null when the song has no database entry.
-                nextEditedSong = bjy.FindFirst(s => s.Id == selectedSongIndex);
+                nextEditedSong = songDataAdapter.FindFirst(s => s.Id == selectedSongIndex);
             }
 
             // Open editor. If song has not been saved to the database, this will return null.
@@ -379,7 +375,7 @@ namespace MobileSheetsCompanion
             else if (songEditorDialog == null && ParentWindow.TryGetTarget(out PrimaryWindow? owner))
             {
                 var builder = MessageBoxEx.Create(StringLoader.Get(Strings.YES_EDIT_SONG_PROPERTIES), StringLoader.Get(Strings.NO_SELECTION_EDIT));
-                builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), () => { OpenSongEditor(bjo.Song); return Task.CompletedTask; });
+                builder.SetPositiveButton(StringLoader.Get(Strings.OPEN), () => { OpenSongEditor(songOverview.Song); return Task.CompletedTask; });
                 builder.SetNegativeButton(StringLoader.Get(Strings.CANCEL), null);
 
                 _ = Dispatcher.UIThread.InvokeAsync(async () =>
@@ -440,7 +436,7 @@ namespace MobileSheetsCompanion
             else
             {
                 // Match file with full path
-                selectedSong = bjn.FindSongUsingFilePath(selectedFile);
+                selectedSong = libraryData.FindSongUsingFilePath(selectedFile);
 
                 // Without a matching song, control goes to the file editor with type filtering on.
                 if (selectedSong == null)
@@ -456,7 +452,7 @@ namespace MobileSheetsCompanion
             
             // Pass the selected song and file in the dialog, defaulting
             // to true if only one song was found.
-            reparseEditFileSelect.HasProperSelection = await reparseEditFileSelect.Populate(reparseFilter, selectedSong, selectedFileIndex, bjp, owner);
+            reparseEditFileSelect.HasProperSelection = await reparseEditFileSelect.Populate(reparseFilter, selectedSong, selectedFileIndex, connection, owner);
             owner.MainMenuSelected(owner.FILE_SELECTOR_REPARSE_ID);
         }
     }

@@ -29,14 +29,14 @@ namespace MobileSheetsCompanion
         /// Starts looking for the tablet: over Wi-Fi the connector listens for its discovery
         /// datagrams, over USB it runs the debug bridge and connects on loopback.
         /// </summary>
-        private async Task g()
+        private async Task StartTabletSearch()
         {
             InitializeTabletConnection();
             await ConnectionHandler!.Connector.StartWifiBroadcast();
         }
 
         /// <summary>The first-run set-up of the connection: creates it and starts looking for the tablet.</summary>
-        private Task LaunchWizard() => g();
+        private Task LaunchWizard() => StartTabletSearch();
 
         /// <summary>The set-up from the menu: the connection looks for the tablet again.</summary>
         private async Task OpenWizard()
@@ -45,7 +45,7 @@ namespace MobileSheetsCompanion
             {
                 ConnectionHandler.Connector.CloseBroadcast();
             }
-            await g();
+            await StartTabletSearch();
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace MobileSheetsCompanion
         /// <summary>Shows what the connection is doing where the view says it is not connected.</summary>
         public void SetText(string text)
         {
-            da.Text = text;
+            connectionStatus.Text = text;
         }
 
         /// <summary>Connects to the tablet that asked at the address.</summary>

@@ -14,7 +14,6 @@ namespace MobileSheetsCompanion
     {
         // the export the menu set up (its songs, destination and kind)
         private FilesTransfer dialogFiles;
-        private FilesTransfer bjt => dialogFiles;
 
         /// <summary>A path for display: longer than maxLength, its start (its end for right-to-left text) gives way to "..".</summary>
         private static string PathDotDot(string path, int maxLength, bool rtl)
@@ -62,7 +61,7 @@ namespace MobileSheetsCompanion
             {
                 // The cancel token from the progress dialog is passed to the export. The export
                 // covers the currently displayed songs, not only the selected ones.
-                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => bjt.TransferFilesExport(cancelToken, bjk.GetDisplayedData()));
+                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => dialogFiles.TransferFilesExport(cancelToken, songDataAdapter.GetDisplayedData()));
                 await dialogProgress.ShowDialog(owner);
             }
         }

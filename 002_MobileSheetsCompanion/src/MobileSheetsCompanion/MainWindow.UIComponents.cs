@@ -21,9 +21,9 @@ namespace MobileSheetsCompanion
         private bool loadingFadingOut;
         private readonly IBrush black = Brushes.Black;
 
-        // the song shown in detail (bjo) as the overview shows it; whether the open-storage option shows
+        // the song shown in detail (songOverview) as the overview shows it; whether the open-storage option shows
         public SongOverview? SelectedSongOverview { get; private set; }
-        private SongOverview selectedSongOverview => bjo;
+        private SongOverview selectedSongOverview => songOverview;
         private bool showOpenStorageDirectory;
 
         /// <summary>The loading status fades out over two seconds, then is cleared (OnLoadingStatusFadeOut).</summary>
@@ -47,9 +47,9 @@ namespace MobileSheetsCompanion
         private void CheckIgnoredSongsFilterActive(object? sender, RoutedEventArgs args)
         {
             if (checkShowIgnored.IsChecked == true)
-                OnFilterFinish(bdd.Items.Values.Select(item => item.Song).ToList());
+                OnFilterFinish(ignoredSongFilter.Items.Values.Select(item => item.Song).ToList());
             else
-                OnFilterFinish(bjk.GetData());
+                OnFilterFinish(songDataAdapter.GetData());
         }
 
         public async Task StartLoadingComponent(int duration, int color, string text, bool subComponent = false)
@@ -124,10 +124,10 @@ namespace MobileSheetsCompanion
 
             // A filter value of 0 or below re-runs the filter check, so the batch results are
             // applied to the list.
-            if (bjx.FilterData <= 0)
+            if (filterState.FilterData <= 0)
                 CheckFilterActive(checkShowBatchResults, new RoutedEventArgs());
 
-            bjx.DisplayBatchProcessingResults = true;
+            filterState.DisplayBatchProcessingResults = true;
         }
 
         public void ViewIgnoredSongs()

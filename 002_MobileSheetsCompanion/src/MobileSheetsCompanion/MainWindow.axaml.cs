@@ -63,11 +63,11 @@ namespace MobileSheetsCompanion
                 Dispatcher.UIThread.Invoke(EnableDisconnect);
                 ResetProgress();
 
-                ck.IsVisible = true;
-                cz.IsVisible = true;
-                cj.IsEnabled = true;
-                ck.SelectedIndex = LibraryConfig.SongSortingMethod;
-                da.IsVisible = false;
+                sortCombo.IsVisible = true;
+                sortPanel.IsVisible = true;
+                btnSort.IsEnabled = true;
+                sortCombo.SelectedIndex = LibraryConfig.SongSortingMethod;
+                connectionStatus.IsVisible = false;
 
                 if (libraryManager.Ldm == null)
                 {
@@ -93,9 +93,9 @@ namespace MobileSheetsCompanion
                     // The label follows the live connection state, not the fact that this callback
                     // ran.
                     if (ConnectionHandler.IsConnected)
-                        ce.Content = StringLoader.Get("DISCONNECT_BUTTON");
+                        btnConnect.Content = StringLoader.Get("DISCONNECT_BUTTON");
                     else
-                        ce.Content = StringLoader.Get("CONNECT_BUTTON");
+                        btnConnect.Content = StringLoader.Get("CONNECT_BUTTON");
                 }
             }
             catch (Exception ex)
@@ -131,9 +131,9 @@ namespace MobileSheetsCompanion
                 else
                     form = new BatchImportDialog(ConnectionHandler, path);
                 await form.ShowDialog(parentWin);
-                // ResetViews disables cg, so editors are not refreshed if a disconnect happened
+                // ResetViews disables tabControl, so editors are not refreshed if a disconnect happened
                 // while the dialog was open.
-                if (cg.IsEnabled)
+                if (tabControl.IsEnabled)
                     RefreshEditors(null, -1, true);
             }
             
@@ -184,35 +184,35 @@ namespace MobileSheetsCompanion
         private async void StartImport(object importList)
         {
             var toImport = (List<string>)importList;
-            bkl.Initialize();
-            bkl.StartImport();
+            fileImporter.Initialize();
+            fileImporter.StartImport();
             var holder = new FileImporter.ImportDataHolder();
             foreach (var curPath in toImport)
             {
                 // Checked before each file, so a stop request skips the remaining files but keeps
                 // those already imported.
-                if (bkj)
+                if (importCanceled)
                     break;
                 var extension = CommonUtils.GetExtension(curPath);
                 if (extension.Equals(CoreConfig.MobileSheetsExtension, StringComparison.OrdinalIgnoreCase))
                 {
-                    await bkl.ImportMobileSheetsFile(curPath, bkk);
+                    await fileImporter.ImportMobileSheetsFile(curPath, archiveImportOption);
                 }
                 else if (extension.Equals(CoreConfig.MssExtension, StringComparison.OrdinalIgnoreCase))
                 {
-                    await bkl.ImportMssFile(curPath);
+                    await fileImporter.ImportMssFile(curPath);
                 }
                 else
                 {
                     // Plain files share one holder, which EndOfDirectory finalizes once after the
                     // loop, even after a stop.
-                    await bkl.ImportFile(new MobileSheetsPro.File(curPath), holder, null);
+                    await fileImporter.ImportFile(new MobileSheetsPro.File(curPath), holder, null);
                 }
 
-                bkm++;
+                importedFileCount++;
             }
 
-            await bkl.EndOfDirectory(holder);
+            await fileImporter.EndOfDirectory(holder);
 
             // Finish importing
             // Close dialog
@@ -231,8 +231,8 @@ namespace MobileSheetsCompanion
             }
 
             // End import
-            if (!bkj)
-                await bkl.EndImport();
+            if (!importCanceled)
+                await fileImporter.EndImport();
 
             // Show import results
             await Dispatcher.UIThread.InvokeAsync(ShowImportResults);
@@ -246,41 +246,41 @@ namespace MobileSheetsCompanion
             {
                 // Each try block swallows errors, so a failure here does not stop the tab reset
                 // and USB handling below.
-                ch.Header = bkc;
-                bkr.Clear();
+                libraryTab.Header = libraryTabHeader;
+                libraryRows.Clear();
                 libraryList.ItemsSource = null;
 
                 // General changes
-                cg.IsEnabled = false;
-                bli.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
-                blh.IsEnabled = false;
-                blc.IsEnabled = false;
-                blb.IsEnabled = false;
+                tabControl.IsEnabled = false;
+                EnterTabletIpItem.IsEnabled = Settings._syncMode == Settings.ConnectionType.Wifi;
+                ImportFilesItem.IsEnabled = false;
+                ImportMasterSetlistItem.IsEnabled = false;
+                BatchImportItem.IsEnabled = false;
                 BackupItem.IsEnabled = false;
-                bky.IsEnabled = false;
-                bkv.IsEnabled = false;
-                bkw.IsEnabled = false;
+                AddSongItem.IsEnabled = false;
+                DeleteSongsItem.IsEnabled = false;
+                BatchEditItem.IsEnabled = false;
                 checkShowBatchResults.IsEnabled = false;
-                cj.IsEnabled = false;
-                ck.IsVisible = false;
-                cz.IsVisible = false;
-                da.IsVisible = true;
-                cf.Value = 0;
-                ce.Content = StringLoader.Get("CONNECT_BUTTON");
+                btnSort.IsEnabled = false;
+                sortCombo.IsVisible = false;
+                sortPanel.IsVisible = false;
+                connectionStatus.IsVisible = true;
+                progressBar.Value = 0;
+                btnConnect.Content = StringLoader.Get("CONNECT_BUTTON");
 
                 ViewUtils.Reset();
 
                 // Removes every item except the first.
-                while (cg.Items.Count > 1)
-                    cg.Items.RemoveAt(1);
-                cg.SelectedIndex = 0;
+                while (tabControl.Items.Count > 1)
+                    tabControl.Items.RemoveAt(1);
+                tabControl.SelectedIndex = 0;
 
                 if (clientManager != null)
                     clientManager.IgnoreRequests = false;
 
                 // Files dropped while disconnected are no longer handled.
-                RemoveHandler(DragDrop.DragEnterEvent, l);
-                RemoveHandler(DragDrop.DropEvent, m);
+                RemoveHandler(DragDrop.DragEnterEvent, OnImportDragEnter);
+                RemoveHandler(DragDrop.DropEvent, OnImportDrop);
 
                 // Reset songs/artists/lists
                 libraryManager.Ldm?.CloseDB();
@@ -318,14 +318,14 @@ namespace MobileSheetsCompanion
 
             if (Settings._syncMode == Settings.ConnectionType.USB)
             {
-                // bkn stays false while ConnectUsbChecked is raised and is restored afterwards.
-                bkn = false;
+                // viewReady stays false while ConnectUsbChecked is raised and is restored afterwards.
+                viewReady = false;
                 PrimarySettings.ConnectUsbChecked = false;
                 PrimarySettings.onPropertyChanged("ConnectUsbChecked");
-                bkn = true;
+                viewReady = true;
                 // After a USB session ends, the sync mode falls back to Wifi.
                 Settings._syncMode = Settings.ConnectionType.Wifi;
-                await g();
+                await StartTabletSearch();
             }
         }
     }

@@ -52,7 +52,7 @@ namespace MobileSheetsCompanion
                     int fileType = FilePath.DetermineFileType(f);
                     
                     // Check if importing file would create a duplicate
-                    List<Song> duplicates = bjn.FindSongsUsingFile(CommonUtils.GetFileName(f));
+                    List<Song> duplicates = libraryData.FindSongsUsingFile(CommonUtils.GetFileName(f));
                     if (duplicates.Count > 0)
                     {
                         // Ask user if they want to swap the file instead
@@ -104,7 +104,7 @@ namespace MobileSheetsCompanion
                                 selectDuplicateDialog = null;
                             }
 
-                            var swapFileManager = new SwapFileManager(owner, bjp, bjn);
+                            var swapFileManager = new SwapFileManager(owner, connection, libraryData);
                             swapFileManager.ShowFileConflict = false;
                             Song selectedSong = duplicates[selectedDuplicateIndex];
 
@@ -270,7 +270,7 @@ namespace MobileSheetsCompanion
                     foreach (var group in importGroups)
                         importFiles.AddRange(group);
 
-                    var importDialog = new ImportDialog(importFiles, bjp);
+                    var importDialog = new ImportDialog(importFiles, connection);
                     // The song-only top controls are hidden when neither set lists nor folders
                     // were dropped.
                     if (onlySongFiles)
@@ -281,7 +281,7 @@ namespace MobileSheetsCompanion
 
                     if (result)
                     {
-                        var importer = new FileImporter(this, importDialog.TitleType, importDialog.AutoCrop, importDialog.ExtractPdfTitle, bjp, owner);
+                        var importer = new FileImporter(this, importDialog.TitleType, importDialog.AutoCrop, importDialog.ExtractPdfTitle, connection, owner);
                         importer.AvoidDuplicates = importDialog.DuplicateBehavior == ImportDialog.DUPLICATE_BEHAVIOR_IGNORE;
                         StartImport(importer, importDialog.Paths, importDialog.Groups);
 
@@ -303,7 +303,7 @@ namespace MobileSheetsCompanion
                             songFiles.AddRange(importGroup);
                         
                         // Song files skip the dialog and take their titles from file metadata.
-                        var importer = new FileImporter(this, FileImporter.TITLE_METADATA, false, LibraryConfig.ExtractPdfMetadata, bjp, owner);
+                        var importer = new FileImporter(this, FileImporter.TITLE_METADATA, false, LibraryConfig.ExtractPdfMetadata, connection, owner);
                         StartImport(importer, songFiles, new GroupAddList());
                         
                         songFiles = null;
@@ -320,7 +320,7 @@ namespace MobileSheetsCompanion
                                     OutputSongPathsToAudioDirectory(importGroup[0], importGroup);
 
                                 // Each group opens a non-modal editor, as in the menu import.
-                                var songEditor = new SongEditorDialog(SongEditorDialog.TYPE_NEW, importGroup, bjp, this, OnNewSong);
+                                var songEditor = new SongEditorDialog(SongEditorDialog.TYPE_NEW, importGroup, connection, this, OnNewSong);
                                 songEditor.Closed += SongCloseHandler;
                                 songEditor.Show(owner);
 
@@ -369,7 +369,7 @@ namespace MobileSheetsCompanion
         private void ExecuteActionRemoveBooks()
         {
             if (songBookList.SelectedItem is SongBook book)
-                bjf.Books.Remove(book);
+                songBooks.Books.Remove(book);
             RefreshSongBooks();
         }
 
@@ -386,9 +386,6 @@ namespace MobileSheetsCompanion
         // batch edit do
         private void ExecuteActionDeletePlaylistSelection() => onDeleteSongs(this, new RoutedEventArgs());
         private void ExecuteActionModifyMetadataSelection() => onBatchEdit(this, new RoutedEventArgs());
-
-        // the library whose songs carry the Selected flag (bjb), once it is loaded
-        private LibraryDataManager? bjs => bjb;
 
         /// <summary>
         /// Updates indexes in the actual list when a selection state of an item changes.
@@ -410,10 +407,10 @@ namespace MobileSheetsCompanion
 
                     SelectedCount = selectedList.Count;
 
-                    // The song model's Selected flag is updated only when bjs is set.
-                    if (bjs != null)
+                    // The song model's Selected flag is updated only when libraryData is set.
+                    if (libraryData != null)
                     {
-                        Song? song = bjk.Get(songDataItem.Song.Id);
+                        Song? song = songDataAdapter.Get(songDataItem.Song.Id);
 
                         if (song != null)
                             song.Selected = selected;
@@ -438,7 +435,7 @@ namespace MobileSheetsCompanion
             {
                 // Lists that cannot be selected throw UnsupportedOperationException, which is
                 // ignored so the menu action does nothing.
-                SelectDisplayedContent((l, b) => bjk.SelectAll(l, b, selected));
+                SelectDisplayedContent((l, b) => songDataAdapter.SelectAll(l, b, selected));
             }
             catch (UnsupportedOperationException) { }
         }
@@ -500,11 +497,11 @@ namespace MobileSheetsCompanion
                             {
                                 // Ranges use the byte value of the character, so codes above 255
                                 // wrap.
-                                bjk.AddRange(((byte) c), ((byte) c) + 10, selectedList);
+                                songDataAdapter.AddRange(((byte) c), ((byte) c) + 10, selectedList);
                             }
                             else
                             {
-                                bjk.RemoveRange(((byte) c), ((byte) c) + 10, selectedList);
+                                songDataAdapter.RemoveRange(((byte) c), ((byte) c) + 10, selectedList);
                             }
                         }
                     }
@@ -514,11 +511,11 @@ namespace MobileSheetsCompanion
                         {
                             if (selected)
                             {
-                                bjk.AddRange(((byte) c), ((byte) c) + 1, selectedList);
+                                songDataAdapter.AddRange(((byte) c), ((byte) c) + 1, selectedList);
                             }
                             else
                             {
-                                bjk.RemoveRange(((byte) c), ((byte) c) + 1, selectedList);
+                                songDataAdapter.RemoveRange(((byte) c), ((byte) c) + 1, selectedList);
                             }
                         }
                     }
@@ -606,7 +603,7 @@ namespace MobileSheetsCompanion
             {
                 case PrimaryWindow.OPTION_EXPORT_FILES_SELECTED:
                     dialogFiles = new FilesTransfer(FilesTransfer.ACTION_TO_FOLDER, FilesTransfer.CAT_BOTH, "", false, false, false, false, this);
-                    dialogFiles.Songs = bjk.GetDisplayedData();
+                    dialogFiles.Songs = songDataAdapter.GetDisplayedData();
                     dialogFiles.ExportSongs = true;
                     OpenDestinationForDialogWithFile(FilesTransfer.ACTION_TO_FOLDER);
                     return;

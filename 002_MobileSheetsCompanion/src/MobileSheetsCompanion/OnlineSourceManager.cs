@@ -49,7 +49,7 @@ namespace MobileSheetsCompanion
                 using var client = new HttpClient();
                 SongBook book = SongBook.Read(await client.GetStringAsync(SourceUrl + Uri.EscapeDataString(name) + ".json"));
                 book.IsCrowdsourced = true;
-                mainWindow.bjf.Add(book);
+                mainWindow.songBooks.Add(book);
                 mainWindow.RefreshSongBooks();
                 message = book.Title;
             }

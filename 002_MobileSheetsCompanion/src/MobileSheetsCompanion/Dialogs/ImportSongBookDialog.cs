@@ -42,7 +42,7 @@ public class ImportSongBookDialog : Window
         try
         {
             SongBook book = SongBook.Read(System.IO.File.ReadAllText(pathBox.Text ?? ""));
-            PrimaryWindow.GetInstance()?.mainWindow.bjf.Add(book);
+            PrimaryWindow.GetInstance()?.mainWindow.songBooks.Add(book);
             PrimaryWindow.GetInstance()?.mainWindow.RefreshSongBooks();
             Close();
         }
