@@ -162,7 +162,7 @@ namespace MobileSheetsCompanion
                         using (BinaryReader reader = new BinaryReader(memoryStream))
                         {
                             int lCount = ReadInt(reader);
-                            List<MusicLibraryEntry> mle = new List<MusicLibraryEntry>();
+                            List<MusicLibraryEntry> entries = new List<MusicLibraryEntry>();
                             MusicLibraryEntry m = null;
 
                             for (int i = 0; i < lCount; i++)
@@ -172,12 +172,12 @@ namespace MobileSheetsCompanion
                                 m.Album = ReadBufferString(reader, pBuffer);
                                 m.Artist = ReadBufferString(reader, pBuffer);
                                 m.FilePath = ReadBufferString(reader, pBuffer);
-                                mle.Add(m);
+                                entries.Add(m);
                             }
 
                             Log("Received " + lCount + " library entries.");
-                            connectionHandler.OnMusicLibraryTransferred(mle);
-                            mle = null;
+                            connectionHandler.OnMusicLibraryTransferred(entries);
+                            entries = null;
                             m = null;
                         }
                     }
@@ -188,7 +188,7 @@ namespace MobileSheetsCompanion
                             using (BinaryReader reader = new BinaryReader(gZipStream))
                             {
                                 int lCount = ReadInt(reader);
-                                List<MusicLibraryEntry> mle = new List<MusicLibraryEntry>();
+                                List<MusicLibraryEntry> entries = new List<MusicLibraryEntry>();
                                 MusicLibraryEntry m = null;
 
                                 for (int i = 0; i < lCount; i++)
@@ -198,12 +198,12 @@ namespace MobileSheetsCompanion
                                     m.Album = ReadBufferString(reader, pBuffer);
                                     m.Artist = ReadBufferString(reader, pBuffer);
                                     m.FilePath = ReadBufferString(reader, pBuffer);
-                                    mle.Add(m);
+                                    entries.Add(m);
                                 }
 
                                 Log("Received " + lCount + " library entries.");
-                                connectionHandler.OnMusicLibraryTransferred(mle);
-                                mle = null;
+                                connectionHandler.OnMusicLibraryTransferred(entries);
+                                entries = null;
                                 m = null;
                             }
                         }

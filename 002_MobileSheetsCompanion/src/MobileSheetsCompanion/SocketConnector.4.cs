@@ -155,7 +155,7 @@ namespace MobileSheetsCompanion
         }
 
         /// <summary>
-        /// Reads framed messages until the socket is gone or it is replaced by secondarySocket while bqd is
+        /// Reads framed messages until the socket is gone or it is replaced by secondarySocket while replacingMainSocket is
         /// set. Each frame is a 4-byte length stored in packetSize, then a 4-byte command id. The method
         /// is async void, so it must never let an exception escape, which is why every loop pass
         /// catches everything.
@@ -176,14 +176,14 @@ namespace MobileSheetsCompanion
                 return;
             }
 
-            while (mainSocket != null && (!bqd || mainSocket != secondarySocket))
+            while (mainSocket != null && (!replacingMainSocket || mainSocket != secondarySocket))
             {
                 try
                 {
                     ReadBytes(4);
                     // Checked right after the blocking read, so a socket swap that happened while
                     // waiting stops the loop before the frame is handled.
-                    if (bqd && mainSocket == secondarySocket) break;
+                    if (replacingMainSocket && mainSocket == secondarySocket) break;
 
                     byte[] numBytes = GetBytes(buffer, 4, 0);
 
@@ -202,7 +202,7 @@ namespace MobileSheetsCompanion
                             // A new heartbeat thread is started each time command 1 arrives.
                             var heartbeat = new Thread(HandlePduKeepAliveRequest);
                             heartbeat.Start();
-                            if (bpx)
+                            if (requestAdditionalInfo)
                             {
                                 Log("requesting additional info");
                                 await RequestAdditionalSongInfo();
@@ -277,9 +277,9 @@ namespace MobileSheetsCompanion
                             break;
                         case 12345678:
                             Log("handshake received");
-                            // The 12345678 handshake clears bpg and sets bph.
-                            bpg = false;
-                            bph = true;
+                            // The 12345678 handshake clears awaitingHandshake and sets handshakeReceived.
+                            awaitingHandshake = false;
+                            handshakeReceived = true;
                             break;
                         default:
                             Log("--Unknown command byte: ");

@@ -101,7 +101,7 @@ namespace MobileSheetsCompanion
 		{
 			// When loss is being reported and a request is already recorded, this returns true
 			// without sending or waiting.
-			if (reportConnectionLoss && bqe)
+			if (reportConnectionLoss && versionRequested)
 			{
 				return true;
 			}
@@ -111,7 +111,7 @@ namespace MobileSheetsCompanion
 			try
 			{
 				SendInt(REQUEST_TABLET_VERSION);
-				bqe = true;
+				versionRequested = true;
 				SafeSemRelease();
 				Log(global::j.a(118340));
 				return true;
@@ -141,8 +141,8 @@ namespace MobileSheetsCompanion
 		{
 			try
 			{
-				await f();
-				while (isConnected && !bqc)
+				await PrepareUsbMonitor();
+				while (isConnected && !stopUsbMonitor)
 				{
 					bool answered = await SendRequestForVersion(false);
 					if (answered)
@@ -152,19 +152,19 @@ namespace MobileSheetsCompanion
 						continue;
 					}
 
-					uc prompt = new uc();
-					prompt.b = this;
-					prompt.bqw = ButtonResult.None;
+					UsbConnectionLostPrompt prompt = new UsbConnectionLostPrompt();
+					prompt.Connector = this;
+					prompt.Result = ButtonResult.None;
 					// The prompt runs on the UI thread. Its result stays None unless a button is
 					// chosen.
-					await Dispatcher.UIThread.InvokeAsync(new Action(prompt.a));
-					if (prompt.bqw == ButtonResult.Ok)
+					await Dispatcher.UIThread.InvokeAsync(new Action(prompt.Show));
+					if (prompt.Result == ButtonResult.Ok)
 					{
 						pendingConnection = null;
 						await Disconnect();
 						connectionHandler.OnConnectionLost();
 						await LaunchAdb();
-						bpx = false;
+						requestAdditionalInfo = false;
 						// After ADB is launched, reconnection goes to loopback on USB_PORT.
 						ConnectTo(new IPEndPoint(IPAddress.Loopback, USB_PORT), USB_PORT);
 					}
