@@ -41,7 +41,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
                 fileEntries.RemoveAt(index);
 
                 await OnFileRemoved(songFile);
-                ag();
+                UpdatePagesAfterFileRemoved();
             }
         }
         catch (Exception ex)
@@ -53,7 +53,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
     {
         try
         {
-            await at();
+            await ReloadPages();
         }
         catch (Exception ex)
         {
@@ -62,19 +62,19 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
     }
     private async void midiCommand_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
     {
-        MidiCommandDialog midiCommandDialog = new MidiCommandDialog(new System.Action<MidiCommand, MidiCommand>(ca), false, true, true);
+        MidiCommandDialog midiCommandDialog = new MidiCommandDialog(new System.Action<MidiCommand, MidiCommand>(OnMidiCommandSaved), false, true, true);
         await midiCommandDialog.ShowDialog(this);
     }
     private async void pageSize_Click(object sender, Avalonia.Interactivity.RoutedEventArgs e)
     {
         try
         {
-            xr pageSizeState = new xr();
-            pageSizeState.b = this;
+            FirstFilePageSize pageSizeState = new FirstFilePageSize();
+            pageSizeState.dialog = this;
             // Page size is read from the first file only. A song with no files throws here and
             // lands in the handler below.
-            pageSizeState.caj = songData.Song.Files[0];
-            PageSizeDialog pageSizeDialog = new PageSizeDialog(pageSizeState.caj.FixedWidth, pageSizeState.caj.FixedHeight, new System.Action<int, int>(pageSizeState.a), new System.Action<int, int, int>(dm));
+            pageSizeState.file = songData.Song.Files[0];
+            PageSizeDialog pageSizeDialog = new PageSizeDialog(pageSizeState.file.FixedWidth, pageSizeState.file.FixedHeight, new System.Action<int, int>(pageSizeState.Apply), new System.Action<int, int, int>(ApplyPageSizeToAllFiles));
             await pageSizeDialog.ShowDialog(this);
         }
         catch (Exception ex)
@@ -118,7 +118,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
         if (System.IO.File.Exists(stableName))
         {
             await songData.AddFile(stableName, fileName);
-            await at();
+            await ReloadPages();
         }
         else
             await CommonUtils.ShowDialog(this, StringLoader.Get("S_ERROR_OPENING_FILE", fileName));
@@ -144,7 +144,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
                 return;
             songData.SomethingChanged = true;
             int numPages = songFile.NumPages;
-            int num2 = fileIndex;
+            int removedFileIndex = fileIndex;
             var startingPage = songData.Song.GetStartingPage(songFile);
             var pageInfoList = new List<PageInfo>();
             // Collect page infos, links and smart buttons using the file's page range before
@@ -152,18 +152,18 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
             // starting at page 5 with 3 pages covers pages 5 to 7.
             for (int j = startingPage; j < startingPage + numPages; j++)
             {
-                var pageInfo2 = songData.Song.GetPageInfo(j);
-                if (pageInfo2 != null)
-                    pageInfoList.Add(pageInfo2);
+                var pageInfo = songData.Song.GetPageInfo(j);
+                if (pageInfo != null)
+                    pageInfoList.Add(pageInfo);
             }
             var linkList = new List<Link>();
             foreach (var link in songData.Song.Links)
             {
                 int startPage = link.StartPage;
-                int num4 = link.EndPage;
+                int endPage = link.EndPage;
                 // A link is kept if either end falls inside the file's old page range. A link
                 // spanning into another file is therefore still remapped.
-                if ((startPage >= startingPage && startPage < startingPage + numPages) || (num4 >= startingPage && num4 < startingPage + numPages))
+                if ((startPage >= startingPage && startPage < startingPage + numPages) || (endPage >= startingPage && endPage < startingPage + numPages))
                     linkList.Add(link);
             }
             var buttonList = new List<SmartButton>();
@@ -176,7 +176,7 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
             // smart-button and page-info remapping below all translate old page positions through
             // this copy. Taking it after SetPageOrder would map against the new order.
             var pageOrderBeforeRemove = new CustomPageOrder(songFile.PageOrder);
-            songData.Song.RemoveFile(num2);
+            songData.Song.RemoveFile(removedFileIndex);
             songFile.SetPageOrder(pageOrder);
             if (addedPageCount > 0)
             {
@@ -187,30 +187,30 @@ public partial class SongEditorDialog : Window, TrackSendListener, SongFileReque
                 fileEntries[fileIndex].Name = quantity;
                 fileEntries[fileIndex].Path = quantity;
             }
-            songData.Song.AddFile(songFile, num2, false);
+            songData.Song.AddFile(songFile, removedFileIndex, false);
             pageText.Text = pageOrder;
-            int numPages2 = songFile.NumPages;
-            bg(pageOrderBeforeRemove, linkList, songFile);
-            bh(pageOrderBeforeRemove, buttonList, songFile);
-            bj(pageOrderBeforeRemove, pageInfoList, songFile);
+            int newNumPages = songFile.NumPages;
+            RemapLinkPages(pageOrderBeforeRemove, linkList, songFile);
+            RemapSmartButtonPages(pageOrderBeforeRemove, buttonList, songFile);
+            RemapPageInfos(pageOrderBeforeRemove, pageInfoList, songFile);
             // Extra page info is only needed when the new order yields more pages than the old
             // one. For example, going from 3 to 5 pages means 2 pages have no prior info.
-            if (numPages2 > pageOrderBeforeRemove.PageCount)
-                bi(pageOrderBeforeRemove, pageInfoList, songFile);
+            if (newNumPages > pageOrderBeforeRemove.PageCount)
+                OnPagesAdded(pageOrderBeforeRemove, pageInfoList, songFile);
             if (songData.OriginalSong != null)
-                bk(songFile, songData.OriginalSong);
+                CopyPageOrderTo(songFile, songData.OriginalSong);
             else if (songData.CopySong != null)
-                bk(songFile, songData.CopySong);
+                CopyPageOrderTo(songFile, songData.CopySong);
             displayEngine.InitializeAnnotations();
             // A change in page count needs the song's total pages recalculated before the viewer
             // is told. The early return skips the plain refresh, because the page-count path
             // already updates the view.
-            if (numPages != numPages2)
+            if (numPages != newNumPages)
             {
                 songData.Song.RecalculateTotalPages();
                 await displayEngine.OnNumberOfPagesChanged();
-                await bc();
-                numPagesLabel.Text = numPages2.ToString();
+                await UpdatePageControls();
+                numPagesLabel.Text = newNumPages.ToString();
                 return;
             }
             await displayEngine.Refresh(false);

@@ -295,7 +295,7 @@ namespace MobileSheetsCompanion.Editor
         private async Task AddDroppedFile(string path)
         {
             await songData.AddFile(path, GetOutputPath(path, false, false));
-            await at();
+            await ReloadPages();
         }
 
         private string CopyFileToMusicDirectory(string path)
@@ -326,13 +326,13 @@ namespace MobileSheetsCompanion.Editor
             }
             songData.Song.RecalculateTotalPages();
             await displayEngine.OpenSong(songData.Song, 0);
-            await bc();
+            await UpdatePageControls();
             SelectSongFile(songData.Song.Files[0]);
             UpdatePreviewNavigation(false);
         }
 
         /// <summary>Reloads the pages after the song's files changed.</summary>
-        private async Task at()
+        private async Task ReloadPages()
         {
             if (displayEngine == null)
                 return;
@@ -344,19 +344,19 @@ namespace MobileSheetsCompanion.Editor
                 return;
             }
             await displayEngine.OpenSong(songData.Song, 0);
-            await bc();
+            await UpdatePageControls();
             UpdatePreviewNavigation(false);
         }
 
         /// <summary>After a file is removed: the page controls follow what is left.</summary>
-        private void ag()
+        private void UpdatePagesAfterFileRemoved()
         {
             if (songData.Song.Files.Count == 0)
                 InitializeEmptyDirections();
         }
 
         /// <summary>The page slider and box follow the song's page count.</summary>
-        private Task bc()
+        private Task UpdatePageControls()
         {
             int total = Math.Max(1, songData.Song.TotalPages);
             blockValueChanges = true;
@@ -405,7 +405,7 @@ namespace MobileSheetsCompanion.Editor
         private async Task ExecuteRemoveFile(SongFile file)
         {
             songData.SomethingChanged = true;
-            await at();
+            await ReloadPages();
         }
 
         /// <summary>A file the editor copied into the cache is deleted once removed from the song.</summary>
@@ -464,7 +464,7 @@ namespace MobileSheetsCompanion.Editor
             (songData.OutputFiles[index], songData.OutputFiles[target]) = (songData.OutputFiles[target], songData.OutputFiles[index]);
             fileEntries.Move(index, target);
             songData.SomethingChanged = true;
-            await at();
+            await ReloadPages();
             filesList.SelectedIndex = target;
         }
 
@@ -496,7 +496,7 @@ namespace MobileSheetsCompanion.Editor
                 System.IO.File.WriteAllText(file.LocalPath, dialog.Text);
                 songData.SomethingChanged = true;
                 displayEngine?.RefreshTextDocuments(true);
-                await at();
+                await ReloadPages();
             }
         }
 
@@ -562,7 +562,7 @@ namespace MobileSheetsCompanion.Editor
         }
 
         /// <summary>A MIDI command made or changed in MidiCommandDialog is kept on the song.</summary>
-        private void ca(MidiCommand command, MidiCommand? oldCommand)
+        private void OnMidiCommandSaved(MidiCommand command, MidiCommand? oldCommand)
         {
             if (oldCommand != null)
                 songData.Song.MidiCommands.Remove(oldCommand);
@@ -571,7 +571,7 @@ namespace MobileSheetsCompanion.Editor
         }
 
         /// <summary>The page size chosen for every file: width, height and the file it came from.</summary>
-        private void dm(int width, int height, int apply)
+        private void ApplyPageSizeToAllFiles(int width, int height, int apply)
         {
             foreach (SongFile file in songData.Song.Files)
             {
@@ -582,22 +582,22 @@ namespace MobileSheetsCompanion.Editor
         }
 
         /// <summary>The page size chosen for the first file.</summary>
-        private class xr
+        private class FirstFilePageSize
         {
-            public SongEditorDialog b;
-            public SongFile caj;
+            public SongEditorDialog dialog;
+            public SongFile file;
 
-            public void a(int width, int height)
+            public void Apply(int width, int height)
             {
-                caj.FixedWidth = width;
-                caj.FixedHeight = height;
-                b.songData.SomethingChanged = true;
+                file.FixedWidth = width;
+                file.FixedHeight = height;
+                dialog.songData.SomethingChanged = true;
             }
         }
 
         // After a page order change: the links, buttons and page settings that pointed at the
         // file's pages follow them to where they now are.
-        private void bg(CustomPageOrder before, List<Link> links, SongFile file)
+        private void RemapLinkPages(CustomPageOrder before, List<Link> links, SongFile file)
         {
             int start = songData.Song.GetStartingPage(file);
             foreach (Link link in links)
@@ -607,14 +607,14 @@ namespace MobileSheetsCompanion.Editor
             }
         }
 
-        private void bh(CustomPageOrder before, List<SmartButton> buttons, SongFile file)
+        private void RemapSmartButtonPages(CustomPageOrder before, List<SmartButton> buttons, SongFile file)
         {
             int start = songData.Song.GetStartingPage(file);
             foreach (SmartButton button in buttons)
                 button.Page = MovePage(before, file, start, button.Page);
         }
 
-        private void bj(CustomPageOrder before, List<PageInfo> pages, SongFile file)
+        private void RemapPageInfos(CustomPageOrder before, List<PageInfo> pages, SongFile file)
         {
             songData.Song.RecalculateTotalPages();
             int start = songData.Song.GetStartingPage(file);
@@ -630,13 +630,13 @@ namespace MobileSheetsCompanion.Editor
             }
         }
 
-        private void bi(CustomPageOrder before, List<PageInfo> pages, SongFile file)
+        private void OnPagesAdded(CustomPageOrder before, List<PageInfo> pages, SongFile file)
         {
             songData.Song.RecalculateTotalPages();
         }
 
         /// <summary>The original song's file takes the new page order too.</summary>
-        private void bk(SongFile file, Song original)
+        private void CopyPageOrderTo(SongFile file, Song original)
         {
             int index = songData.Song.Files.IndexOf(file);
             if (index >= 0 && index < original.Files.Count && original.Files[index].Path == file.Path)
