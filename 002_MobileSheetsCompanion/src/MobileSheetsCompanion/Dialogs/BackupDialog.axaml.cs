@@ -37,7 +37,7 @@ public partial class BackupDialog : Window
     private FileStream? fs = null;
     private BinaryWriter? writer = null;
     private bool needTotal = false;
-    private string cex = "";
+    private string backupFilePath = "";
 
     private bool needAudio = true;
     private bool needSongs = true;
@@ -185,9 +185,9 @@ public partial class BackupDialog : Window
         fs!.Close();
         writer.Dispose();
         fs.Dispose();
-        if (File.Exists(cex)) {
+        if (File.Exists(backupFilePath)) {
             try {
-                File.Delete(cex);
+                File.Delete(backupFilePath);
             }
             catch (Exception e) {
                 // ignore this
@@ -257,12 +257,12 @@ public partial class BackupDialog : Window
         try {
             transferInProgress = true;
             // The path is kept so a cancel or failure can delete the partial file later.
-            cex = txtFilePath.Text ?? "";
+            backupFilePath = txtFilePath.Text ?? "";
             needAudio = cbAudio.IsChecked == true;
             needSongs = cbSongs.IsChecked == true;
             // FileMode.Create truncates an existing file; the save picker already asked about
             // overwriting.
-            fs = new FileStream(cex, FileMode.Create);
+            fs = new FileStream(backupFilePath, FileMode.Create);
             writer = new BinaryWriter(fs);
             txtStatus.Text = StringLoader.Get("S2352");
             await handler!.RequestBackup(needAudio, needSongs);
@@ -308,7 +308,7 @@ public partial class BackupDialog : Window
         btnStart.IsEnabled = true;
         txtStatus.Text = StringLoader.Get("S2316");
         try {
-            File.Delete(cex);
+            File.Delete(backupFilePath);
         }
         catch (Exception) {
             // ignore

@@ -47,15 +47,15 @@ public partial class ExtractProgress : Window {
 
 	private void Dialog_Loaded(object sender, RoutedEventArgs e) {
 		this.Loaded -= Dialog_Loaded;
-		cnl.Focus();
+		btnCancel.Focus();
 
 		// Progress advances one step per song, not per file.
-		prg.Maximum = songs.Count;
+		progressBar.Maximum = songs.Count;
 
 		// Extraction runs on its own thread so the window stays responsive; every UI change is
 		// marshalled back through the dispatcher.
-		Thread thd = new Thread(Extract);
-		thd.Start();
+		Thread extractThread = new Thread(Extract);
+		extractThread.Start();
 
 		SizeToContent();
 	}
@@ -215,7 +215,7 @@ public partial class ExtractProgress : Window {
 
 				step++;
 
-				await Dispatcher.UIThread.InvokeAsync(UpdatePrg);
+				await Dispatcher.UIThread.InvokeAsync(UpdateProgress);
 				if(cancelled) {
 					await Dispatcher.UIThread.InvokeAsync(Cancel);
 					return;
@@ -249,10 +249,10 @@ public partial class ExtractProgress : Window {
 		await Dispatcher.UIThread.InvokeAsync(() => CommonUtils.ShowDialog(this, msg, title));
 	}
 
-	private void UpdatePrg() {
-		prg.Value += 1;
+	private void UpdateProgress() {
+		progressBar.Value += 1;
 		// For example, 3 of 8 songs gives 37%, since the cast truncates.
-		txt3.Text = ((int)((prg.Value / prg.Maximum) * 100)).ToString() + "%";
+		txtPercent.Text = ((int)((progressBar.Value / progressBar.Maximum) * 100)).ToString() + "%";
 	}
 
 	private void Cancel() {
@@ -264,9 +264,9 @@ public partial class ExtractProgress : Window {
 	/// wide, and centred on the owner with a fixed offset.
 	/// </summary>
 	private void SizeToContent() {
-		grd.Measure(new Size(500, Double.PositiveInfinity));
-		this.Width = grd.DesiredSize.Width;
-		this.Height = grd.DesiredSize.Height;
+		rootBorder.Measure(new Size(500, Double.PositiveInfinity));
+		this.Width = rootBorder.DesiredSize.Width;
+		this.Height = rootBorder.DesiredSize.Height;
 
 		if(this.Width > 500) {
 			this.Width = 500;

@@ -8,7 +8,7 @@ namespace MobileSheetsCompanion.Dialogs
     {
         public object? SelectedObject { get; set; }
         public int SelectedIndex { get; set; } = -1;
-        private EventHandler<SelectionChangedEventArgs>? _sh;
+        private EventHandler<SelectionChangedEventArgs>? _selectionHandler;
 
         public ListDialog()
         {
@@ -22,7 +22,7 @@ namespace MobileSheetsCompanion.Dialogs
         private void OnLoad(object? sender, RoutedEventArgs e)
         {
             Loaded -= OnLoad;
-            ran.Focus();
+            btnCancel.Focus();
         }
 
         public void SetItems<T>(List<T> items)
@@ -31,29 +31,29 @@ namespace MobileSheetsCompanion.Dialogs
             list.SelectedIndex = -1;
             // The first selection change closes the window with true; SelectedIndex and
             // SelectedObject are only set on this path and stay -1 and null on cancel.
-            _sh = (_, _) =>
+            _selectionHandler = (_, _) =>
             {
-                list.SelectionChanged -= _sh;
+                list.SelectionChanged -= _selectionHandler;
                 SelectedIndex = list.SelectedIndex;
                 // Guarded by the handler removing itself first, so a later selection change
                 // (including the reset to -1 that may follow closing) cannot run this again and
                 // index with -1.
                 SelectedObject = items[list.SelectedIndex];
-                _sh = null;
+                _selectionHandler = null;
                 Close(true);
             };
-            list.SelectionChanged += _sh;
+            list.SelectionChanged += _selectionHandler;
             Loaded += OnLoaded;
         }
 
         private void OnLoaded(object? sender, RoutedEventArgs? e)
         {
             Loaded -= OnLoaded;
-            con.Measure(new Avalonia.Size(double.PositiveInfinity, double.PositiveInfinity));
+            contentPanel.Measure(new Avalonia.Size(double.PositiveInfinity, double.PositiveInfinity));
             // Measured with unbounded space so the window fits its content; the height is then
             // capped at 500 to match the constructor default.
-            Width = con.DesiredSize.Width + 10;
-            Height = con.DesiredSize.Height + 20;
+            Width = contentPanel.DesiredSize.Width + 10;
+            Height = contentPanel.DesiredSize.Height + 20;
             if (Height > 500)
             {
                 Height = 500;
@@ -62,15 +62,15 @@ namespace MobileSheetsCompanion.Dialogs
             list.Height = Height - 75;
         }
 
-        private void RanOnClick(object? sender, RoutedEventArgs e)
+        private void BtnCancel_OnClick(object? sender, RoutedEventArgs e)
         {
             // Detaching here keeps a selection change during closing from reporting a choice after
             // cancel.
-            if (_sh != null)
+            if (_selectionHandler != null)
             {
-                list.SelectionChanged -= _sh;
+                list.SelectionChanged -= _selectionHandler;
             }
-            _sh = null;
+            _selectionHandler = null;
             Close(false);
         }
     }
