@@ -310,12 +310,12 @@ namespace MobileSheetsCompanion
 				{
 					bytes = trimBytes(bytes, System.Text.Encoding.BigEndianUnicode.GetPreamble());
 				}
-				string text2 = StorageConfig.CacheDir + Abc2Song.FilePrefix + f.Name;
-				File file = new File(text2);
+				string abcCachePath = StorageConfig.CacheDir + Abc2Song.FilePrefix + f.Name;
+				File file = new File(abcCachePath);
 				// The cached copy is deleted first because OpenOrCreate does not truncate, and a
 				// shorter rewrite would otherwise leave old bytes at the end.
 				file.Delete();
-				using (System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(new System.IO.FileStream(text2, System.IO.FileMode.OpenOrCreate)))
+				using (System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(new System.IO.FileStream(abcCachePath, System.IO.FileMode.OpenOrCreate)))
 				{
 					// Splitting on both CR and LF with empty entries removed normalizes line
 					// endings but also drops blank lines.
@@ -325,7 +325,7 @@ namespace MobileSheetsCompanion
 						streamWriter.WriteLine(array[i]);
 					}
 				}
-				path = text2;
+				path = abcCachePath;
 				string cacheDir = StorageConfig.CacheDir;
 				NSize textScreenSize = CommonUtils.GetTextScreenSize();
 				// The 30-unit value is scaled by screen density to get a pixel size for the
@@ -333,8 +333,8 @@ namespace MobileSheetsCompanion
 				AbcReader.AbcFile abcFile = instance.LoadFile(cacheDir, path, name, textScreenSize.Width, textScreenSize.Height, (int)(30.0 * (double)DisplayConfig.Density), DisplayConfig.Density, true);
 				if (abcFile != null)
 				{
-					var da = new System.Collections.Generic.List<MobileSheetsPro.File> { f };
-					await ProcessFileImport(da, abcFile.NumPages, 11, null);
+					var files = new System.Collections.Generic.List<MobileSheetsPro.File> { f };
+					await ProcessFileImport(files, abcFile.NumPages, 11, null);
 					instance.ClearFile(abcFile);
 					// Return on success so the error-with-reason lines below run only on failure.
 					return;

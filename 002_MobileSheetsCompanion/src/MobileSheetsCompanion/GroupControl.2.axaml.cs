@@ -122,7 +122,7 @@ namespace MobileSheetsCompanion
 
 		async void OnRenameGroupClicked(object sender, RoutedEventArgs e)
 		{
-			if (sender is Control c && c.DataContext is ListItemObject lio && lio.Data is SongGroup group)
+			if (sender is Control c && c.DataContext is ListItemObject listItem && listItem.Data is SongGroup group)
 				await RenameGroup(group);
 		}
 
@@ -137,9 +137,9 @@ namespace MobileSheetsCompanion
 			{
 				_isDeletingGroup = true;
 
-				if (c.DataContext is ListItemObject lio && lio.Data is SongGroup)
+				if (c.DataContext is ListItemObject listItem && listItem.Data is SongGroup)
 				{
-					var group = lio.Data as SongGroup;
+					var group = listItem.Data as SongGroup;
 					await LibraryUtils.DeleteSelectedGroup(group, groupDataManager.GroupLabel, () => OnDeleteGroupClicked(group), MobileSheetsCommonApp.Instance.Ldm, Owner);
 				}
 

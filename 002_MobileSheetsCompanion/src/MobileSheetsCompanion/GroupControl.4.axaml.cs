@@ -210,7 +210,7 @@ namespace MobileSheetsCompanion
             FilterEvents.NotifyObservers(this);
         }
 
-        private void LoadList(string? fil = "")
+        private void LoadList(string? searchText = "")
         {
             // The handler is detached while the list is rebuilt. Clearing Items would otherwise
             // raise SelectionChanged, which would clear every IsSelected flag and wipe
@@ -220,7 +220,7 @@ namespace MobileSheetsCompanion
             // _groupTable is rebuilt from scratch on every load. DataPointFilter instances from an
             // earlier load are never reused, only matched by name.
             _groupTable.Clear();
-            var filter = fil ?? "";
+            var filter = searchText ?? "";
             // A null or empty filter matches every group, because Contains("") is true. Matching
             // ignores case using the current culture.
             var filtered = _allGroups.Where(name => name.Name.Contains(filter, StringComparison.CurrentCultureIgnoreCase)).ToArray();
@@ -415,14 +415,14 @@ namespace MobileSheetsCompanion
 
                     // The ListType instance is renamed in place to the CSV key before it is
                     // registered.
-                    customType = kvp.Value.First().Fab.ListType;
+                    customType = kvp.Value.First().Song.ListType;
                     customType.Name = kvp.Key;
                     CustomTypeManager.CreateGroup(customType);
                 }
 
                 foreach (var datum in kvp.Value)
                 {
-                    var song = datum.Fab;
+                    var song = datum.Song;
                     if (song.Id != 0)
                     {
                         customType!.Songs.TryAdd(song.Title.ToLower(), song);
@@ -458,17 +458,17 @@ namespace MobileSheetsCompanion
                     {
                         changed = true;
                         // A stream replaces any earlier one for the same song id.
-                        customType.Streams[datum.Fab.Id] = stream;
+                        customType.Streams[datum.Song.Id] = stream;
                     }
 
                     // Titles are compared lower-cased, so a song whose title is already present,
                     // ignoring case, is not added twice.
-                    if (customType.Songs.ContainsKey(datum.Fab.Title.ToLower()))
+                    if (customType.Songs.ContainsKey(datum.Song.Title.ToLower()))
                     {
                         continue;
                     }
 
-                    customType.Songs.Add(datum.Fab.Title.ToLower(), datum.Fab);
+                    customType.Songs.Add(datum.Song.Title.ToLower(), datum.Song);
                     changed = true;
                 }
             }

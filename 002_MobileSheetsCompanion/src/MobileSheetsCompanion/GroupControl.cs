@@ -126,8 +126,8 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     allSongsList.AddHandler(DataGrid.PointerPressedEvent, GridPointerPressed, RoutingStrategies.Tunnel);
     allSongsList.AddHandler(DataGrid.PointerReleasedEvent, OnSongListPointerReleased, RoutingStrategies.Tunnel);
 
-    groupFiltering.e.Click += OnGroupFilterClicked;
-    songFiltering.e.Click += OnSongFilterClicked;
+    groupFiltering.OpenButton.Click += OnGroupFilterClicked;
+    songFiltering.OpenButton.Click += OnSongFilterClicked;
     
     if (LibraryConfig.GroupMultiSelect)
     {
@@ -142,7 +142,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
     var popup = groupFilterManager._popup;
     // The close handler is attached on each open and detached when it fires, so repeated opens do
     // not stack handlers.
-    popup.s.Click += OnGroupFilterClicked2;
+    popup.CloseButton.Click += OnGroupFilterClicked2;
     MobileSheetsCommonApp.Instance.MainWindow.mainWindow.PopupHost.DialogContent = popup;
     MobileSheetsCommonApp.Instance.MainWindow.mainWindow.PopupHost.IsOpen = true;
   }
@@ -151,21 +151,21 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
   {
     // Detaching before closing keeps the handler from firing on a later popup that reuses the same
     // button.
-    groupFilterManager._popup.s.Click -= OnGroupFilterClicked2;
+    groupFilterManager._popup.CloseButton.Click -= OnGroupFilterClicked2;
     MobileSheetsCommonApp.Instance.MainWindow.mainWindow.PopupHost.IsOpen = false;
   }
 
   private void OnSongFilterClicked(object? sender, RoutedEventArgs e)
   {
     var popup = songFilterManager._popup;
-    popup.s.Click += OnSongFilterClicked2;
+    popup.CloseButton.Click += OnSongFilterClicked2;
     MobileSheetsCommonApp.Instance.MainWindow.mainWindow.PopupHost.DialogContent = popup;
     MobileSheetsCommonApp.Instance.MainWindow.mainWindow.PopupHost.IsOpen = true;
   }
 
   private void OnSongFilterClicked2(object? sender, RoutedEventArgs e)
   {
-    songFilterManager._popup.s.Click -= OnSongFilterClicked2;
+    songFilterManager._popup.CloseButton.Click -= OnSongFilterClicked2;
     MobileSheetsCommonApp.Instance.MainWindow.mainWindow.PopupHost.IsOpen = false;
   }
 

@@ -771,10 +771,10 @@ public class ChordProDocument : TextDocument
         }
 
         var adP = settings.AdditionalProperties;
-        foreach (var season in adP)
+        foreach (var entry in adP)
         {
-            var key = season.Key;
-            var values = season.Value;
+            var key = entry.Key;
+            var values = entry.Value;
             // Keys here are lowercase, as stored by ProcessMetadataDirective. Single-valued fields
             // take only the first value.
             if (key.Equals("songid") || key.Equals("sorttitle"))

@@ -149,7 +149,7 @@ public static partial class CommonUtils
     /// <summary>
     /// An unsigned colour literal as the signed int the colour helpers take.
     /// </summary>
-    public static int ui(uint value) => unchecked((int)value);
+    public static int ToInt32Unchecked(uint value) => unchecked((int)value);
 
     /// <summary>
     /// Starts a new line in display text.

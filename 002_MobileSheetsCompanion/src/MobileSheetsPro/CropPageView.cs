@@ -83,7 +83,7 @@ namespace MobileSheetsPro
             mProcessingTextView.TextAlignment = Avalonia.Media.TextAlignment.Center;
             mProcessingTextView.VerticalAlignment = Avalonia.Layout.VerticalAlignment.Center;
 
-            mProcessingImage.Background = (Avalonia.Media.IBrush?)new Avalonia.Media.SolidColorBrush(Colors.ColorFromInt(CommonUtils.ui(0xff444444u)), 1);
+            mProcessingImage.Background = (Avalonia.Media.IBrush?)new Avalonia.Media.SolidColorBrush(Colors.ColorFromInt(CommonUtils.ToInt32Unchecked(0xff444444u)), 1);
             mProcessingImage.Padding = new Avalonia.Thickness(25);
             mProcessingImage.Child = mProcessingTextView;
 

@@ -14,10 +14,10 @@ public class CustomType
     public Dictionary<int, string> Streams { get; } = new();
 }
 
-/// <summary>One row of a set-list mapping CSV: the song (Fab, its ListType the row's set list), the row's section-list info, and a stream if the row has one.</summary>
+/// <summary>One row of a set-list mapping CSV: the song (Song, its ListType the row's set list), the row's section-list info, and a stream if the row has one.</summary>
 public class DataPoint
 {
-    public Song Fab { get; set; } = new();
+    public Song Song { get; set; } = new();
     public string Info { get; set; } = "";
     public string? Stream { get; set; }
 }

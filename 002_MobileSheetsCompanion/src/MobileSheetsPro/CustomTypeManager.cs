@@ -144,7 +144,7 @@ namespace MobileSheetsPro.Utils
                     song.ListType = type;
                     if (!data.GetDataPoints().TryGetValue(setlist, out var points))
                         data.GetDataPoints()[setlist] = points = new List<DataPoint>();
-                    points.Add(new DataPoint { Fab = song, Info = csv.GetField("Section List") ?? "" });
+                    points.Add(new DataPoint { Song = song, Info = csv.GetField("Section List") ?? "" });
                 }
             }
             catch (CsvHelperException)

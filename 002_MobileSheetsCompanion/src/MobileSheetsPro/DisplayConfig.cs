@@ -90,14 +90,14 @@ public class DisplayConfig
     public static int BkColor { get; set; } = BACKGROUND_COLOR_BLACK;
 
     //colors
-    public static int AnnBackColor = CommonUtils.ui(0xffaaaaaa);
+    public static int AnnBackColor = CommonUtils.ToInt32Unchecked(0xffaaaaaa);
     /// <summary>
     /// Preset tint colours for the SEPIA, GRAY and COOL page tones, written as ARGB hex with a
     /// fully opaque top byte. CUSTOM uses CustomColorTone instead.
     /// </summary>
-    public static int Sepia = CommonUtils.ui(0xfffff2d1);
-    public static int Gray = CommonUtils.ui(0xffd9d9d9);
-    public static int Cool = CommonUtils.ui(0xffdedeff);
+    public static int Sepia = CommonUtils.ToInt32Unchecked(0xfffff2d1);
+    public static int Gray = CommonUtils.ToInt32Unchecked(0xffd9d9d9);
+    public static int Cool = CommonUtils.ToInt32Unchecked(0xffdedeff);
 
     // Repeat songs
     public static bool RepeatSongs { get; set; } = false;
@@ -142,7 +142,7 @@ public class DisplayConfig
     public static bool ResetPanAndZoomOnLoad { get; set; } = false;
 
     // Half page slider color
-    public static int DefaultHalfPageSliderColor = CommonUtils.ui(0xff7fb9e6);
+    public static int DefaultHalfPageSliderColor = CommonUtils.ToInt32Unchecked(0xff7fb9e6);
     /// <summary>
     /// Starts as the default colour and is replaced by the stored int on each load.
     /// DefaultHalfPageSliderColor is also the fallback when no colour is stored.

@@ -87,7 +87,7 @@ namespace MobileSheetsPro
             IsSizingPage = true;
             try
             {
-                var aim = _fileManager.GetPageSize(pi, _screenSize);
+                var pageSize = _fileManager.GetPageSize(pi, _screenSize);
                 // Text-based files other than ABC that carry no stored page size are measured a
                 // second time on the UI thread, and that result replaces the first.
                 if (pi.File != null && pi.File.IsTextBased && !pi.File.IsAbc && !pi.File.HasPageSize)
@@ -100,14 +100,14 @@ namespace MobileSheetsPro
                     await Dispatcher.UIThread.InvokeAsync(() =>
                     {
                         if (_fileManager != null)
-                            aim = _fileManager.GetPageSize(pi, _screenSize);
+                            pageSize = _fileManager.GetPageSize(pi, _screenSize);
                     });
                 }
 
                 // A negative width or height from the file manager marks a cached PDF document
                 // whose size could not be read; the document is dropped and reloaded, then the
                 // size is asked for again and returned whatever it is, without a second retry.
-                if (aim != null && (aim.X < 0 || aim.Y < 0) && pi.File.IsPdf)
+                if (pageSize != null && (pageSize.X < 0 || pageSize.Y < 0) && pi.File.IsPdf)
                 {
                     PdfLibrary.ClearDocument(pi.File);
                     await LoadPdf(pi.File, song, pi.File.Password, false, 0).ConfigureAwait();
@@ -115,7 +115,7 @@ namespace MobileSheetsPro
                     return data;
                 }
                 else
-                    return aim;
+                    return pageSize;
             }
             finally
             {

@@ -103,7 +103,7 @@ namespace MobileSheetsPro
             ParentHeight = parentSize.Y;
             // The render margins are added to the parent height, the same as in MeasureOverride.
             ParentHeight += (int)(_displayEngine.TopRenderMargin + _displayEngine.BottomRenderMargin);
-            _stripPaint.Color = Colors.SKColorFromInt(CommonUtils.ui(2152681295));
+            _stripPaint.Color = Colors.SKColorFromInt(CommonUtils.ToInt32Unchecked(2152681295));
             _stripPaint.Style = SKPaintStyle.Fill;
             HightlightCanvas = new BackgroundSKCanvas();
             HightlightCanvas.IsHitTestVisible = false;

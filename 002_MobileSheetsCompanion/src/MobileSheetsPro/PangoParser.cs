@@ -52,7 +52,7 @@ namespace MobileSheetsPro
                 return pos >= len;
             }
 
-            public char c()
+            public char Current()
             {
                 return chars[pos];
             }
@@ -93,7 +93,7 @@ namespace MobileSheetsPro
             state.spans = pl.Spans;
             while (state.pos < state.len)
             {
-                char c = state.c();
+                char c = state.Current();
 
                 if (c == '<' && state.HasNext())
                 {
@@ -123,7 +123,7 @@ namespace MobileSheetsPro
                         state.inChord = true;
                         // A '*' right after '[' marks an annotation rather than a chord;
                         // annotations inherit the enclosing style while chords start unstyled.
-                        state.inAnnotation = state.c() == '*';
+                        state.inAnnotation = state.Current() == '*';
                         PangoSpan newSpan;
                         if(state.spanStack.Count > 0) {
                             // Text collected before the bracket is flushed with the style of the
@@ -166,7 +166,7 @@ namespace MobileSheetsPro
 
                         // When a tag follows directly, as in "[<b>G]", the loop continues without
                         // advancing, so the '<' is handled as a tag on the next pass.
-                        if (state.c() != '<') state.curWord.Append(state.c());
+                        if (state.Current() != '<') state.curWord.Append(state.Current());
                         else continue;
                     }
                 }
@@ -268,15 +268,15 @@ namespace MobileSheetsPro
         {
             if (s.AtEnd()) return false;
 
-            char c = s.c();
+            char c = s.Current();
 
             if (c == '/' && s.HasNext())
             {
                 s.pos++;
                 StringBuilder el = new StringBuilder();
-                while (s.pos < s.len && s.c() != '>')
+                while (s.pos < s.len && s.Current() != '>')
                 {
-                    el.Append(s.c());
+                    el.Append(s.Current());
                     s.pos++;
                 }
                 // A closing tag without '>' before the end of the line is not a tag.
@@ -331,12 +331,12 @@ namespace MobileSheetsPro
 
                 // The element name runs to whitespace or '>'. The first character was read before
                 // the loop, so each step appends the previous character.
-                while (!s.AtEnd() && !char.IsWhiteSpace(s.c()) && s.c() != '>')
+                while (!s.AtEnd() && !char.IsWhiteSpace(s.Current()) && s.Current() != '>')
                 {
                     s.curWord.Append(c);
                     s.pos++;
                     if (!s.AtEnd())
-                        c = s.c();
+                        c = s.Current();
                 }
                 // A tag name that reaches the end of the line without '>' fails the whole tag.
                 if (s.AtEnd()) { s.curWord.Clear(); return false; }
@@ -394,27 +394,27 @@ namespace MobileSheetsPro
         {
             if (s.AtEnd()) return false;
 
-            if (s.c() == '>') return true;
+            if (s.Current() == '>') return true;
             // The character after the name is whitespace here, since the name loop stopped at
             // whitespace or '>'.
             s.pos++;
 
-            while (!s.AtEnd() && s.c() != '>')
+            while (!s.AtEnd() && s.Current() != '>')
             { // attribute
                 s.curWord.Clear();
                 string attrValue = "";
                 bool needsClosure = false;
                 // skip spaces
-                while (!s.AtEnd() && char.IsWhiteSpace(s.c()))
+                while (!s.AtEnd() && char.IsWhiteSpace(s.Current()))
                 {
                     s.pos++;
                 }
                 if (s.AtEnd()) return false;
 
                 //read to = or >
-                while (!s.AtEnd() && s.c() != '=' && !char.IsWhiteSpace(s.c()))
+                while (!s.AtEnd() && s.Current() != '=' && !char.IsWhiteSpace(s.Current()))
                 {
-                    if (s.c() == '>')
+                    if (s.Current() == '>')
                     {
                         // A bare "strikethrough" right before '>' counts as true; the position
                         // stays on '>' so the caller finds the end of the tag.
@@ -431,13 +431,13 @@ namespace MobileSheetsPro
                             return true;
                         }
                     }
-                    s.curWord.Append(s.c());
+                    s.curWord.Append(s.Current());
                     s.pos++;
                 }
 
                 if (s.AtEnd()) return false;
 
-                if (s.c() != '=')
+                if (s.Current() != '=')
                 {
                     if (s.curWord.ToString().Equals(PangoSpan.ELEM_STRIKETHROUGH)) // strikethrough is valid without a value
                     {
@@ -454,13 +454,13 @@ namespace MobileSheetsPro
                 if (!needsClosure) {
                     s.pos++; // skip =
                     // skip spaces:
-                    while (!s.AtEnd() && char.IsWhiteSpace(s.c()))
+                    while (!s.AtEnd() && char.IsWhiteSpace(s.Current()))
                     {
                         s.pos++;
                     }
                     if (s.AtEnd()) return false;
 
-                    bool quote = s.c() == '"' || s.c() == '\'';
+                    bool quote = s.Current() == '"' || s.Current() == '\'';
 
                     // read either attr value to space or attr value in quotes
                     if (quote)
@@ -468,18 +468,18 @@ namespace MobileSheetsPro
                         s.pos++;
                         // A quoted value ends at either quote character, so "a'b" inside double
                         // quotes is cut at the apostrophe.
-                        while (!s.AtEnd() && s.c() != '"' && s.c() != '\'')
+                        while (!s.AtEnd() && s.Current() != '"' && s.Current() != '\'')
                         {
-                            s.curWord.Append(s.c());
+                            s.curWord.Append(s.Current());
                             s.pos++;
                         }
                         if (!s.AtEnd()) s.pos++;
                     }
                     else
                     {
-                        while (!s.AtEnd() && !char.IsWhiteSpace(s.c()) && s.c() != '>')
+                        while (!s.AtEnd() && !char.IsWhiteSpace(s.Current()) && s.Current() != '>')
                         {
-                            s.curWord.Append(s.c());
+                            s.curWord.Append(s.Current());
                             s.pos++;
                         }
                     }

@@ -2254,12 +2254,12 @@ namespace MobileSheetsPro
 				// Here the underline thickness and distance scale with the caller's text size, not
 				// the density. For example, size 24 gives a stroke of 2 drawn 2 below the
 				// baseline.
-				double ur = paint.TextSize / 12;
-				_underlinePaint.StrokeWidth = (float)ur;
-				canvas.DrawLine( x, y + (ur), x + width, y + (ur), _underlinePaint );
+				double underlineWidth = paint.TextSize / 12;
+				_underlinePaint.StrokeWidth = (float)underlineWidth;
+				canvas.DrawLine( x, y + (underlineWidth), x + width, y + (underlineWidth), _underlinePaint );
 				if( _underline == Underline.Double )
 				{
-					canvas.DrawLine( x, y + (3.5 * ur), x + width, y + (3.5 * ur), _underlinePaint );
+					canvas.DrawLine( x, y + (3.5 * underlineWidth), x + width, y + (3.5 * underlineWidth), _underlinePaint );
 				}
 
 				if( _underlineColor != 0 && _alpha != 0 && _alpha != 255 )

@@ -130,7 +130,7 @@ public partial class ToastWindow : Window
         // Only the requested theme at construction is checked; later theme changes are ignored.
         if (Avalonia.Application.Current.RequestedThemeVariant == Avalonia.Styling.ThemeVariant.Dark)
         {
-            this.ContentBorder.Background = new SolidColorBrush(MobileSheetsPro.Colors.ColorFromInt(MobileSheetsPro.CommonUtils.ui(0xFF1F1F1F)), 1);
+            this.ContentBorder.Background = new SolidColorBrush(MobileSheetsPro.Colors.ColorFromInt(MobileSheetsPro.CommonUtils.ToInt32Unchecked(0xFF1F1F1F)), 1);
         }
     }
 }

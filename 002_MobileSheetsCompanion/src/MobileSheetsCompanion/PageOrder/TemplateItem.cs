@@ -6,8 +6,8 @@ namespace MobileSheetsCompanion.PageOrder;
 
 public class TemplateItem : BindableObject
 {
-    private Brush borderColor = MobileSheetsPro.Colors.BrushFromInt(CommonUtils.ui(0xDDDDDDDDu));
-    private Brush selectedBorderColor = MobileSheetsPro.Colors.BrushFromInt(CommonUtils.ui(0xAA29BFFFu));
+    private Brush borderColor = MobileSheetsPro.Colors.BrushFromInt(CommonUtils.ToInt32Unchecked(0xDDDDDDDDu));
+    private Brush selectedBorderColor = MobileSheetsPro.Colors.BrushFromInt(CommonUtils.ToInt32Unchecked(0xAA29BFFFu));
     private IImage image;
     public IImage Image
     {

@@ -54,7 +54,7 @@ public class UndoRedoBuffer<T>
     /// <summary>
     /// Maximum number of groups kept in the undo buffer.
     /// </summary>
-    private int bat = 50; //buffer action thereshold;
+    private int maxUndoGroups = 50; //buffer action thereshold;
 
     List<List<UndoRedoAction<object>>> m_undoBuffer = new List<List<UndoRedoAction<object>>>();
 
@@ -93,9 +93,9 @@ public class UndoRedoBuffer<T>
     // 4) clear loaded list
     public void AddAction(UndoRedoAction<object> action)
     {
-        // Caps the history at bat groups, not single actions; the oldest group's annotations are
+        // Caps the history at maxUndoGroups groups, not single actions; the oldest group's annotations are
         // released before it is dropped.
-        if (m_undoBuffer.Count == bat)
+        if (m_undoBuffer.Count == maxUndoGroups)
         {
             var first = m_undoBuffer[0];
             foreach (var undoAction in first)
