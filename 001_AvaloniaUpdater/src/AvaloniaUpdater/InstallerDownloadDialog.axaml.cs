@@ -110,7 +110,7 @@ namespace AvaloniaUpdater
                 var httpClient = new HttpClient();
                 var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
 
-                Directory.CreateDirectory(_dataFolder); // mended: the data folder was never created, so FileStream threw
+                Directory.CreateDirectory(_dataFolder);
                 using (var outputFile = new FileStream(_dataFolder + Path.DirectorySeparatorChar + _instName, FileMode.Create))
                 {
                     using (var responseStream = await response.Content.ReadAsStreamAsync())
@@ -161,7 +161,7 @@ namespace AvaloniaUpdater
                 KillAdb();
 
                 var currentAssemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                Process.Start(_dataFolder + Path.DirectorySeparatorChar + _instName); // mended: was "\\", a Windows-only separator
+                Process.Start(_dataFolder + Path.DirectorySeparatorChar + _instName);
                 Environment.Exit(0);
             }
             catch (Exception e)

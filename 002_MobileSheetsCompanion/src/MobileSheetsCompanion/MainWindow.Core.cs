@@ -17,9 +17,8 @@ using Utility;
 namespace MobileSheetsCompanion
 {
     /// <summary>
-    /// The fields, constructor and the members the other pieces call that no piece defines: one member per object
-    /// the pieces name under several names (ConnectionHandler, libraryManager, TabListManager, PrimarySettings,
-    /// libraryList).
+    /// The fields, the constructor and the members the other partial files share (ConnectionHandler,
+    /// libraryManager, TabListManager, PrimarySettings, libraryList).
     /// </summary>
     public partial class MainWindow : UserControl
     {
@@ -183,7 +182,7 @@ namespace MobileSheetsCompanion
             RefreshList();
         }
 
-        // the drag-and-drop import (family B's ImportFiles), handled while connected (FinishInit adds it, ResetViews removes it)
+        // the drag-and-drop import (ImportFiles), handled while connected (FinishInit adds it, ResetViews removes it)
         private void OnImportDragEnter(object? sender, DragEventArgs e)
         {
             e.DragEffects = e.Data.Contains(DataFormats.Files) ? DragDropEffects.Copy : DragDropEffects.None;
@@ -216,7 +215,7 @@ namespace MobileSheetsCompanion
         // FilterManager.FilterListener: the library list is rebuilt with the new filter
         public void FilterList(FilterManager manager) => RefreshList();
 
-        /// <summary>PrimaryWindow's key presses; no shortcut of the pieces in the build handles one yet.</summary>
+        /// <summary>PrimaryWindow's key presses; no shortcut is handled.</summary>
         public void OnKeyPressed(object? sender, KeyEventArgs e)
         {
         }

@@ -152,7 +152,7 @@ namespace MobileSheetsCompanion
 
             NetCallbackTask = dialogTask;
 
-            // Mended: the list was refreshed before the task ran and showed the state before the change.
+            // The list is refreshed once the task has run.
             return dialogTask.ContinueWith(_ => OnDBTaskFinished(action, dest), TaskScheduler.FromCurrentSynchronizationContext());
         }
 

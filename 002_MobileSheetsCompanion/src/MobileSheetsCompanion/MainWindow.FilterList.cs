@@ -15,7 +15,7 @@ namespace MobileSheetsCompanion
         private bool hasIncludeExcludeVariableDialog;
         private bool dim;
 
-        /// <summary>Family B's main menu is the window's (PrimaryWindow.MainMenuSelected).</summary>
+        /// <summary>The main menu is the window's (PrimaryWindow.MainMenuSelected).</summary>
         private PrimaryWindow? mainMenu => ParentWindow.TryGetTarget(out PrimaryWindow? window) ? window : null;
 
         private Task ShowFilterSelector()

@@ -26,7 +26,7 @@ public partial class PrimaryWindow
     public const int OPTION_CHECK_ALL = 20;
     public const int OPTION_CHECK_NONE = 21;
 
-    // Family B's main menu on the window: the ids of the pages the main view's pieces ask for (the book details, the
+    // The main menu on the window: the ids of the pages the main view's pieces ask for (the book details, the
     // file editor, the reparse file selector, the filter selector for each filter kind), and MainMenuSelected, which
     // passes an id to the main view's menu (MainWindow.MainMenuOptionSelected).
     public const int MENU_BOOK_DETAILS = 100;

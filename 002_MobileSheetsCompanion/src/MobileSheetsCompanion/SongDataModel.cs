@@ -3,7 +3,7 @@ using MobileSheetsPro;
 
 namespace MobileSheetsCompanion
 {
-    /// <summary>A row of the main window's song tree (family B): a section or a song; IsSelected is its check.</summary>
+    /// <summary>A row of the main window's song tree: a section or a song; IsSelected is its check.</summary>
     public class SongDataModel
     {
         public bool IsSelected { get; set; }

@@ -4,7 +4,7 @@ using MobileSheetsPro;
 namespace MobileSheetsCompanion
 {
     /// <summary>
-    /// The sorted songs family B's song list is built from (songHexagonalDataList, and the list source songHexagonalDataList):
+    /// The sorted songs the song list is built from (songHexagonalDataList):
     /// loaded from a generator that runs from the last song to the first, with or without a section per
     /// first letter, and handed to the tree as its sections.
     /// </summary>

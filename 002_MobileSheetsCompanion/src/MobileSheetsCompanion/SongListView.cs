@@ -5,7 +5,7 @@ using MobileSheetsPro;
 namespace MobileSheetsCompanion
 {
     /// <summary>
-    /// Family B's song list (songList) acting on the one library list, the grid libraryList: a position in the
+    /// The song list (songList) acting on the one library list, the grid libraryList: a position in the
     /// song list counts the tree's section headers and songs in order, and names the grid's row of that song (a
     /// header names its section's first song).
     /// </summary>

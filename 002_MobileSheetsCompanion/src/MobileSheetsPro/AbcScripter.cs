@@ -144,7 +144,7 @@ public class AbcScripter{
             string dstPath = resDir + "/" + fileName;
             
             {
-                // Mended: ResUri already ends with '/'; "/abc/" made "res//abc", which no asset matches.
+                // ResUri already ends with '/'.
                 var assetUri = StorageConfig.ResUri + "abc/" + fileName;
                 try {
                     var uri = new Uri(assetUri);

@@ -147,7 +147,7 @@ public class BitmapData
             int newWidth = oldHeight;
             int newHeight = oldWidth;
             
-            // Mended: a destination row holds newWidth pixels; newHeight overran the array.
+            // A destination row holds newWidth pixels.
             int rowSize = newWidth * 4;
             byte[] npixels = new byte[newWidth * newHeight * 4]; // for dest
             
@@ -201,7 +201,7 @@ public class BitmapData
             int newWidth = oldHeight;
             int newHeight = oldWidth;
             
-            // Mended: a destination row holds newWidth pixels; newHeight overran the array.
+            // A destination row holds newWidth pixels.
             int rowSize = newWidth * 4;
             byte[] npixels = new byte[newWidth * newHeight * 4];
             int rows = 0;

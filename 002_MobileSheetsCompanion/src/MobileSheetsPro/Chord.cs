@@ -210,7 +210,7 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
             _preText = preText;
 
             // make sure chordStr matches locale settings
-            // Mended: the accidental literals here were corrupted; unicode flats/sharps become the b/# the parser reads.
+            // Unicode flats and sharps become the b/# the parser reads.
             chordStr = chordStr.Replace("H", "B").Replace("♭", "b").Replace("♯", "#");
             if (TextConfig.AllowLowercaseChords & lowercase)
                 chordStr = chordStr.Replace("h", "b");
@@ -219,7 +219,7 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
             // locales at 0, the text is kept as written.
             if (displayLocale != 0 || sourceLocale != 0)
             {
-                // Mended like the line above: the corrupted literals become the b/# the parser reads.
+                // As above: unicode flats and sharps become the b/# the parser reads.
                 chordStr = chordStr.Replace("♭", "b");
                 if(TextConfig.AllowLowercaseChords & lowercase)
                     chordStr = chordStr.Replace("♯", "#");
@@ -358,7 +358,7 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
         /// empty string. With ignoreLocale set to true, the locale-independent form is always
         /// returned, and the constructor uses that form's length to split the chord type.
         /// </summary>
-        // Mended: the note-name literals below were corrupted (C7 came out as "Dę"); they are the plain names the parser reads.
+        // The plain note names the parser reads.
         public static string GetRootNoteStr(sbyte chord, bool lowercase, bool ignoreLocale, int dspLoc)
         {
             switch (chord)
@@ -1056,8 +1056,7 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
                 lookup += SHARP_LOOKUP.Length;
             while (lookup >= SHARP_LOOKUP.Length)
                 lookup -= SHARP_LOOKUP.Length;
-            // Mended: the minor entries of USES_SHARPS start after the 17 majors, at 17 (16 read the
-            // minor key a semitone low, so E minor was spelled with flats).
+            // The minor entries of USES_SHARPS start after the 17 majors, at 17.
             int useChordSigLookup = transposeKey + (isMinor ? 17 : 0);
             // A positive offset spells with sharps and a negative one with flats. Only a zero
             // offset looks at useSharp, where 1 means sharps and any other non-zero value means

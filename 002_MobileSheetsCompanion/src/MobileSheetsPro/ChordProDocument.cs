@@ -436,8 +436,7 @@ public class ChordProDocument : TextDocument
         var t = line.Text.IndexOf("{title:"); //title from metadata
         if (t >= 0)
         {
-            // Mended: the offsets were one short of each directive and kept the closing brace, so a
-            // title read ": Pro Song}"; the value now runs from after the colon to the brace.
+            // The value runs from after the directive's colon to its closing brace.
             _settings.Titles.Add(line.Substring(t + 7, DirectiveEnd(line, t)).Trim());
         }
         else

@@ -17,7 +17,7 @@ namespace MobileSheetsPro
 
             // Any positive count clears the cached page bookmark, but the method reports success
             // only when exactly one row was removed.
-            // Mended here and below: a bare column as the WHERE matched every row; "=?" is added as DeleteGroupById does.
+            // Here and below the WHERE is the column and "=?", as in DeleteGroupById.
             var removed = _db.Delete(BookmarkTableName, BookmarkIdColumnName + _SINGLE_IS_FILTER, [bookmark.Id]);
             if (removed > 0 && song != null)
             {

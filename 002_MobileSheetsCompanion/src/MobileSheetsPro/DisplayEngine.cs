@@ -166,8 +166,8 @@ namespace MobileSheetsPro
             if (loadDefaultAdapter)
             {
                 await this.LoadDefaultAdapter();
-                // Mended: SetAdapter already adds the adapter to the render view, and adding it
-                // twice threw (the control already has a visual parent).
+                // SetAdapter may already have added the adapter to the render view, and adding it
+                // twice throws (the control already has a visual parent).
                 if (!renderView.Children.Contains(this.Adapter))
                     renderView.Children.Add(this.Adapter as Avalonia.Controls.Control);
             }
@@ -196,8 +196,8 @@ namespace MobileSheetsPro
             if(cleanupOldAdapter)
                 this._pageAdapter?.Cleanup();
 
-            // Joined with DisplayEngine.5's copy: the adapter is the view (a panel) and the page
-            // adapter, which makes its page views, hangs off it as Adapter.
+            // The adapter is the view (a panel) and the page adapter, which makes its page views,
+            // hangs off it as Adapter.
             // The screen size is recalculated before the new adapter is attached, so it sets up
             // with current dimensions.
             this.CalculateScreenSize();
@@ -537,9 +537,7 @@ namespace MobileSheetsPro
             // Rendering stops before reloading so no page renders against the old setlist.
             this._renderer.StopRendering();
 
-            // Joined with DisplayEngine_Core's copy (adapter and display cleared first). Its
-            // setting of the initializing flag after loading left GetPageData returning null for
-            // good, so it is dropped.
+            // The adapter is made if missing and the display cleared first.
             if (_pageAdapter == null)
                 await LoadDefaultAdapter();
             await ClearDisplay();
@@ -582,8 +580,6 @@ namespace MobileSheetsPro
             if (_disposed || ActiveSetlist == null)
                 return;
 
-            // Joined with DisplayEngine.3's copy, which sets the controller's page and runs the
-            // song and page change handlers in place of the undefined OnPageChanged(int, bool).
             // Initialization ends before the current page is set, so GetPageData stops returning
             // null for that call.
             this._initializingSetlist = false;
@@ -1433,7 +1429,7 @@ namespace MobileSheetsPro
                 return true;
             }
 
-            // Joined with DisplayEngine.3's copy: for gesture navigation outside adapter types 2
+            // For gesture navigation outside adapter types 2
             // and 3 and half-page landscape mode, a move of exactly one page goes through the
             // adapter's next/previous calls, presumably so step transitions are used.
             if (animateIfPossible && _pageAdapter != null && _adapterType != 2 && _adapterType != 3 && !UsingHalfPageLandscapeMode)
@@ -1514,13 +1510,13 @@ namespace MobileSheetsPro
 
         public virtual async Task<bool> GotoNextPage(bool isTouch = false)
         {
-            // Joined with DisplayEngine.3's copy: reports whether the adapter turned the page.
+            // Reports whether the adapter turned the page.
             return this._pageAdapter != null && await this._pageAdapter.GotoNextPage(isTouch);
         }
 
         public virtual async Task<bool> GotoPreviousPage(bool isTouch = false)
         {
-            // Joined with DisplayEngine.3's copy: reports whether the adapter turned the page.
+            // Reports whether the adapter turned the page.
             return this._pageAdapter != null && await this._pageAdapter.GotoPreviousPage(isTouch);
         }
 

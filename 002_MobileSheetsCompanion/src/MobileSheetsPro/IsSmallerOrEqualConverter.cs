@@ -11,7 +11,7 @@ namespace MobileSheetsPro
             if (values.Count != 2)
                 throw new ArgumentException("ListSmallerOrEqualConverter: should have two values!");
 
-            // Mended: the stars are strings ("1"…), which "as int?" always made null.
+            // The stars are strings ("1"…), so they are parsed.
             int? value1 = values[0] as Nullable<int> ?? (int.TryParse(values[0] as string, out var star) ? star : null);
             int? value2 = values[1] as Nullable<int>;
 

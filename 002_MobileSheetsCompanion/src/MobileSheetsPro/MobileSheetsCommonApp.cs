@@ -230,7 +230,7 @@ namespace MobileSheetsPro
                 try
                 {
                     string path = DatabaseManager.GetDatabasePath();
-                    System.IO.File.Copy(path + "-Backup0", path, true); // mended: File named the model class
+                    System.IO.File.Copy(path + "-Backup0", path, true);
                 }
                 catch(Exception e)
                 {

@@ -387,8 +387,7 @@ namespace MobileSheetsPro
                         // the failure value.
                         _docId++;
                         _docMap[_docId] = doc;
-                        // Mended: the count was never set, so ClearDocument found no entry and
-                        // never released a document.
+                        // ClearDocument releases the document through this count.
                         _docRefCountMap[_docId] = 1;
                         return _docId;
                     }

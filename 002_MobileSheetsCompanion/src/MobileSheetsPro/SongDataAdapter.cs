@@ -1,7 +1,7 @@
 namespace MobileSheetsPro;
 
 /// <summary>
-/// The songs behind family B's song list: its data (the library's songs, or a list given with SetData), the
+/// The songs behind the main window's song list: its data (the library's songs, or a list given with SetData), the
 /// filtered part the list displays once a filter has run, sorted by sort title, and the selection of songs by id.
 /// </summary>
 public class SongDataAdapter

@@ -1,6 +1,6 @@
 namespace MobileSheetsPro;
 
-/// <summary>The song the main window shows in detail (family B's overview); the editor points it at the saved song.</summary>
+/// <summary>The song the main window shows in detail; the editor points it at the saved song.</summary>
 public class SongOverview
 {
     public Song? Song { get; set; }

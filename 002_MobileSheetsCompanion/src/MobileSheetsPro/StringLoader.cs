@@ -92,7 +92,7 @@ public static class StringLoader
     public static string[] GetArray(string key)
     {
         var arrayKey = key + "_";
-        // Mended: the resources hold an array's length under key_count (was read as key_size).
+        // The resources hold an array's length under key_count.
         var sizeKey = arrayKey + "count";
 
         var size = Get(sizeKey);
@@ -119,7 +119,7 @@ public static class StringLoader
     public static List<string> GetList(string key)
     {
         var arrayKey = key + "_";
-        // Mended: the resources hold an array's length under key_count (was read as key_size).
+        // The resources hold an array's length under key_count.
         var sizeKey = arrayKey + "count";
 
         var size = Get(sizeKey);

@@ -23,7 +23,6 @@ public partial class MessageWithOptionsDialog : Window
     public MessageWithOptionsDialog(string title, string message, List<string> checkboxes)
     {
         InitializeComponent();
-        // Mended: MessageBubbleQuestionOutline is no Material.Icons kind; MessageQuestionOutline is.
         Icon = CommonUtils.GetIcon(MaterialIconKind.MessageQuestionOutline);
         this.checkboxes.AddRange(checkboxes);
         Title = title;

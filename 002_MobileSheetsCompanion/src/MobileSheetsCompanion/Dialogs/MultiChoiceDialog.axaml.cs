@@ -155,7 +155,7 @@ public partial class MultiChoiceDialog : Window, AlphabetList<CheckedListItem>.O
         modeListener = listener;
         modeGrid.IsVisible = true;
 
-        // Mended: the array is read by its key name; Resources has no displayModeLabel_uid property.
+        // The array is read by its key name; Resources has no displayModeLabel_uid property.
         string[]? modes = StringLoader.GetArray("displayModeLabel_uid");
         CommonUtils.SetTextBlockList(modeComboBox, modes);
         // SelectedIndex is set before the handler is attached, so the initial mode is not reported

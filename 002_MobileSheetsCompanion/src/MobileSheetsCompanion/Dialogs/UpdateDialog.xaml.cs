@@ -149,8 +149,8 @@ public partial class UpdateDialog : Window
     private async Task Check()
     {
         var update = FeedUrl(lang);
-        // Mended: a network error escaped this async call (and the async void Loaded handler),
-        // crashing the app; it is now reported and the dialog shows what it has.
+        // A network error is reported here, not thrown into the async void Loaded handler; the
+        // dialog shows what it has.
         try
         {
             var request = new HttpRequestMessage(HttpMethod.Get, new Uri(update));
