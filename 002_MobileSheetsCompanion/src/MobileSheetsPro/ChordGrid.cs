@@ -42,7 +42,7 @@ public partial class ChordGrid : TextLine
     // Row height is measured at 5% above the grid text size. The paint is shared through settings,
     // so its size is put back straight away.
     settings.ChordGridTextPaint.TextSize = origSize * 1.05f;
-    _rowHeight = settings.ChordGridTextPaint.GetFontMetrics();
+    _rowHeight = settings.ChordGridTextPaint.GetFontMetrics(out _);
     settings.ChordGridTextPaint.TextSize = origSize;
   }
 
@@ -475,7 +475,7 @@ public partial class ChordGrid : TextLine
       public static ChordGrid ParseChordGrid(double x, double y, ChordProSettings settings)
   {
     // Moves the grid down by 0.4 of the font metric from the given y.
-    y += 0.4f * settings.ChordGridTextPaint.GetFontMetrics();
+    y += 0.4f * settings.ChordGridTextPaint.GetFontMetrics(out _);
     int leftMargin = settings.LastLeftMargin;
     int rightMargin = settings.LastRightMargin;
     int cellsPerLine = settings.LastNumberOfCells;

@@ -221,7 +221,7 @@ namespace MobileSheetsPro
                     {
                         ExceptionHandler.HandleException(e);
                     }
-                }).ConfigureAwait();
+                }).ConfigureAwait(false);
 
             }
             catch (Exception e)

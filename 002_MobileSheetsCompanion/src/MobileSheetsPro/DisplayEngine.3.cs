@@ -110,7 +110,7 @@ namespace MobileSheetsPro
                 if (pageSize != null && (pageSize.X < 0 || pageSize.Y < 0) && pi.File.IsPdf)
                 {
                     PdfLibrary.ClearDocument(pi.File);
-                    await LoadPdf(pi.File, song, pi.File.Password, false, 0).ConfigureAwait();
+                    await LoadPdf(pi.File, song, pi.File.Password, false, 0).ConfigureAwait(false);
                     var data = _fileManager.GetPageSize(pi, _screenSize);
                     return data;
                 }

@@ -2119,7 +2119,7 @@ namespace MobileSheetsPro
 		public bool IsSimpleText( SKPaint paint )
 		{
 			SetupPaint( paint );
-			if( Paint != null && !CommonUtils.AreEqual(paint.GetFontMetrics(), Paint.GetFontMetrics(), 6) )
+			if( Paint != null && !CommonUtils.AreEqual(paint.GetFontMetrics(out _), Paint.GetFontMetrics(out _), 6) )
 				return false;
 			return (_weight == Weight.Normal || _weight == 0) && (_style == Style.Normal || _style == 0) && (_typeface == null || _fontFamily == null) && (_fontSizeMultiplier == 0 || _fontSizeMultiplier == 1) && !AllCaps && _letterSpacing == 0
 				   && _stretch == Stretch.Normal && FontFeatures == null && !UnderlineSet && !_overline && _verticalOffset == 0 && (_verticalOffsetMultiplier == 0 || _verticalOffsetMultiplier == 1) && _baselineShift == 0
@@ -2163,7 +2163,7 @@ namespace MobileSheetsPro
 			else
 				nativeRectSize = p.MeasureSize( RenderText );
 			// The older path scales a metric value by a fixed factor rather than measuring ink.
-			var fontSize = UseNewHeightMeasurement ? nativeRectSize.Height : (Paint?.GetFontMetrics() ?? paint.GetFontMetrics() ) * 0.7957689178193654;
+			var fontSize = UseNewHeightMeasurement ? nativeRectSize.Height : (Paint?.GetFontMetrics(out _) ?? paint.GetFontMetrics(out _) ) * 0.7957689178193654;
 			Left = nativeRectSize.Left;
 			Top = nativeRectSize.Top;
 			Right = nativeRectSize.Right;

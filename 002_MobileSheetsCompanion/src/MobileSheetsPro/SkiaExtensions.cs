@@ -58,14 +58,6 @@ public static partial class SkiaExtensions
         canvas.DrawBitmap(bitmap, (float)x, (float)y, paint);
     }
 
-    /// <summary>
-    /// The recommended line spacing of the paint's font.
-    /// </summary>
-    public static float GetFontMetrics(this SKPaint paint)
-    {
-        return paint.FontSpacing;
-    }
-
     public static void Scale(this SKCanvas canvas, double x, double y)
     {
         canvas.Scale((float)x, (float)y);

@@ -527,7 +527,7 @@ public partial class BatchImportDialog : Window, TrackSendListener
             
             // A false result from ImportFile stops this folder at once, and it also skips
             // EndOfDirectory for it.
-            if (!await _fileImporter.ImportFile(new MobileSheetsPro.File(filePath), dataHolder, null).ConfigureAwait())
+            if (!await _fileImporter.ImportFile(new MobileSheetsPro.File(filePath), dataHolder, null).ConfigureAwait(false))
                 return;
         }
         
@@ -538,13 +538,13 @@ public partial class BatchImportDialog : Window, TrackSendListener
                 if (_foundSomething)
                     return;
                 
-                await ImportDirectory(directoryPath, formatPath + "/" + CommonUtils.GetFileName(directoryPath), scanLevel + 1).ConfigureAwait();
+                await ImportDirectory(directoryPath, formatPath + "/" + CommonUtils.GetFileName(directoryPath), scanLevel + 1).ConfigureAwait(false);
                 // The recursive call overwrote _currentPath with the child's path, so it is
                 // restored before the next sibling or the EndOfDirectory call.
                 _currentPath = path; // File we're processing is based off of this path
             }
         }
-        await _fileImporter.EndOfDirectory(dataHolder).ConfigureAwait();
+        await _fileImporter.EndOfDirectory(dataHolder).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -940,17 +940,17 @@ public partial class BatchImportDialog : Window, TrackSendListener
 
     private async void ProgressListener(string fileName, int totalSum)
     {
-        await UpdateProgress(fileName, totalSum).ConfigureAwait();
+        await UpdateProgress(fileName, totalSum).ConfigureAwait(false);
     }
 
     private async void MsfProgressListener(string message)
     {
-        await UpdateMsfProgress(message).ConfigureAwait();
+        await UpdateMsfProgress(message).ConfigureAwait(false);
     }
 
     private async void CroppingListener(string fileName, int totalSum)
     {
-        await OnCropping(fileName, totalSum).ConfigureAwait();
+        await OnCropping(fileName, totalSum).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -1011,7 +1011,7 @@ public partial class BatchImportDialog : Window, TrackSendListener
 
             foreach (string path in _recentFolders)
             {
-                await ImportDirectory(path, "", 0).ConfigureAwait();
+                await ImportDirectory(path, "", 0).ConfigureAwait(false);
             }
             await _fileImporter.EndImport();
 
