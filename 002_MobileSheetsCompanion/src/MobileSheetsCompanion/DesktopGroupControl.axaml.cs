@@ -89,7 +89,7 @@ namespace MobileSheetsCompanion
                 selectedGroup.Clear();
 
                 // Clear all setlist song notes
-                if (selectedGroup.GroupId == 0)
+                if (selectedGroup.GroupId == SongGroup.GROUP_ID_SETLIST)
                 {
                     MobileSheetsCommonApp.Instance.Ldm.ClearSetlistSongNotes((Setlist)selectedGroup, true);
                 }
@@ -177,8 +177,8 @@ namespace MobileSheetsCompanion
                 songSortSelector.SelectedIndex = selectedGroup.SortBy;
                 RefreshList(false);
                 FilterList(songFilterManager);
-                // Duration is recalculated only for setlists (GroupId 0).
-                if (selectedGroup.GroupId == 0)
+                // Duration is recalculated only for setlists.
+                if (selectedGroup.GroupId == SongGroup.GROUP_ID_SETLIST)
                 {
                     RecalculateDuration();
                 }

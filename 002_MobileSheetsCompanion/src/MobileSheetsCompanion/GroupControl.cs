@@ -114,7 +114,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
       }
     }
     groupList2.SelectedIndex = -1;
-    if (groupDataManager.GroupId == 0)
+    if (groupDataManager.GroupId == SongGroup.GROUP_ID_SETLIST)
     {
       totalduration.IsVisible = true;
     }
@@ -193,7 +193,7 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
       out var headerTemplate);
     // Only group id 0 gets the playing-order column and the total duration, matching the
     // visibility set in Initialize.
-    if (groupDataManager.GroupId == 0)
+    if (groupDataManager.GroupId == SongGroup.GROUP_ID_SETLIST)
     {
       songList2.Columns.Insert(0, new AlignableTextColumn(TextAlignment.Center)
       {

@@ -150,7 +150,7 @@ public class Album : SongGroup, System.IComparable<Album>
 
     public override DbColumnList DbList => _dbList;
 
-    public override int GroupId => 3;
+    public override int GroupId => GROUP_ID_ALBUM;
     
     /// <summary>
     /// Resets the cache and the recorded inputs, so the next GenerateSortableValue does not reuse

@@ -124,7 +124,7 @@ public class Artist : SongGroup, System.IComparable<Artist>
     
     public override DbColumnList DbList => _dbList;
 
-    public override int GroupId => 2;
+    public override int GroupId => GROUP_ID_ARTIST;
     
     /// <summary>
     /// Song ids joined by SEPARATOR_OUTER with the trailing separator removed. For example, ids 4

@@ -298,25 +298,25 @@ namespace MobileSheetsPro
             // are never contained.
             switch (group.GroupId)
             {
-                case 3:
+                case SongGroup.GROUP_ID_ALBUM:
                     return ContainsGroup(song.Albums, group);
-                case 2:
+                case SongGroup.GROUP_ID_ARTIST:
                     return ContainsGroup(song.Artists, group);
-                case 8:
+                case SongGroup.GROUP_ID_COMPOSER:
                     return ContainsGroup(song.Composers, group);
-                case 7:
+                case SongGroup.GROUP_ID_CUSTOM_GROUP:
                     return ContainsGroup(song.CustomGroups, group);
-                case 4:
+                case SongGroup.GROUP_ID_GENRE:
                     return ContainsGroup(song.Genres, group);
-                case 5:
+                case SongGroup.GROUP_ID_KEY:
                     return ContainsGroup(song.Keys, group);
-                case 9:
+                case SongGroup.GROUP_ID_SIGNATURE:
                     return ContainsGroup(song.Signatures, group);
-                case 6:
+                case SongGroup.GROUP_ID_SRC_TYPE:
                     return ContainsGroup(song.SourceTypes, group);
-                case 10:
+                case SongGroup.GROUP_ID_YEAR:
                     return ContainsGroup(song.Years, group);
-                case 1:
+                case SongGroup.GROUP_ID_COLLECTION:
                     return ContainsGroup(song.Collections, group);
                 default:
                     return false;
@@ -329,34 +329,34 @@ namespace MobileSheetsPro
             // GroupId does not match its runtime type throws InvalidCastException.
             switch (group.GroupId)
             {
-                case 3:
+                case SongGroup.GROUP_ID_ALBUM:
                     song.AddAlbum((Album)group);
                     break;
-                case 2:
+                case SongGroup.GROUP_ID_ARTIST:
                     song.AddArtist((Artist)group);
                     break;
-                case 8:
+                case SongGroup.GROUP_ID_COMPOSER:
                     song.AddComposer((Composer)group);
                     break;
-                case 7:
+                case SongGroup.GROUP_ID_CUSTOM_GROUP:
                     song.AddCustomGroup((CustomGroup)group);
                     break;
-                case 4:
+                case SongGroup.GROUP_ID_GENRE:
                     song.AddGenre((Genre)group);
                     break;
-                case 5:
+                case SongGroup.GROUP_ID_KEY:
                     song.AddKey((Key)group);
                     break;
-                case 9:
+                case SongGroup.GROUP_ID_SIGNATURE:
                     song.AddSignature((Signature)group);
                     break;
-                case 6:
+                case SongGroup.GROUP_ID_SRC_TYPE:
                     song.AddSourceType((SourceType)group);
                     break;
-                case 10:
+                case SongGroup.GROUP_ID_YEAR:
                     song.AddYear((Year)group);
                     break;
-                case 1:
+                case SongGroup.GROUP_ID_COLLECTION:
                     song.AddCollection((Collection)group);
                     break;
             }

@@ -61,31 +61,30 @@ namespace MobileSheetsPro
          */
         private List<SongGroup> GetCurrentList()
         {
-            int mode = group_type;
             List<SongGroup> list = new List<SongGroup>();
 
             // group_type selects which of the manager's group lists is used.
-            if (mode == 3)
+            if (group_type == SongGroup.GROUP_ID_ALBUM)
                 list.AddRange(ldm.Albums);
-            else if (mode == 2)
+            else if (group_type == SongGroup.GROUP_ID_ARTIST)
                 list.AddRange(ldm.Artists);
-            else if (mode == 8)
+            else if (group_type == SongGroup.GROUP_ID_COMPOSER)
                 list.AddRange(ldm.Composers);
-            else if (mode == 7)
+            else if (group_type == SongGroup.GROUP_ID_CUSTOM_GROUP)
                 list.AddRange(ldm.CustomGroups);
-            else if (mode == 4)
+            else if (group_type == SongGroup.GROUP_ID_GENRE)
                 list.AddRange(ldm.Genres);
-            else if (mode == 5)
+            else if (group_type == SongGroup.GROUP_ID_KEY)
                 list.AddRange(ldm.Keys);
-            else if (mode == 9)
+            else if (group_type == SongGroup.GROUP_ID_SIGNATURE)
                 list.AddRange(ldm.Signatures);
-            else if (mode == 6)
+            else if (group_type == SongGroup.GROUP_ID_SRC_TYPE)
                 list.AddRange(ldm.SourceTypes);
-            else if (mode == 10)
+            else if (group_type == SongGroup.GROUP_ID_YEAR)
                 list.AddRange(ldm.Years);
-            else if (mode == 1)
+            else if (group_type == SongGroup.GROUP_ID_COLLECTION)
                 list.AddRange(ldm.Collections);
-            else if (mode == 0)
+            else if (group_type == SongGroup.GROUP_ID_SETLIST)
                 list.AddRange(ldm.Setlists);
 
             return list;

@@ -98,8 +98,7 @@ namespace MobileSheetsPro
         {
             get
             {
-                // The fixed group number that identifies genres among song groups.
-                return 4;
+                return GROUP_ID_GENRE;
             }
         }
 

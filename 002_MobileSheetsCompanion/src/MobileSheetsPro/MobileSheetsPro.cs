@@ -19,7 +19,7 @@ public class Collection : SongGroup, IComparable<Collection>, INotifyPropertyCha
     public override string GroupName => StringLoader.Get("collectionType").ToLower();
 
     public override DbColumnList DbList => _dbList;
-    public override int GroupId => 1;
+    public override int GroupId => GROUP_ID_COLLECTION;
     #region INotifyPropertyChanged Implementation
     public event PropertyChangedEventHandler? PropertyChanged;
     

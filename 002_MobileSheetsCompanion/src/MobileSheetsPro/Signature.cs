@@ -115,7 +115,7 @@ namespace MobileSheetsPro
         {
             get
             {
-                return 9;
+                return GROUP_ID_SIGNATURE;
             }
         }
 

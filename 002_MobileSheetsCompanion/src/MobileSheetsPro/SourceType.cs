@@ -97,7 +97,7 @@ namespace MobileSheetsPro
                                                               Constants.LAST_MODIFIED);
         public override DbColumnList DbList { get { return _dbList; } }
 
-        public override int GroupId { get { return 6; } }
+        public override int GroupId { get { return GROUP_ID_SRC_TYPE; } }
 
         public override void ClearSortableValue() { }
         /// <summary>

@@ -797,28 +797,28 @@ public partial class BatchImportDialog : Window, TrackSendListener
             switch (field.Field)
             {
                 case 0:
-                    PopulateSubgroup(Artist._dbList, values[i], 2, song.Artists);
+                    PopulateSubgroup(Artist._dbList, values[i], SongGroup.GROUP_ID_ARTIST, song.Artists);
                     break;
                 case 1:
-                    PopulateSubgroup(Album._dbList, values[i], 3, song.Albums);
+                    PopulateSubgroup(Album._dbList, values[i], SongGroup.GROUP_ID_ALBUM, song.Albums);
                     break;
                 case 2:
-                    PopulateSubgroup(Genre._dbList, values[i], 4, song.Genres);
+                    PopulateSubgroup(Genre._dbList, values[i], SongGroup.GROUP_ID_GENRE, song.Genres);
                     break;
                 case 3:
-                    PopulateSubgroup(Composer._dbList, values[i], 8, song.Composers);
+                    PopulateSubgroup(Composer._dbList, values[i], SongGroup.GROUP_ID_COMPOSER, song.Composers);
                     break;
                 case 4:
-                    PopulateSubgroup(SourceType._dbList, values[i], 6, song.SourceTypes);
+                    PopulateSubgroup(SourceType._dbList, values[i], SongGroup.GROUP_ID_SRC_TYPE, song.SourceTypes);
                     break;
                 case 5:
-                    PopulateSubgroup(CustomGroup._dbList, values[i], 7, song.CustomGroups);
+                    PopulateSubgroup(CustomGroup._dbList, values[i], SongGroup.GROUP_ID_CUSTOM_GROUP, song.CustomGroups);
                     break;
                 case 6:
-                    PopulateSubgroup(Key._dbList, values[i], 5, song.Keys);
+                    PopulateSubgroup(Key._dbList, values[i], SongGroup.GROUP_ID_KEY, song.Keys);
                     break;
                 case 7:
-                    PopulateSubgroup(Signature._dbList, values[i], 9, song.Signatures);
+                    PopulateSubgroup(Signature._dbList, values[i], SongGroup.GROUP_ID_SIGNATURE, song.Signatures);
                     break;
                 case 8:
                     songData.Custom = values[i];
@@ -827,13 +827,13 @@ public partial class BatchImportDialog : Window, TrackSendListener
                     songData.Custom2 = values[i];
                     break;
                 case 10:
-                    PopulateSubgroup(Year._dbList, values[i], 10, song.Years);
+                    PopulateSubgroup(Year._dbList, values[i], SongGroup.GROUP_ID_YEAR, song.Years);
                     break;
                 case 11:
-                    PopulateSubgroup(Collection._dbList, values[i], 1, song.Collections);
+                    PopulateSubgroup(Collection._dbList, values[i], SongGroup.GROUP_ID_COLLECTION, song.Collections);
                     break;
                 case 12:
-                    PopulateSubgroup(Setlist._dbList, values[i], 0, song.Setlists);
+                    PopulateSubgroup(Setlist._dbList, values[i], SongGroup.GROUP_ID_SETLIST, song.Setlists);
                     break;
             }
         }
