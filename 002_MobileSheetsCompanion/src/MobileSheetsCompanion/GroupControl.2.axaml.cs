@@ -211,9 +211,9 @@ namespace MobileSheetsCompanion
 						var lastModified = song.LastModified;
 						song.LastModified = TimeUtils.GetCurrentTimeAsMillis();
 
-						// A positional insert is only used when the group is in manual order
-						// (SortBy 0) and the target row exists; otherwise the song is appended.
-						if (idx >= 0 && idx < selectedGroup.Songs.Count && selectedGroup.SortBy == 0)
+						// A positional insert is only used when the group is in manual order and
+						// the target row exists; otherwise the song is appended.
+						if (idx >= 0 && idx < selectedGroup.Songs.Count && selectedGroup.SortBy == SongGroup.SORT_GROUP_MANUAL)
 						{
 							if (!selectedGroup.Ascending)
 							{

@@ -167,9 +167,9 @@ namespace MobileSheetsCompanion
                 group.SortBy = order;
                 group.Ascending = asc;
 
-                // Manual reordering is allowed only while selectedGroup is set and sorts by method 0.
+                // Manual reordering is allowed only while selectedGroup is set and in manual order.
                 if (dropHandler != null)
-                    dropHandler.AllowReorder = selectedGroup != null && selectedGroup.SortBy == 0;
+                    dropHandler.AllowReorder = selectedGroup != null && selectedGroup.SortBy == SongGroup.SORT_GROUP_MANUAL;
 
                 void updateSpinner()
                 {

@@ -383,9 +383,9 @@ public partial class GroupControl : UserControl, FilterManager.FilterListener
       ListItemObject? sel = restorePosition ? GetBottommostVisibleItem(groupList2) as ListItemObject : null;
       PopulateGroupList();
       MoveItems(groupList2, groupList, sel, true);
-      // The alphabet index is shown only for sort method 0, since only that order matches its
-      // letter headers.
-      groupAlphabet.IsVisible = LibraryConfig.GroupSortingMethod[groupDataManager.GroupId] == 0;
+      // The alphabet index is shown only for alphabetical order, since only that order matches
+      // its letter headers.
+      groupAlphabet.IsVisible = LibraryConfig.GroupSortingMethod[groupDataManager.GroupId] == LibraryConfig.SORT_GROUP_ALPHA;
     }
     else
     {

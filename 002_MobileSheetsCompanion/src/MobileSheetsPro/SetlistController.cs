@@ -54,11 +54,11 @@ namespace MobileSheetsPro
         //is also useful in the case where a song has multiple pages
         public void InitializeSetlist(Setlist setlist)
         {
-            // SortBy 1, 3, 4 and 5 pick a sort. With SortBy 0, Ascending false reverses the song
-            // order instead. Any other value keeps the order from GetSongs.
+            // The alphabetical, date and numerical sort methods sort; in manual order, Ascending
+            // false reverses the song order instead. Any other value keeps the order from GetSongs.
             lock (_mutex)
             {
-                if (setlist.SortBy == 2)
+                if (setlist.SortBy == SongGroup.SORT_GROUP_SHUFFLE)
                 {
                     setlist.GetSongs();
                 }
@@ -79,25 +79,25 @@ namespace MobileSheetsPro
                     return;
                 }
 
-                if (setlist.SortBy == 1)
+                if (setlist.SortBy == SongGroup.SORT_GROUP_ALPHA)
                 {
                     _curSetlist.SortAlpha(_app.TitleFormatter);
                 }
-                else if (setlist.SortBy == 3)
+                else if (setlist.SortBy == SongGroup.SORT_GROUP_DATE_CREATED)
                 {
                     _curSetlist.SortDateCreated(_app.TitleFormatter);
                 }
-                else if (setlist.SortBy == 4)
+                else if (setlist.SortBy == SongGroup.SORT_GROUP_LAST_MODIFIED)
                 {
                     _curSetlist.SortLastModified(_app.TitleFormatter);
                 }
-                else if (setlist.SortBy == 5)
+                else if (setlist.SortBy == SongGroup.SORT_GROUP_NUMERICALLY)
                 {
                     _curSetlist.SortNumerically(_app.TitleFormatter);
                 }
 
                 _curSetlist.Songs = _curSetlist.GetSongs();
-                if (!_curSetlist.Ascending && _curSetlist.SortBy == 0)
+                if (!_curSetlist.Ascending && _curSetlist.SortBy == SongGroup.SORT_GROUP_MANUAL)
                 {
                     _curSetlist.Songs.Reverse();
                 }

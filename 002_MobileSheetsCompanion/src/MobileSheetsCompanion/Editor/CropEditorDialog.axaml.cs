@@ -67,7 +67,7 @@ public partial class CropEditorDialog : Window, DisplayEngine.PageTurnListener, 
 				songs = originalSetlist.GetSongs();
 			}
 			int selectedAt = songs.IndexOf(cropSong);
-			if(!originalSetlist.Ascending && originalSetlist.SortBy == 0)
+			if(!originalSetlist.Ascending && originalSetlist.SortBy == SongGroup.SORT_GROUP_MANUAL)
 				selectedAt = songs.Count - 1 - selectedAt;  // real setlist display is reversed, so calculate index differently
 
 			// All edits go to a clone, so the source set list stays untouched until OK copies the
