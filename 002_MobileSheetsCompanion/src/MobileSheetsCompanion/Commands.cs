@@ -1,10 +1,9 @@
 namespace MobileSheetsCompanion
 {
     /// <summary>
-    /// The tablet protocol's constants, the one place both ends take them from. The tablet's
-    /// replies keep the literal values of SocketConnector's receive switch; every int on the wire is
-    /// big-endian, as the heartbeat writes it, and a string is a big-endian 2-byte length followed
-    /// by its UTF-8 bytes.
+    /// The tablet protocol's constants, the one place both ends take them from. Every int on the
+    /// wire is big-endian, as the heartbeat writes it, and a string is a big-endian 2-byte length
+    /// followed by its UTF-8 bytes.
     /// </summary>
     public static class Commands
     {

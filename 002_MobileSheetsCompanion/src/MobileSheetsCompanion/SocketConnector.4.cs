@@ -197,9 +197,9 @@ namespace MobileSheetsCompanion
                     var message = packetVersion;
                     switch (message)
                     {
-                        case 1:
+                        case CONNECTED:
                             isConnected = true;
-                            // A new heartbeat thread is started each time command 1 arrives.
+                            // A new heartbeat thread is started each time CONNECTED arrives.
                             var heartbeat = new Thread(HandlePduKeepAliveRequest);
                             heartbeat.Start();
                             if (requestAdditionalInfo)
@@ -212,72 +212,72 @@ namespace MobileSheetsCompanion
                                 Log("not requesting additional info");
                             }
                             break;
-                        case 4:
+                        case DATABASE:
                             await RequestDB();
                             break;
-                        case 8:
+                        case SONG_FILE:
                             await DownloadFiles();
                             break;
-                        case 15:
+                        case SETTINGS:
                             await GetSettings();
                             break;
-                        case 17:
+                        case MUSIC_LIBRARY:
                             await GetMusicLibrary();
                             break;
-                        case 19:
+                        case TRACK_PATHS:
                             HandleTrackPaths();
                             break;
-                        case 5:
+                        case DISCONNECT:
                             isConnected = false;
                             await HandleDisconnect();
                             // Returns instead of breaking, so the read loop ends after a
                             // disconnect.
                             return;
-                        case 20:
+                        case TABLET_VERSION:
                             await GetStartupInfo();
                             break;
-                        case 21:
+                        case REQUEST_PC_VERSION:
                             await SendPcVersion();
                             break;
-                        case 23:
+                        case BACKUP_TRANSFER:
                             HandleBackupTransfer();
                             break;
-                        case 26:
+                        case BACKUP_FAILED:
                             connectionHandler.OnBackupFailed();
                             break;
-                        case 28:
+                        case TRANSFER_ERRORS:
                             await HandleTransferErrors();
                             break;
-                        case 30:
+                        case ADDITIONAL_INFO:
                             HandleAdditionalInfo();
                             break;
                         case 50:
                             HandleIsFv();
                             break;
-                        case 34:
+                        case FILE_EXISTS:
                             HandleFileExistsResponse();
                             break;
-                        case 36:
+                        case STORAGE_LOCATION:
                             HandleStorageLocationResponse();
                             break;
-                        case 38:
+                        case FILES_EXIST:
                             HandleFilesExistsResponse();
                             break;
-                        case 41:
+                        case FILE_HASH:
                             HandleHashResponse();
                             break;
-                        case 44:
+                        case FILE_PAGE_COUNT:
                             HandleFilePageCountResponse();
                             break;
-                        case 48:
+                        case FILE_COUNT:
                             HandleFileCountResponse();
                             break;
-                        case 39:
+                        case RESTORE_FINISHED:
                             IsRestoringLibrary = false;
                             break;
-                        case 12345678:
+                        case HANDSHAKE:
                             Log("handshake received");
-                            // The 12345678 handshake clears awaitingHandshake and sets handshakeReceived.
+                            // The handshake clears awaitingHandshake and sets handshakeReceived.
                             awaitingHandshake = false;
                             handshakeReceived = true;
                             break;

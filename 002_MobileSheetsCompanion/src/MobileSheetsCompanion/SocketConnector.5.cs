@@ -318,9 +318,8 @@ namespace MobileSheetsCompanion
             {
                 // tell tablet we are requesting the song
                 requestQueue.Enqueue(request);
-                // 7 is the song-load command code. It is followed by the song id and matched
-                // against the queue in reply order.
-                WriteInt(7);
+                // The song id follows, and the replies are matched against the queue in order.
+                WriteInt(REQUEST_SONG);
                 WriteInt(request.song.Id);
                 Flush();
 
@@ -396,8 +395,7 @@ namespace MobileSheetsCompanion
 
             try
             {
-                // 9 is the stop command code.
-                SendInt(9);
+                SendInt(STOP_REQUEST);
 
                 // free up
                 SafeSemRelease();

@@ -109,7 +109,7 @@ namespace MobileSheetsCompanion {
 				} catch (Exception) {
 				}
 				try {
-					SendInt(5);
+					SendInt(Commands.DISCONNECT);
 				} catch (Exception) {
 				}
 				try {
