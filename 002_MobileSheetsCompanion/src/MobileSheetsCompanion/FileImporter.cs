@@ -226,13 +226,13 @@ namespace MobileSheetsCompanion
                 File sourceFile = new File(path);
                 // File type 0 always gets a last page of 1; other types use the page count passed
                 // in.
-                int lastPage = fileType == 0 ? 1 : pageCount;
+                int lastPage = fileType == FilePath.FILE_TYPE_IMAGE ? 1 : pageCount;
                 int hash = FileUtils.Hash(sourceFile.Path);
                 int width = -1;
                 int height = -1;
                 // A fixed page size applies only to types 2, 3 and 11, and only when both the
                 // configured width and height are positive; otherwise -1 marks the size as unset.
-                if ((fileType == 2 || fileType == 3 || fileType == 11) && TextConfig.FixedPageWidth > 0 && TextConfig.FixedPageHeight > 0)
+                if ((fileType == FilePath.FILE_TYPE_TEXT || fileType == FilePath.FILE_TYPE_CHORD_PRO || fileType == FilePath.FILE_TYPE_ABC) && TextConfig.FixedPageWidth > 0 && TextConfig.FixedPageHeight > 0)
                 {
                     width = TextConfig.FixedPageWidth;
                     height = TextConfig.FixedPageHeight;
@@ -240,7 +240,7 @@ namespace MobileSheetsCompanion
                 SongFile songFile = new SongFile(msFiles[i].Path, 1, fileType, "" + lastPage, sourceFile.Length, sourceFile.LastModified, pageCount, hash, width, height);
                 songFile.IsFromTablet = false;
                 songFile.LocalPath = path;
-                if (fileType == 2 || fileType == 3)
+                if (fileType == FilePath.FILE_TYPE_TEXT || fileType == FilePath.FILE_TYPE_CHORD_PRO)
                 {
                     songFile.TextDisplaySettings = new TextDisplaySettings(-1);
                     songFile.TextDisplaySettings.Set(currentTextDocument.Settings.DisplaySettings);

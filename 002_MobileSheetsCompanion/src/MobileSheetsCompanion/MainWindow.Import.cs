@@ -162,12 +162,12 @@ namespace MobileSheetsCompanion
                 int fileType = FilePath.DetermineFileType(f);
                 // Type -1 and type 6 are not grouped here. They fall to the extension checks
                 // below.
-                if (fileType != -1 && fileType != 6)
+                if (fileType != FilePath.FILE_TYPE_INVALID && fileType != FilePath.FILE_TYPE_AUDIO)
                 {
                     // These types each start a new group, so every such file becomes its own song.
                     // A new list is added only if the current one already holds files, which
                     // avoids leaving empty groups.
-                    if (fileType == 1 || fileType == 2 || fileType == 3 || fileType == 11)
+                    if (fileType == FilePath.FILE_TYPE_PDF || fileType == FilePath.FILE_TYPE_TEXT || fileType == FilePath.FILE_TYPE_CHORD_PRO || fileType == FilePath.FILE_TYPE_ABC)
                     {
                         if (currentGroup.Count > 0)
                         {
@@ -180,7 +180,7 @@ namespace MobileSheetsCompanion
                         // fresh group instead of joining this one.
                         showFileImporterDialog = false;
                     }
-                    else if (fileType == 7)
+                    else if (fileType == FilePath.FILE_TYPE_FREEHAND)
                     {
                         // One Freehand file can expand into several song files, and all of them
                         // land in the same group.
@@ -195,7 +195,7 @@ namespace MobileSheetsCompanion
                         currentGroup.AddRange(newSongFiles);
                         showFileImporterDialog = false;
                     }
-                    else if (fileType == 10)
+                    else if (fileType == FilePath.FILE_TYPE_OPENSONG)
                     {
                         var newSongFile = FileUtils.ConvertOpenSong(f);
 
@@ -213,7 +213,7 @@ namespace MobileSheetsCompanion
                             showFileImporterDialog = false;
                         }
                     }
-                    else if (fileType == 4)
+                    else if (fileType == FilePath.FILE_TYPE_WORD)
                     {
                         var convertedFile = await FileUtils.ConvertWordToPdf(owner, f);
 

@@ -158,7 +158,7 @@ namespace MobileSheetsPro
                     fileName = currentFile.NumPages + " pages";
                 }
                 // Non-PDF base files still produce a PDF, so the extension is swapped.
-                if(type != 1)
+                if(type != FilePath.FILE_TYPE_PDF)
                 {
                     fileName = CommonUtils.GetFileNameWithoutExtension(fileName) + ".pdf";
 

@@ -271,8 +271,7 @@ namespace MobileSheetsPro
         {
             get
             {
-                // Only file types 0 and 1 can be cropped.
-                return _type == 1 || _type == 0;
+                return _type == FilePath.FILE_TYPE_PDF || _type == FilePath.FILE_TYPE_IMAGE;
             }
         }
 

@@ -148,7 +148,7 @@ public partial class ImportDialog : Window
             foreach (var path in Paths)
             {
                 var fileType = FilePath.DetermineFileType(path);
-                if (fileType == 1)
+                if (fileType == FilePath.FILE_TYPE_PDF)
                 {
                     cbUseMetaTitle.IsVisible = true;
                     break;

@@ -186,10 +186,10 @@ namespace MobileSheetsCompanion.Editor
                     {
                         string path = CommonUtils.LocalPath(item);
                         int fileType = FilePath.DetermineFileType(path);
-                        if(fileType == 6) {
+                        if(fileType == FilePath.FILE_TYPE_AUDIO) {
                            audioFilesToImport.Add(path); 
                         }
-                        else if(fileType == 3 || fileType == 7 || fileType == 0 || fileType == 10 || fileType == 1 || fileType == 11 || fileType == 4 || fileType == 2) {
+                        else if(fileType == FilePath.FILE_TYPE_CHORD_PRO || fileType == FilePath.FILE_TYPE_FREEHAND || fileType == FilePath.FILE_TYPE_IMAGE || fileType == FilePath.FILE_TYPE_OPENSONG || fileType == FilePath.FILE_TYPE_PDF || fileType == FilePath.FILE_TYPE_ABC || fileType == FilePath.FILE_TYPE_WORD || fileType == FilePath.FILE_TYPE_TEXT) {
                             filesToImport.Add(path);                            
                         }                                                                
                     }            
