@@ -66,14 +66,14 @@ namespace MobileSheetsPro
 						var id = cursor.GetInt(0);
 						var type = cursor.GetInt(1);
 						var title = cursor.GetString(15);
-						if (type == 3)
+						if (type == MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE)
 						{
 							// Get Sysex
 							var sysex = GetMidiSysex(id);
 							if (sysex != null)
 								song.MidiCommands.Add(new MidiCommand(title, id, cursor.GetInt(2), cursor.GetInt(3), sysex, cursor.GetInt(8) == 1, cursor.GetInt(9) == 1, cursor.GetString(13), cursor.GetString(14)));
 						}
-						else if (type == 7)
+						else if (type == MidiCommand.COMMAND_TYPE_BATCH_COMMAND)
 						{
 							var batchCommands = GetBatchCommands(id);
 							song.MidiCommands.Add(new MidiCommand(title, id, cursor.GetInt(2), cursor.GetInt(3), batchCommands, cursor.GetInt(8) == 1, cursor.GetInt(9) == 1, cursor.GetString(13), cursor.GetString(14)));
@@ -120,7 +120,7 @@ namespace MobileSheetsPro
 						var type = cursor.GetInt(1);
 						var title = cursor.GetString(11);
 						MidiCommand midi;
-						if (type == 3)
+						if (type == MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE)
 						{
 							// Get Sysex
 							var sysex = GetBatchMidiSysex(cursor.GetInt(0));

@@ -639,9 +639,9 @@ namespace MobileSheetsPro
                         {
                             var cmdId = q.GetInt(0);
                             var type = q.GetInt(1);
-                            // Type 3 commands take their data from a separate query. A type 3
+                            // SysEx commands take their data from a separate query. A SysEx
                             // command is dropped when GetSmartMidiSysex returns null.
-                            if (type == 3)
+                            if (type == MidiCommand.COMMAND_TYPE_SYSTEM_EXCLUSIVE)
                             {
                                 //sysex
                                 var sysex = GetSmartMidiSysex(cmdId);

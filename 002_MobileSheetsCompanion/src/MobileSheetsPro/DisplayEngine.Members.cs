@@ -62,7 +62,7 @@ namespace MobileSheetsPro
         /// <summary>
         /// The single-page adapter shows half pages in landscape (as CalculateScreenSize sizes it).
         /// </summary>
-        public bool UsingHalfPageLandscapeMode => IsOrientationLandscape && DisplayConfig.ShowHalfPageLand && _adapterType == 0;
+        public bool UsingHalfPageLandscapeMode => IsOrientationLandscape && DisplayConfig.ShowHalfPageLand && _adapterType == ADAPTER_TYPE_SINGLE_PAGE;
 
         /// <summary>
         /// The zoom stored for the page in the current orientation.

@@ -1342,7 +1342,7 @@ namespace MobileSheetsPro
 
                 // Only the single-page adapter type with half-page landscape enabled gets the
                 // taller virtual height, so the page is laid out as if two halves were stacked.
-                if (this.IsOrientationLandscape && DisplayConfig.ShowHalfPageLand && this._adapterType == 0)
+                if (this.IsOrientationLandscape && DisplayConfig.ShowHalfPageLand && this._adapterType == ADAPTER_TYPE_SINGLE_PAGE)
                 {
                     // The half-page screen height is twice the width times the width-to-height
                     // ratio; for example 800 wide and 1280 tall gives 2 * 800 * 0.625 = 1000.
@@ -1429,10 +1429,10 @@ namespace MobileSheetsPro
                 return true;
             }
 
-            // For gesture navigation outside adapter types 2
-            // and 3 and half-page landscape mode, a move of exactly one page goes through the
-            // adapter's next/previous calls, presumably so step transitions are used.
-            if (animateIfPossible && _pageAdapter != null && _adapterType != 2 && _adapterType != 3 && !UsingHalfPageLandscapeMode)
+            // For gesture navigation outside the half-page and vertical-scroll adapters and
+            // half-page landscape mode, a move of exactly one page goes through the adapter's
+            // next/previous calls, presumably so step transitions are used.
+            if (animateIfPossible && _pageAdapter != null && _adapterType != ADAPTER_TYPE_HALF_PAGE && _adapterType != ADAPTER_TYPE_VERTICAL_SCROLL && !UsingHalfPageLandscapeMode)
             {
                 int delta = page - CurrentPage;
                 if (delta == 1)

@@ -1576,7 +1576,7 @@ namespace MobileSheetsPro
                                 }
                                 else continue;
                             }
-                            else if (type == 7)
+                            else if (type == MidiCommand.COMMAND_TYPE_BATCH_COMMAND)
                             {
                                 var commands = GetBatchCommands(cmdId);
                                 command = new MidiCommand(label, cmdId, cursor.GetInt(2), cursor.GetInt(5),

@@ -24,7 +24,7 @@ public class SongEditorDisplayEngine : ViewOnlyDisplayEngine
 
     protected override async Task LoadDefaultAdapter()
     {
-        _adapterType = 0;
+        _adapterType = ADAPTER_TYPE_SINGLE_PAGE;
         var newAdapter = new SongEditorAdapter();
 
         await SetAdapter(newAdapter, new PageAdapter(this), false, true);
