@@ -160,7 +160,6 @@ namespace AvaloniaUpdater
 
                 KillAdb();
 
-                var currentAssemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 Process.Start(_dataFolder + Path.DirectorySeparatorChar + _instName);
                 Environment.Exit(0);
             }

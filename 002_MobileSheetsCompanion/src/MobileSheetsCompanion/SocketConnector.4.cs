@@ -194,8 +194,7 @@ namespace MobileSheetsCompanion
                     packetVersion = ReadInt();
                     Log("command=" + packetVersion);
 
-                    var message = packetVersion;
-                    switch (message)
+                    switch (packetVersion)
                     {
                         case CONNECTED:
                             isConnected = true;

@@ -151,8 +151,7 @@ namespace MobileSheetsCompanion
             if (files is not null && files.Count >= 1)
             {
                 //run any conversions that need to happen on the file
-                string? newPath = await OnFileSelected(song, file, CommonUtils.LocalPath(files[0]));
-                return newPath;
+                return await OnFileSelected(song, file, CommonUtils.LocalPath(files[0]));
             }
 
             return null;
@@ -216,8 +215,7 @@ namespace MobileSheetsCompanion
                 {
                     // The converted OpenSong file goes back through this method, so its new type
                     // gets the same checks as a picked file.
-                    string? newFile = await OnFileSelected(song, file, newPath);
-                    return newFile;
+                    return await OnFileSelected(song, file, newPath);
                 }
             }
             else

@@ -593,8 +593,7 @@ namespace MobileSheetsCompanion
                 vm.SystemDecorations = SystemDecorations.BorderOnly;
             }
 
-            var box = new MyMsBox<MsBoxMsView, MsBoxStandardViewModel, ButtonResult>(new MsBoxMsView(title.Length > 0) { DataContext = vm }, vm);
-            return box;
+            return new MyMsBox<MsBoxMsView, MsBoxStandardViewModel, ButtonResult>(new MsBoxMsView(title.Length > 0) { DataContext = vm }, vm);
         }
 
         public static Dictionary<string, ColumnData> ColumnMap;

@@ -54,9 +54,9 @@ public class ButtonPressWatcher
         timer.Tick -= OnTick;
         if (control != null)
         {
-            control.RemoveHandler(InputElement.PointerPressedEvent, (EventHandler<PointerPressedEventArgs>)OnPointerPressed);
-            control.RemoveHandler(InputElement.PointerReleasedEvent, (EventHandler<PointerReleasedEventArgs>)OnPointerReleased);
-            control.RemoveHandler(InputElement.PointerCaptureLostEvent, (EventHandler<PointerCaptureLostEventArgs>)OnPointerReleased);
+            control.RemoveHandler(InputElement.PointerPressedEvent, OnPointerPressed);
+            control.RemoveHandler(InputElement.PointerReleasedEvent, OnPointerReleased);
+            control.RemoveHandler(InputElement.PointerCaptureLostEvent, OnPointerReleased);
         }
         control = null;
         onPressed = null;

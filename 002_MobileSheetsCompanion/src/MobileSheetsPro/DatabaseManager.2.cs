@@ -155,8 +155,7 @@ namespace MobileSheetsPro
 			using var cursor = _db.Query(TableNames.MidiSysex, new[] { "Data" }, WhereCommandParentIdEquals, new object[] { midiId }, null, null, null);
 			if (cursor.MoveToFirst())
 			{
-				var sysex = cursor.GetBlob(0);
-				return sysex;
+				return cursor.GetBlob(0);
 			}
 
 			return null;

@@ -187,7 +187,7 @@ namespace MobileSheetsPro
                 // delete. The in-memory notes are cleared either way.
                 if (song.Notes.Id >= 0)
                 {
-                    int count = _db.Delete(SongNotesTableName, NotesId + _SINGLE_IS_FILTER, [song.Notes.Id]);
+                    _db.Delete(SongNotesTableName, NotesId + _SINGLE_IS_FILTER, [song.Notes.Id]);
                 }
                 song.Notes = null;
                 return true;

@@ -111,8 +111,7 @@ namespace MobileSheetsPro
                 {
                     PdfLibrary.ClearDocument(pi.File);
                     await LoadPdf(pi.File, song, pi.File.Password, false, 0).ConfigureAwait(false);
-                    var data = _fileManager.GetPageSize(pi, _screenSize);
-                    return data;
+                    return _fileManager.GetPageSize(pi, _screenSize);
                 }
                 else
                     return pageSize;

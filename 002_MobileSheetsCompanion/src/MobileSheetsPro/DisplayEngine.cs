@@ -316,8 +316,7 @@ namespace MobileSheetsPro
 
         protected PageAdapter CreatePageAdapter()
         {
-            PageAdapter pageAdapter = new PageAdapter(this);
-            return pageAdapter;
+            return new PageAdapter(this);
         }
 
 

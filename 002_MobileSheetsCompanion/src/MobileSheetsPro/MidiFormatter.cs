@@ -107,8 +107,7 @@ namespace MobileSheetsPro
                 {
                     // Channels are stored from zero and shown from one, so channel 0 is shown as
                     // 1.
-                    string result = GetTypeString(cmd ) + "\n" + _channelStr + ": " + ((int)(cmd.Channel + 1));
-                    return result;
+                    return GetTypeString(cmd ) + "\n" + _channelStr + ": " + (cmd.Channel + 1);
                 }
                 else
                 {
@@ -125,7 +124,7 @@ namespace MobileSheetsPro
 				}
                 if (MidiConfig.SupportMultipleMidiChannels)
                 {
-					result += "\n" + _channelStr + ": " + ((int)(cmd.Channel + 1));
+					result += "\n" + _channelStr + ": " + (cmd.Channel + 1);
                 }
                 return result;
             }

@@ -1331,8 +1331,8 @@ namespace MobileSheetsPro
         }
 
         public bool IsValid() => _settings != null && Pages != null && Pages.Count > 0;
-        public int PageWidth => _settings != null ? (int)_settings.PageWidth : 0;
-        public int PageHeight => _settings != null ? (int)_settings.PageHeight : 0;
+        public int PageWidth => _settings != null ? _settings.PageWidth : 0;
+        public int PageHeight => _settings != null ? _settings.PageHeight : 0;
 
         /// <summary>
         /// Lays the document out again for a new page size. The line limit of the file is kept in

@@ -436,7 +436,7 @@ namespace MobileSheetsCompanion.PageOrder
                 }
                 // The smaller of the two ratios fits the whole page inside the 180x240 box while
                 // keeping its aspect ratio.
-                double scale = Math.Min((double)THUMBNAIL_WIDTH / (double)picW, (double)THUMBNAIL_HEIGHT / (double)picH);
+                double scale = Math.Min((double)THUMBNAIL_WIDTH / picW, (double)THUMBNAIL_HEIGHT / picH);
 
                 // Density times two oversamples the thumbnail for sharp display. At density 1.5 a
                 // 600x800 page gives min(0.3, 0.3) times 3, a scale of 0.9 and a 540x720 bitmap.
