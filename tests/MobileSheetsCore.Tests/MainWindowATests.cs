@@ -71,7 +71,7 @@ public class MainWindowATests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task C1_StartShowsTheLibraryTabItsGridAndOneTabPerShownCategory()
+    public async Task StartShowsTheLibraryTabItsGridAndOneTabPerShownCategory()
     {
         var window = await Start();
         var tabs = window.mainWindow.FindControl<TabControl>("tabControl")!;
@@ -85,7 +85,7 @@ public class MainWindowATests : IDisposable
     }
 
     [AvaloniaFact]
-    public void C2_WithNoSavedWindowStateTheWindowStartsAtItsOwnSize()
+    public void WithNoSavedWindowStateTheWindowStartsAtItsOwnSize()
     {
         System.IO.File.Delete(Path.Combine(StorageConfig.AppDir, CommonStrings.APP_STATE));
         var window = new PrimaryWindow();
@@ -95,7 +95,7 @@ public class MainWindowATests : IDisposable
 
     // C3: with Check For Updates on, the view's load offers the feed's newer release once; with it off, not at all.
     [AvaloniaFact]
-    public async Task C3_AboutWhatsNewAndTheLoadTimeCheckOfferingANewerReleaseOnlyWhenSwitchedOn()
+    public async Task AboutWhatsNewAndTheLoadTimeCheckOfferingANewerReleaseOnlyWhenSwitchedOn()
     {
         HeadlessApp.ServeFeed("<?xml version=\"1.0\"?><updates><update note=\"99.0\"><DESCRIPTION><ENTRY>n</ENTRY></DESCRIPTION></update></updates>");
         try
@@ -135,7 +135,7 @@ public class MainWindowATests : IDisposable
 
     // C4: a tab moved in Settings > Tab Order... keeps its place at the next start.
     [AvaloniaFact]
-    public async Task C4_TabOrderIsKeptForTheNextStart()
+    public async Task TabOrderIsKeptForTheNextStart()
     {
         var first = await Start();
         List<string> before = first.mainWindow.TabListManager.DisplayList.Select(tab => tab.DisplayName).ToList();
@@ -177,7 +177,7 @@ public class MainWindowATests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task C4_SettingsAndRowHeightAreKeptForTheNextStart()
+    public async Task SettingsAndRowHeightAreKeptForTheNextStart()
     {
         var first = await Start();
         bool updates = first.mainWindow.PrimarySettings.AutoUpdatesChecked;
@@ -194,7 +194,7 @@ public class MainWindowATests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task C4_CustomRowHeightIsTakenFromTheNumberDialogAndACancelChangesNothing()
+    public async Task CustomRowHeightIsTakenFromTheNumberDialogAndACancelChangesNothing()
     {
         var window = await Start();
         var grid = window.mainWindow.FindControl<DataGrid>("libraryList")!;
@@ -221,7 +221,7 @@ public class MainWindowATests : IDisposable
     }
 
     [AvaloniaFact]
-    public async Task L1_LibraryListShowsTheSongsInTheChosenOrder()
+    public async Task LibraryListShowsTheSongsInTheChosenOrder()
     {
         var previous = MobileSheetsCommonApp.Instance.Ldm;
         bool ascending = LibraryConfig.SongSortAscending;
@@ -258,7 +258,7 @@ public class MainWindowATests : IDisposable
     // With a library loaded and no song selected, Songs > Delete Songs does nothing (it ended the program);
     // Add to Collection/Setlist follow the tab control, enabled only while a library is loaded.
     [AvaloniaFact]
-    public async Task S1_SongCommandsWithNoSongSelectedLeaveTheProgramRunning()
+    public async Task SongCommandsWithNoSongSelectedLeaveTheProgramRunning()
     {
         var previous = MobileSheetsCommonApp.Instance.Ldm;
         MobileSheetsCommonApp.Instance.Ldm = new LibraryDataManager(0, null);
@@ -284,7 +284,7 @@ public class MainWindowATests : IDisposable
     // A song opened from the tablet whose entries name one tablet file twice: once the first copy has arrived,
     // the other entry shares it; an entry of another file stays waiting for its own transfer.
     [Fact]
-    public void O1_EntriesOfOneTabletFileShareTheCopyThatArrived()
+    public void EntriesOfOneTabletFileShareTheCopyThatArrived()
     {
         var song = new Song { Title = "Medley" };
         song.Files.Add(new SongFile("/tablet/medley.pdf", 0, 1, "", 1, 0, 0, 0) { LocalPath = "/tmp/medley.pdf", TransferComplete = true });

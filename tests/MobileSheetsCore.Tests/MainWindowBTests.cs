@@ -322,7 +322,7 @@ public class MainWindowSongListTests
     // letter bar beside it); a tree item opens the editor; the ignored-songs box shows the songs a batch left
     // out; a song's file opens in the reparse selector.
     [AvaloniaFact]
-    public async Task B7_FilterAndTreeActOnTheLibraryList()
+    public async Task FilterAndTreeActOnTheLibraryList()
     {
         var previous = MobileSheetsCommonApp.Instance.Ldm;
         var ldm = new LibraryDataManager(0, null);
@@ -369,7 +369,7 @@ public class MainWindowSongListTests
     // B1's selection from the Library menu: by the letter classes the toggles check (capitals, then digits too),
     // then none; checking every class selects every song. The library list's selected rows follow.
     [AvaloniaFact]
-    public void B1_SelectsByTheCheckedLetterClasses()
+    public void SelectsByTheCheckedLetterClasses()
     {
         var previous = MobileSheetsCommonApp.Instance.Ldm;
         var ldm = new LibraryDataManager(0, null);

@@ -25,7 +25,7 @@ public class TextDocumentTests
     // X1 (ChordPro): [chords] in the lyrics go above the word they precede; the title comes from
     // its directive; other directives are looked up in the hidden keyword map and not drawn.
     [AvaloniaFact]
-    public async Task X1_ChordProChordsOverWords()
+    public async Task ChordProChordsOverWords()
     {
         await MusicFontManager.InitializeSingleton();
         // Three lines with two chords each mark the file as ChordPro (directive names are hidden).
@@ -73,7 +73,7 @@ public class TextDocumentTests
 
     // X2: the document's first and last chord, and the key found from all its chords.
     [Fact]
-    public void X2_DocumentChordsAndKey()
+    public void DocumentChordsAndKey()
     {
         SongFile file = TextFile(Write("x2.txt", "Am       F\nWhen the night\nC        G   Am\nhas come and gone\n"), FilePath.FILE_TYPE_TEXT);
         TextDocument doc = new TextDocument(1);
@@ -87,7 +87,7 @@ public class TextDocumentTests
 
     // X3: a line too long for the page makes the font smaller until it fits on one line.
     [Fact]
-    public void X3_AutoFontSizeFitsLongLine()
+    public void AutoFontSizeFitsLongLine()
     {
         string longLine = string.Join(" ", Enumerable.Repeat("wonderful", 12));
         SongFile file = TextFile(Write("x3.txt", "C\n" + longLine + "\n"), FilePath.FILE_TYPE_TEXT);

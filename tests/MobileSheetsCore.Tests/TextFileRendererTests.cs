@@ -43,7 +43,7 @@ public class TextFileRendererTests
     // render queue and TextFileRenderer into the bitmap the page view shows, white with the chord
     // inked above its word and nothing beside it.
     [AvaloniaFact]
-    public async Task X1_OpenTextSongRendersChordsOverWords()
+    public async Task OpenTextSongRendersChordsOverWords()
     {
         DisplayEngine engine = await CreateEngine();
         var (song, file) = TextSong("x1render.txt", "C        G\nHello my darling\n");
@@ -80,7 +80,7 @@ public class TextFileRendererTests
 
     // A file that is neither cached nor on disk gives no bitmap.
     [AvaloniaFact]
-    public async Task X1_RenderMissingFileGivesNull()
+    public async Task RenderMissingFileGivesNull()
     {
         DisplayEngine engine = await CreateEngine();
         var (song, file) = TextSong("x1none.txt", null);

@@ -38,7 +38,7 @@ public class TextTests
 
     // X2: chords move up two semitones in the key they land in (D major).
     [Fact]
-    public void X2_TransposeUpTwo()
+    public void TransposeUpTwo()
     {
         Assert.Equal("D7", Up("C7", 2, Chord.D));
         Assert.Equal("D", Up("C", 2, Chord.D));
@@ -73,7 +73,7 @@ public class TextTests
 
     // X4: an ABC tune is turned into SVG pages by abcjs and drawn to a bitmap with notes on it.
     [AvaloniaFact]
-    public void X4_AbcToSvgToBitmap()
+    public void AbcToSvgToBitmap()
     {
         string path = Write("x4.abc", "X:1\nT:Scale\nM:4/4\nL:1/8\nK:C\nCDEF GABc|c2B2 A2G2|\n");
         string cache = Path.Combine(Path.GetTempPath(), "i5text", "cache");
@@ -95,7 +95,7 @@ public class TextTests
 
     // X5: a SysEx command is shown as its hex bytes, and that text parses back to the bytes.
     [Fact]
-    public void X5_MidiHexRoundTrip()
+    public void MidiHexRoundTrip()
     {
         byte[] bytes = MidiFormatter.ParseHexBinary("F0 7E 7F09 01 F7");
         Assert.Equal(new byte[] { 0xF0, 0x7E, 0x7F, 0x09, 0x01, 0xF7 }, bytes);
