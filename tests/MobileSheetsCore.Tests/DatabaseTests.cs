@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// D2: the SQLiteDatabase wrapper on a table the test creates, and the command cache kept for the tablet.
+// The SQLiteDatabase wrapper on a table the test creates, and the command cache kept for the tablet.
 public class DatabaseTests : IDisposable
 {
     private readonly string _path = Path.Combine(Path.GetTempPath(), "msdb-" + Guid.NewGuid().ToString("N") + ".db");
@@ -100,7 +100,7 @@ public class DatabaseTests : IDisposable
     }
 }
 
-// D1: opening the library as MobileSheetsCommonApp.LoadDatabase does. The new file is created at
+// Opening the library as MobileSheetsCommonApp.LoadDatabase does. The new file is created at
 // DB_VERSION and OnCreate runs the schema script, whose statements are hidden (DatabaseCreator.cs:24),
 // so the listener hears CreateStarted and then the code's own failure report, CreateFinished(false);
 // populating then finds no song table and reports false (LoadDatabase's "library_load_failed" message).
@@ -119,7 +119,7 @@ public class DatabaseOpenTests
         public Task LoadingFinished() { Calls.Add("LoadingFinished"); Finished.SetResult(); return Task.CompletedTask; }
     }
 
-    // D1 as the program starts it: LoadDatabase returns at once and the listener hears
+    // Opening the library as the program starts it: LoadDatabase returns at once and the listener hears
     // LoadingFinished on a pool thread. The DDL is hidden, so creation reports failure.
     [AvaloniaFact]
     public async Task LoadDatabase_ListenerHearsTheCreateFailureThenLoadingFinished()

@@ -38,7 +38,7 @@ public class DialogsTests
         return song;
     }
 
-    // L5a: GenerateSongSets opens the dialog on the library; each line is built from the checked
+    // GenerateSongSets opens the dialog on the library; each line is built from the checked
     // fields joined by the separator, in the chosen order and direction, and Copy puts the whole
     // list on the clipboard. With no field checked a line falls back to the title.
     [AvaloniaFact]
@@ -93,7 +93,7 @@ public class DialogsTests
         return new[] { Index(index.Length), Long(sheet.Length), sheet, Long(audio.Length), audio }.SelectMany(b => b).ToArray();
     }
 
-    // L6a: onImport opens BackupExtractor on the chosen .msb; Extract All unpacks every song into
+    // The onImport handler opens BackupExtractor on the chosen .msb; Extract All unpacks every song into
     // its own folder through ExtractProgress, which reports success when done.
     [AvaloniaFact]
     public async Task BackupExtractor_UnpacksEachSongsFilesIntoItsFolder()
@@ -160,7 +160,7 @@ public class DialogsTests
         }
     }
 
-    // L1b: the filter manager lists the saved filters and its delete button removes one from
+    // The filter manager lists the saved filters and its delete button removes one from
     // the FilterManager as well as from the list.
     [AvaloniaFact]
     public void FilterManagerWindow_DeletesASavedFilter()
@@ -176,7 +176,7 @@ public class DialogsTests
         window.Close();
     }
 
-    // P5b: the template picker hands the chosen template (the first until another is picked)
+    // The template picker hands the chosen template (the first until another is picked)
     // and the page count to its caller on OK.
     [AvaloniaFact]
     public void TemplateSelectionDialog_ReturnsTheChosenTemplateAndPageCount()

@@ -75,7 +75,7 @@ public class GroupControlTests : IDisposable
         Call(tab, "GroupListBox_DoubleTapped");
     }
 
-    // L3a: a new set list named in GroupNameDialog is stored and listed; a copy keeps the songs in
+    // A new set list named in GroupNameDialog is stored and listed; a copy keeps the songs in
     // their order; delete removes it from the list.
     [AvaloniaFact]
     public async Task Groups_NewCopyDelete()
@@ -96,7 +96,7 @@ public class GroupControlTests : IDisposable
         Assert.Equal(new[] { "Gig copy" }, GroupRows(tab));
     }
 
-    // L3b: an opened set list gets songs added (one past the end is appended), removed (down to the
+    // An opened set list gets songs added (one past the end is appended), removed (down to the
     // last one), and the total duration follows.
     [AvaloniaFact]
     public async Task SongsInGroup_AddInsertRemove()
@@ -123,7 +123,7 @@ public class GroupControlTests : IDisposable
         Assert.Contains(TimeUtils.GetDurationAsString(0), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
     }
 
-    // L3b reorder: a song dragged onto another row (or given a position) moves there, in the group
+    // Reorder: a song dragged onto another row (or given a position) moves there, in the group
     // and in the rows' order numbers; a drop past the end goes to the last place.
     [AvaloniaFact]
     public void SongsInGroup_DragReorders()
@@ -166,7 +166,7 @@ public class GroupControlTests : IDisposable
         Dispatcher.UIThread.RunJobs();
     }
 
-    // L3c: notes on a set-list song open EditNotesDialog for it (the set list's notes table is
+    // Notes on a set-list song open EditNotesDialog for it (the set list's notes table is
     // hidden, so reading them finds nothing and the dialog starts empty).
     [AvaloniaFact]
     public void SetlistSong_NotesOpenEditNotesDialog()
@@ -180,7 +180,7 @@ public class GroupControlTests : IDisposable
         CloseOwned(window);
     }
 
-    // L3d: edit opens the song editor for one selected song and the batch editor for several.
+    // Edit opens the song editor for one selected song and the batch editor for several.
     [AvaloniaFact]
     public void SelectedSongs_EditOpensSongOrBatchEditor()
     {
@@ -198,7 +198,7 @@ public class GroupControlTests : IDisposable
         CloseOwned(window);
     }
 
-    // L3c, the group list's set-list mapping CSV: a row's song goes into its set list (an unknown one
+    // The group list's set-list mapping CSV: a row's song goes into its set list (an unknown one
     // is made; one already there stays once) with its section list counted; the export writes the
     // mapped songs into the library's set lists. A CSV without the Setlist column gives no data.
     [AvaloniaFact]

@@ -52,7 +52,7 @@ public class ImportTests : IDisposable
         return new FileImporter(listener, 0, false, false, null!, null!);
     }
 
-    // L4a: every file given is taken in turn; the type of each is told by its extension, and the
+    // Every file given is taken in turn; the type of each is told by its extension, and the
     // extension table is hidden (FilePath.cs:33), so each file is reported as not imported, like
     // the missing one, and no song is made.
     [Fact]
@@ -105,7 +105,7 @@ public class ImportTests : IDisposable
         Dispatcher.UIThread.RunJobs();
     }
 
-    // L2a: the editor opens on a library song with its fields and its files; Cancel leaves the
+    // The editor opens on a library song with its fields and its files; Cancel leaves the
     // song as it was.
     [AvaloniaFact]
     public void Editor_shows_the_song_and_cancel_leaves_it_unchanged()
@@ -129,7 +129,7 @@ public class ImportTests : IDisposable
         Assert.Equal("Words", song.Title);
     }
 
-    // L2a: OK with an empty title is refused: the fields tab is shown and the editor stays open.
+    // OK with an empty title is refused: the fields tab is shown and the editor stays open.
     [AvaloniaFact]
     public void Editor_ok_with_no_title_keeps_the_editor_open()
     {
@@ -148,7 +148,7 @@ public class ImportTests : IDisposable
         editor.Close();
     }
 
-    // L2b: batch edit from the library list on the songs selected there: the field ticked and
+    // Batch edit from the library list on the songs selected there: the field ticked and
     // typed, and a duration typed inline, are written to each song (the test creates the song
     // table the hidden DDL holds).
     [AvaloniaFact]
@@ -204,7 +204,7 @@ public class ImportTests : IDisposable
         return found()!;
     }
 
-    // L4c: a swap puts the new file in place of the song's file: its size, hash and page order follow.
+    // A swap puts the new file in place of the song's file: its size, hash and page order follow.
     [Fact]
     public async Task Swapping_a_file_takes_the_new_files_size_hash_and_pages()
     {
@@ -224,7 +224,7 @@ public class ImportTests : IDisposable
         Assert.False(await StorageUtils.SwapFileForSong(null, song, ldm, file, 1, Path.Combine(_dir, "gone.txt"), "/x", false));
     }
 
-    // L2a: a song's MIDI command is stored and read back among the commands listened for, each
+    // A song's MIDI command is stored and read back among the commands listened for, each
     // value in its own field.
     [Fact]
     public void A_stored_midi_command_is_read_back_with_its_values()
@@ -247,7 +247,7 @@ public class ImportTests : IDisposable
         Assert.Same(song, _ldm.MidiMap[read]);
     }
 
-    // P2b: the editor's Combine opens CombineFilesDialog on the song's files; the two checked there are merged
+    // The editor's Combine opens CombineFilesDialog on the song's files; the two checked there are merged
     // by FileCombiner into one PDF of their pages, which the song then takes as a file; a file's type is told by
     // its extension (hidden, FilePath.cs:33), so the editor's add reports it and the song keeps its two files.
     [AvaloniaFact]

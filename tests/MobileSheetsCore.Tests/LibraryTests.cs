@@ -3,7 +3,7 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// D3: sorting and formatting the library in memory.
+// Sorting and formatting the library in memory.
 public class LibraryTests
 {
     private static Song NewSong(string title, long created = 0)

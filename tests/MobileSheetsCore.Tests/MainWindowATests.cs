@@ -11,9 +11,9 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// The main window's family-A jobs from the program's start: PrimaryWindow builds MainWindow, whose view loads
-// (tabs, preferences, the update check); menus are clicked as a user would. The preference files the menus
-// write are put back afterwards.
+// The main window's menus and settings from the program's start: PrimaryWindow builds MainWindow, whose
+// view loads (tabs, preferences, the update check); menus are clicked as a user would. The preference files
+// the menus write are put back afterwards.
 [Collection("Library")]
 public class MainWindowATests : IDisposable
 {
@@ -93,7 +93,8 @@ public class MainWindowATests : IDisposable
         Assert.Equal(700, window.Height);
     }
 
-    // C3: with Check For Updates on, the view's load offers the feed's newer release once; with it off, not at all.
+    // With Check For Updates on, the view's load offers the feed's newer release once; with it off,
+    // not at all.
     [AvaloniaFact]
     public async Task AboutWhatsNewAndTheLoadTimeCheckOfferingANewerReleaseOnlyWhenSwitchedOn()
     {
@@ -133,7 +134,7 @@ public class MainWindowATests : IDisposable
         }
     }
 
-    // C4: a tab moved in Settings > Tab Order... keeps its place at the next start.
+    // A tab moved in Settings > Tab Order... keeps its place at the next start.
     [AvaloniaFact]
     public async Task TabOrderIsKeptForTheNextStart()
     {
@@ -255,7 +256,7 @@ public class MainWindowATests : IDisposable
         }
     }
 
-    // With a library loaded and no song selected, Songs > Delete Songs does nothing (it ended the program);
+    // With a library loaded and no song selected, Songs > Delete Songs does nothing;
     // Add to Collection/Setlist follow the tab control, enabled only while a library is loaded.
     [AvaloniaFact]
     public async Task SongCommandsWithNoSongSelectedLeaveTheProgramRunning()

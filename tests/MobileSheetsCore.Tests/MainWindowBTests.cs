@@ -12,8 +12,9 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// The main window's family-B jobs, run through MainWindow as PrimaryWindow builds it. The update tests change
-// the feed the download host serves, so they run in the collection of the other tests that do.
+// The main window's database menu, update check, song books and song editor, run through MainWindow as
+// PrimaryWindow builds it. The update tests change the feed the download host serves, so they run in the
+// collection of the other tests that do.
 [Collection("Library")]
 public class MainWindowBTests
 {
@@ -51,7 +52,7 @@ public class MainWindowBTests
         return rows;
     }
 
-    // B4: the database menu's merge puts the source's rows into the destination (rows it holds are kept)
+    // The database menu's merge puts the source's rows into the destination (rows it holds are kept)
     // and the menu lists the library's database files afterwards; merging a file into itself does nothing.
     [AvaloniaFact]
     public async Task DatabaseMenu_MergesADatabaseFileAndListsTheFiles()
@@ -83,7 +84,7 @@ public class MainWindowBTests
         }
     }
 
-    // B4: a rename moves the file to the new name, and the menu selects the new name.
+    // A rename moves the file to the new name, and the menu selects the new name.
     [AvaloniaFact]
     public async Task DatabaseMenu_RenamesADatabaseFile()
     {
@@ -109,7 +110,7 @@ public class MainWindowBTests
         }
     }
 
-    // B6: the update check reads the feed UpdateDialog lists; a newest release above the running version is
+    // The update check reads the feed UpdateDialog lists; a newest release above the running version is
     // offered with its notes, one not above it is not.
     [Fact]
     public async Task UpdateCheck_OffersOnlyANewerReleaseOfTheFeed()
@@ -131,7 +132,7 @@ public class MainWindowBTests
         }
     }
 
-    // B6: the dialog a found release opens (OnUpdateAvailable) hands that release back on Install, for
+    // The dialog a found release opens (OnUpdateAvailable) hands that release back on Install, for
     // UpdateManager to download and install.
     [AvaloniaFact]
     public async Task UpdateDialog_ForAFoundReleaseHandsItBackOnInstall()
@@ -155,7 +156,7 @@ public class MainWindowBTests
         dialog.GetLogicalDescendants().OfType<Button>().First(b => (string?)b.Content == content)
             .RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
 
-    // B2: a song book made in the editor is listed and renamed, exported to its book file, and the file
+    // A song book made in the editor is listed and renamed, exported to its book file, and the file
     // imported back as another book.
     [AvaloniaFact]
     public async Task SongBooks_CreateEditExportAndImport()
@@ -199,7 +200,7 @@ public class MainWindowBTests
         Directory.Delete(folder, true);
     }
 
-    // B1/B2: the Library menu's publish keeps the selected book where the online source reads books (the stand-in
+    // The Library menu's publish keeps the selected book where the online source reads books (the stand-in
     // SongBookCloud's folder, served by the download host); the online source downloads it again, marked as
     // crowdsourced; a name the host doesn't serve adds nothing.
     [AvaloniaFact]
@@ -246,8 +247,8 @@ public class MainWindowBTests
         }
     }
 
-    // The song editor family B opens: a new song from a file opens in the editor (kept in songEditorDialog),
-    // and closing it clears that, so the next one can open.
+    // The song editor the main window opens: a new song from a file opens in the editor (kept in
+    // songEditorDialog), and closing it clears that, so the next one can open.
     [AvaloniaFact]
     public void SongEditor_OpensANewSongFromAFileAndClearsOnClose()
     {
@@ -267,7 +268,7 @@ public class MainWindowBTests
     }
 }
 
-// B3 favourites, from the Library menu's option: once Run is confirmed the run reaches the library's favourites
+// Favourites, from the Library menu's option: once Run is confirmed the run reaches the library's favourites
 // collection and stops there, at the collection's name (the favourites alias is a hidden language string,
 // Lang/Resources.5.Designer.cs:242): its start step moved the progress on, nothing is added and the run's error shows.
 [Collection("Library")]
@@ -298,8 +299,9 @@ public class MainWindowFavoritesTests
     }
 }
 
-// B7 and B1's selection by letter class: family B's song list over songs held in memory (the library loads empty,
-// its schema being hidden), through MainWindow as PrimaryWindow builds it.
+// The filter, the song tree and the selection by letter class on the main window's song list, over songs
+// held in memory (the library loads empty, its schema being hidden), through MainWindow as PrimaryWindow
+// builds it.
 [Collection("Library")]
 public class MainWindowSongListTests
 {
@@ -366,8 +368,8 @@ public class MainWindowSongListTests
         }
     }
 
-    // B1's selection from the Library menu: by the letter classes the toggles check (capitals, then digits too),
-    // then none; checking every class selects every song. The library list's selected rows follow.
+    // The selection from the Library menu: by the letter classes the toggles check (capitals, then digits
+    // too), then none; checking every class selects every song. The library list's selected rows follow.
     [AvaloniaFact]
     public void SelectsByTheCheckedLetterClasses()
     {
@@ -406,7 +408,7 @@ public class MainWindowSongListTests
     }
 }
 
-// B1 export and B5 drag-and-drop import, on songs held in the app's library (Ldm) as the program's list shows them.
+// Export and drag-and-drop import, on songs held in the app's library (Ldm) as the program's list shows them.
 // The start's own message box is among the window's owned windows; the tests look at what comes after it.
 [Collection("Library")]
 public class MainWindowBExportImportTests
@@ -423,7 +425,7 @@ public class MainWindowBExportImportTests
     private static List<string?> Toasts(Window window) =>
         window.OwnedWindows.OfType<ToastWindow>().Select(t => t.FindControl<TextBlock>("MessageText")!.Text).ToList();
 
-    // B1: the main menu's export copies the listed songs' files into the export folder, an entry each in the
+    // The main menu's export copies the listed songs' files into the export folder, an entry each in the
     // export's report (its summary text, S_EXPORT_SUMMARY, has no resource, so the report stays blank and its
     // dialog doesn't show), and its toast tells of the success; to a folder that can't be written nothing is copied
     // and the toast tells of the failure.
@@ -472,7 +474,7 @@ public class MainWindowBExportImportTests
             typeof(Avalonia.Platform.Storage.IStorageFile).Assembly.GetType("Avalonia.Platform.Storage.FileIO.BclStorageFile")!,
             BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { new FileInfo(path) }, null)!;
 
-    // B5: a file dropped on the main view whose name a library song's file has makes SwapOrCreateDialog ask about
+    // A file dropped on the main view whose name a library song's file has makes SwapOrCreateDialog ask about
     // it; a new song goes on to the file's type, which the hidden extension table doesn't give (FilePath.cs:33), so
     // no editor or import dialog opens.
     [AvaloniaFact]

@@ -9,7 +9,7 @@ using File = System.IO.File;
 
 namespace MobileSheetsCore.Tests;
 
-/// <summary>PDF jobs P1, P2, P5 (issue 6) on PDFs and images the tests make.</summary>
+/// <summary>PDF jobs on PDFs and images the tests make.</summary>
 public class PdfJobTests
 {
     private static string TempPath(string name)
@@ -41,7 +41,7 @@ public class PdfJobTests
     private static SongFile MakeFile(string path, int type, int pages) =>
         new SongFile(path, FilePath.FILE_SOURCE_INTERNAL, type, "1-" + pages, pages, 0, 0, 0) { LocalPath = path, IsFromTablet = false };
 
-    // P1: a protected PDF opens with its password; 3 pages; a rendered page has ink; closing releases it.
+    // A protected PDF opens with its password; 3 pages; a rendered page has ink; closing releases it.
     [Fact]
     public async Task PdfOpensWithPasswordAndRendersPages()
     {
@@ -61,7 +61,7 @@ public class PdfJobTests
         Assert.Equal(0, PdfLibrary.GetPdfPageCount(id));
     }
 
-    // P1: the wrong password opens nothing and asks for one (FileManager then shows PasswordDialog).
+    // The wrong password opens nothing and asks for one (FileManager then shows PasswordDialog).
     [Fact]
     public void WrongPasswordIsRefused()
     {
@@ -72,7 +72,7 @@ public class PdfJobTests
         Assert.True(needPassword);
     }
 
-    // P2: a PDF (2 pages), an image, a blank page and a PDF (1 page) become one 5-page PDF in that order.
+    // A PDF (2 pages), an image, a blank page and a PDF (1 page) become one 5-page PDF in that order.
     [AvaloniaFact]
     public async Task CombineFilesKeepsPagesInOrder()
     {
@@ -100,7 +100,7 @@ public class PdfJobTests
         Assert.Equal(new[] { 100, 120, 106, 210, 150 }, widths);
     }
 
-    // P5: a 210x100 mm page (595x283) fits the 180x240 box by its width, at twice the density: 360x172.
+    // A 210x100 mm page (595x283) fits the 180x240 box by its width, at twice the density: 360x172.
     [AvaloniaFact]
     public async Task ThumbnailHasTheBoxSize()
     {

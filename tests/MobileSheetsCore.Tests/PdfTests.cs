@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-/// <summary>PDF and image jobs (issue 6) on files the tests make.</summary>
+/// <summary>PDF and image jobs on files the tests make.</summary>
 public class PdfTests
 {
     private static string TempPath(string name)
@@ -20,7 +20,7 @@ public class PdfTests
         return Path.Combine(dir, name);
     }
 
-    // P4: a 3x2 TIFF, red top row and blue bottom row, becomes a 3x2 PNG the right way up.
+    // A 3x2 TIFF, red top row and blue bottom row, becomes a 3x2 PNG the right way up.
     [Fact]
     public async Task TiffConvertsToPngWithSizeAndOrientation()
     {
@@ -48,7 +48,7 @@ public class PdfTests
         Assert.Equal(SKColors.Blue, png.GetPixel(1, 1));
     }
 
-    // P4 error path: a file that is no TIFF comes back as a message, and no PNG is written.
+    // Error path: a file that is no TIFF comes back as a message, and no PNG is written.
     [Fact]
     public async Task NonTiffGivesMessageNotPath()
     {
@@ -61,7 +61,8 @@ public class PdfTests
         Assert.DoesNotContain(".png", result);
     }
 
-    // P1's prompt: what is typed into the password dialog comes back with OK (true) for the next open.
+    // The password prompt: what is typed into the password dialog comes back with OK (true) for the
+    // next open.
     [AvaloniaFact]
     public void PasswordDialogHandsBackTypedPassword()
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MobileSheetsCore.Tests;
 
-// D4: a committed library setting is read back by LibraryConfig.
+// A committed library setting is read back by LibraryConfig.
 public class PreferenceTests
 {
     private static string NewDocName() => "test-prefs-" + Guid.NewGuid().ToString("N");

@@ -21,7 +21,7 @@ public class SharedControlsTests
         Dispatcher.UIThread.RunJobs();
     }
 
-    // S2: typing suggests matching items; clicking one adds it as a removable item; its x removes it.
+    // Typing suggests matching items; clicking one adds it as a removable item; its x removes it.
     [AvaloniaFact]
     public void AutoCompleteMultiBox_AddsChosenSuggestionAndRemovesIt()
     {
@@ -48,7 +48,8 @@ public class SharedControlsTests
         Assert.Empty(box.GetVisualDescendants().OfType<AutoCompleteRemovableItem>());
     }
 
-    // S3 (rating): a click on the fourth of the seven stars gives 4 and fills four stars; clicking it again clears it.
+    // Rating: a click on the fourth of the seven stars gives 4 and fills four stars; clicking it again
+    // clears it.
     [AvaloniaFact]
     public void RatingControl_TakesValueFromClick()
     {
@@ -67,7 +68,7 @@ public class SharedControlsTests
         Assert.DoesNotContain(stars, star => star.Classes.Contains("Filled"));
     }
 
-    // S4: an item dropped on another item of the list takes its place.
+    // An item dropped on another item of the list takes its place.
     [AvaloniaFact]
     public void ListDragAndDrop_ReordersItems()
     {
@@ -94,7 +95,7 @@ public class SharedControlsTests
         public void OnItemsSelected(object c) => Calls++;
     }
 
-    // S3 (multi combo): opening the combo brings up the multi-choice list with the chosen items checked;
+    // Multi combo: opening the combo brings up the multi-choice list with the chosen items checked;
     // OK shows the new choice in the combo and tells the listener once.
     [AvaloniaFact]
     public void MultiComboBox_OpensChoiceListAndShowsChosenItems()

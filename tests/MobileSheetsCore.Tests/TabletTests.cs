@@ -131,7 +131,7 @@ public class TabletTests : IDisposable
         return path;
     }
 
-    // T2 over Wi-Fi: handshake, version, settings and heartbeat; the desktop's disconnect reaches the tablet.
+    // Over Wi-Fi: handshake, version, settings and heartbeat; the desktop's disconnect reaches the tablet.
     [AvaloniaFact]
     public async Task Connect_ReadsVersionAndSettings_AndDisconnectReachesTheTablet()
     {
@@ -146,7 +146,7 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => tablet.Received.Contains(Commands.DISCONNECT)));
     }
 
-    // T2 from the tablet's side: its disconnect resets the connection.
+    // From the tablet's side: its disconnect resets the connection.
     [AvaloniaFact]
     public async Task TabletDisconnect_EndsTheConnection()
     {
@@ -155,7 +155,7 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => !handler.IsConnected));
     }
 
-    // T2 manual IP: the address entered in ManualConnectDialog connects on the Wi-Fi port.
+    // Manual IP: the address entered in ManualConnectDialog connects on the Wi-Fi port.
     [AvaloniaFact]
     public async Task ManualAddress_ConnectsToTheTabletThere()
     {
@@ -165,7 +165,7 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => handler.IsConnected && tablet.Received.Contains(Commands.REQUEST_TABLET_VERSION)));
     }
 
-    // T2 over USB: the bridge program (stubs/adb) forwards the port, the connector dials loopback
+    // Over USB: the bridge program (stubs/adb) forwards the port, the connector dials loopback
     // and its monitor keeps asking for the version.
     [AvaloniaFact]
     public async Task Usb_RunsTheBridgeAndConnectsOnLoopback()
@@ -178,7 +178,8 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => handler.IsConnected && tablet.Received.Count(c => c == Commands.REQUEST_TABLET_VERSION) >= 2));
     }
 
-    // T2 over USB, fault: the bridge program can't run, so after its message the USB help shows and nothing connects.
+    // Over USB, fault: the bridge program can't run, so after its message the USB help shows and nothing
+    // connects.
     [AvaloniaFact]
     public async Task Usb_BridgeMissing_ShowsTheUsbHelp()
     {
@@ -190,7 +191,7 @@ public class TabletTests : IDisposable
         Assert.False(handler.IsConnected);
     }
 
-    // T1: the main view starts listening; the tablet's discovery datagram puts it in the list of
+    // The main view starts listening; the tablet's discovery datagram puts it in the list of
     // tablets asking to connect.
     [AvaloniaFact]
     public async Task Discovery_ListsTheTabletAskingToConnect()
@@ -206,7 +207,7 @@ public class TabletTests : IDisposable
         Assert.False(row.IsPaid);
     }
 
-    // T3: the library database arrives, is saved with its .bak beside it.
+    // The library database arrives, is saved with its .bak beside it.
     [AvaloniaFact]
     public async Task LibrarySync_SavesTheTabletsDatabaseAndItsBackup()
     {
@@ -230,7 +231,7 @@ public class TabletTests : IDisposable
         }
     }
 
-    // T4: the SQL commands cached while offline reach the tablet in order.
+    // The SQL commands cached while offline reach the tablet in order.
     [AvaloniaFact]
     public async Task CachedCommands_ReachTheTabletInOrder()
     {
@@ -279,7 +280,7 @@ public class TabletTests : IDisposable
         public void OnFileTransferred(Song song, int index) => Transferred.Add(index);
     }
 
-    // T5: send, fetch, update and delete a song's files; the tablet's folder changes with them.
+    // Send, fetch, update and delete a song's files; the tablet's folder changes with them.
     [AvaloniaFact]
     public async Task SongFiles_SendFetchUpdateAndDelete()
     {
@@ -309,7 +310,7 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => !File.Exists(tabletPath)));
     }
 
-    // T5: the checks a swap, rename or edit asks the tablet about a file.
+    // The checks a swap, rename or edit asks the tablet about a file.
     [AvaloniaFact]
     public async Task FileChecks_ExistsHashAndPageCountComeBackFromTheTablet()
     {
@@ -333,7 +334,7 @@ public class TabletTests : IDisposable
         Assert.Equal(2, await handler.GetSongFileCount(taken));
     }
 
-    // T5 rename: the dialog asks the tablet whether the new name is taken before it allows it.
+    // Rename: the dialog asks the tablet whether the new name is taken before it allows it.
     [AvaloniaFact]
     public async Task RenameFileDialog_RefusesANameTheTabletAlreadyHas()
     {
@@ -357,7 +358,7 @@ public class TabletTests : IDisposable
         public void OnTrackPaths(List<string> paths) => Paths = paths;
     }
 
-    // T6: sent tracks are stored on the tablet and their paths come back to the caller.
+    // Sent tracks are stored on the tablet and their paths come back to the caller.
     [AvaloniaFact]
     public async Task Tracks_AreStoredAndTheirPathsComeBack()
     {
@@ -384,7 +385,7 @@ public class TabletTests : IDisposable
         return dialog;
     }
 
-    // T7: the backup streams into the .msb file with progress, and the dialog closes when it is done.
+    // The backup streams into the .msb file with progress, and the dialog closes when it is done.
     [AvaloniaFact]
     public async Task Backup_WritesTheTabletsBackupWithProgress()
     {
@@ -410,7 +411,7 @@ public class TabletTests : IDisposable
         }
     }
 
-    // T7 failure: the tablet reports the backup failed; the partial file is removed and the message shows.
+    // Failure: the tablet reports the backup failed; the partial file is removed and the message shows.
     [AvaloniaFact]
     public async Task Backup_FailureRemovesThePartialFileAndShowsTheMessage()
     {
@@ -427,7 +428,7 @@ public class TabletTests : IDisposable
         Assert.True(await WaitFor(() => !dialog.IsVisible));
     }
 
-    // T8: the music library lists the tablet's music folder.
+    // The music library lists the tablet's music folder.
     [AvaloniaFact]
     public async Task MusicLibrary_ListsTheTabletsMusic()
     {

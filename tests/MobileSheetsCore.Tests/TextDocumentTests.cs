@@ -22,7 +22,7 @@ public class TextDocumentTests
     private static SongFile TextFile(string path, int type, int width = 400, int height = 600) =>
         new SongFile(path, 0, type, "", 1, 0, width, height) { TextDisplaySettings = new TextDisplaySettings(-1), LocalPath = path };
 
-    // X1 (ChordPro): [chords] in the lyrics go above the word they precede; the title comes from
+    // ChordPro: [chords] in the lyrics go above the word they precede; the title comes from
     // its directive; other directives are looked up in the hidden keyword map and not drawn.
     [AvaloniaFact]
     public async Task ChordProChordsOverWords()
@@ -71,7 +71,7 @@ public class TextDocumentTests
         Assert.Equal(first.Y, second.Y, 1);
     }
 
-    // X2: the document's first and last chord, and the key found from all its chords.
+    // The document's first and last chord, and the key found from all its chords.
     [Fact]
     public void DocumentChordsAndKey()
     {
@@ -85,7 +85,7 @@ public class TextDocumentTests
         Assert.Equal("Am", file.TextDisplaySettings.ImportKeyToAdd.ToString());
     }
 
-    // X3: a line too long for the page makes the font smaller until it fits on one line.
+    // A line too long for the page makes the font smaller until it fits on one line.
     [Fact]
     public void AutoFontSizeFitsLongLine()
     {

@@ -39,7 +39,7 @@ public class TextFileRendererTests
         return (song, file);
     }
 
-    // X1: a plain-text song opened in the display engine: its page is rendered through the
+    // A plain-text song opened in the display engine: its page is rendered through the
     // render queue and TextFileRenderer into the bitmap the page view shows, white with the chord
     // inked above its word and nothing beside it.
     [AvaloniaFact]

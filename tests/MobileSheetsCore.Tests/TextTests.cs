@@ -36,7 +36,7 @@ public class TextTests
         return false;
     }
 
-    // X2: chords move up two semitones in the key they land in (D major).
+    // Chords move up two semitones in the key they land in (D major).
     [Fact]
     public void TransposeUpTwo()
     {
@@ -71,7 +71,7 @@ public class TextTests
         Assert.Equal(Chord.E_FLAT, new Key(Chord.C, false).Transpose(3, false));
     }
 
-    // X4: an ABC tune is turned into SVG pages by abcjs and drawn to a bitmap with notes on it.
+    // An ABC tune is turned into SVG pages by abcjs and drawn to a bitmap with notes on it.
     [AvaloniaFact]
     public void AbcToSvgToBitmap()
     {
@@ -93,7 +93,7 @@ public class TextTests
         Assert.True(HasInk(bmp, 0, bmp.Width, 0, bmp.Height));
     }
 
-    // X5: a SysEx command is shown as its hex bytes, and that text parses back to the bytes.
+    // A SysEx command is shown as its hex bytes, and that text parses back to the bytes.
     [Fact]
     public void MidiHexRoundTrip()
     {
