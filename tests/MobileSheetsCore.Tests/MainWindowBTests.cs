@@ -60,8 +60,8 @@ public class MainWindowBTests
         string folder = Path.GetDirectoryName(MobileSheetsPro.DatabaseManager.GetDatabasePath())!;
         Directory.CreateDirectory(folder);
         string tag = Guid.NewGuid().ToString("N")[..8];
-        string source = MakeDatabase(Path.Combine(folder, $"b4src{tag}.db"), (1, "a"), (2, "b"));
-        string dest = MakeDatabase(Path.Combine(folder, $"b4dst{tag}.db"), (2, "kept"), (3, "c"));
+        string source = MakeDatabase(Path.Combine(folder, $"mergesource{tag}.db"), (1, "a"), (2, "b"));
+        string dest = MakeDatabase(Path.Combine(folder, $"mergedest{tag}.db"), (2, "kept"), (3, "c"));
         try
         {
             var window = new PrimaryWindow();
@@ -91,8 +91,8 @@ public class MainWindowBTests
         string folder = Path.GetDirectoryName(MobileSheetsPro.DatabaseManager.GetDatabasePath())!;
         Directory.CreateDirectory(folder);
         string tag = Guid.NewGuid().ToString("N")[..8];
-        string source = MakeDatabase(Path.Combine(folder, $"b4old{tag}.db"), (1, "a"));
-        string dest = Path.Combine(folder, $"b4new{tag}.db");
+        string source = MakeDatabase(Path.Combine(folder, $"renameold{tag}.db"), (1, "a"));
+        string dest = Path.Combine(folder, $"renamenew{tag}.db");
         try
         {
             var window = new PrimaryWindow();

@@ -12,7 +12,7 @@ public class TextDocumentTests
 {
     private static string Write(string name, string text)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "i5text");
+        string dir = Path.Combine(Path.GetTempPath(), "mstext");
         Directory.CreateDirectory(dir);
         string path = Path.Combine(dir, name);
         File.WriteAllText(path, text);
@@ -29,7 +29,7 @@ public class TextDocumentTests
     {
         await MusicFontManager.InitializeSingleton();
         // Three lines with two chords each mark the file as ChordPro (directive names are hidden).
-        string path = Write("x1.cho", "{title: Pro Song}\n{soc}\n[C]Hello [G]world\n[Am]Sing [F]along\n[C]Sing [G]again\n{eoc}\n");
+        string path = Write("chordpro.cho", "{title: Pro Song}\n{soc}\n[C]Hello [G]world\n[Am]Sing [F]along\n[C]Sing [G]again\n{eoc}\n");
         TextDocument doc = ChordProDocument.ChooseDocumentType(path, 0, 1);
         Assert.IsType<ChordProDocument>(doc);
         Assert.True(TextDocument.InitializeTextDocument(doc, TextFile(path, FilePath.FILE_TYPE_CHORD_PRO), true));
@@ -75,7 +75,7 @@ public class TextDocumentTests
     [Fact]
     public void DocumentChordsAndKey()
     {
-        SongFile file = TextFile(Write("x2.txt", "Am       F\nWhen the night\nC        G   Am\nhas come and gone\n"), FilePath.FILE_TYPE_TEXT);
+        SongFile file = TextFile(Write("chordskey.txt", "Am       F\nWhen the night\nC        G   Am\nhas come and gone\n"), FilePath.FILE_TYPE_TEXT);
         TextDocument doc = new TextDocument(1);
         TextConfig.KeyDetection = TextConfig.DETECT_KEY_BY_CHORD_PROGRESSION;
         Assert.True(TextDocument.InitializeTextDocument(doc, file, true));
@@ -90,7 +90,7 @@ public class TextDocumentTests
     public void AutoFontSizeFitsLongLine()
     {
         string longLine = string.Join(" ", Enumerable.Repeat("wonderful", 12));
-        SongFile file = TextFile(Write("x3.txt", "C\n" + longLine + "\n"), FilePath.FILE_TYPE_TEXT);
+        SongFile file = TextFile(Write("longline.txt", "C\n" + longLine + "\n"), FilePath.FILE_TYPE_TEXT);
         int before = file.TextDisplaySettings.LyricsSize;
         TextDocument.CalculateMaxFontSize(file, 1);
         int after = file.TextDisplaySettings.LyricsSize;

@@ -46,9 +46,9 @@ public class TextFileRendererTests
     public async Task OpenTextSongRendersChordsOverWords()
     {
         DisplayEngine engine = await CreateEngine();
-        var (song, file) = TextSong("x1render.txt", "C        G\nHello my darling\n");
+        var (song, file) = TextSong("msrender.txt", "C        G\nHello my darling\n");
 
-        await engine.LoadSetlist(new Setlist(song, "x1"), 0, 0);
+        await engine.LoadSetlist(new Setlist(song, "Text song"), 0, 0);
         for (int i = 0; i < 100 && engine.Adapter.GetPageView(0)?.IsBitmapDisplayed != true; i++)
         {
             Dispatcher.UIThread.RunJobs();
@@ -83,7 +83,7 @@ public class TextFileRendererTests
     public async Task RenderMissingFileGivesNull()
     {
         DisplayEngine engine = await CreateEngine();
-        var (song, file) = TextSong("x1none.txt", null);
+        var (song, file) = TextSong("msmissing.txt", null);
         Assert.Null(await new TextFileRenderer().Render(engine, new PageViewData { Song = song, ScaledSize = new NPointF(400, 600) }, file));
     }
 }

@@ -12,7 +12,7 @@ public class TextTests
 {
     private static string Write(string name, string text)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "i5text");
+        string dir = Path.Combine(Path.GetTempPath(), "mstext");
         Directory.CreateDirectory(dir);
         string path = Path.Combine(dir, name);
         File.WriteAllText(path, text);
@@ -75,10 +75,10 @@ public class TextTests
     [AvaloniaFact]
     public void AbcToSvgToBitmap()
     {
-        string path = Write("x4.abc", "X:1\nT:Scale\nM:4/4\nL:1/8\nK:C\nCDEF GABc|c2B2 A2G2|\n");
-        string cache = Path.Combine(Path.GetTempPath(), "i5text", "cache");
+        string path = Write("scale.abc", "X:1\nT:Scale\nM:4/4\nL:1/8\nK:C\nCDEF GABc|c2B2 A2G2|\n");
+        string cache = Path.Combine(Path.GetTempPath(), "mstext", "cache");
         Directory.CreateDirectory(cache);
-        AbcReader.AbcFile abc = AbcScripter.Instance.LoadFile(cache, path, "x4.abc", 800, 1000, 0, 1, false);
+        AbcReader.AbcFile abc = AbcScripter.Instance.LoadFile(cache, path, "scale.abc", 800, 1000, 0, 1, false);
         Assert.NotNull(abc);
         string svgText = File.ReadAllText(abc.OutputFiles[0]);
         Assert.Contains("abcjs-note", svgText);
