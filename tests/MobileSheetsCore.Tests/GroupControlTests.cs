@@ -60,17 +60,17 @@ public class GroupControlTests : IDisposable
 
     private static List<string> GroupRows(GroupControl tab)
     {
-        return ((System.Collections.IEnumerable)tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.ItemsSource!).Cast<ListItemObject>().Select(o => o.Title).ToList();
+        return tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.ItemsSource!.Cast<ListItemObject>().Select(o => o.Title).ToList();
     }
 
     private static List<ListItemObject> SongRows(GroupControl tab)
     {
-        return ((System.Collections.IEnumerable)tab.FindControl<Avalonia.Controls.DataGrid>("songList2")!.ItemsSource!).Cast<ListItemObject>().ToList();
+        return tab.FindControl<Avalonia.Controls.DataGrid>("songList2")!.ItemsSource!.Cast<ListItemObject>().ToList();
     }
 
     private void Open(GroupControl tab, string name)
     {
-        var rows = ((System.Collections.IEnumerable)tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.ItemsSource!).Cast<ListItemObject>().ToList();
+        var rows = tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.ItemsSource!.Cast<ListItemObject>().ToList();
         tab.FindControl<Avalonia.Controls.DataGrid>("groupList2")!.SelectedIndex = rows.FindIndex(r => r.Title == name);
         Call(tab, "GroupListBox_DoubleTapped");
     }

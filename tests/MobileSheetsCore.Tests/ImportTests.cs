@@ -208,12 +208,11 @@ public class ImportTests : IDisposable
     [Fact]
     public async Task Swapping_a_file_takes_the_new_files_size_hash_and_pages()
     {
-        var ldm = _ldm;
         Song song = TextSong();
         SongFile file = song.Files[0];
         string replacement = Make("New.txt", "A longer text than before\nwith more lines");
 
-        Assert.True(await StorageUtils.SwapFileForSong(null, song, ldm, file, 3, replacement, "/tablet/New.txt", false));
+        Assert.True(await StorageUtils.SwapFileForSong(null, song, _ldm, file, 3, replacement, "/tablet/New.txt", false));
 
         Assert.Equal(replacement, file.LocalPath);
         Assert.Equal("/tablet/New.txt", file.AndroidPath);
@@ -221,7 +220,7 @@ public class ImportTests : IDisposable
         Assert.Equal(FileUtils.Hash(replacement), file.Hash);
         Assert.Equal(3, file.NumPages);
         Assert.Equal(3, song.Pages.Count);
-        Assert.False(await StorageUtils.SwapFileForSong(null, song, ldm, file, 1, Path.Combine(_dir, "gone.txt"), "/x", false));
+        Assert.False(await StorageUtils.SwapFileForSong(null, song, _ldm, file, 1, Path.Combine(_dir, "gone.txt"), "/x", false));
     }
 
     // A song's MIDI command is stored and read back among the commands listened for, each
