@@ -36,7 +36,7 @@ public class TabletServer : IDisposable
     public static readonly string[] SortIgnoreWords = { "the", "a" };
     /// <summary>The tablet reports itself unpaid; only a test's own call sets this.</summary>
     public bool IsPaid { get; set; }
-    /// <summary>The edition sent with the version: the first one the companion accepts (SocketConnector.3.cs:135).</summary>
+    /// <summary>The edition sent with the version: the first one the companion accepts (SocketConnector.Startup.cs:136).</summary>
     public string Edition { get; set; } = j.a(120619);
     public int HeartbeatsReceived { get; private set; }
     public bool IsClientConnected => client?.Connected == true;

@@ -270,7 +270,8 @@ public class MainWindowBTests
 
 // Favourites, from the Library menu's option: once Run is confirmed the run reaches the library's favourites
 // collection and stops there, at the collection's name (the favourites alias is a hidden language string,
-// Lang/Resources.5.Designer.cs:242): its start step moved the progress on, nothing is added and the run's error shows.
+// Lang/Resources.EnterServerIpToGenresLabel.Designer.cs:242): its start step moved the progress on, nothing
+// is added and the run's error shows.
 [Collection("Library")]
 public class MainWindowFavoritesTests
 {

@@ -1,7 +1,7 @@
 namespace MobileSheetsPro.Models;
 
 /// <summary>
-/// A set list as the group list of GroupControl.4 holds it: its name, its songs by lower-cased
+/// A set list as the group list of GroupControl (GroupControl.GroupList) holds it: its name, its songs by lower-cased
 /// title, the section lists a mapping CSV stored for them (name → the row's info and its time) and
 /// the streams that came with them (by song id).
 /// </summary>

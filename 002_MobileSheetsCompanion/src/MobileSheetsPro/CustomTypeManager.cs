@@ -13,7 +13,7 @@ using MsBox.Avalonia.Enums;
 namespace MobileSheetsPro.Utils
 {
     /// <summary>
-    /// The library's set lists as the group list of GroupControl.4 sees them: one CustomType per set
+    /// The library's set lists as the group list of GroupControl (GroupControl.GroupList) sees them: one CustomType per set
     /// list, made once and shared by every list; saving writes their songs into the set lists.
     /// </summary>
     public static class CustomTypeManager
@@ -107,7 +107,7 @@ namespace MobileSheetsPro.Utils
         }
     }
 
-    /// <summary>Reads a set-list mapping CSV (the header GroupControl.4 exports: Setlist, Title, Artist, Song Key, Tempo, Section List).</summary>
+    /// <summary>Reads a set-list mapping CSV (the header GroupControl.GroupList exports: Setlist, Title, Artist, Song Key, Tempo, Section List).</summary>
     public static class CsvReaderService
     {
         /// <summary>The rows of a mapping CSV by set list name.</summary>

@@ -25,8 +25,9 @@ namespace MobileSheetsPro
         protected const string _KOBO_WAL_EXT = "-wal";
         protected const string _KOBO_WRITE_EXT = "-journal";
 
-        // Table and column names DatabaseManager.4 writes (the schema is hidden; each is spelled
-        // like its name, the id, song id and page columns share the values the code uses literally).
+        // Table and column names DatabaseManager.LinksNotesAndBackups writes (the schema is hidden;
+        // each is spelled like its name, the id, song id and page columns share the values the code
+        // uses literally).
         protected const string _SINGLE_IS_FILTER = "=?";
         protected const string _COLUMN_NAME_PAGE_NUM = "pageNum";
         public const string Id = "_id";
@@ -48,7 +49,7 @@ namespace MobileSheetsPro
             NoteTextSizeColumnName = "NoteTextSize", NoteTextAlignmentColumnName = "NoteTextAlignment", NoteSongIdColumnName = "song_id";
         protected const string PageNumColumnName = "pageNum", PagePathColumnName = "PagePath";
 
-        // WHERE fragments and names DatabaseManager.2 and .4 use.
+        // WHERE fragments and names DatabaseManager.Reads and .LinksNotesAndBackups use.
         protected const string WhereIdEquals = "_id=?", WhereSongIdEquals = "song_id=?", WhereCommandParentIdEquals = "CommandParentId=?",
             WherePenIdEquals = "PenId=?", WhereShapeIdEquals = "ShapeId=?", WhereTextIdEquals = "TextId=?",
             WhereStampIdEquals = "StampId=?", WhereAnnotationIdEquals = "AnnotationId=?";
@@ -389,7 +390,7 @@ namespace MobileSheetsPro
         }
     }
 
-    /// <summary>Names of a song's group links, as DatabaseManager.2 names their columns.</summary>
+    /// <summary>Names of a song's group links, as DatabaseManager.Reads names their columns.</summary>
     public class SongInfo
     {
         public int Id { get; set; }

@@ -88,7 +88,7 @@ namespace MobileSheetsPro
         }
 
         /// <summary>
-        /// A render ran out of memory: flagged for OnActionOutOfMemory (DisplayEngine.4.cs),
+        /// A render ran out of memory: flagged for OnActionOutOfMemory (DisplayEngine.Events.cs),
         /// which purges the adapter's pages once and renders again.
         /// </summary>
         public void OnOutOfMemory()
