@@ -15,11 +15,11 @@ namespace MobileSheetsCore.Tests;
 // view loads (tabs, preferences, the update check); menus are clicked as a user would. The preference files
 // the menus write are put back afterwards.
 [Collection("Library")]
-public class MainWindowATests : IDisposable
+public class MainWindowMenusTests : IDisposable
 {
     private readonly Dictionary<string, string?> _saved = new();
 
-    public MainWindowATests()
+    public MainWindowMenusTests()
     {
         // TABS_STATES_READON: the document TabManager keeps the tab order in
         foreach (string name in new[] { Preferences.SETTINGS_FILE, PreferenceKey.PREFERENCES, CommonStrings.APP_STATE, "TABS_STATES_READON", "column_prefs.on" })

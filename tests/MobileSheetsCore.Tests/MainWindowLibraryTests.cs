@@ -16,7 +16,7 @@ namespace MobileSheetsCore.Tests;
 // PrimaryWindow builds it. The update tests change the feed the download host serves, so they run in the
 // collection of the other tests that do.
 [Collection("Library")]
-public class MainWindowBTests
+public class MainWindowLibraryTests
 {
     private static object? Call(MainWindow window, string name, params object?[] args) =>
         typeof(MainWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(window, args);
@@ -412,7 +412,7 @@ public class MainWindowSongListTests
 // Export and drag-and-drop import, on songs held in the app's library (Ldm) as the program's list shows them.
 // The start's own message box is among the window's owned windows; the tests look at what comes after it.
 [Collection("Library")]
-public class MainWindowBExportImportTests
+public class MainWindowExportImportTests
 {
     private static async Task Pump(Func<bool> done)
     {
