@@ -140,6 +140,52 @@ public class GroupControlTests : IDisposable
         Assert.Equal(new[] { 0, 1, 2 }, SongRows(tab).Select(r => r.RelativeIndex));
     }
 
+    // Several library songs checked in multi-select and dropped on a row of a set list shown in
+    // descending manual order go in before that row as one block, in the order they were checked.
+    [AvaloniaFact]
+    public void SongsInGroup_MultiDropInDescendingOrder()
+    {
+        var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
+        var tab = OpenSetlistWithSongs(window);
+        _ldm.AddSongToGroup(tab.SelectedGroup!, _ldm.Songs[2]);
+        tab.SelectedGroup!.Ascending = false;
+        tab.RefreshList(false);
+        var selected = (List<ListItemObject>)typeof(GroupControl).GetField("_selectedSongs", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(tab)!;
+        selected.Add(new ListItemObject("Song 1", "", _ldm.Songs[0], false, false));
+        selected.Add(new ListItemObject("Song 3", "", _ldm.Songs[2], false, false));
+        bool multiSelect = LibraryConfig.GroupMultiSelect;
+        LibraryConfig.GroupMultiSelect = true;
+        try
+        {
+            var row = new Border { DataContext = SongRows(tab)[1] };
+            tab.HandlePointerReleased(tab, new Avalonia.Input.PointerReleasedEventArgs(row, new Avalonia.Input.Pointer(Avalonia.Input.Pointer.GetNextFreeId(), Avalonia.Input.PointerType.Mouse, true),
+                window, default, 0, Avalonia.Input.PointerPointProperties.None, Avalonia.Input.KeyModifiers.None, Avalonia.Input.MouseButton.Left));
+            Dispatcher.UIThread.RunJobs();
+        }
+        finally
+        {
+            LibraryConfig.GroupMultiSelect = multiSelect;
+        }
+        Assert.Equal(new[] { "Song 3", "Song 1", "Song 3", "Song 2", "Song 1" }, SongRows(tab).Select(r => r.Title));
+    }
+
+    // With a set list open, a library song selected before the list is refiltered is selected again after it.
+    [AvaloniaFact]
+    public async Task LibrarySelectionIsKeptWhenTheListIsRefiltered()
+    {
+        var window = MobileSheetsCommonApp.Instance.MainWindow ?? new PrimaryWindow();
+        var tab = OpenSetlistWithSongs(window);
+        var library = tab.FindControl<DataGrid>("allSongsList")!;
+        library.SelectedItem = ((Avalonia.Collections.DataGridCollectionView)library.ItemsSource!).SourceCollection.Cast<ListItemObject>().First(o => o.Data == _ldm.Songs[2]);
+        tab.UpdateControls(true);
+        for (int i = 0; i < 10; i++)
+        {
+            await Task.Delay(20);
+            Dispatcher.UIThread.RunJobs();
+        }
+        Assert.Same(_ldm.Songs[2], (library.SelectedItem as ListItemObject)?.Data);
+    }
+
     private GroupControl OpenSetlistWithSongs(PrimaryWindow window)
     {
         var tab = SetlistTab();
@@ -199,7 +245,8 @@ public class GroupControlTests : IDisposable
     }
 
     // The group list's set-list mapping CSV: a row's song goes into its set list (an unknown one
-    // is made; one already there stays once) with its section list counted; the export writes the
+    // is made; one already there stays once) with its section list counted, a section with no
+    // time counting as 0; the export writes the
     // mapped songs into the library's set lists. A CSV without the Setlist column gives no data.
     [AvaloniaFact]
     public void GroupList_MappingCsvImportExport()
@@ -208,8 +255,8 @@ public class GroupControlTests : IDisposable
         _ldm.AddSongToGroup(gig, _ldm.Songs[0]);
         var tab = SetlistTab();
         string csv = Path.Combine(Path.GetTempPath(), "msmapping-" + Guid.NewGuid().ToString("N") + ".csv");
-        System.IO.File.WriteAllText(csv, "Setlist,Title,Artist,Song Key,Tempo,Section List\r\nGig,Song 1,,,,Outro\r\nGig,Song 2,,,,Intro:30\r\nTour,Song 3,,,,\r\n");
-        Assert.Equal(2, Call(tab, "AddSongsToGroups", CsvReaderService.GetCsvData(csv)!.GetDataPoints()));
+        System.IO.File.WriteAllText(csv, "Setlist,Title,Artist,Song Key,Tempo,Section List\r\nGig,Song 1,,,,Outro\r\nGig,Song 2,,,,Intro:30\r\nTour,Song 3,,,,Outro:\r\n");
+        Assert.Equal(3, Call(tab, "AddSongsToGroups", CsvReaderService.GetCsvData(csv)!.GetDataPoints()));
         tab.FindControl<Button>("btnExportMapping")!.RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
         Dispatcher.UIThread.RunJobs();
         Assert.Equal(new[] { 1, 2 }, gig.Songs.Select(s => s.Id));

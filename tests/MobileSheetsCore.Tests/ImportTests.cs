@@ -105,8 +105,8 @@ public class ImportTests : IDisposable
         Dispatcher.UIThread.RunJobs();
     }
 
-    // The editor opens on a library song with its fields and its files; Cancel leaves the
-    // song as it was.
+    // The editor opens on a library song with its fields and its files; its settings' Apply
+    // stores the capitalise-each-word setting under its own key; Cancel leaves the song as it was.
     [AvaloniaFact]
     public void Editor_shows_the_song_and_cancel_leaves_it_unchanged()
     {
@@ -120,6 +120,13 @@ public class ImportTests : IDisposable
         Assert.Equal(song.GetDurationAsString(), editor.FindControl<TextBlock>("durationPreview")!.Text);
         var files = editor.FindControl<ListBox>("filesList")!;
         Assert.Equal(new[] { "Words.txt" }, files.ItemsSource!.Cast<FilesEntry>().Select(e => e.Name));
+
+        global::Utility.PreferenceDocument.CommitBool("library_general", Strings.prefs_key_capitalizeEachWord, !LibraryConfig.CapitalizeEachWord);
+        Click(editor.FindControl<Button>("settingsButton")!);
+        Click(editor.OwnedWindows.OfType<SongEditorSettingsDialog>().Single().FindControl<Button>("okButn")!);
+        var general = new global::Utility.PreferenceDocument("library_general");
+        Assert.True(general.Open(false));
+        Assert.Equal(LibraryConfig.CapitalizeEachWord, general.GetBoolean(Strings.prefs_key_capitalizeEachWord));
 
         editor.FindControl<TextBox>("TitleField")!.Text = "Changed";
         Assert.True(editor.SomethingChanged);

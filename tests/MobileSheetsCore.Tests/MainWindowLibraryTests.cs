@@ -426,7 +426,8 @@ public class MainWindowExportImportTests
     private static List<string?> Toasts(Window window) =>
         window.OwnedWindows.OfType<ToastWindow>().Select(t => t.FindControl<TextBlock>("MessageText")!.Text).ToList();
 
-    // The main menu's export copies the listed songs' files into the export folder, an entry each in the
+    // The main menu's export copies the listed songs' files into the export folder (only the selected
+    // one's when a song is selected in the list), an entry each in the
     // export's report (its summary text, S_EXPORT_SUMMARY, has no resource, so the report stays blank and its
     // dialog doesn't show), and its toast tells of the success; to a folder that can't be written nothing is copied
     // and the toast tells of the failure.
@@ -440,6 +441,11 @@ public class MainWindowExportImportTests
         song.Files.Add(new SongFile("/tablet/Blue.pdf", 0, 1, "", 1, 0, 0, 0) { LocalPath = source });
         var ldm = new LibraryDataManager(0, null);
         ldm.Songs.Add(song);
+        string green = Path.Combine(dir, "Green.pdf");
+        System.IO.File.WriteAllText(green, "pdf");
+        var other = new Song { Title = "Green" };
+        other.Files.Add(new SongFile("/tablet/Green.pdf", 0, 1, "", 1, 0, 0, 0) { LocalPath = green });
+        ldm.Songs.Add(other);
         var previous = MobileSheetsCommonApp.Instance.Ldm;
         string exportPath = CoreConfig.ExportPath;
         MobileSheetsCommonApp.Instance.Ldm = ldm;
@@ -448,10 +454,13 @@ public class MainWindowExportImportTests
             var window = new PrimaryWindow();
             window.Show();
             var status = (DialogStatus)typeof(MainWindow).GetField("dialogStatus", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window.mainWindow)!;
+            window.mainWindow.RefreshList();
+            var grid = window.mainWindow.FindControl<DataGrid>("libraryList")!;
+            grid.SelectedItems.Add(grid.ItemsSource!.Cast<ListItemObject>().Single(row => row.Data == song));
             CoreConfig.ExportPath = Path.Combine(dir, "out");
             window.mainWindow.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_FILES_DEVICE);
             await Pump(() => Toasts(window).Contains(StringLoader.Get("export_success")));
-            Assert.Equal("pdf", System.IO.File.ReadAllText(Path.Combine(dir, "out", "Blue.pdf")));
+            Assert.Equal(new[] { "Blue.pdf" }, Directory.GetFiles(Path.Combine(dir, "out")).Select(Path.GetFileName));
             Assert.Equal(1, status.StatusEntryCount);
 
             CoreConfig.ExportPath = Path.Combine(source, "out");

@@ -134,7 +134,8 @@ public class MainWindowMenusTests : IDisposable
         }
     }
 
-    // A tab moved in Settings > Tab Order... keeps its place at the next start.
+    // A tab moved in Settings > Tab Order... keeps its place at the next start; the dialog made
+    // without the window's tab manager reads the same saved order.
     [AvaloniaFact]
     public async Task TabOrderIsKeptForTheNextStart()
     {
@@ -150,6 +151,8 @@ public class MainWindowMenusTests : IDisposable
         var second = await Start();
         List<string> after = second.mainWindow.TabListManager.DisplayList.Select(tab => tab.DisplayName).ToList();
         Assert.Equal(new[] { before[1], before[0] }.Concat(before.Skip(2)), after);
+        var withoutManager = new TabOrderDialog(null);
+        Assert.Equal(after, withoutManager.FindControl<ListBox>("LeftListBox")!.ItemsSource!.Cast<TabEntry>().Select(entry => entry.Name));
         second.Hide();
     }
 

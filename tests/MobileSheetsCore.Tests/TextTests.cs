@@ -36,10 +36,15 @@ public class TextTests
         return false;
     }
 
-    // Chords move up two semitones in the key they land in (D major).
+    // Chords move up two semitones in the key they land in (D major); transposing a chord back
+    // to no steps puts it back.
     [Fact]
     public void TransposeUpTwo()
     {
+        Chord back = Chord.ParseChord("C", true, 0, 0);
+        back.Transform(0, 2, 0, Chord.D, false, 0);
+        back.Transform(0, 0, 0, Chord.C, false, 0);
+        Assert.Equal("C", back.FullText);
         Assert.Equal("D7", Up("C7", 2, Chord.D));
         Assert.Equal("D", Up("C", 2, Chord.D));
         Assert.Equal("Bm", Up("Am", 2, Chord.D));

@@ -84,7 +84,7 @@ namespace MobileSheetsCompanion
             catch (Exception)
             {
             }
-            StatusBuffer.Append(StringLoader.Get("MSG_IMPORT_FILE_SUCCSESS", fileName));
+            StatusBuffer.Append(StringLoader.Get("STR_ANDROID_IMPORT_ERROR_MESSAGE_WITH_REASON", fileName));
             StatusBuffer.Append("\n\n");
             //Import/Export actions
             _failedFiles.Add(fileName);

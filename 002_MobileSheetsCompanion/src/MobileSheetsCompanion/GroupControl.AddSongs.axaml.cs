@@ -215,14 +215,15 @@ namespace MobileSheetsCompanion
 						// the target row exists; otherwise the song is appended.
 						if (idx >= 0 && idx < selectedGroup.Songs.Count && selectedGroup.SortBy == SongGroup.SORT_GROUP_MANUAL)
 						{
+							int insertIndex = idx;
 							if (!selectedGroup.Ascending)
 							{
 								// In descending order the list index counts from the other end, so
 								// it is mirrored against the song count; e.g. 10 songs, drop at
 								// row 3 gives index 7.
-								idx = (selectedGroup.Songs.Count - idx);
+								insertIndex = (selectedGroup.Songs.Count - idx);
 							}
-							selectedGroup.AddSong(song, idx);
+							selectedGroup.AddSong(song, insertIndex);
 							MobileSheetsCommonApp.Instance.Ldm.UpdateGroupSongs(selectedGroup);
 						}
 						else

@@ -448,9 +448,8 @@ namespace MobileSheetsCompanion
                         customType.StoredSectionLists.Remove(key);
                     }
 
-                    // int.Parse throws a FormatException if the parsed time value is not an
-                    // integer.
-                    customType.StoredSectionLists.Add(key, (datum.Info, int.Parse(t)));
+                    // A time value that is empty or not an integer is stored as 0.
+                    customType.StoredSectionLists.Add(key, (datum.Info, int.TryParse(t, out int time) ? time : 0));
                     added++;
 
                     var stream = datum.Stream;

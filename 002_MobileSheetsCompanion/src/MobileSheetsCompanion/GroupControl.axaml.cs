@@ -33,7 +33,7 @@ namespace MobileSheetsCompanion
 
 			if (refresh && selectedObject != null)
 			{
-				var list = selectedGroup != null ? groupList : displayedSongList;
+				var list = selectedGroup != null ? displayedSongList : groupList;
 
 				foreach (var item in list)
 				{
@@ -288,11 +288,12 @@ namespace MobileSheetsCompanion
 				return;
 			}
 
-			if (group.SortBy == SongGroup.SORT_GROUP_MANUAL)
+			if (group.SortBy == SongGroup.SORT_GROUP_MANUAL || group.SortBy == SongGroup.SORT_GROUP_SHUFFLE)
             {
 				var obj = songFilterManager.CreateObjectForSong(song, false);
 				obj.Underline = true;
-				// In manual order the new song goes at the end, one past the last row's
+				// In manual and shuffle order the new song goes at the end (the group appends it
+				// to its shuffle), one past the last row's
 				// RelativeIndex, or 0 for an empty list.
 				obj.RelativeIndex = songListBoxItems.Count > 0 
 					? songListBoxItems[songListBoxItems.Count - 1].RelativeIndex + 1 
@@ -304,12 +305,19 @@ namespace MobileSheetsCompanion
             {
 				var numInstances = group.NumInstances(song, false);
 
-				var sortByTitle = group.SortBy == SongGroup.SORT_GROUP_ALPHA;
+				var sortByTitle = group.SortBy == SongGroup.SORT_GROUP_ALPHA || group.SortBy == SongGroup.SORT_GROUP_NUMERICALLY;
 				var container = songFilterManager.FilterSongs(group.Songs,
                     false, sortByTitle,
 					sortByTitle ? group.Ascending : false, false, true);
 
-				if (!sortByTitle)
+				if (group.SortBy == SongGroup.SORT_GROUP_NUMERICALLY)
+				{
+					// The same numeric sort as PopulateSongs, on scores made first.
+					foreach (var obj in container.Objects)
+						obj.Data?.GenerateSortableValue();
+					container.Objects.TimSort(new NumericComparison(0, true, group.Ascending));
+				}
+				else if (!sortByTitle)
                 {
                     var comparison = group.SortBy == SongGroup.SORT_GROUP_DATE_CREATED
                         ? CreateDateCreatedComparison(group.Ascending)

@@ -60,8 +60,9 @@ namespace MobileSheetsCompanion
             if (ParentWindow.TryGetTarget(out PrimaryWindow? owner))
             {
                 // The cancel token from the progress dialog is passed to the export. The export
-                // covers the currently displayed songs, not only the selected ones.
-                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => dialogFiles.TransferFilesExport(cancelToken, songDataAdapter.GetDisplayedData()));
+                // covers the songs selected in the list, or all displayed songs when none is.
+                List<Song> selected = libraryList.SelectedItems.OfType<ListItemObject>().Select(row => row.Data).OfType<Song>().ToList();
+                dialogProgress = new ProgressDialog(StringLoader.Get(Strings.EXPORTING), StringLoader.Get(Strings.S_CONTINUE_TO_BACKGROUND), true, cancelToken => dialogFiles.TransferFilesExport(cancelToken, selected.Count > 0 ? selected : songDataAdapter.GetDisplayedData()));
                 await dialogProgress.ShowDialog(owner);
             }
         }

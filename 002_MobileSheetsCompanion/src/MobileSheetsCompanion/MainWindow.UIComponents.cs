@@ -26,6 +26,23 @@ namespace MobileSheetsCompanion
         private SongOverview selectedSongOverview => songOverview;
         private bool showOpenStorageDirectory;
 
+        /// <summary>The loading status fades in over two seconds (OnLoadingStatusFadeIn).</summary>
+        private async void StartFadeIn()
+        {
+            loadingFadingIn = true;
+            var fade = new Animation
+            {
+                Duration = TimeSpan.FromSeconds(2),
+                Children =
+                {
+                    new KeyFrame { Cue = new Cue(0), Setters = { new Setter(OpacityProperty, 0d) } },
+                    new KeyFrame { Cue = new Cue(1), Setters = { new Setter(OpacityProperty, 1d) } }
+                }
+            };
+            await fade.RunAsync(loadingStatus);
+            OnLoadingStatusFadeIn(loadingStatus, EventArgs.Empty);
+        }
+
         /// <summary>The loading status fades out over two seconds, then is cleared (OnLoadingStatusFadeOut).</summary>
         private async void StartFadeOut()
         {
@@ -71,9 +88,9 @@ namespace MobileSheetsCompanion
                     loadingStatus.Text = text;
                 }
             });
-            // A fade-out starts right away; the one after the delay runs only if no fade is in
+            // A fade-in starts right away; the fade-out after the delay runs only if no fade is in
             // progress.
-            StartFadeOut();
+            StartFadeIn();
 
             // A negative duration leaves the message up until some other call fades it.
             if (duration >= 0)
@@ -88,7 +105,8 @@ namespace MobileSheetsCompanion
 
         private async Task ShowLoadingMessage(string message)
         {
-            // Calls with a 1 ms duration and color index 3, so the sub-line fades almost at once.
+            // Calls with a 1 ms duration and color index 3; the fade-in is still running then, so
+            // the sub-line stays up until a later message fades it.
             await StartLoadingComponent(1, 3, message, true);
         }
 

@@ -158,16 +158,16 @@ namespace MobileSheetsCompanion {
         }
 
         /// <summary>
-        /// Loops until CheckConnection succeeds or the user cancels; on non-Windows systems it
-        /// returns false without checking.
+        /// Loops until CheckConnection succeeds, the user cancels or no owner window is left to
+        /// ask in; on non-Windows systems it returns false without checking.
         /// </summary>
         public async Task<bool> ConfirmAndDelete() {
             if (OperatingSystem.IsWindows()) {
                 bool deletePermanently = CheckConnection();
 
                 while (!deletePermanently) {
-                    // If the owner window is gone no dialog can be shown, and the loop repeats
-                    // without asking.
+                    // If the owner window is gone no dialog can be shown, so the deletion is not
+                    // confirmed.
                     if (connectionHandler.Owner.ParentWindow.TryGetTarget(out var window)) {
                         var action = await ViewUtils.GetMessageBoxStandard(StringLoader.Get("CONFIRM_DELETED_TITLE"), 
                             StringLoader.Get("CONFIRM_DELETED_MESSAGE"), 
@@ -187,6 +187,9 @@ namespace MobileSheetsCompanion {
                             return false;
                         }
                         window = null;
+                    }
+                    else {
+                        return false;
                     }
                 }
                 return true;

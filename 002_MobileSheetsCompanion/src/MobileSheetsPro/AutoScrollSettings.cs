@@ -21,7 +21,7 @@ public class AutoScrollSettings
     public const int SCROLL_SPEED_IMMEDIATE = 7;
     public const int SCROLL_SPEED_FIXED_DURATION = 8;
     public const int SCROLL_SPEED_METRONOME = 9;
-    public const int SCROLL_SPEED_TOTAL_DURATION = 9;
+    public const int SCROLL_SPEED_TOTAL_DURATION = 10;
     
 
     protected int _id = -1;

@@ -1025,9 +1025,9 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
         /// </remarks>
         public void Transform(int transposeOffset, int transpose, int capo, int transposeKey, bool isMinor, int useSharp)
         {
-            // Plain-text entries and calls with nothing to apply leave the chord as it is.
+            // Plain-text entries and calls with nothing to apply or undo leave the chord as it is.
             if (_rootChord == -1 || (transposeOffset == 0 && transposeKey == -1) ||
-                (transposeOffset == 0 && transpose == 0 && capo == 0 && useSharp == 0))
+                (transposeOffset == 0 && transpose == 0 && capo == 0 && useSharp == 0 && _transOffsetApplied == 0 && _capoApplied == 0))
                 return;
 
             // Brings any out-of-range root back into 0 to 16 using the 17 root constants.

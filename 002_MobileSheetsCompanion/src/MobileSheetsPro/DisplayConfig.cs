@@ -346,7 +346,7 @@ public class DisplayConfig
             ShowNextUp = SHOW_NEXT_UP_ALWAYS;
 
         // Custom page color tone
-        CustomColorTone = prefs.GetInt(Strings.INSTANCE.getPLAY_NEXT_UP_CUSTOM_COLOR(), Colors.WHITE);
+        CustomColorTone = prefs.GetInt(Strings.INSTANCE.getPLAY_PAGE_COLOR_TONE_CUSTOM_COLOR(), Colors.WHITE);
 
         // Page color tone
         String pageColorTone = prefs.GetString(Strings.INSTANCE.getPLAY_PAGE_COLOR_TONE_KEY(), Strings.INSTANCE.getPLAY_PAGE_COLOR_TONE_NONE());

@@ -63,9 +63,9 @@ namespace MobileSheetsPro {
             if (debounce.Equals("2000")) {
                 _debounce = PedalConfig.DEBOUNCE_TWO_SECONDS;
             } else if (debounce.Equals("500")) {
-                _debounce = PedalConfig.DEBOUNCE_QUARTER_SECOND;
-            } else if (debounce.Equals("250")) {
                 _debounce = PedalConfig.DEBOUNCE_HALF_SECOND;
+            } else if (debounce.Equals("250")) {
+                _debounce = PedalConfig.DEBOUNCE_QUARTER_SECOND;
             } else if (debounce.Equals("1000")) {
                 _debounce = PedalConfig.DEBOUNCE_SECOND;
             } else {

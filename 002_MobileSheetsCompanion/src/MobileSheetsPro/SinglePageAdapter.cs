@@ -206,7 +206,6 @@ public class SinglePageAdapter : ScrollablePageAdapter
 					double centeredX = isCentered ? pageView.Left : 0;
 					double centeredY = isCentered ? pageView.Top : 0;
 
-					OnPageDisplayed(pageView);
 					xPos = _currentOffset.X + data.OffsetX;
 
 					if (measureLength)
@@ -246,6 +245,7 @@ public class SinglePageAdapter : ScrollablePageAdapter
 						}
 					}
 
+					OnPageDisplayed(pageView);
 					data.OffsetX = 0;
 					data.OffsetY = 0;
 

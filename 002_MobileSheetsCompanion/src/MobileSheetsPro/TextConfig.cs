@@ -349,13 +349,13 @@ namespace MobileSheetsPro {
 
             string detectKeyBy = prefs.GetString("detect_key_by", "progression");
             if (detectKeyBy.Equals("first")) {
-                KeyDetection = DETECT_KEY_BY_LAST_CHORD;
+                KeyDetection = DETECT_KEY_BY_FIRST_CHORD;
             }
             else if (detectKeyBy.Equals("last")) {
-                KeyDetection = DETECT_KEY_BY_CHORD_PROGRESSION;
+                KeyDetection = DETECT_KEY_BY_LAST_CHORD;
             }
             else {
-                KeyDetection = DETECT_KEY_BY_FIRST_CHORD;
+                KeyDetection = DETECT_KEY_BY_CHORD_PROGRESSION;
             }
 
             // The match is exact and case-sensitive, so "German" does not select

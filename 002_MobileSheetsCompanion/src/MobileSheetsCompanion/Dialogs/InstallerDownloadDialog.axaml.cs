@@ -15,7 +15,7 @@ namespace MobileSheetsCompanion.Dialogs
     public partial class InstallerDownloadDialog : Window
     {
         private bool cancelFlag = false;
-        private string fileName = "MobileSheetsCompanion_x64.deb";
+        private string fileName = "MobileSheetsCompanion_x64.exe";
         private string appDir;
 
         public InstallerDownloadDialog()

@@ -44,9 +44,10 @@ public partial class TabOrderDialog : Window
         if (mInfo == null)
         {
             mInfo = new TabInfo[11];
+            TabResources[] resources = new TabManager(null).TAB_RESOURCES;
             for (int index = 0; index < mInfo.Length; index++)
             {
-                mInfo[index] = new TabInfo(-1, false, tabManager.TAB_RESOURCES[index]);
+                mInfo[index] = new TabInfo(-1, false, resources[index]);
             }
             TabManager.ReadTabStates(mInfo);
         }

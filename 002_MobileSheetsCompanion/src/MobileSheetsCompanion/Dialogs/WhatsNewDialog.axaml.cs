@@ -24,9 +24,9 @@ namespace MobileSheetsCompanion.Dialogs
             var doc = new XmlDocument();
             try
             {
-                PreferenceDocument prefDoc = new PreferenceDocument(MobileSheetsConfig.AppName);
+                PreferenceDocument prefDoc = new PreferenceDocument(CommonStrings.APP_PREFS);
                 prefDoc.Open();
-                var langCode = prefDoc.GetString(MobileSheetsConfig.AppName);
+                var langCode = prefDoc.GetString(CommonStrings.PREF_APP_LANGUAGE);
                 // An empty code leaves no folder prefix and loads the default resource.
                 if (langCode.Length > 0)
                 {

@@ -336,7 +336,6 @@ public partial class SelectAudioDialog : Window {
             item.Title = audioFileTitleLbl.Text;
             item.Local = true;
             item.Source = @"Local";
-            selectedFileItems.Add(item);
 
             var hash = FileUtils.Hash(file);
             // The hash is computed only for files added from this machine. Library entries are
@@ -345,6 +344,8 @@ public partial class SelectAudioDialog : Window {
             audio.IsFromTablet = false;
             audio.LocalPath = item.File;
             
+            // The item is listed only with its track, so list and tracks keep the same indices.
+            selectedFileItems.Add(item);
             audios.Add(audio);
             
             return true;

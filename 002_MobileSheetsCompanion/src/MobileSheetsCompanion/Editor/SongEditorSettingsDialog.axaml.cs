@@ -127,7 +127,7 @@ public partial class SongEditorSettingsDialog : Window
                 doc.PutValue("use_audio_meta", LibraryConfig.UseAudioForFields);
                 // Written back unchanged so the library_general document keeps this value when it
                 // is committed.
-                doc.PutValue("search_dap_nonconfig", LibraryConfig.CapitalizeEachWord);
+                doc.PutValue(Strings.prefs_key_capitalizeEachWord, LibraryConfig.CapitalizeEachWord);
                 doc.Commit();
             }
 

@@ -763,6 +763,7 @@ namespace MobileSheetsPro.Annotations
                 SKBitmap bp = BitmapManager.Instance.GetBitmapAsync(FilePath, scaleSize);
                 lock (this)
                 {
+                    Bitmap?.Dispose();
                     Bitmap = bp;
 
                     Width = Bitmap != null ? Bitmap.Width : 0;
@@ -823,6 +824,7 @@ namespace MobileSheetsPro.Annotations
                 SKBitmap bp = BitmapManager.Instance.GetBitmapAsync(FilePath, scaleSize);
                 lock (this)
                 {
+                    Bitmap?.Dispose();
                     Bitmap = bp;
 
                     Width = Bitmap != null ? Bitmap.Width : 0;
