@@ -123,6 +123,21 @@ public class GroupControlTests : IDisposable
         Assert.Contains(TimeUtils.GetDurationAsString(0), tab.FindControl<Avalonia.Controls.TextBlock>("totalduration")!.Text);
     }
 
+    // A song added to a set list sorted by number takes its row in that order.
+    [AvaloniaFact]
+    public async Task SongsInGroup_AddToGroupSortedByNumber()
+    {
+        var tab = SetlistTab();
+        var gig = _ldm.AddSetlist("Gig");
+        _ldm.AddSongToGroup(gig, _ldm.Songs[1]);
+        _ldm.AddSongToGroup(gig, _ldm.Songs[2]);
+        gig.SortBy = SongGroup.SORT_GROUP_NUMERICALLY;
+        tab.RefreshList(false, true);
+        Open(tab, "Gig");
+        Assert.True(await tab.InsertSongInGroup(_ldm.Songs[0], -1, true, false));
+        Assert.Equal(new[] { "Song 1", "Song 2", "Song 3" }, SongRows(tab).Select(r => r.Title));
+    }
+
     // Reorder: a song dragged onto another row (or given a position) moves there, in the group
     // and in the rows' order numbers; a drop past the end goes to the last place.
     [AvaloniaFact]

@@ -288,12 +288,11 @@ namespace MobileSheetsCompanion
 				return;
 			}
 
-			if (group.SortBy == SongGroup.SORT_GROUP_MANUAL || group.SortBy == SongGroup.SORT_GROUP_SHUFFLE)
+			if (group.SortBy == SongGroup.SORT_GROUP_MANUAL)
             {
 				var obj = songFilterManager.CreateObjectForSong(song, false);
 				obj.Underline = true;
-				// In manual and shuffle order the new song goes at the end (the group appends it
-				// to its shuffle), one past the last row's
+				// In manual order the new song goes at the end, one past the last row's
 				// RelativeIndex, or 0 for an empty list.
 				obj.RelativeIndex = songListBoxItems.Count > 0 
 					? songListBoxItems[songListBoxItems.Count - 1].RelativeIndex + 1 
