@@ -84,7 +84,8 @@ public class MainWindowLibraryTests
         }
     }
 
-    // A rename moves the file to the new name, and the menu selects the new name.
+    // A rename moves the file to the new name, and the menu selects the new name; the main menu's
+    // database export lists the folder's files in the menu again.
     [AvaloniaFact]
     public async Task DatabaseMenu_RenamesADatabaseFile()
     {
@@ -93,18 +94,40 @@ public class MainWindowLibraryTests
         string tag = Guid.NewGuid().ToString("N")[..8];
         string source = MakeDatabase(Path.Combine(folder, $"renameold{tag}.db"), (1, "a"));
         string dest = Path.Combine(folder, $"renamenew{tag}.db");
+        string exportPath = CoreConfig.ExportPath;
         try
         {
             var window = new PrimaryWindow();
             window.Show();
+            // the start lists the folder's files once it has loaded
+            for (int i = 0; i < 10; i++)
+            {
+                await Task.Delay(20);
+                Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            }
             await (Task)Call(window.mainWindow, "RenameResult", source, dest, 1, true, CaptchaImageDialog.ACTION_RENAME)!;
             Assert.False(System.IO.File.Exists(source));
             Assert.Equal(new[] { "1=a" }, Rows(dest));
-            Assert.Equal(Path.GetFileName(dest), window.mainWindow.FindControl<DatabaseMenu>("dbMenu")!.SelectedItem);
+            var menu = window.mainWindow.FindControl<DatabaseMenu>("dbMenu")!;
+            Assert.Equal(Path.GetFileName(dest), menu.SelectedItem);
+
+            System.IO.File.Move(dest, source);
+            CoreConfig.ExportPath = Directory.CreateTempSubdirectory().FullName;
+            menu.SelectItem(Path.GetFileName(source));
+            Assert.Null(menu.SelectedItem);
+            window.mainWindow.MainMenuOptionSelected(PrimaryWindow.OPTION_EXPORT_DATABASE);
+            for (int i = 0; i < 200 && menu.SelectedItem == null; i++)
+            {
+                await Task.Delay(20);
+                Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+                menu.SelectItem(Path.GetFileName(source));
+            }
+            Assert.Equal(Path.GetFileName(source), menu.SelectedItem);
             window.Hide();
         }
         finally
         {
+            CoreConfig.ExportPath = exportPath;
             System.IO.File.Delete(source);
             System.IO.File.Delete(dest);
         }

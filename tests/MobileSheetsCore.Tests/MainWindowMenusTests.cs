@@ -1,8 +1,10 @@
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.Threading;
+using Avalonia;
 using MobileSheetsCompanion;
 using MobileSheetsCompanion.Dialogs;
 using MobileSheetsPro;
@@ -134,8 +136,9 @@ public class MainWindowMenusTests : IDisposable
         }
     }
 
-    // A tab moved in Settings > Tab Order... keeps its place at the next start; the dialog made
-    // without the window's tab manager reads the same saved order.
+    // A tab moved in Settings > Tab Order... keeps its place at the next start, and a press on a tab
+    // put back by the reorder still reaches the window; the dialog made without the window's tab
+    // manager reads the same saved order.
     [AvaloniaFact]
     public async Task TabOrderIsKeptForTheNextStart()
     {
@@ -146,6 +149,15 @@ public class MainWindowMenusTests : IDisposable
         dialog.OnItemMoved(dialog.FindControl<ListBox>("LeftListBox")!, 0, 1);
         dialog.FindControl<Button>("OkButton")!.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Dispatcher.UIThread.RunJobs();
+        TabInfo pressed = first.mainWindow.TabListManager.DisplayList[1];
+        pressed.Tab.NeedsRefresh = true;
+        first.mainWindow.FindControl<TabControl>("tabControl")!.IsEnabled = true;
+        first.UpdateLayout();
+        Avalonia.Point at = pressed.TabItem.TranslatePoint(new Avalonia.Point(4, 4), first)!.Value;
+        first.MouseDown(at, Avalonia.Input.MouseButton.Left);
+        first.MouseUp(at, Avalonia.Input.MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(pressed.Tab.NeedsRefresh);
         first.Hide();
 
         var second = await Start();

@@ -29,6 +29,7 @@ public class PreferenceTests
         PreferenceDocument.CommitInt(name, (string)Strings.INSTANCE.getPLAY_PAGE_COLOR_TONE_CUSTOM_COLOR(), 0x123456);
         PreferenceDocument.CommitString(name, Prefs.DEBOUNCE, "500");
         PreferenceDocument.CommitString(name, "detect_key_by", "first");
+        PreferenceDocument.CommitString(name, "autofont_max_size", "");
         var prefs = new PreferenceDocument(name);
         Assert.True(prefs.Open(false));
         DisplayConfig.HandleChanges(prefs);
@@ -37,5 +38,6 @@ public class PreferenceTests
         Assert.Equal(0x123456, DisplayConfig.CustomColorTone);
         Assert.Equal(PedalConfig.DEBOUNCE_HALF_SECOND, PedalConfig.Debounce);
         Assert.Equal(TextConfig.DETECT_KEY_BY_FIRST_CHORD, TextConfig.KeyDetection);
+        Assert.Equal(30, TextConfig.MaxAutoFontSize);
     }
 }

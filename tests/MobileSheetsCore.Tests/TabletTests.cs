@@ -358,7 +358,8 @@ public class TabletTests : IDisposable
         public void OnTrackPaths(List<string> paths) => Paths = paths;
     }
 
-    // Sent tracks are stored on the tablet and their paths come back to the caller.
+    // Sent tracks are stored on the tablet and their paths come back to the caller; a send that
+    // stops at a missing track leaves nothing behind for the next one.
     [AvaloniaFact]
     public async Task Tracks_AreStoredAndTheirPathsComeBack()
     {
@@ -368,6 +369,10 @@ public class TabletTests : IDisposable
         var song = new Song { Id = 3, Title = "With audio" };
         song.AudioFiles.Add(new AudioFile(1, "take1", track, 0, 4, 0, 0, 0, 0, 1.0, "", 0, 1.0, 0) { LocalPath = track, IsFromTablet = false });
         var listener = new TrackListener();
+        var missing = new Song { Id = 4, Title = "Moved audio" };
+        missing.AudioFiles.Add(song.AudioFiles[0]);
+        missing.AudioFiles.Add(new AudioFile(2, "take2", Path.Combine(folder, "gone.mp3"), 0, 4, 0, 0, 0, 0, 1.0, "", 0, 1.0, 0) { LocalPath = Path.Combine(folder, "gone.mp3"), IsFromTablet = false });
+        Assert.False(await handler.SendTracks(missing, missing.Id, 0, "", listener));
         Assert.True(await handler.SendTracks(song, song.Id, 0, "", listener));
         Assert.True(await WaitFor(() => listener.Paths != null));
         string stored = Assert.Single(listener.Paths!);

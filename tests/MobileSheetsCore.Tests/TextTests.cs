@@ -37,7 +37,7 @@ public class TextTests
     }
 
     // Chords move up two semitones in the key they land in (D major); transposing a chord back
-    // to no steps puts it back.
+    // to no steps puts it back. A slash chord shows its tempo mark once.
     [Fact]
     public void TransposeUpTwo()
     {
@@ -45,6 +45,7 @@ public class TextTests
         back.Transform(0, 2, 0, Chord.D, false, 0);
         back.Transform(0, 0, 0, Chord.C, false, 0);
         Assert.Equal("C", back.FullText);
+        Assert.Equal("~G/B", Chord.ParseChord("~G/B", true, 0, 0).FullText);
         Assert.Equal("D7", Up("C7", 2, Chord.D));
         Assert.Equal("D", Up("C", 2, Chord.D));
         Assert.Equal("Bm", Up("Am", 2, Chord.D));

@@ -148,11 +148,11 @@ namespace MobileSheetsCompanion
                 if (songs.Count == 0)
                     return;
 
-                AudioFile? foundAudioFile = null;
                 string fileName = CommonUtils.GetFileName(androidPath);
                 List<Song> updatedSongs = new List<Song>();
                 foreach (var song in songs)
                 {
+                    AudioFile? foundAudioFile = null;
                     foreach (var majorFile in song.AudioFiles)
                     {
                         // Matching is by tablet path, ignoring case. Only the first match in each

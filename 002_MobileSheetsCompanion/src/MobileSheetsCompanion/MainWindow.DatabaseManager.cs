@@ -172,10 +172,10 @@ namespace MobileSheetsCompanion
             task.ShowToastCallback = StartToast;
             task.UiUpdatesCallback = UpdateTaskProgressBar;
             task.StatusMessageCallback = OnStatusMessageCallback;
-            task.FinishListener = OnDBTaskFinished;
+            task.FinishListener = (action, path) => Dispatcher.UIThread.Post(() => OnDBTaskFinished(action, path));
 
             // Created unstarted. The listener fires from the worker after the result is published,
-            // then is cleared so it fires only once.
+            // then is cleared so it fires only once; it posts the list's update to the UI thread.
             dialogTask = new Task<bool>(() =>
             {
                 bool result = task.Process();

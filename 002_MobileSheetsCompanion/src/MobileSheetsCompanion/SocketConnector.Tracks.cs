@@ -115,8 +115,13 @@ namespace MobileSheetsCompanion {
                 }
             }
             catch (FileNotFoundException) {
-                // The semaphore is released before the prompt is queued; the prompt runs later on
-                // the UI thread and is not awaited.
+                // The unsent part of the message is dropped and the progress finished. The semaphore
+                // is released before the prompt is queued; the prompt runs later on the UI thread and
+                // is not awaited.
+                sendBuffer.SetLength(0);
+                if (progress != null) {
+                    progress.IsFinished = true;
+                }
                 SafeSemRelease();
                 // A files wasn't found.  Most likely the audio file was moved.  
                 // Prompt user to change audio path

@@ -168,8 +168,8 @@ namespace MobileSheetsCompanion
                 item.DisplayIndex = displayIndex++;
 
                 if (item.Visible == true) {
-                    // Controls are built once and reused; later refreshes only re-add the existing
-                    // TabItem and reload its list.
+                    // Controls are built once and reused; later refreshes re-add the existing
+                    // TabItem, hook its press handler again and reload its list.
                     if (item.Tab == null) {
                         TabItem newTabItem = new TabItem();
                         newTabItem.Header = item.DisplayName;
@@ -196,6 +196,7 @@ namespace MobileSheetsCompanion
                        newTabItem.AddHandler(InputElement.PointerPressedEvent, OnTabPointerPressed, RoutingStrategies.Tunnel, false);
                     } else {
                         tabControl.Items.Add(item.TabItem);
+                        item.TabItem.AddHandler(InputElement.PointerPressedEvent, OnTabPointerPressed, RoutingStrategies.Tunnel, false);
                         item.Tab.RefreshList(true, false);
                     }
                 }

@@ -300,8 +300,7 @@ public class BitmapData
     {
         Size rsize = GetRotatedPictureSize(srcData, angle);
         
-        // The destination is allocated zeroed, and only bytes 0 to 2 of each pixel are written
-        // below, so byte 3 of every output pixel stays 0.
+        // Bytes 0 to 2 of each pixel get the colour below and byte 3 the full alpha.
         byte[] newData = new byte[(int) (rsize.Width * rsize.Height * 4)];
         byte[] pixelData = srcData.GetPixels();
 
@@ -416,6 +415,7 @@ public class BitmapData
                     newData[pos + 1] = green;
                     newData[pos] = blue;
                 }
+                newData[pos + 3] = 255;
                 
                 ++col;
                 //	move pointer in the source raster to the next pixel

@@ -327,7 +327,9 @@ public Chord(sbyte rootChord, int modifiers, string chordStr, string preText, st
                 if (_optional)
                     _fullText += ']';
 
-                if (!string.IsNullOrEmpty(preText))
+                // Only the optional form had its pre-text taken out above; it goes back before the
+                // bracket.
+                if (_optional && !string.IsNullOrEmpty(preText))
                     _fullText = preText + _fullText;
             }
         }

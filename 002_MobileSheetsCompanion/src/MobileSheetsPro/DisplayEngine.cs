@@ -427,9 +427,7 @@ namespace MobileSheetsPro
                     }
                 }
 
-                // This is not awaited, so the visible-index calculation below can run before it
-                // finishes.
-                this.FinishInitCommon(pageToLoad);
+                await this.FinishInitCommon(pageToLoad);
 
                 if(this._pageAdapter != null)
                     await this._cache.CalculateVisibleIndices();
@@ -458,9 +456,8 @@ namespace MobileSheetsPro
                         List<SongFile> files = song.Files;
                         foreach (SongFile file in files)
                         {
-                            // Loading stops at the first text file; if no signature exists, the
-                            // method returns without setting up annotations for the remaining
-                            // songs.
+                            // Loading stops at the song's first text file, or at once if no
+                            // signature exists, and goes on with the next song.
                             if (file.FileType == SongFile.SongType.Text)
                             {
                                 try
@@ -468,7 +465,7 @@ namespace MobileSheetsPro
                                     var signature = FileManager.GetSheetMusicSignature(music => SheetMusicManager.SM_SONG_TEXT == music.Id && music.IsTextOnlyMusic());
                                     if (signature.Item1 == null)
                                     {
-                                        return;
+                                        break;
                                     }
                                     await this._app.Ldm.LoadTextFile(new System.IO.FileInfo(signature.Item1), async (doc) =>
                                     {
@@ -476,9 +473,7 @@ namespace MobileSheetsPro
                                         await this.CheckForTextPageMismatch(song, doc);
                                         this.InitializeSongAnnotations(song);
                                     });
-                                    // This return ends the whole method after the first text file,
-                                    // so later songs get no annotations here.
-                                    return;
+                                    break;
                                 }
                                 catch (Exception e)
                                 {
@@ -489,8 +484,8 @@ namespace MobileSheetsPro
                     }
                 }
 
-                // Songs without a text page, or whose text load failed, still get their
-                // annotations set up.
+                // Every song gets its annotations set up; for a loaded text file the load's
+                // callback has done it already, and InitializeResources keeps what it made.
                 this.InitializeSongAnnotations(song);
             }
         }
@@ -1142,9 +1137,8 @@ namespace MobileSheetsPro
                                         return await this.CheckForTextPageMismatch(song, doc);
                                     });
 
-                                    // Here the document is used without a null check, unlike
-                                    // LoadTextFile.
-                                    if (doc.PageWidth != scaledTextWidth || doc.PageHeight != scaledTextHeight)
+                                    // A file that did not load is left for the second pass.
+                                    if (doc != null && (doc.PageWidth != scaledTextWidth || doc.PageHeight != scaledTextHeight))
                                     {
                                         await doc.Resize(scaledTextWidth, scaledTextHeight, file.MaxLines);
                                     }

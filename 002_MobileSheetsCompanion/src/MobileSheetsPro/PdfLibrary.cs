@@ -153,7 +153,7 @@ namespace MobileSheetsPro
                                 outputBitmap.CopyTo(copy, SKColorType.Rgba8888);
                                 outputBitmap = copy;
                             }
-                            else if (outputBitmap.ColorType != SKColorType.Bgra8888)
+                            else if (!OperatingSystem.IsMacOS() && outputBitmap.ColorType != SKColorType.Bgra8888)
                             {
                                 var copy = new SKBitmap(new SKImageInfo(outputBitmap.Width, outputBitmap.Height, SKColorType.Bgra8888));
                                 outputBitmap.CopyTo(copy, SKColorType.Bgra8888);
@@ -240,7 +240,7 @@ namespace MobileSheetsPro
                                 outputBitmap.CopyTo(copy, SKColorType.Rgba8888);
                                 outputBitmap = copy;
                             }
-                            else if (outputBitmap.ColorType != SKColorType.Bgra8888)
+                            else if (!OperatingSystem.IsMacOS() && outputBitmap.ColorType != SKColorType.Bgra8888)
                             {
                                 var copy = new SKBitmap(new SKImageInfo(outputBitmap.Width, outputBitmap.Height, SKColorType.Bgra8888));
                                 outputBitmap.CopyTo(copy, SKColorType.Bgra8888);

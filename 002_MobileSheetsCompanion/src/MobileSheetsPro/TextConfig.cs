@@ -322,9 +322,10 @@ namespace MobileSheetsPro {
             AutoSizeFont = prefs.GetBoolean("auto_font", false);
             MaxAutoFontSize = 30;
             int maxAutoFontSize = 30;
-            // The stored value is a string, so it goes through a parse rather than GetInt.
-            CommonUtils.CvTryParseInt(prefs.GetString("autofont_max_size", "30"), out maxAutoFontSize);
-            MaxAutoFontSize = maxAutoFontSize;
+            // The stored value is a string, so it goes through a parse rather than GetInt; one that
+            // does not parse keeps 30.
+            if (CommonUtils.CvTryParseInt(prefs.GetString("autofont_max_size", "30"), out maxAutoFontSize))
+                MaxAutoFontSize = maxAutoFontSize;
             // Only negative results are replaced. Zero is kept as a valid maximum, while -5
             // becomes 30.
             if (MaxAutoFontSize < 0) {
