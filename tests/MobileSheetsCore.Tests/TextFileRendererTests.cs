@@ -76,6 +76,9 @@ public class TextFileRendererTests
         Assert.True(Ink(g.X, g.X + g.GetWidth(), chordTop, g.Y + 1));
         Assert.False(Ink(g.X + g.GetWidth() + 2, bmp.Width, chordTop, g.Y + 1));
         Assert.True(Ink(g.X, g.X + 20, lyrics.Y - lyrics.GetHeight(), lyrics.Y + 1));
+
+        // A load at a song index past the set list fails to its caller.
+        await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => engine.LoadSetlist(new Setlist(song, "Text song"), 1, 0));
     }
 
     // A file that is neither cached nor on disk gives no bitmap.

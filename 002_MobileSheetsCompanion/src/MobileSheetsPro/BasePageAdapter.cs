@@ -115,7 +115,7 @@ namespace MobileSheetsPro
         }
 
         public int FirstVisiblePageIndex => _visiblePageNumber;
-        public int VisiblePageCount => _visiblePageNumber + (ShowTwoPages ? 2 : 1);
+        public int VisiblePageCount => ShowTwoPages ? 2 : 1;
         public PageView DisplayedView => _childViews.Get(_displayEngine != null ? _displayEngine.CurrentPage : _visiblePageNumber);
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace MobileSheetsPro
 
         public bool IsPageVisible(int page)
         {
-            return page >= FirstVisiblePageIndex && page < VisiblePageCount;
+            return page >= FirstVisiblePageIndex && page < FirstVisiblePageIndex + VisiblePageCount;
         }
 
         /// <summary>

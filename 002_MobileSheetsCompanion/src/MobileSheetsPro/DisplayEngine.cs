@@ -434,11 +434,12 @@ namespace MobileSheetsPro
 
                 await this._renderer.StartRendering();
             }
-            catch (Exception ignored)
+            catch (Exception)
             {
-                // dispose of file references opened if there was an error
+                // dispose of file references opened if there was an error, then pass the error on
                 setlist.CalculateAbsolutePageNumbers();
                 this._fileManager.ClearDocs(setlist);
+                throw;
             }
         }
 
@@ -811,9 +812,7 @@ namespace MobileSheetsPro
 
             // Render the next few pages so the screen isn't blank
             await this._cache.CalculateVisibleIndices();
-            // The loop bound is the visible page count, not first index plus count, so when the
-            // first visible index is above zero fewer pages are asked for.
-            for(int i = this._pageAdapter.FirstVisiblePageIndex; i < this._pageAdapter.VisiblePageCount; i++)
+            for(int i = this._pageAdapter.FirstVisiblePageIndex; i < this._pageAdapter.FirstVisiblePageIndex + this._pageAdapter.VisiblePageCount; i++)
                 this._cache.GetDataAtCacheIndex(i);
 
             await this._renderQueue.StartRunnables();
@@ -827,7 +826,7 @@ namespace MobileSheetsPro
             this._renderer.StartRenderingQueue();
 
             await this._cache.CalculateVisibleIndices();
-            for (int i = this._pageAdapter.FirstVisiblePageIndex; i < this._pageAdapter.VisiblePageCount; i++)
+            for (int i = this._pageAdapter.FirstVisiblePageIndex; i < this._pageAdapter.FirstVisiblePageIndex + this._pageAdapter.VisiblePageCount; i++)
                 this._cache.GetDataAtCacheIndex(i);
 
             await this._renderQueue.StartRunnables();
@@ -1465,10 +1464,10 @@ namespace MobileSheetsPro
                     // and the call reports false without updating the current song or cache.
                     if (!isPdf)
                     {
-                        TextAnnotationLayer formatLayer = this._setlistController.CurSong.GetTextFormattingLayer();
+                        TextAnnotationLayer formatLayer = song.GetTextFormattingLayer();
                         if (formatLayer != null)
                         {
-                            formatLayer.GotoPage(this._setlistController.CurSong);
+                            formatLayer.GotoPage(song);
                             return false;
                         }
                     }

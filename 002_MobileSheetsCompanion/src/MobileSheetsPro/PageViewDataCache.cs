@@ -115,7 +115,7 @@ namespace MobileSheetsPro
             if (adapter == null)
                 return Task.CompletedTask;
             int first = adapter.FirstVisiblePageIndex;
-            int last = adapter.VisiblePageCount;
+            int last = first + adapter.VisiblePageCount;
             for (int i = first; i < last && i < _engine.TotalPages; i++)
                 VisibleCacheIndices.Add(i);
             if (first > 0)
